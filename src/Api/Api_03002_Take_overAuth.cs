@@ -1,0 +1,110 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class Api_03002_Take_overAuth
+    : LanritecApi
+    , LanritecApi.LanritecApiCallback
+{
+    ResJson _resJson;
+
+    public Api_03002_Take_overAuth()
+    {
+    }
+
+    void LanritecApi.LanritecApiCallback.OnAnalyzeJson(LanritecApi.LanritecApiRes res)
+    {
+        try
+        {
+            _resJson = JsonUtility.FromJson<ResJson>(res.WwwText);
+        }
+        catch (System.Exception)
+        {
+        }
+        if (_resJson == null)
+        {
+            res.ErrorCode = 98003001;
+            return;
+        }
+        if (_resJson.data_list.error_code == null)
+        {
+            res.ErrorCode = 98004001;
+            return;
+        }
+        if (!int.TryParse(_resJson.data_list.error_code, out res.ApiResponse))
+        {
+            res.ApiResponse = -1;
+            res.ErrorCode = 98004002;
+            return;
+        }
+    }
+
+    void LanritecApi.LanritecApiCallback.OnAnalyzeData(LanritecApi.LanritecApiRes res)
+    {
+        try
+        {
+            if (LanritecUtilSmallThings.Str2str(_resJson.data_list.tid, out string tid, false) == false)
+            {
+                throw new System.Exception();
+            }
+            if (LanritecUtilSmallThings.Str2str(_resJson.data_list.session.session_id, out string sid, false) == false)
+            {
+                throw new System.Exception();
+            }
+            if( sid == string.Empty)
+            {
+                throw new System.Exception();
+            }
+            LanritecApi.Tid = tid;
+            if (LanritecApi.Sid != sid)
+            {
+                PlayerPrefsMgr.SetBool(PlayerPrefsMgr.eKey.HomeFirstLogin, true);
+                PlayerPrefs.Save();
+                LanritecApi.Sid = sid;
+            }
+
+        }
+        catch (System.Exception)
+        {
+            res.ErrorCode = 98005001;
+        }
+    }
+
+    void LanritecApi.LanritecApiCallback.OnFinish(LanritecApi.LanritecApiRes res)
+    {
+    }
+
+    void LanritecApi.LanritecApiCallback.OnError(LanritecApi.LanritecApiRes res)
+    {
+    }
+
+
+    void Awake()
+    {
+    }
+
+    public static IEnumerator CrApiComm( string id,  string pass)
+    {
+        Api_03002_Take_overAuth api = GameManager.Instance.gameObject.AddComponent<Api_03002_Take_overAuth>();
+        Dictionary<string, string> body = new Dictionary<string, string>();
+        body["id"] = id;
+        body["pass"] = pass;
+        api.StartApiComm( 3002, "take_over/auth", body, api, true, true );
+        IEnumerator cr = api.CrIsDone();
+        yield return GameManager.Instance.StartCoroutine( cr );
+        yield return cr.Current;
+    }
+    [System.Serializable]
+    class ResJson
+    {
+        public HttpBody data_list;
+        [System.Serializable]
+        public class HttpBody
+        {
+            public string error_code; // error_code
+            public string tid; // tid
+            public ApiDef.t_session session; // session
+        }
+    }
+
+}

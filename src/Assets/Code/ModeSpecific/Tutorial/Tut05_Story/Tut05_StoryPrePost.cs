@@ -1,0 +1,29 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections;
+
+public class Tut05_StoryPrePost : GameMgrPrePostMonoBehaviour {
+	//-----------------------------------------------
+	/// メソッド
+	//-----------------------------------------------
+	/// <summary>
+	/// 前処理
+	/// </summary>
+	public override IEnumerator PreProcess()
+	{
+        // チュートリアル進行を送信
+        yield return StartCoroutine( Api_23001_TutorialProgress.CrApiComm_GeneralPurpose( Define.eTutorial.StoryOpening ) );
+
+		// ストーリーリソースをCreate
+        StoryBase.CreateStory();
+        yield return StartCoroutine( StoryBase.CrLoadStoryData(Tut05_Story.SceneNo) );		// ストーリーデータ取得
+	}
+
+	/// <summary>
+	/// 後処理
+	/// </summary>
+	public override IEnumerator PostProcess()
+	{
+		yield break;
+	}
+}

@@ -1,0 +1,191 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class Api_21001_MissionTop : LanritecApi, LanritecApi.LanritecApiCallback
+{
+	[System.Serializable]
+	private class ResJson
+	{
+		[System.Serializable]
+		public class HttpBody
+		{
+			public string			error_code;
+			public ApiDef.mission[]	missions;
+		}
+
+		public HttpBody		data_list;
+	}
+
+	private Api_21001_MissionTop.ResJson			_resJson	= null;
+
+	void LanritecApi.LanritecApiCallback.OnAnalyzeJson(LanritecApi.LanritecApiRes res)
+	{
+		try
+		{
+			_resJson = JsonUtility.FromJson<ResJson>( res.WwwText );
+		}
+		catch( System.Exception e )
+		{}
+		if( _resJson == null )
+		{
+			res.ErrorCode	= 98003001;	// _resJson ‚ª nullŚğ‚·‚éˆ—‚ÅƒGƒ‰[‚ª‚¨‚«‚½
+			return;
+		}
+
+		if( _resJson.data_list.error_code == null )
+		{
+			res.ErrorCode	= 98004001;	// error_code ‚¾‚¯‚ÍæŒ©‚µH
+			return;
+		}
+
+		if( int.TryParse( _resJson.data_list.error_code, out res.ApiResponse ) == false )
+		{
+			res.ApiResponse	= -1;
+			res.ErrorCode	= 98004002;	// error_code ‚ª¸”s
+			return;
+		}
+	}
+	
+	void LanritecApi.LanritecApiCallback.OnAnalyzeData(LanritecApi.LanritecApiRes res)
+	{
+		try
+		{
+			ApiDef.SetValueArray_mission_list( _resJson.data_list.missions );
+		}
+		catch( System.Exception e )
+		{
+			res.ErrorCode	= 98005001;
+			return;
+		}
+	}
+	
+	void LanritecApi.LanritecApiCallback.OnFinish(LanritecApi.LanritecApiRes res)
+	{
+		// “Æ©ÀW‚È‚µ
+	}
+	
+	void LanritecApi.LanritecApiCallback.OnError(LanritecApi.LanritecApiRes res)
+	{
+		// “Æ©ÀW‚È‚µ
+	}
+
+
+
+
+	private void Awake()
+	{}
+
+	public static IEnumerator CrApiComm()
+	{
+		Api_21001_MissionTop	api	= GameManager.Instance.gameObject.AddComponent<Api_21001_MissionTop>();
+		api.StartApiComm( 21001, "mission/top", null, api );
+
+		IEnumerator	cr	= api.CrIsDone();
+		
+		yield return GameManager.Instance.StartCoroutine( cr );
+		
+		yield return cr.Current;
+
+		yield break;
+	}
+}
+
+
+
+
+public class Api_21002_MissionGet : LanritecApi, LanritecApi.LanritecApiCallback
+{
+	[System.Serializable]
+	private class ResJson
+	{
+		[System.Serializable]
+		public class HttpBody
+		{
+			public string			error_code;
+			public ApiDef.mission[]	missions;
+			public ApiDef.t_present[]	presents;
+		}
+
+		public HttpBody		data_list;
+	}
+
+	private Api_21002_MissionGet.ResJson			_resJson	= null;
+
+	void LanritecApi.LanritecApiCallback.OnAnalyzeJson(LanritecApi.LanritecApiRes res)
+	{
+		try
+		{
+			_resJson = JsonUtility.FromJson<ResJson>( res.WwwText );
+		}
+		catch( System.Exception e )
+		{}
+		if( _resJson == null )
+		{
+			res.ErrorCode	= 98003001;
+			return;
+		}
+
+		if( _resJson.data_list.error_code == null )
+		{
+			res.ErrorCode	= 98004001;
+			return;
+		}
+
+		if( int.TryParse( _resJson.data_list.error_code, out res.ApiResponse ) == false )
+		{
+			res.ApiResponse	= -1;
+			res.ErrorCode	= 98004002;
+			return;
+		}
+	}
+	
+	void LanritecApi.LanritecApiCallback.OnAnalyzeData(LanritecApi.LanritecApiRes res)
+	{
+		try
+		{
+			ApiDef.SetValueArray_mission_list( _resJson.data_list.missions );
+			ApiDef.SetValue_t_present_mission( _resJson.data_list.presents );
+		}
+		catch( System.Exception e )
+		{
+			res.ErrorCode	= 98005001;
+			return;
+		}
+	}
+	
+	void LanritecApi.LanritecApiCallback.OnFinish(LanritecApi.LanritecApiRes res)
+	{
+	}
+	
+	void LanritecApi.LanritecApiCallback.OnError(LanritecApi.LanritecApiRes res)
+	{
+	}
+
+
+
+
+	private void Awake()
+	{}
+
+	public static IEnumerator CrApiComm( int id )
+	{
+		Api_21002_MissionGet	api	= GameManager.Instance.gameObject.AddComponent<Api_21002_MissionGet>();
+
+		Dictionary<string,string>	body	= new Dictionary<string, string>();
+		if( id >= 0 )
+		{
+			body[ "id" ]	= id.ToString();
+		}
+		
+		api.StartApiComm( 21002, "mission/get", body, api );
+
+		IEnumerator	cr	= api.CrIsDone();
+		
+		yield return GameManager.Instance.StartCoroutine( cr );
+		
+		yield return cr.Current;
+
+		yield break;
+	}
+}

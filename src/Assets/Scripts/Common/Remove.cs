@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// OwnDestoryを行うだけのクラス
+/// </summary>
+public class Remove : MonoBehaviour {
+	
+	public void OwnDestory () {
+		DestroyObject (gameObject);
+	}
+}

@@ -1,0 +1,106 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// 24-0-5 api.cs → 報酬入手クエストのAPI呼び出し例 No.07004 
+/// </summary>
+public class Api_07004_QuestSearch : LanritecApi, LanritecApi.LanritecApiCallback
+{
+	/// <summary>
+	/// no.07004 非同期通知用JSONクラス
+	/// </summary>
+	[Serializable]
+	private class ResJson
+	{
+		[Serializable]
+		public class HttpBody
+		{
+			public string error_code;
+			public ApiDef.m_scene[] search_list;
+		}
+		public HttpBody data_list;
+	}
+	/// <summary>
+	/// no.07004 非同期通知用JSON　構築用
+	/// </summary>
+	private ResJson _resJson;
+
+	/// <summary>
+	/// LanritecApiCallbackインターフェース：JSONの事前処理です。（仕様上の最低限のチェック。通常変更不要）
+	/// </summary>
+	/// <param name="res"></param>
+	void LanritecApi.LanritecApiCallback.OnAnalyzeJson(LanritecApi.LanritecApiRes res)
+	{
+		// JSON文字列をクラスに代入
+		try
+		{
+			_resJson = JsonUtility.FromJson<ResJson>(res.WwwText);
+		}
+		catch (Exception) { }
+		if (_resJson == null) { res.ErrorCode = 98003001; return; }
+
+		// 必須要素は存在するか
+		if (_resJson.data_list.error_code == null) { res.ErrorCode = 98004001; return; }
+		if (!int.TryParse(_resJson.data_list.error_code, out res.ApiResponse)) { res.ApiResponse = -1; res.ErrorCode = 98004002; return; }
+	}
+
+	/// <summary>
+	/// LanritecApiCallbackインターフェース：JSONからクラスへの変換
+	/// </summary>
+	/// <param name="res"></param>
+	void LanritecApi.LanritecApiCallback.OnAnalyzeData(LanritecApi.LanritecApiRes res)
+	{
+		try
+		{
+			ApiDef.SetValueArray_m_scene_GetItem(_resJson.data_list.search_list);
+		}
+		catch (Exception) { res.ErrorCode = 98005001; return; }
+	}
+
+	/// <summary>
+	/// LanritecApiCallbackインターフェース：FINISH
+	/// </summary>
+	/// <param name="res"></param>
+	void LanritecApi.LanritecApiCallback.OnFinish(LanritecApi.LanritecApiRes res)
+	{
+	}
+	/// <summary>
+	/// LanritecApiCallbackインターフェース：ERROR
+	/// </summary>
+	/// <param name="res"></param>
+	void LanritecApi.LanritecApiCallback.OnError(LanritecApi.LanritecApiRes res)
+	{
+	}
+
+	/// <summary>
+	/// Awake
+	/// </summary>
+	private void Awake()
+	{
+	}
+	/// <summary>
+	/// no.07004 報酬入手クエスト　コールルーチン
+	/// </summary>
+	/// <param name="item_type_id"></param> <!--INPUT-PARAM-->
+	/// <param name="item_id"></param> <!--INPUT-PARAM-->
+	/// <returns></returns>
+	public static IEnumerator CrApiComm(int item_type_id, int item_id)
+	{
+		// APIコンポーネント作成
+		Api_07004_QuestSearch api_07004_QuestSearch = GameManager.Instance.gameObject.AddComponent<Api_07004_QuestSearch>();
+		// APIのBodyパラメータ生成
+		Dictionary<string, string> body = new Dictionary<string, string>();
+		body["item_type_id"] = item_type_id.ToString();// {INPUT-PARAM}
+		body["item_id"] = item_id.ToString();// {INPUT-PARAM}
+
+		// API送信～レスポンス取得待ち
+		api_07004_QuestSearch.StartApiComm(7004, "quest/search", body, api_07004_QuestSearch, true, true);
+		// API応答待ち
+		IEnumerator cr = api_07004_QuestSearch.CrIsDone();
+		yield return GameManager.Instance.StartCoroutine(cr);
+		// Enumeratorに変化させないためにコール
+		yield return cr.Current;
+	}
+}

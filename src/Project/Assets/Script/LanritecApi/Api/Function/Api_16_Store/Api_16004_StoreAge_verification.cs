@@ -1,0 +1,128 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// ストア年齢確認API群（16004番）
+/// </summary>
+public class Api_16004_StoreAge_verification : LanritecApi, LanritecApi.LanritecApiCallback
+{
+	//======================================================================
+	// private変数
+	//======================================================================
+	/// <summary>Jsonクラス</summary>
+	private ResJson _resJson = null;
+
+	//======================================================================
+	// Jsonクラス
+	//======================================================================
+	/// <summary>HTTPドキュメントのbodyに入っているJsonに対応</summary>
+	[System.Serializable]
+	private class ResJson
+	{
+		/// <summary>ストア年齢確認情報</summary>
+		[System.Serializable]
+		public class HttpBody
+		{
+			public string error_code;
+		}
+		public HttpBody data_list;
+	}
+
+	//======================================================================
+	// パブリック関数(LanritecApi.LanritecApiCallback)
+	//======================================================================
+	/// <summary>
+	/// サーバから呼ばれる関数：jsonを内部のパラメータに設定する
+	/// </summary>
+	/// <param name="res">呼出元に返すエラーコード</param>
+	void LanritecApi.LanritecApiCallback.OnAnalyzeJson(LanritecApi.LanritecApiRes res)
+	{
+		try
+		{
+			_resJson = JsonUtility.FromJson<ResJson>(res.WwwText);
+		}
+		catch (System.Exception){}
+
+		// パラメータの検査
+		if(_resJson == null)
+		{
+			res.ErrorCode = 98003001;
+			return;
+		}
+
+		if(_resJson.data_list.error_code == null)
+		{
+			res.ErrorCode = 98004001;
+			return;
+		}
+
+		if(!int.TryParse(_resJson.data_list.error_code, out res.ApiResponse))
+		{
+			res.ApiResponse = -1;
+			res.ErrorCode = 98004002;
+			return;
+		}
+	}
+
+	/// <summary>
+	/// サーバから呼ばれる関数：内部のパラメータを各DataClassにコピーする
+	/// </summary>
+	void LanritecApi.LanritecApiCallback.OnAnalyzeData(LanritecApi.LanritecApiRes res)
+	{
+		try
+		{
+		}
+		catch (System.Exception)
+		{
+			res.ErrorCode = 98005001;
+			return;
+		}
+	}
+
+    /// <summary>
+    /// サーバから呼ばれる関数：すべてのコピーが終わったことを伝える
+    /// </summary>
+    void LanritecApi.LanritecApiCallback.OnFinish(LanritecApi.LanritecApiRes res)
+	{
+	}
+
+	/// <summary>
+	/// サーバから呼ばれる関数：エラーのときの処理
+	/// </summary>
+	void LanritecApi.LanritecApiCallback.OnError(LanritecApi.LanritecApiRes res)
+	{
+	}
+
+	//======================================================================
+	// プライベート関数
+	//======================================================================
+	/// <summary>
+	/// Awake
+	/// </summary>
+	private void Awake()
+	{
+	}
+
+	/// <summary>
+	/// コルーチンAPI通信(LanritecApi.LanritecApiCallback)
+	/// </summary>
+	/// <returns></returns>
+	public static IEnumerator CrApiComm(bool overage)
+	{
+		// 通信クラス呼び出し
+		Api_16004_StoreAge_verification api = GameManager.Instance.gameObject.AddComponent<Api_16004_StoreAge_verification>();
+
+		// 送信データ作成
+        Dictionary<string, string> body = new Dictionary<string, string>();
+		body["overage"] = overage ? "1" : "0";
+
+		// ゲームサーバーへ通信
+		api.StartApiComm(16004, "store/age_verification", body, api, true, true);
+
+		// 通信終了判定
+		IEnumerator cr = api.CrIsDone();
+		yield return GameManager.Instance.StartCoroutine(cr);
+		yield return cr.Current;
+	}
+}

@@ -1,0 +1,148 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using System.Linq;
+
+// UIイベント管理WCOM
+//	UIイベント発生時に発行する。
+//	すでにコンポーネントが付いていなければ、UIイベントBehaviourを付加し
+//	有効／無効をセットする。
+public class SyvoraUIEventMgr : MonoBehaviour
+{
+	//==========================================
+	// 変数
+	//==========================================
+	bool _uiEventReject		= false;
+	int _skipFrame = 0;
+	bool _enableBackkeyPop = false;
+
+	// UIイベント禁止
+	public bool UIEventReject{
+		set{ 
+			if( value == false ){
+				_skipFrame = 10;
+			}
+
+			_uiEventReject = value;
+		}
+		get{ return _uiEventReject; }
+	}
+	public static bool GlobalUIEventReject = false;
+
+
+	
+	void Update()
+	{
+		// UIイベント制御は一定フレームの間待たせる
+		if( _skipFrame > 0 ){
+			_skipFrame--;
+		}
+	}
+
+	//==========================================
+	// メソッド
+	//==========================================
+	// 追加
+	public static SyvoraUIEventMgr MgrAddComponent( GameObject obj, bool enableBackkeyPop )
+	{
+		SyvoraUIEventMgr retCom = obj.AddComponent<SyvoraUIEventMgr>();
+		retCom._enableBackkeyPop = enableBackkeyPop;
+		return retCom;
+	}
+
+	public void UpdateCheckBackkey(){
+		//Androidのバックキーで戻るエフェクト制御
+		if (!_enableBackkeyPop)
+			return;
+		
+		if (CheckPressBackkey(true,false,false))
+		{
+			UIEventReject = true;
+			GameManager.FinishGameState(GameManager.eDicideNextGameState.StackPop, null, false, null, false);
+		}
+	}
+
+	public bool CheckPressBackkey(bool isReject = true ,bool fromSnkpPopWindow = false ,bool permitConnecting = false)
+	{
+		if (!Input.GetKeyUp(KeyCode.Escape))
+			return false;
+		
+		if (!IsUIEventAcceptable(false,permitConnecting))
+			return false;
+		
+		if (StoryBase.IsRunStory)
+			return false;
+		
+		if (!fromSnkpPopWindow && CheckExistSnkpPopWindow ())
+			return false;
+		
+		if (isReject)
+			UIEventReject = false;
+		
+		return true;
+	}
+
+	public bool IsUIEventAcceptable( bool isReject = true ,bool permitConnecting = false)
+	{
+		//操作禁止中は抜ける
+		if( !permitConnecting )
+		{
+			if(  GameManager.OperationProhibition ) {
+				return false;
+			}
+			//ローディング中は抜ける
+			if (gameObject.scene.name != "CommonScene") {
+				if( Loading.GetLoadingMode != Loading.LOADING_MODE.NON) {
+					return false;
+				}
+			}
+		}
+		// UIイベント禁止中なら即終了する。
+		if( UIEventReject ){
+			return false;
+		}
+		if( GlobalUIEventReject ){
+			return false;
+		}
+		// UIイベント制御は一定フレームの間待たせる
+		if( _skipFrame > 0 ){
+			return false;
+		}
+		if (isReject)
+			UIEventReject = false;
+
+		return true;
+	}
+
+	public static bool CheckExistSnkpPopWindow(){
+		//存在チェック
+		List<GameObject> SnkpPopWindowGameObjects = FindAllExistSnkpPopWindow ();
+		return (SnkpPopWindowGameObjects.Count > 0)? true:false;
+	}
+
+	public static List<GameObject> FindAllExistSnkpPopWindow(){
+		//存在チェック
+		UnityEngine.Object[] allGameObjects = GameObject.FindObjectsOfType (typeof(GameObject));
+		List<GameObject> SnkpPopWindowGameObjects = new List<GameObject> ();
+		foreach (GameObject eachGameObhect in allGameObjects) {
+			AddChildObjects (eachGameObhect, ref SnkpPopWindowGameObjects);
+		}
+		return SnkpPopWindowGameObjects;
+	}
+		
+	private static void AddChildObjects(GameObject parent,ref List<GameObject> objList){
+
+		SnkpPopWindow peopWindow = parent.GetComponent<SnkpPopWindow>();
+		if (peopWindow != null && !objList.Contains (parent)) {
+			objList.Add(parent);
+		}
+		//子アイテムの取得
+		Transform children = parent.GetComponentInChildren<Transform>();
+		if (children.childCount == 0){
+			return;
+		}
+		foreach (Transform obj in children) {
+			AddChildObjects(obj.gameObject,ref objList);
+		}
+	}
+}
