@@ -2,8 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DataBattle;
-using DataMaster;
+using static DataBattle;
+using static DataMaster;
 /// <summary>
 /// このゲームのバトルにおける
 /// 色々な支配モノクラスです
@@ -49,14 +49,14 @@ public partial class BattleManager : MonoBehaviour
         for (int i = 0; i < LoadAssetBundleBGMName.Count; i++)
         {
             //BGMをダウンロード
-            yield return StartCoroutine(SoundUtil.CrBgmDownload((SnkpSndEnum.eName)System.Enum.Parse(typeof(SnkpSndEnum.eName), LoadAssetBundleBGMName[i])));
+            yield return StartCoroutine(SoundUtil.CrBgmDownload((LanritecSndEnum.eName)System.Enum.Parse(typeof(LanritecSndEnum.eName), LoadAssetBundleBGMName[i])));
         }
         //BGMをダウンロード
-        yield return StartCoroutine(SoundUtil.CrBgmDownload((SnkpSndEnum.eName)System.Enum.Parse(typeof(SnkpSndEnum.eName), "bgm_005")));
-        yield return StartCoroutine(SoundUtil.CrBgmDownload((SnkpSndEnum.eName)System.Enum.Parse(typeof(SnkpSndEnum.eName), "bgm_006")));
-        yield return StartCoroutine(SoundUtil.CrBgmDownload((SnkpSndEnum.eName)System.Enum.Parse(typeof(SnkpSndEnum.eName), "bgm_035")));
-        yield return StartCoroutine(SoundUtil.CrBgmDownload((SnkpSndEnum.eName)System.Enum.Parse(typeof(SnkpSndEnum.eName), "bgm_038")));
-        yield return StartCoroutine(SoundUtil.CrBgmDownload((SnkpSndEnum.eName)System.Enum.Parse(typeof(SnkpSndEnum.eName), "bgm_038_1")));
+        yield return StartCoroutine(SoundUtil.CrBgmDownload((LanritecSndEnum.eName)System.Enum.Parse(typeof(LanritecSndEnum.eName), "bgm_005")));
+        yield return StartCoroutine(SoundUtil.CrBgmDownload((LanritecSndEnum.eName)System.Enum.Parse(typeof(LanritecSndEnum.eName), "bgm_006")));
+        yield return StartCoroutine(SoundUtil.CrBgmDownload((LanritecSndEnum.eName)System.Enum.Parse(typeof(LanritecSndEnum.eName), "bgm_035")));
+        yield return StartCoroutine(SoundUtil.CrBgmDownload((LanritecSndEnum.eName)System.Enum.Parse(typeof(LanritecSndEnum.eName), "bgm_038")));
+        yield return StartCoroutine(SoundUtil.CrBgmDownload((LanritecSndEnum.eName)System.Enum.Parse(typeof(LanritecSndEnum.eName), "bgm_038_1")));
         //共通SEをダウンロード
         for (int i = 0; i < VoiceController.LoadAssetBundleCommonSE.Count; i++)
         {
@@ -251,7 +251,7 @@ public partial class BattleManager : MonoBehaviour
         SetStageData(APIBattleData.AllBattleData[NowWave].StageBGname);
 
         //プレイヤーの音楽を流す
-        SnkpSndChannel.Instance.PlayBGM((SnkpSndEnum.eName)System.Enum.Parse(typeof(SnkpSndEnum.eName), APIBattleData.AllBattleData[NowWave].StageBGM, true), SnkpSndChannel.eSwicthBgm.Fade,SnkpSndGroup.eSubGroup.Non,0.0f);
+        LanritecSndChannel.Instance.PlayBGM((LanritecSndEnum.eName)System.Enum.Parse(typeof(LanritecSndEnum.eName), APIBattleData.AllBattleData[NowWave].StageBGM, true), LanritecSndChannel.eSwicthBgm.Fade,LanritecSndGroup.eSubGroup.Non,0.0f);
 
         //プレイヤーデータ格納
         InitPlayerData();
@@ -402,7 +402,7 @@ public partial class BattleManager : MonoBehaviour
                     }
                 }
             }
-            StartCoroutine(SnkpUtil.Instance.DelayFrame(1, () =>
+            StartCoroutine(LanritecUtil.Instance.DelayFrame(1, () =>
             {
                 foreach (GameObject Enemy in EnemysList)
                 {
@@ -418,37 +418,37 @@ public partial class BattleManager : MonoBehaviour
             if (BossCutInFlg)
             {
                 //多分メインじゃないとダメだこれ。  音をフェードアウトをする
-                SnkpSndChannel.Instance.ChangeMainGroupVolume(SnkpSndGroup.eMainGroup.BGM, 0.0f, -0.25f);
+                LanritecSndChannel.Instance.ChangeMainGroupVolume(LanritecSndGroup.eMainGroup.BGM, 0.0f, -0.25f);
 
-                StartCoroutine(SnkpUtil.Instance.DelayAction(AnimationTime + 2.0f, () =>
+                StartCoroutine(LanritecUtil.Instance.DelayAction(AnimationTime + 2.0f, () =>
                 {
                     if (APIBattleData.AllBattleData[NowWave].StageBGM2 != null && APIBattleData.AllBattleData[NowWave].StageBGM2 != string.Empty)
                     {
                         //ボスBGMを鳴らしてやる
-                        SnkpSndChannel.Instance.PlayBGM((SnkpSndEnum.eName)System.Enum.Parse(typeof(SnkpSndEnum.eName), APIBattleData.AllBattleData[NowWave].StageBGM2, true), SnkpSndChannel.eSwicthBgm.Fade, SnkpSndGroup.eSubGroup.Non, 0.0f);
+                        LanritecSndChannel.Instance.PlayBGM((LanritecSndEnum.eName)System.Enum.Parse(typeof(LanritecSndEnum.eName), APIBattleData.AllBattleData[NowWave].StageBGM2, true), LanritecSndChannel.eSwicthBgm.Fade, LanritecSndGroup.eSubGroup.Non, 0.0f);
                     }
                     else
                     {
-                        SnkpSndChannel.Instance.ChangeMainGroupVolume(SnkpSndGroup.eMainGroup.BGM, SnkpSndData.Instance.SoundInfoData.param[SnkpSndData.Instance.GetSndInfoIndex(APIBattleData.AllBattleData[NowWave].StageBGM)].Volume, 0.5f);
+                        LanritecSndChannel.Instance.ChangeMainGroupVolume(LanritecSndGroup.eMainGroup.BGM, SnkpSndData.Instance.SoundInfoData.param[SnkpSndData.Instance.GetSndInfoIndex(APIBattleData.AllBattleData[NowWave].StageBGM)].Volume, 0.5f);
                     }
                 }));
 
                 //カットイン前にSE鳴らす
-                StartCoroutine(SnkpUtil.Instance.DelayAction(AnimationTime + 0.5f, () =>
+                StartCoroutine(LanritecUtil.Instance.DelayAction(AnimationTime + 0.5f, () =>
                 {
-                    SnkpSndChannel.Instance.PlaySE("se_ui_bt_027");
+                    LanritecSndChannel.Instance.PlaySE("se_ui_bt_027");
                 }));
             }
 
             //ボスが見え始めた地点のコルーチン
-            StartCoroutine(SnkpUtil.Instance.DelayAction(AnimationTime, () =>
+            StartCoroutine(LanritecUtil.Instance.DelayAction(AnimationTime, () =>
             {
                 //カットインスパインがあるならそつをだすぜ
                 foreach (GameObject Enemy in EnemysList)
                 {
                     if (Enemy.GetComponent<Unit>().isBoss && BossCutInFlg)
                     {
-                        SnkpSndChannel.Instance.PlaySE("bgm_035");
+                        LanritecSndChannel.Instance.PlaySE("bgm_035");
                         Enemy.GetComponent<SpineManager>().SetUnitAnimation(SpineManager.eUnitMotion.rush, false);
 
                         //カットイン読み込み
@@ -465,7 +465,7 @@ public partial class BattleManager : MonoBehaviour
             }));
 
             //トランスフォームが終わり次第、各エネミーユニットのステータスを戻す
-            StartCoroutine(SnkpUtil.Instance.DelayAction(AnimationTime + DesTime, () =>
+            StartCoroutine(LanritecUtil.Instance.DelayAction(AnimationTime + DesTime, () =>
             {
                 if (BossCutInSpineObj != null)
                 {
@@ -489,13 +489,13 @@ public partial class BattleManager : MonoBehaviour
                 BattleStartCuntIn.transform.localScale = new Vector3(1.25f, 1.25f, 1.0f);
 
                 //0.2秒後に揺れ始めるSE
-                StartCoroutine(SnkpUtil.Instance.DelayAction(0.2f, () =>
+                StartCoroutine(LanritecUtil.Instance.DelayAction(0.2f, () =>
                 {
-                    SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_bt_008_s);
+                    LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_bt_008_s);
                 }));
 
                 //2秒後にバトルスタート演出を消す
-                StartCoroutine(SnkpUtil.Instance.DelayAction(2.0f, () =>
+                StartCoroutine(LanritecUtil.Instance.DelayAction(2.0f, () =>
                 {
                     if (BattleStartCuntIn != null)
                     {
@@ -535,13 +535,13 @@ public partial class BattleManager : MonoBehaviour
             BattleStartCuntIn.transform.localScale = new Vector3(1.25f, 1.25f, 1.0f);
             
             //0.2秒後に揺れ始めるSE
-            StartCoroutine(SnkpUtil.Instance.DelayAction(0.2f, () =>
+            StartCoroutine(LanritecUtil.Instance.DelayAction(0.2f, () =>
             {
-                SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_bt_008_s);
+                LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_bt_008_s);
             }));
 
             //2秒後にバトルスタート演出を消す
-            StartCoroutine(SnkpUtil.Instance.DelayAction(2.0f, () =>
+            StartCoroutine(LanritecUtil.Instance.DelayAction(2.0f, () =>
             {
                 if (BattleStartCuntIn != null)
                 {

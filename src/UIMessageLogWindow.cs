@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 
-public class UIMessageLogWindow : LanritecPopWindow
+public class UIMessageLogWindow : SnkpPopWindow
 {
 	GameObject _scrollviewObj;
 	GameObject _gridObj;

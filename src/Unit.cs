@@ -2,9 +2,9 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using MiniJSON;
-using Condition_Base;
-using Skill_Base;
-using Unit_Base;
+using static Condition_Base;
+using static Skill_Base;
+using static Unit_Base;
 using System;
 using DG.Tweening;
 

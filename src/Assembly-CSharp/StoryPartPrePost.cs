@@ -1,6 +1,6 @@
-using LanritecApi;
+using static LanritecApi;
 using LanritecSandbox;
-using LanritecUtil;
+using static LanritecUtil;
 using System;
 using System.Collections;
 using System.Collections.Generic;

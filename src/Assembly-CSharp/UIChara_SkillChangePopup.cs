@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Node;
 using UnityEngine;
 
-public class UIChara_SkillChangePopup : LanritecPopWindow
+public class UIChara_SkillChangePopup : SnkpPopWindow
 {
 	private int _tCharaId;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class UIQuestDiffChangeWindow : LanritecPopWindow
+public class UIQuestDiffChangeWindow : SnkpPopWindow
 {
 	protected override void InitWindow()
 	{

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class UIQuestDiffReleaseWindow : LanritecPopWindow
+public class UIQuestDiffReleaseWindow : SnkpPopWindow
 {
 	protected override void InitWindow()
 	{

@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Parameter;
-using ApiDef;
+using static Parameter;
+using static ApiDef;
 
 public class UIResultManager : MonoBehaviour
 {

@@ -31,7 +31,7 @@ public class DamageValue : MonoBehaviour
 
     public void OnTweenEnd()
     {
-        StartCoroutine(SnkpUtil.Instance.DelayAction(0.5f, () => {
+        StartCoroutine(LanritecUtil.Instance.DelayAction(0.5f, () => {
             Destroy(this.gameObject);
         }));
     }

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// 告知表示ウインドウ
 /// </summary>
-public class UINewsWindow : LanritecPopWindow
+public class UINewsWindow : SnkpPopWindow
 {
 	[SerializeField] LanritecUIButton	_newTab				= null;
 	[SerializeField] UILabel		_newTabLabel		= null;

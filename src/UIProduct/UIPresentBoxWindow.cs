@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class UIPresentBoxWindow : LanritecPopWindow
+public class UIPresentBoxWindow : SnkpPopWindow
 {
 	[SerializeField]	GameObject		_itemPref			= null;
 	[SerializeField]	GameObject		_confirmWindowPref	= null;
@@ -45,10 +45,10 @@ public class UIPresentBoxWindow : LanritecPopWindow
 		if( _syvoraUIEventMgr.CheckPressBackkey( true, true ) )
 		{
 			// 奥にPopup余裕があるかチェック
-			List< GameObject > _lstwin = SyvoraUIEventMgr.FindAllExistLanritecPopWindow();
+			List< GameObject > _lstwin = SyvoraUIEventMgr.FindAllExistSnkpPopWindow();
 			foreach (GameObject tmp in _lstwin)
 			{
-				LanritecPopWindow objTmpWin = tmp.GetComponent< LanritecPopWindow >();
+				SnkpPopWindow objTmpWin = tmp.GetComponent< SnkpPopWindow >();
 				if (objTmpWin != null && tmp.GetComponent< UIPanel >().depth > gameObject.GetComponent< UIPanel >().depth)
 					return;
 			}

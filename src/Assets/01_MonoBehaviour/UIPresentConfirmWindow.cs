@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-public class UIPresentConfirmWindow : LanritecPopWindow {
+public class UIPresentConfirmWindow : SnkpPopWindow {
 	[SerializeField]
 	GameObject _itemPref;
 	GameObject _gridObj;

@@ -2,12 +2,12 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using DataCommon;
-using DataDefine;
-using DataUserInfo;
+using static DataCommon;
+using static DataDefine;
+using static DataUserInfo;
 
-using ApiDef;
-using DataBattle;
+using static ApiDef;
+using static DataBattle;
 
 
 public partial class BattleManager : MonoBehaviour

@@ -126,14 +126,14 @@ public partial class BattleManager : MonoBehaviour
             {
                 Time.timeScale = 0.25f;
                 GameObject LastEnemyKoObject = null;
-                StartCoroutine(SnkpUtil.Instance.DelayAction(0.5f,
+                StartCoroutine(LanritecUtil.Instance.DelayAction(0.5f,
                     ()=>{
                         Time.timeScale = 1f;
                     }));
 
                 float stt = 1f;
                 stt = DestroyObj.GetComponent< SpineManager > ().DownAnimationTime;
-                StartCoroutine(SnkpUtil.Instance.DelayAction(stt,
+                StartCoroutine(LanritecUtil.Instance.DelayAction(stt,
                     ()=>
                     {
                         LastEnemyKoObject = Instantiate(Resources.Load(Define.BATTLE_PREFAB_UI_PATH + "Eff_ko"), Vector3.zero, Quaternion.identity) as GameObject;
@@ -141,16 +141,16 @@ public partial class BattleManager : MonoBehaviour
                         LastEnemyKoObject.transform.localPosition = new Vector3(0f, 0f, 1f);
                         LastEnemyKoObject.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
 
-                        SnkpSndChannel.Instance.PlaySE("se_ui_bt_029",SnkpSndGroup.eSubGroup.Non);
+                        LanritecSndChannel.Instance.PlaySE("se_ui_bt_029",LanritecSndGroup.eSubGroup.Non);
                     }));
 
-                StartCoroutine(SnkpUtil.Instance.DelayAction(stt + 0.5f,
+                StartCoroutine(LanritecUtil.Instance.DelayAction(stt + 0.5f,
                     ()=>
                     {
-                        SnkpSndChannel.Instance.PlaySE("se_ui_bt_030",SnkpSndGroup.eSubGroup.Non);
+                        LanritecSndChannel.Instance.PlaySE("se_ui_bt_030",LanritecSndGroup.eSubGroup.Non);
                     }));
 
-                StartCoroutine(SnkpUtil.Instance.DelayAction(stt + 1.75f,
+                StartCoroutine(LanritecUtil.Instance.DelayAction(stt + 1.75f,
                     ()=>
                     {
                         if (LastEnemyKoObject != null)
@@ -283,10 +283,10 @@ public partial class BattleManager : MonoBehaviour
                 }
                 else if (isTransFormAnim)
                 {
-                    SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_spn_common_019_s, SnkpSndGroup.eSubGroup.Non);
+                    LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_spn_common_019_s, LanritecSndGroup.eSubGroup.Non);
                 }
                 // ウェーブ開始手続き
-                StartCoroutine(SnkpUtil.Instance.DelayAction(tutorialStartTime,
+                StartCoroutine(LanritecUtil.Instance.DelayAction(tutorialStartTime,
                    () =>
                    {
                        //変身モーション3秒
@@ -385,7 +385,7 @@ public partial class BattleManager : MonoBehaviour
                         }
                     }
 
-                    StartCoroutine(SnkpUtil.Instance.DelayFrame(1,
+                    StartCoroutine(LanritecUtil.Instance.DelayFrame(1,
                         ()=>
                         {
                             foreach (GameObject EnemysObj in EnemysList)
@@ -399,25 +399,25 @@ public partial class BattleManager : MonoBehaviour
                         }));
 
                     if(BossCutInFlg){
-                        SnkpSndChannel.Instance.ChangeMainGroupVolume(SnkpSndGroup.eMainGroup.BGM,0,-0.25f);
-                        StartCoroutine(SnkpUtil.Instance.DelayAction(SpecialAppearanceTime + 2f,
+                        LanritecSndChannel.Instance.ChangeMainGroupVolume(LanritecSndGroup.eMainGroup.BGM,0,-0.25f);
+                        StartCoroutine(LanritecUtil.Instance.DelayAction(SpecialAppearanceTime + 2f,
                             ()=>
                             {
                                 if(APIBattleData.AllBattleData[NowWave].StageBGM2 != null && APIBattleData.AllBattleData[NowWave].StageBGM2 != string.Empty){
-                                    SnkpSndChannel.Instance.PlayBGM((SnkpSndEnum.eName)((int)System.Enum.Parse(typeof(SnkpSndEnum.eName ),APIBattleData.AllBattleData[NowWave].StageBGM2,true)),SnkpSndChannel.eSwicthBgm.Fade);
+                                    LanritecSndChannel.Instance.PlayBGM((LanritecSndEnum.eName)((int)System.Enum.Parse(typeof(LanritecSndEnum.eName ),APIBattleData.AllBattleData[NowWave].StageBGM2,true)),LanritecSndChannel.eSwicthBgm.Fade);
                                 }else{
-                                    SnkpSndChannel.Instance.ChangeMainGroupVolume(SnkpSndGroup.eMainGroup.BGM,SnkpSndData.Instance.SoundInfoData.param[SnkpSndData.Instance.GetSndInfoIndex(APIBattleData.AllBattleData[NowWave].StageBGM)].Volume,0.5f);
+                                    LanritecSndChannel.Instance.ChangeMainGroupVolume(LanritecSndGroup.eMainGroup.BGM,SnkpSndData.Instance.SoundInfoData.param[SnkpSndData.Instance.GetSndInfoIndex(APIBattleData.AllBattleData[NowWave].StageBGM)].Volume,0.5f);
                                 }
                             }));
 
-                        StartCoroutine(SnkpUtil.Instance.DelayAction(SpecialAppearanceTime + 0.5f,
+                        StartCoroutine(LanritecUtil.Instance.DelayAction(SpecialAppearanceTime + 0.5f,
                             ()=>
                             {
-                                SnkpSndChannel.Instance.PlaySE("se_ui_bt_027", SnkpSndGroup.eSubGroup.Non);
+                                LanritecSndChannel.Instance.PlaySE("se_ui_bt_027", LanritecSndGroup.eSubGroup.Non);
                             }));
                     }
 
-                    StartCoroutine(SnkpUtil.Instance.DelayAction(SpecialAppearanceTime,
+                    StartCoroutine(LanritecUtil.Instance.DelayAction(SpecialAppearanceTime,
                         ()=>
                         {
                             foreach (GameObject EnemysObj in EnemysList)
@@ -426,7 +426,7 @@ public partial class BattleManager : MonoBehaviour
                             
                                 if (EnemysObj.GetComponent<Unit>().isBoss && BossCutInFlg){
 
-                                    SnkpSndChannel.Instance.PlaySE("bgm_035", SnkpSndGroup.eSubGroup.Non);
+                                    LanritecSndChannel.Instance.PlaySE("bgm_035", LanritecSndGroup.eSubGroup.Non);
                                     EnemysObj.GetComponent<SpineManager>().SetUnitAnimation(SpineManager.eUnitMotion.rush, false);
                                     BossCutInSpineObj = Instantiate<GameObject>(ParticleController.LoadParticle(Define.BATTLE_PREFAB_UNIT_PATH + "BossCutInSpine"));
                                     ABLoaderSpineChar.ChangeSpineEffectData(BossCutInSpineObj, EnemysObj.GetComponent<Unit>().Param.UnitMID, ABLoaderSpineChar.eEffectState.effect3, EnemysObj);
@@ -440,7 +440,7 @@ public partial class BattleManager : MonoBehaviour
                             }
                         }));
 
-                    StartCoroutine(SnkpUtil.Instance.DelayAction(SpecialAppearanceTime + BossCutInTime,
+                    StartCoroutine(LanritecUtil.Instance.DelayAction(SpecialAppearanceTime + BossCutInTime,
                         ()=>
                         {
                             if (BossCutInSpineObj != null)
@@ -494,7 +494,7 @@ public partial class BattleManager : MonoBehaviour
                         
                     }
                     // 通常のウェーブ終了　ウェーブ開始手続き
-                    StartCoroutine(SnkpUtil.Instance.DelayAction(1.5f,
+                    StartCoroutine(LanritecUtil.Instance.DelayAction(1.5f,
                         ()=>
                         {
                             if(BattlePrePost.ModeDetail == BattlePrePost.eMode.Tutorial2 && NowWave == 3)
@@ -535,7 +535,7 @@ public partial class BattleManager : MonoBehaviour
         //ポーズ用
         if (tuto_state == eTutoState.Tutorial13_6)
         {
-            SnkpTimeScale.Instance.Resume();
+            LanritecTimeScale.Instance.Resume();
             ChangeStatePhase(next);
         }
         else if ( next == State.CombineAttackEndCheckPhase ){
@@ -745,14 +745,14 @@ public partial class BattleManager : MonoBehaviour
 
 		if (_state == State.BattlePhase || _state == State.PlayerAttackSelectPhase)
         {
-            bool isPause = SnkpTimeScale.Instance.IsPause();
+            bool isPause = LanritecTimeScale.Instance.IsPause();
            
 
             if (!isPause)
             {
-                SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non);
+                LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non);
                 
-                SnkpTimeScale.Instance.Pause();
+                LanritecTimeScale.Instance.Pause();
 
                 _resumeState = state;
                 _state = State.Pause;

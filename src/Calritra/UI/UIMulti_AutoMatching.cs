@@ -1,7 +1,7 @@
 using UnityEngine;
 using Def;
-using CharacterIllustration;
-using CharaAttribute;
+using static CharacterIllustration;
+using static CharaAttribute;
 
 /// <summary>
 /// マルチ画面の自動マッチング画面.
@@ -32,7 +32,7 @@ public class UIMulti_AutoMatching : UIMulti_ContentBase {
 			return;
 		}
 		_mMgr.Ph_CancelRandomSearch();
-		SnkpSndChannel.Instance.PlaySE( SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non);
+		LanritecSndChannel.Instance.PlaySE( LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non);
 		_window.UpdateContents(UIMultiWindow.eContent.GST_NoMatch, true);
 	}
 

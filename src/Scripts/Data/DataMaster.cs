@@ -740,6 +740,48 @@ public static class DataMaster
 		}
 	}
 
+	/// <summary>
+	/// 枠・キラを付けずに表示するアイテム種別 (m_item_type_id)
+	/// 値は同じ判定を数値で書いている箇所(UIMulti_PartyWait, UIShopItem)の 52,50,53,51,54,102,103。
+	/// コイン=52 は UICharaScene.ShowGuidePopup_Coin による。
+	/// </summary>
+	public enum ePresentType
+	{
+		EvoMaterial		= 50,
+		Stamina			= 51,
+		Coin			= 52,
+		Tension			= 53,
+		VoiceCoin		= 54,
+		EvoExpMaterial	= 102,
+		ExClassMaterial	= 103,
+	}
+
+	/// <summary>
+	/// マスターデータの値に名前を付ける定義 (using static DataMaster.EnumExtend で取り込む)
+	/// </summary>
+	public static class EnumExtend
+	{
+		/// <summary>
+		/// アイテムの区分。種別ID(m_item_type_id)として int で渡すので定数で持つ
+		/// </summary>
+		public static class eItemScope
+		{
+			public const int LvupProduct	= 1;		///< レベルアップ素材 (UICharaContants_Level: ItemType == 1)
+			public const int CharaAwake	= 2;		///< 覚醒素材。アイテムIDはレアリティ (GetKiraNameでレア別のキラ)
+			public const int Roomna		= 100;	///< キャラ解放素材 (UIChara_ListItem: GetItemData(100, required_m_item_id))
+			public const int Coin		= 1;		///< コインのアイテムID (種別52と組: UICharaScene.ShowGuidePopup_Coin)
+		}
+
+		/// <summary>
+		/// Levelマスターの種類 (Level.kind : 1=ユーザーレベル, 2=キャラレベル)
+		/// </summary>
+		public enum eStatusLv
+		{
+			UserLv		= 1,
+			PlayerLv	= 2,
+		}
+	}
+
 	public enum eExchangeKind
 	{
 		Dia = 1,

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ApiDef;
+using static ApiDef;
 
 /// <summary>
 /// Quest周りのData

@@ -255,7 +255,7 @@ public class LanritecSndChannel : LanritecSingletonMonoBehaviour
                                 if (LanritecSndGroup.SubGroupList[(int) _channelInfoList[i].SubGroup].EveryLoadFlag
                                     && LanritecSndGroup.SubGroupList[(int) _channelInfoList[i].SubGroup].AutoReleaseFlag)
                                 {
-                                    LanritecSndData.Instance.Release(_channelInfoList[i].Name);
+                                    SnkpSndData.Instance.Release(_channelInfoList[i].Name);
                                 }
                             }
                             else
@@ -265,7 +265,7 @@ public class LanritecSndChannel : LanritecSingletonMonoBehaviour
                                 if (LanritecSndGroup.SubGroupList[(int)_channelInfoList[i].SubGroup].EveryLoadFlag
                                     && LanritecSndGroup.SubGroupList[(int)_channelInfoList[i].SubGroup].AutoReleaseFlag)
                                 {
-                                    LanritecSndData.Instance.Release(_channelInfoList[i].fileName);
+                                    SnkpSndData.Instance.Release(_channelInfoList[i].fileName);
                                 }
                             }
 
@@ -296,20 +296,20 @@ public class LanritecSndChannel : LanritecSingletonMonoBehaviour
 
         if (_bgmCh != -1)
         {
-            if (_channelInfoList[_bgmCh].SoundCode == LanritecSndData.Instance.SoundInfoData.param[index].Code)
+            if (_channelInfoList[_bgmCh].SoundCode == SnkpSndData.Instance.SoundInfoData.param[index].Code)
             {
-                LanritecDebug.Log("BGM再生:同じBGM再生中のため再生しない[" + LanritecSndData.Instance.SoundInfoData.param[index].SrcName + "]", false, true, _tagLog);
+                LanritecDebug.Log("BGM再生:同じBGM再生中のため再生しない[" + SnkpSndData.Instance.SoundInfoData.param[index].SrcName + "]", false, true, _tagLog);
                 return -1;
             }
 
             switch (overlap)
             {
                 case eSwicthBgm.DontPlay:
-                    LanritecDebug.Log("BGM再生:別BGM再生中のため再生しない[" + LanritecSndData.Instance.SoundInfoData.param[index].SrcName + "]", false, true, _tagLog);
+                    LanritecDebug.Log("BGM再生:別BGM再生中のため再生しない[" + SnkpSndData.Instance.SoundInfoData.param[index].SrcName + "]", false, true, _tagLog);
                     return -1;
                 case eSwicthBgm.Stop:
                     StopChannel(_bgmCh);
-                    LanritecDebug.Log("BGM再生:現在のBGMを停止して再生[" + LanritecSndData.Instance.SoundInfoData.param[index].SrcName + "]", false, true, _tagLog);
+                    LanritecDebug.Log("BGM再生:現在のBGMを停止して再生[" + SnkpSndData.Instance.SoundInfoData.param[index].SrcName + "]", false, true, _tagLog);
                     break;
                 case eSwicthBgm.Fade:
                     if (fadeslope == 0.0f)
@@ -317,7 +317,7 @@ public class LanritecSndChannel : LanritecSingletonMonoBehaviour
                         fadeslope = _defaultSlope;
                     }
 
-                    LanritecDebug.Log("BGM再生:現在のBGMをフェードアウトして再生[" + LanritecSndData.Instance.SoundInfoData.param[index].SrcName + "]", false, true, _tagLog);
+                    LanritecDebug.Log("BGM再生:現在のBGMをフェードアウトして再生[" + SnkpSndData.Instance.SoundInfoData.param[index].SrcName + "]", false, true, _tagLog);
                     ChangeChannelVolume(_bgmCh, 0f, -1f * fadeslope);
                     break;
 
@@ -333,8 +333,8 @@ public class LanritecSndChannel : LanritecSingletonMonoBehaviour
             return -1;
         }
 
-        _channelInfoList[targerCh].Vol = LanritecSndData.Instance.SoundInfoData.param[index].Volume;
-        _channelInfoList[targerCh].TargetVol = LanritecSndData.Instance.SoundInfoData.param[index].Volume;
+        _channelInfoList[targerCh].Vol = SnkpSndData.Instance.SoundInfoData.param[index].Volume;
+        _channelInfoList[targerCh].TargetVol = SnkpSndData.Instance.SoundInfoData.param[index].Volume;
         _channelInfoList[targerCh].Source.time = 0.0f;
         _channelInfoList[targerCh].Source.volume = _masterVol * LanritecSndGroup.SubGroupList[(int) _channelInfoList[targerCh].SubGroup].GetParentVol()
 		 	* LanritecSndGroup.SubGroupList[(int) _channelInfoList[targerCh].SubGroup].GrpVol * _channelInfoList[targerCh].Vol;
@@ -342,7 +342,7 @@ public class LanritecSndChannel : LanritecSingletonMonoBehaviour
 
         _bgmCh = targerCh;
 
-        LanritecDebug.Log("BGM再生: [" + targerCh + "ch:" + LanritecSndData.Instance.SoundInfoData.param[index].SrcName + "]", _tagLog);
+        LanritecDebug.Log("BGM再生: [" + targerCh + "ch:" + SnkpSndData.Instance.SoundInfoData.param[index].SrcName + "]", _tagLog);
 
         return targerCh;
     }
@@ -357,7 +357,7 @@ public class LanritecSndChannel : LanritecSingletonMonoBehaviour
     /// <returns>同時発声のチャンネル番号</returns>
     public int PlayBGM(string filename, eSwicthBgm overlap, LanritecSndGroup.eSubGroup subGrp = LanritecSndGroup.eSubGroup.Non, float fadeslope = 0.0f)
     {
-        int targerCh = PlayBGM(LanritecSndData.Instance.GetSndInfoIndex(filename), overlap, subGrp, fadeslope);
+        int targerCh = PlayBGM(SnkpSndData.Instance.GetSndInfoIndex(filename), overlap, subGrp, fadeslope);
 
         if (targerCh >= 0)
         {
@@ -401,8 +401,8 @@ public class LanritecSndChannel : LanritecSingletonMonoBehaviour
             return -1;
         }
 
-        _channelInfoList[targerCh].Vol = LanritecSndData.Instance.SoundInfoData.param[index].Volume;
-        _channelInfoList[targerCh].TargetVol = LanritecSndData.Instance.SoundInfoData.param[index].Volume;
+        _channelInfoList[targerCh].Vol = SnkpSndData.Instance.SoundInfoData.param[index].Volume;
+        _channelInfoList[targerCh].TargetVol = SnkpSndData.Instance.SoundInfoData.param[index].Volume;
         _channelInfoList[targerCh].Source.volume = _masterVol * LanritecSndGroup.SubGroupList[(int) _channelInfoList[targerCh].SubGroup].GetParentVol()
 			* LanritecSndGroup.SubGroupList[(int) _channelInfoList[targerCh].SubGroup].GrpVol * _channelInfoList[targerCh].Vol;
         _channelInfoList[targerCh].Source.Play();
@@ -418,7 +418,7 @@ public class LanritecSndChannel : LanritecSingletonMonoBehaviour
     /// <returns>同時発声のチャンネル番号</returns>
     public int PlaySE(string filename, LanritecSndGroup.eSubGroup subGrp = LanritecSndGroup.eSubGroup.Non)
     {
-        int targerCh = PlaySE(LanritecSndData.Instance.GetSndInfoIndex(filename), subGrp);
+        int targerCh = PlaySE(SnkpSndData.Instance.GetSndInfoIndex(filename), subGrp);
 
         if (targerCh >= 0)
         {
@@ -450,7 +450,7 @@ public class LanritecSndChannel : LanritecSingletonMonoBehaviour
     {
         if (subGrp == LanritecSndGroup.eSubGroup.Non)
         {
-            subGrp = LanritecSndData.Instance.SoundInfoData.param[index].SubGroup;
+            subGrp = SnkpSndData.Instance.SoundInfoData.param[index].SubGroup;
         }
 
         if (targerCh == -1)
@@ -463,9 +463,9 @@ public class LanritecSndChannel : LanritecSingletonMonoBehaviour
             }
         }
 
-        if (LanritecSndData.Instance.AudioClipList[index] == null)
+        if (SnkpSndData.Instance.AudioClipList[index] == null)
         {
-            LanritecDebug.LogErrorContinue("音素材が未ロード:" + LanritecSndData.Instance.SoundInfoData.param[index].SrcName + " (実機で起きた場合は要確認！)", _tagLog);
+            LanritecDebug.LogErrorContinue("音素材が未ロード:" + SnkpSndData.Instance.SoundInfoData.param[index].SrcName + " (実機で起きた場合は要確認！)", _tagLog);
             return -1;
         }
 
@@ -478,19 +478,19 @@ public class LanritecSndChannel : LanritecSingletonMonoBehaviour
         _channelInfoList[targerCh].fileName = string.Empty;
         _channelInfoList[targerCh].StartTime = Time.realtimeSinceStartup;
 
-        _channelInfoList[targerCh].Source.clip = LanritecSndData.Instance.AudioClipList[index];
+        _channelInfoList[targerCh].Source.clip = SnkpSndData.Instance.AudioClipList[index];
 
-        float pitchMin = LanritecSndData.Instance.SoundInfoData.param[index].PitchMin;
-        float pitchMax = LanritecSndData.Instance.SoundInfoData.param[index].PitchMax;
+        float pitchMin = SnkpSndData.Instance.SoundInfoData.param[index].PitchMin;
+        float pitchMax = SnkpSndData.Instance.SoundInfoData.param[index].PitchMax;
         if (pitchMin < 0.1f)
         {
             // ピッチの最小値が0.1未満の場合は再生しない
             if (pitchMin > 0f)
             {
-                LanritecDebug.LogWarning("再生:ピッチの最小値が0.1未満[" + LanritecSndData.Instance.SoundInfoData.param[index].SrcName + ": min= " + pitchMin + ", max= " + pitchMax + "]", _tagLog);
+                LanritecDebug.LogWarning("再生:ピッチの最小値が0.1未満[" + SnkpSndData.Instance.SoundInfoData.param[index].SrcName + ": min= " + pitchMin + ", max= " + pitchMax + "]", _tagLog);
                 return -1;
             }
-            LanritecDebug.LogWarning("再生:ピッチの最小値が0以下[" + LanritecSndData.Instance.SoundInfoData.param[index].SrcName + ": min= " + pitchMin + ", max= " + pitchMax + "]", _tagLog);
+            LanritecDebug.LogWarning("再生:ピッチの最小値が0以下[" + SnkpSndData.Instance.SoundInfoData.param[index].SrcName + ": min= " + pitchMin + ", max= " + pitchMax + "]", _tagLog);
             return -1;
         }
 
@@ -507,23 +507,23 @@ public class LanritecSndChannel : LanritecSingletonMonoBehaviour
         }
         else
         {
-            LanritecDebug.LogErrorContinue("再生:ピッチの範囲指定が不正[" + LanritecSndData.Instance.SoundInfoData.param[index].SrcName + ": min= " + pitchMin + ", max= " + pitchMax + "]", _tagLog);
+            LanritecDebug.LogErrorContinue("再生:ピッチの範囲指定が不正[" + SnkpSndData.Instance.SoundInfoData.param[index].SrcName + ": min= " + pitchMin + ", max= " + pitchMax + "]", _tagLog);
             return -1;
         }
 
-        _channelInfoList[targerCh].Source.panStereo = LanritecSndData.Instance.SoundInfoData.param[index].Pan;
+        _channelInfoList[targerCh].Source.panStereo = SnkpSndData.Instance.SoundInfoData.param[index].Pan;
 
-        _channelInfoList[targerCh].Priority = LanritecSndData.Instance.SoundInfoData.param[index].Priority;
-        _channelInfoList[targerCh].Guarantee = LanritecSndData.Instance.SoundInfoData.param[index].Guarantee;
+        _channelInfoList[targerCh].Priority = SnkpSndData.Instance.SoundInfoData.param[index].Priority;
+        _channelInfoList[targerCh].Guarantee = SnkpSndData.Instance.SoundInfoData.param[index].Guarantee;
         if (_channelInfoList[targerCh].Guarantee < 0.0f)
         {
             // 指定がなければ音の長さを保証期間とする
             _channelInfoList[targerCh].Guarantee = _channelInfoList[targerCh].Source.clip.length;
         }
 
-        ChangeChannelVolume(targerCh, LanritecSndData.Instance.SoundInfoData.param[index].Volume, 0);
+        ChangeChannelVolume(targerCh, SnkpSndData.Instance.SoundInfoData.param[index].Volume, 0);
 
-        _channelInfoList[targerCh].LoopCount = LanritecSndData.Instance.SoundInfoData.param[index].LoopNum;
+        _channelInfoList[targerCh].LoopCount = SnkpSndData.Instance.SoundInfoData.param[index].LoopNum;
 
         // 音の長さにピッタリあったループ区間指定をしていた場合、高速で数回ループしてしまっていたので、マーカーのみBGMループか否かで分けるしか... orz
         if (_channelInfoList[targerCh].LoopCount == 1)
@@ -533,8 +533,8 @@ public class LanritecSndChannel : LanritecSingletonMonoBehaviour
         else
         {
             _channelInfoList[targerCh].Source.loop = true;
-            _channelInfoList[targerCh].LoopStart = LanritecSndData.Instance.SoundInfoData.param[index].LoopStartTime;
-            _channelInfoList[targerCh].LoopEnd = LanritecSndData.Instance.SoundInfoData.param[index].LoopEndTime;
+            _channelInfoList[targerCh].LoopStart = SnkpSndData.Instance.SoundInfoData.param[index].LoopStartTime;
+            _channelInfoList[targerCh].LoopEnd = SnkpSndData.Instance.SoundInfoData.param[index].LoopEndTime;
             if (_channelInfoList[targerCh].LoopEnd <= _channelInfoList[targerCh].LoopStart)
             {
                 LanritecDebug.LogErrorContinue("PlayBGM:ループ終了時間がループ開始時間以下 開始:" + _channelInfoList[targerCh].LoopStart + ", 終了:" + _channelInfoList[targerCh].LoopEnd, _tagLog);
@@ -542,7 +542,7 @@ public class LanritecSndChannel : LanritecSingletonMonoBehaviour
             }
         }
 
-        _channelInfoList[targerCh].SoundCode = LanritecSndData.Instance.SoundInfoData.param[index].Code;
+        _channelInfoList[targerCh].SoundCode = SnkpSndData.Instance.SoundInfoData.param[index].Code;
 
         return targerCh;
     }
@@ -557,7 +557,7 @@ public class LanritecSndChannel : LanritecSingletonMonoBehaviour
 
         if (LanritecSndGroup.CheckRangeSubGroup(subGrp) == false)
         {
-            LanritecDebug.LogErrorContinue("再生:サブグループ名が不正[" + LanritecSndData.Instance.SoundInfoData.param[index].SrcName + ":" + subGrp + "]", _tagLog);
+            LanritecDebug.LogErrorContinue("再生:サブグループ名が不正[" + SnkpSndData.Instance.SoundInfoData.param[index].SrcName + ":" + subGrp + "]", _tagLog);
             return -1;
         }
 
@@ -565,12 +565,12 @@ public class LanritecSndChannel : LanritecSingletonMonoBehaviour
         int endCh = startCh + LanritecSndGroup.SubGroupList[(int)subGrp].ChannelNum;
 
         int emptyCh = -1;
-        string name = LanritecSndData.Instance.SoundInfoData.param[index].Code;
+        string name = SnkpSndData.Instance.SoundInfoData.param[index].Code;
         int hitCount = 0;
         float overLoadStart = Time.realtimeSinceStartup;
         int overLoadCh = -1;
-        float playableTime = LanritecSndData.Instance.SoundInfoData.param[index].PlayableTime;
-        float priority = LanritecSndData.Instance.SoundInfoData.param[index].Priority;
+        float playableTime = SnkpSndData.Instance.SoundInfoData.param[index].PlayableTime;
+        float priority = SnkpSndData.Instance.SoundInfoData.param[index].Priority;
         int minPriority = 255;
 
         for (int i = startCh; i < endCh; i++)
@@ -614,7 +614,7 @@ public class LanritecSndChannel : LanritecSingletonMonoBehaviour
             // ⑤ 現フレームで最初に起動されたチャンネルがGuarantee期間外か
             if ((Time.realtimeSinceStartup - overLoadStart) >= _channelInfoList[overLoadCh].Guarantee)
             {
-                switch (LanritecSndData.Instance.SoundInfoData.param[index].OverWrite)
+                switch (SnkpSndData.Instance.SoundInfoData.param[index].OverWrite)
                 {
                     case eOverWrite.Off:
                         // 再生しない
@@ -647,7 +647,7 @@ public class LanritecSndChannel : LanritecSingletonMonoBehaviour
         }
 
         // 空きチャンネルがなく、読み込み優先フラグがfalseだった場合は何もしない
-        if (LanritecSndData.Instance.SoundInfoData.param[index].OverWrite == eOverWrite.Off)
+        if (SnkpSndData.Instance.SoundInfoData.param[index].OverWrite == eOverWrite.Off)
         {
             return -1;
         }
@@ -731,7 +731,7 @@ public class LanritecSndChannel : LanritecSingletonMonoBehaviour
         }
 
         // 上書きしたい方に対して、上書き設定によって振り分ける
-        switch (LanritecSndData.Instance.SoundInfoData.param[index].OverWrite)
+        switch (SnkpSndData.Instance.SoundInfoData.param[index].OverWrite)
         {
             case eOverWrite.First:
                 // バッファに登録、再生しない
@@ -871,12 +871,12 @@ public class LanritecSndChannel : LanritecSingletonMonoBehaviour
 			{
 				if (targetSound.Name != LanritecSndEnum.eName.bgm_002)
 				{
-					LanritecSndData.Instance.Release(targetSound.Name);
+					SnkpSndData.Instance.Release(targetSound.Name);
 				}
 			}
 			else
 			{
-				LanritecSndData.Instance.Release(targetSound.fileName);
+				SnkpSndData.Instance.Release(targetSound.fileName);
             }
         }
         targetSound.Init();

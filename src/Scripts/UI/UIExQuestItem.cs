@@ -1,5 +1,5 @@
 using UnityEngine;
-using ApiDef;
+using static ApiDef;
 using Brineno;
 using Ccs = ApiDef.CommonCsApi;
 
@@ -44,7 +44,7 @@ public class UIExQuestItem : MonoBehaviour
 			return;
 		}
 
-		SnkpSndChannel.Instance.PlaySE ( SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non );
+		LanritecSndChannel.Instance.PlaySE ( LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non );
 
 		DataCommon.Data.Quest.QuestId = _tQuest.quest_id;
 	}

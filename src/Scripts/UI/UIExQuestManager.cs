@@ -18,11 +18,11 @@ public class UIExQuestManager : MonoBehaviour
 
 	void Start () {
 		if ( DataQuest.Data.ExtraQuest == null ) {
-			SnkpDebug.LogError ( "エクストラクエストリストがnull", _tagLog );
+			LanritecDebug.LogError ( "エクストラクエストリストがnull", _tagLog );
 			return;
 		}
 		if ( DataQuest.Data.ExtraQuest.Count == 0 ) {
-			SnkpDebug.LogError ( "エクストラクエストが無い", _tagLog );
+			LanritecDebug.LogError ( "エクストラクエストが無い", _tagLog );
 			return;
 		}
 
@@ -30,8 +30,8 @@ public class UIExQuestManager : MonoBehaviour
 			if ( GameManager.SceneData.Param != null ) {
 				// 個別クエストから来た場合は、groupIDから現在のエクストラクエストを取得
 				int gid = 0;
-				if ( !SnkpUtilSmallThings.Str2int ( GameManager.SceneData.Param [ 1 ], out gid ) ) {
-					SnkpDebug.LogError ( "groupID変換失敗:" + GameManager.SceneData.Param [ 1 ], "?" );
+				if ( !LanritecUtilSmallThings.Str2int ( GameManager.SceneData.Param [ 1 ], out gid ) ) {
+					LanritecDebug.LogError ( "groupID変換失敗:" + GameManager.SceneData.Param [ 1 ], "?" );
 					return;
 				}
 				ChangeCurrent ( gid );
@@ -41,8 +41,8 @@ public class UIExQuestManager : MonoBehaviour
 				if ( GameManager.SceneData.Param.Length > 3 ) {
 					ToDifficultSelect ();
 					int diffId = 0;
-					if ( !SnkpUtilSmallThings.Str2int ( GameManager.SceneData.Param [ 3 ], out diffId ) ) {
-						SnkpDebug.LogError ( "難易度ID変換失敗:" + GameManager.SceneData.Param [ 3 ], "?" );
+					if ( !LanritecUtilSmallThings.Str2int ( GameManager.SceneData.Param [ 3 ], out diffId ) ) {
+						LanritecDebug.LogError ( "難易度ID変換失敗:" + GameManager.SceneData.Param [ 3 ], "?" );
 						return;
 					}
 					DataCommon.Data.Quest.DifficultyId = diffId;
@@ -79,15 +79,15 @@ public class UIExQuestManager : MonoBehaviour
 
 	private void Back () {
 		if ( _listContent.activeSelf ) {
-			SnkpSndChannel.Instance.PlaySE ( SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non );
+			LanritecSndChannel.Instance.PlaySE ( LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non );
 			MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = true;
 			GameManager.FinishGameState ( GameManager.eDicideNextGameState.StackPop, new GameMgrSceneStack.SceneData () );
 			
 		} else if ( !_infoContent.activeSelf ) {
-			SnkpSndChannel.Instance.PlaySE ( SnkpSndEnum.eName.se_ui_home_003, SnkpSndGroup.eSubGroup.Non );
+			LanritecSndChannel.Instance.PlaySE ( LanritecSndEnum.eName.se_ui_home_003, LanritecSndGroup.eSubGroup.Non );
 			ToQuestSelect ();
 		} else {
-			SnkpSndChannel.Instance.PlaySE ( SnkpSndEnum.eName.se_ui_home_003, SnkpSndGroup.eSubGroup.Non );
+			LanritecSndChannel.Instance.PlaySE ( LanritecSndEnum.eName.se_ui_home_003, LanritecSndGroup.eSubGroup.Non );
 			ToDifficultSelect ();
 		}
 	}
@@ -98,7 +98,7 @@ public class UIExQuestManager : MonoBehaviour
 						return x.group_id == gid;
 					} );
 		if ( CurrentQuest == null ) {
-			SnkpDebug.LogError ( "グループID不正:" + gid, _tagLog );
+			LanritecDebug.LogError ( "グループID不正:" + gid, _tagLog );
 			return;
 		}
 	}
@@ -114,10 +114,10 @@ public class UIExQuestManager : MonoBehaviour
 		_infoContent.SetActive ( false );
 	}
 	public void ToDifficultSelectEx ( GameObject obj ) {
-		if ( !obj.GetComponent<SnkpUIButton> ().EnableDark ) {
+		if ( !obj.GetComponent<LanritecUIButton> ().EnableDark ) {
 			CommonDialogManager.Instance.DestroyBalloonPopup ();	//開いてたら閉じる
 			ToDifficultSelect ();
-			SnkpSndChannel.Instance.PlaySE ( SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non );
+			LanritecSndChannel.Instance.PlaySE ( LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non );
 		} else {
 			CommonDialogManager.Instance.ShowBalloonPopup (
 					obj.transform.parent.parent.gameObject,
@@ -127,7 +127,7 @@ public class UIExQuestManager : MonoBehaviour
 					NGUIText.Alignment.Center
 				);
 
-			SnkpSndChannel.Instance.PlaySE ( SnkpSndEnum.eName.se_ui_home_003, SnkpSndGroup.eSubGroup.Non );
+			LanritecSndChannel.Instance.PlaySE ( LanritecSndEnum.eName.se_ui_home_003, LanritecSndGroup.eSubGroup.Non );
 		}
 	}
 	public void ToQuestInfo () {

@@ -2,8 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using SnkpApi;
-using ApiDef;
+using static LanritecApi;
+using static ApiDef;
 using Ccs	 = ApiDef.CommonCsApi;
 	
 public class UIExQuest_Difficult : MonoBehaviour
@@ -21,9 +21,9 @@ public class UIExQuest_Difficult : MonoBehaviour
 	[SerializeField]
 	UILabel _deskLabel;
 	[SerializeField]
-	SnkpUIButton[]	_diffBtns;
+	LanritecUIButton[]	_diffBtns;
 	[SerializeField]
-	SnkpUIButton[]	_sweepBtns;
+	LanritecUIButton[]	_sweepBtns;
 	[SerializeField]
 	UIQuestSweepPopup _questSweepWindow;
 
@@ -105,15 +105,15 @@ public class UIExQuest_Difficult : MonoBehaviour
 		try {
 			diff = ( Define.eQuestDifficult )Enum.Parse ( typeof ( Define.eQuestDifficult ), obj.name );
 		} catch ( Exception e ) {
-			SnkpDebug.LogError ( e.ToString (), _tagLog );
+			LanritecDebug.LogError ( e.ToString (), _tagLog );
 			return;
 		}
 	
-		if ( !obj.GetComponent<global::SnkpUIButton> ().EnableDark ) {
+		if ( !obj.GetComponent<global::LanritecUIButton> ().EnableDark ) {
 			DataCommon.Data.Quest.DifficultyId = ( int )diff;
 
 			_qMgr.ToQuestInfo ();
-			SnkpSndChannel.Instance.PlaySE ( SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non );
+			LanritecSndChannel.Instance.PlaySE ( LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non );
 		} else {
 			if ( _qMgr.CurrentQuest.today_play_count <= 0 ) {
 				CommonDialogManager.Instance.ShowBalloonPopup (
@@ -141,7 +141,7 @@ public class UIExQuest_Difficult : MonoBehaviour
 				);
 			}
 
-			SnkpSndChannel.Instance.PlaySE ( SnkpSndEnum.eName.se_ui_home_003, SnkpSndGroup.eSubGroup.Non );
+			LanritecSndChannel.Instance.PlaySE ( LanritecSndEnum.eName.se_ui_home_003, LanritecSndGroup.eSubGroup.Non );
 		}
 	}
 	public void OnPushSweep ( GameObject obj ) {
@@ -161,7 +161,7 @@ public class UIExQuest_Difficult : MonoBehaviour
 
 
 		} catch ( Exception e ) {
-			SnkpDebug.LogError ( e.ToString (), _tagLog );
+			LanritecDebug.LogError ( e.ToString (), _tagLog );
 		}
 		
 	}
@@ -172,7 +172,7 @@ public class UIExQuest_Difficult : MonoBehaviour
 
 		IEnumerator cr = Api_09004_BattleRaid.CrApiComm ( qid, cnt );
 		yield return GameManager.Instance.StartCoroutine ( cr );
-		SnkpApi.SnkpApiRes res = ( SnkpApi.SnkpApiRes )cr.Current;
+		LanritecApi.LanritecApiRes res = ( LanritecApi.LanritecApiRes )cr.Current;
 		GameObject _rootObj = GameObject.FindGameObjectWithTag ( "UIRoot" );
 		Loading.FinishConnecting ();
 
@@ -206,7 +206,7 @@ public class UIExQuest_Difficult : MonoBehaviour
 				textNum = eLocTextNum.QuestErrText3;
 				break;
 			default:
-				SnkpDebug.LogError ( "APIのエラーハンドリングが無い", "UIExQuest_Difficult" );
+				LanritecDebug.LogError ( "APIのエラーハンドリングが無い", "UIExQuest_Difficult" );
 				while ( true ) {
 					yield return null;
 				}

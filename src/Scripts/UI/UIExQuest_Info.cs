@@ -1,9 +1,9 @@
 using UnityEngine;
 using System;
 using System.Linq;
-using ApiDef;
+using static ApiDef;
 using Ccs = ApiDef.CommonCsApi;
-using SnkpApi;
+using static LanritecApi;
 
 /// <summary>
 /// トップエクストラQメニュー
@@ -13,7 +13,7 @@ public class UIExQuest_Info : MonoBehaviour
 	private UIExQuestManager _qMgr;
 
 	[SerializeField]
-	SnkpUIButton	_storyBtn;
+	LanritecUIButton	_storyBtn;
 	[SerializeField]
 	UILabel		_storyBtnLbl;
 	[SerializeField]
@@ -61,7 +61,7 @@ public class UIExQuest_Info : MonoBehaviour
 		quest_infoData qi = _qMgr.CurrentQuest.quest.Find (
 					x => { return x.difficulty_id == DataCommon.Data.Quest.DifficultyId; } );
 		if ( qi == null ) {
-			SnkpDebug.LogError ( "難易度不正 : " + DataCommon.Data.Quest.DifficultyId, _tagLog );
+			LanritecDebug.LogError ( "難易度不正 : " + DataCommon.Data.Quest.DifficultyId, _tagLog );
 			return;
 		}
 		_currentQuest = qi.quest_list [ 0 ];
@@ -149,7 +149,7 @@ public class UIExQuest_Info : MonoBehaviour
 			return;
 		}
 
-		SnkpSndChannel.Instance.PlaySE ( SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non );
+		LanritecSndChannel.Instance.PlaySE ( LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non );
 
 		DataCommon.Data.Quest.StoryID = _qMgr.CurrentQuest.story_id;
 

@@ -1,10 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
-using CommonForm;
+using static CommonForm;
 
-using DataMaster;
-using DataMaster.EnumExtend;
-using ApiDef;
+using static DataMaster;
+using static DataMaster.EnumExtend;
+using static ApiDef;
 
 public class UIChara_DiaLvUpGuidePopup : SnkpPopWindow
 {
@@ -24,9 +24,9 @@ public class UIChara_DiaLvUpGuidePopup : SnkpPopWindow
 	[SerializeField]
 	private UILabel _playerUpCombatLabel;
 	[SerializeField]
-	private SnkpUIButton _playerNowLvUpBtn;
+	private LanritecUIButton _playerNowLvUpBtn;
 	[SerializeField]
-	private SnkpUIButton _playerNowLvDownBtn;
+	private LanritecUIButton _playerNowLvDownBtn;
 	[SerializeField]
 	private CommonCharaIcon _icon1;
 
@@ -58,13 +58,13 @@ public class UIChara_DiaLvUpGuidePopup : SnkpPopWindow
 		// 【03_15 追加】02_22 のリファクタリングを反映できていなかったので修正
 		if( DataQuest.Data.GetItemScene == null )
 		{
-			SnkpDebug.LogError( "GetItemSceneがnull" , this._tagLog );
+			LanritecDebug.LogError( "GetItemSceneがnull" , this._tagLog );
 			return;
 		}
 		_UiCharMgr	= GameObject.FindWithTag( "UIManager" ).GetComponent< UICharaManager >();
 		if( _UiCharMgr == null )
 		{
-			SnkpDebug.LogError( "UICharaManagerがnull" , this._tagLog );
+			LanritecDebug.LogError( "UICharaManagerがnull" , this._tagLog );
 			return;
 		}
 
@@ -77,7 +77,7 @@ public class UIChara_DiaLvUpGuidePopup : SnkpPopWindow
 
 		if( _UiCharMgr.CurrentTChar.Level == this.MaxLevel )
 		{
-			SnkpDebug.LogErrorContinue( "最大レベルのキャラで開かれた" , _tagLog );
+			LanritecDebug.LogErrorContinue( "最大レベルのキャラで開かれた" , _tagLog );
 			this.CloseWindow();
 			return;
 		}
@@ -119,7 +119,7 @@ public class UIChara_DiaLvUpGuidePopup : SnkpPopWindow
 	{
 		if( NowSetLevel >= MaxLevel )
 		{
-			SnkpDebug.LogErrorContinue( "最高レベルで+ボタンが押された" , this._tagLog );
+			LanritecDebug.LogErrorContinue( "最高レベルで+ボタンが押された" , this._tagLog );
 			return;
 		}
 
@@ -130,7 +130,7 @@ public class UIChara_DiaLvUpGuidePopup : SnkpPopWindow
 	{
 		if( NowSetLevel <= _UiCharMgr.CurrentTChar.Level + 1 )
 		{
-			SnkpDebug.LogErrorContinue( "最低レベルで-ボタンが押された" , this._tagLog );
+			LanritecDebug.LogErrorContinue( "最低レベルで-ボタンが押された" , this._tagLog );
 			return;
 		}
 
@@ -196,7 +196,7 @@ public class UIChara_DiaLvUpGuidePopup : SnkpPopWindow
 		}
 	}
 
-	private void SetBtnEnabled( SnkpUIButton btn , bool btEnable )
+	private void SetBtnEnabled( LanritecUIButton btn , bool btEnable )
 	{
 		btn.isEnabled				= btEnable;
 	}
@@ -206,7 +206,7 @@ public class UIChara_DiaLvUpGuidePopup : SnkpPopWindow
 	{
 		if( t_char.Level + addLevel > maxLevel )
 		{
-			SnkpDebug.LogError( "最大レベルを超える要求" , this.GetType().Name );
+			LanritecDebug.LogError( "最大レベルを超える要求" , this.GetType().Name );
 			return 0;
 		}
 

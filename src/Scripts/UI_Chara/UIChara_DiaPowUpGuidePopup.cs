@@ -1,8 +1,8 @@
 using UnityEngine;
-using CommonForm;
+using static CommonForm;
 
-using DataMaster;
-using ApiDef;
+using static DataMaster;
+using static ApiDef;
 
 public class UIChara_DiaPowUpGuidePopup : SnkpPopWindow
 {
@@ -47,7 +47,7 @@ public class UIChara_DiaPowUpGuidePopup : SnkpPopWindow
 		_UiCharMgr	= GameObject.FindWithTag( "UIManager" ).GetComponent< UICharaManager >();
 		if( _UiCharMgr == null )
 		{
-			SnkpDebug.LogError( "UICharaManagerがnull" , this._tagLog );
+			LanritecDebug.LogError( "UICharaManagerがnull" , this._tagLog );
 			return;
 		}
 

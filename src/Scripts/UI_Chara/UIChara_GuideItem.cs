@@ -1,10 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using DataMaster;
-using DataMaster.EnumExtend;
-using EnumUserData;
-using ApiDef;
+using static DataMaster;
+using static DataMaster.EnumExtend;
+using static EnumUserData;
+using static ApiDef;
 
 public class UIChara_GuideItem : MonoBehaviour
 {
@@ -65,10 +65,10 @@ public class UIChara_GuideItem : MonoBehaviour
 			if( !string.IsNullOrEmpty( mScene.param ) )
 			{
 				int questID;
-				SnkpUtilSmallThings.Str2int( _sceneDat.Param[4] , out questID , false );
+				LanritecUtilSmallThings.Str2int( _sceneDat.Param[4] , out questID , false );
 				this._sceneParamLabel.text	= LocalizeText.GetLocalizeText( eLocalizeText.LocQuest , questID );
 				int difficult;
-				SnkpUtilSmallThings.Str2int( _sceneDat.Param[3] , out difficult , false );
+				LanritecUtilSmallThings.Str2int( _sceneDat.Param[3] , out difficult , false );
 				this._diffSpr.gameObject.SetActive( true );
 				this._diffSpr.spriteName				= SPRNAME_DFF[ difficult - 1 ];
 				this._diffLabel.text					= LocalizeText.GetLocalizeTextFormat( eLocalizeText.LocDifficulty , difficult );
@@ -87,7 +87,7 @@ public class UIChara_GuideItem : MonoBehaviour
 			if( !string.IsNullOrEmpty( mScene.param ) )
 			{
 				int titanID;
-				SnkpUtilSmallThings.Str2int( _sceneDat.Param[1] , out titanID , false );
+				LanritecUtilSmallThings.Str2int( _sceneDat.Param[1] , out titanID , false );
 				this._sceneParamLabel.text	= LocalizeText.GetLocalizeText( eLocalizeText.LocQuest , titanID );
 
 				if( this._sceneDat.Param[2] == "0" )
@@ -118,7 +118,7 @@ public class UIChara_GuideItem : MonoBehaviour
 
 			if( !string.IsNullOrEmpty( mScene.param ) )
 			{
-				SnkpDebug.LogWarning( "パラメータ不要なシーンです" , "GuidePopup" );
+				LanritecDebug.LogWarning( "パラメータ不要なシーンです" , "GuidePopup" );
 			}
 			// 未解放なら押せないようにする
 			if( !DataUserInfo.Data.UnlockFlag.multi )
@@ -132,7 +132,7 @@ public class UIChara_GuideItem : MonoBehaviour
 
 			if( !string.IsNullOrEmpty( mScene.param ) )
 			{
-				SnkpDebug.LogWarning( "パラメータ不要なシーンです" , "GuidePopup" );
+				LanritecDebug.LogWarning( "パラメータ不要なシーンです" , "GuidePopup" );
 			}
 			// 未解放なら押せないようにする
 			if( !DataUserInfo.Data.UnlockFlag.shop )
@@ -142,7 +142,7 @@ public class UIChara_GuideItem : MonoBehaviour
 			}
 			break;
 		default:
-			SnkpDebug.LogWarning( "飛んでいいのでしょうか?：" + this._sceneDat.Scene , "GuidePopup" );
+			LanritecDebug.LogWarning( "飛んでいいのでしょうか?：" + this._sceneDat.Scene , "GuidePopup" );
 			this._sceneParamLabel.text	= string.Empty;
 			break;
 		}
@@ -166,21 +166,21 @@ public class UIChara_GuideItem : MonoBehaviour
 			//状態遷移ランチャーに登録したシーンの情報を使いそこからセットしたいのだが・・
 		
 			//クエストグループIDのセット
-			if( !SnkpUtilSmallThings.Str2int( _sceneDat.Param[4] , out DataCommon.Data.Quest.TargetGroupId , false ) )
+			if( !LanritecUtilSmallThings.Str2int( _sceneDat.Param[4] , out DataCommon.Data.Quest.TargetGroupId , false ) )
 			{
-				SnkpDebug.LogError( "grpID変換失敗:" + _sceneDat.Param[4] , "?" );
+				LanritecDebug.LogError( "grpID変換失敗:" + _sceneDat.Param[4] , "?" );
 				return;
 			}
 			//クエスト難度IDのセット
-			if( !SnkpUtilSmallThings.Str2int( _sceneDat.Param[3] , out DataCommon.Data.Quest.TargetDifficultId , false ) )
+			if( !LanritecUtilSmallThings.Str2int( _sceneDat.Param[3] , out DataCommon.Data.Quest.TargetDifficultId , false ) )
 			{
-				SnkpDebug.LogError( "grpID変換失敗:" + _sceneDat.Param[3] , "?" );
+				LanritecDebug.LogError( "grpID変換失敗:" + _sceneDat.Param[3] , "?" );
 				return;
 			}
 			//クエストIDのセット
-			if( !SnkpUtilSmallThings.Str2int( _sceneDat.Param[2] , out DataCommon.Data.Quest.TargetQuestId , false ) )
+			if( !LanritecUtilSmallThings.Str2int( _sceneDat.Param[2] , out DataCommon.Data.Quest.TargetQuestId , false ) )
 			{
-				SnkpDebug.LogError( "grpID変換失敗:" + _sceneDat.Param[2] , "?" );
+				LanritecDebug.LogError( "grpID変換失敗:" + _sceneDat.Param[2] , "?" );
 				return;
 			}
 		}

@@ -1,8 +1,8 @@
 using UnityEngine;
 
-using DataMaster;
-using ApiDef;
-using DataMaster.EnumExtend;
+using static DataMaster;
+using static ApiDef;
+using static DataMaster.EnumExtend;
 
 public class UIChara_GuidePopup : SnkpPopWindow
 {
@@ -65,7 +65,7 @@ public class UIChara_GuidePopup : SnkpPopWindow
 		// 【03_15 追加】02_22 のリファクタリングを反映できていなかったので修正
 		if( DataQuest.Data.GetItemScene == null )
 		{
-			SnkpDebug.LogError( "GetItemSceneがnull" , this._tagLog );
+			LanritecDebug.LogError( "GetItemSceneがnull" , this._tagLog );
 			return;
 		}
 
@@ -102,7 +102,7 @@ public class UIChara_GuidePopup : SnkpPopWindow
 		{
 			if( _mItem == null )
 			{
-				SnkpDebug.LogError( "mItemがnull" , this._tagLog );
+				LanritecDebug.LogError( "mItemがnull" , this._tagLog );
 				return;
 			}
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using DataMaster;
+using static DataMaster;
 
 public class UIChara_Icon : MonoBehaviour
 {

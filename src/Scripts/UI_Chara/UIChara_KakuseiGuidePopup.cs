@@ -1,10 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
-using CommonForm;
+using static CommonForm;
 
-using DataMaster;
-using DataMaster.EnumExtend;
-using ApiDef;
+using static DataMaster;
+using static DataMaster.EnumExtend;
+using static ApiDef;
 
 public class UIChara_KakuseiGuidePopup : SnkpPopWindow
 {
@@ -49,7 +49,7 @@ public class UIChara_KakuseiGuidePopup : SnkpPopWindow
 		_UiCharMgr	= GameObject.FindWithTag( "UIManager" ).GetComponent< UICharaManager >();
 		if( _UiCharMgr == null )
 		{
-			SnkpDebug.LogError( "UICharaManagerがnull" , this._tagLog );
+			LanritecDebug.LogError( "UICharaManagerがnull" , this._tagLog );
 			return;
 		}
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using ApiDef;
+using static ApiDef;
 using Ccs = ApiDef.CommonCsApi;
 
 public class EventQuestConfilmDialog : SnkpPopWindow
@@ -81,7 +81,7 @@ public class EventQuestConfilmDialog : SnkpPopWindow
 			return;
 		}
 
-		SnkpSndChannel.Instance.PlaySE( SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non );
+		LanritecSndChannel.Instance.PlaySE( LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non );
 
 		//  決定後にショップ画面へ遷移
 		GameManager.FinishGameState( GameManager.eDicideNextGameState.ToShop, null, true );

@@ -123,7 +123,7 @@ public class UIQuestWindow : SnkpPopWindow
 			break;
 
 		default:
-			SnkpDebug.LogErrorContinue("コンテンツ不正(閉)", "QuestWindow");
+			LanritecDebug.LogErrorContinue("コンテンツ不正(閉)", "QuestWindow");
 			break;
 		}
 	}
@@ -160,7 +160,7 @@ public class UIQuestWindow : SnkpPopWindow
 			break;
 
 		default:
-			SnkpDebug.LogErrorContinue("コンテンツ不正(開)", "QuestWindow");
+			LanritecDebug.LogErrorContinue("コンテンツ不正(開)", "QuestWindow");
 			break;
 		}
 		
@@ -228,7 +228,7 @@ public class UIQuestWindow : SnkpPopWindow
 				_syvoraUIEventMgr.UIEventReject = false;
 			});
 			// 効果音
-			SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_003);
+			LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_003);
 			break;
 
 		case eContent.Helper:
@@ -239,7 +239,7 @@ public class UIQuestWindow : SnkpPopWindow
 					_syvoraUIEventMgr.UIEventReject = false;
 				});
 				// 効果音
-				SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_003);
+				LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_003);
 			}else if(TStageData == null){
 				CloseWindow();
 			}else{
@@ -247,7 +247,7 @@ public class UIQuestWindow : SnkpPopWindow
 					_syvoraUIEventMgr.UIEventReject = false;
 				});
 				// 効果音
-				SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_003);
+				LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_003);
 			}
 			break;
 			
@@ -273,7 +273,7 @@ public class UIQuestWindow : SnkpPopWindow
 				_fromParty = false;
 				
 				// 効果音
-				SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_003);
+				LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_003);
 			}
 			break;
 		}
@@ -335,7 +335,7 @@ public class UIQuestWindow : SnkpPopWindow
 
 		if(!toBattle){
 			// 効果音
-			SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002);
+			LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002);
 		}
 
 		StoryBase.Skip();

@@ -11,7 +11,7 @@ public class UIQuest_Helper : MonoBehaviour
 	[SerializeField] private GameObject _scrollGridObj;
 	[SerializeField] private GameObject _scrollBar;
 	
-	[SerializeField] private SnkpUIButton _skipBtn;
+	[SerializeField] private LanritecUIButton _skipBtn;
 	[SerializeField] private UILabel _skipBtnLbl;
 
 	[SerializeField] private GameObject _pref9903;
@@ -96,7 +96,7 @@ public class UIQuest_Helper : MonoBehaviour
 		IEnumerator cr = Api_07003_QuestHelpers.CrApiComm();
 		yield return GameManager.Instance.StartCoroutine(cr);
 		
-		SnkpApi.SnkpApiRes ret = (SnkpApi.SnkpApiRes)cr.Current;
+		LanritecApi.LanritecApiRes ret = (LanritecApi.LanritecApiRes)cr.Current;
 
 		// ローディング消す
 		Loading.FinishConnecting();
@@ -118,7 +118,7 @@ public class UIQuest_Helper : MonoBehaviour
 			break;
 
 		default:				// 失敗（その他不正など）
-			SnkpDebug.LogError(string.Empty, GetType().Name);
+			LanritecDebug.LogError(string.Empty, GetType().Name);
 			yield return StartCoroutine(CommonDialogManager.Instance.CrMessageDialog_OK(GameObject.FindGameObjectWithTag("UIRoot"), CommonDialogManager.eTitleKind.Error, LocalizeText.GetLocalizeTextFormat(apiErrTextNum), true, null, null, false));
 			break;
 		}
@@ -181,7 +181,7 @@ public class UIQuest_Helper : MonoBehaviour
 		_questWindow.SyvoraUIEvtMgr.UIEventReject = true;
 
 		// 効果音
-		SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002);
+		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002);
 		
 		// 助っ人は指定なし
 		DataCommon.Data.Quest.HelpUserData = null;

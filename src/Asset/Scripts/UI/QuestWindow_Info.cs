@@ -11,7 +11,7 @@ public class UIQuest_Info : MonoBehaviour
 	
 	[SerializeField] private UILabel	_questIdLbl;		// クエストのID
 	[SerializeField] private UILabel	_questNameLbl;		// クエストの名称
-	[SerializeField] private SnkpUIButton	_storyBtn;			// ストーリー確認ボタン
+	[SerializeField] private LanritecUIButton	_storyBtn;			// ストーリー確認ボタン
 	[SerializeField] private UILabel	_storyBtnLbl;		// ストーリー確認ボタンラベル
 	[SerializeField] private GameObject	_storyBtnLock;		// ストーリー確認ボタン鍵アイコン
 	[SerializeField] private UISprite[]	_stars;				// 難易度表示用
@@ -63,7 +63,7 @@ public class UIQuest_Info : MonoBehaviour
 
 		_qMgr = GameObject.FindGameObjectWithTag("UIManager").GetComponent<UIQuestManager>();
 		if(_qMgr==null){
-			SnkpDebug.LogError("クエストマネージャ取得失敗", "QuestSelect");
+			LanritecDebug.LogError("クエストマネージャ取得失敗", "QuestSelect");
 			return;
 		}
 
@@ -204,7 +204,7 @@ public class UIQuest_Info : MonoBehaviour
 			_questWindow.SyvoraUIEvtMgr.UIEventReject = true;
 			
 			// 効果音
-			SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002);
+			LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002);
 			
 			_questWindow.UpdateContents(UIQuestWindow.eContent.Helper, () =>{
 				_questWindow.SyvoraUIEvtMgr.UIEventReject = false;

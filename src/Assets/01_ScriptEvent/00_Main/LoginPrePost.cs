@@ -67,7 +67,7 @@ public class LoginPrePost : GameMgrPrePostMonoBehaviour
         yield return StartCoroutine(ABLoaderIcons.CrLoadIconAssetBundle());
 
         // サウンドデータのロード
-        yield return StartCoroutine(LanritecSndData.Instance.CrGetScriptableObject());
+        yield return StartCoroutine(SnkpSndData.Instance.CrGetScriptableObject());
 
         // キャラのUV矩形データのロード
         yield return StartCoroutine(CharaUVRects.Instance.CrLoadScriptableObject());

@@ -43,7 +43,7 @@ public class Title : MonoBehaviour
         Api_LogManager.EnableGetLog(false);     // タイトル画面では、ログ取得を行わない。
 
         // Homeボイスのロードを掛ける
-        LanritecSndData.Instance.LoadFromResources(LanritecSndEnum.eName.bgm_008);
+        SnkpSndData.Instance.LoadFromResources(LanritecSndEnum.eName.bgm_008);
 
         LanritecSndChannel.Instance.PlayBGM(LanritecSndEnum.eName.bgm_008, LanritecSndChannel.eSwicthBgm.Stop, LanritecSndGroup.eSubGroup.Non, 0.0f);
 

@@ -13,7 +13,7 @@ public class PlayerPrefsBitFlag {
 	{
 		if (string.IsNullOrEmpty(key) || key.Length > 8)
 		{
-			SnkpDebug.LogError("キーとなる名称は必須で8文字以下にする必要がある。", _tagLog);
+			LanritecDebug.LogError("キーとなる名称は必須で8文字以下にする必要がある。", _tagLog);
 		}
 		_keyName = key;
 

@@ -24,7 +24,7 @@ public class RepeatButton : MonoBehaviour
 	/// <param name="accel_rate">加速率</param>
 	public void PushStart( float init_spd, float max_spd, float accel_rate = 1.5f )
 	{
-		gauge_channel = SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_bt_010_lp, SnkpSndGroup.eSubGroup.Non);
+		gauge_channel = LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_bt_010_lp, LanritecSndGroup.eSubGroup.Non);
 		_now_spd = init_spd;
 		_max_spd = max_spd;
 		_accel_rate = accel_rate;
@@ -44,7 +44,7 @@ public class RepeatButton : MonoBehaviour
 		_add_value = 0;
 		if (gauge_channel >= 0)
 		{
-			SnkpSndChannel.Instance.StopChannel(gauge_channel);
+			LanritecSndChannel.Instance.StopChannel(gauge_channel);
 		}
 		gauge_channel = -1;
 	}

@@ -694,6 +694,17 @@ public partial class BattleManager : MonoBehaviour {
 
 	}
 
+	/// <summary>
+	/// アクティブスキルUIからの攻撃（メッセージイベント BattleActiveSkillUIEvent.ACTIVESKILL_ATTACK）
+	/// </summary>
+	/// <param name="skillIndex">スキル番号</param>
+	public void ActiveSkillPlayerAttack(int skillIndex)
+	{
+		if (p_Con == null || p_Con.GetActiveUnit() == null)
+			return;
+		p_Con.UseActiveSkill(skillIndex);
+	}
+
 	public UISprite GetFaceIcon(int idx)
 	{
 		return p_Con.UnitIconList[idx].GetComponent<UISpButton>().CharIconTexture;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using LanritecApi;
+using static LanritecApi;
 using LanritecErrSys;
 
 public class MultiMainPrePost : GameMgrPrePostMonoBehaviour

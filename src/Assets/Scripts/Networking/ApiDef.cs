@@ -1095,6 +1095,41 @@ public class ApiDef
         Passive = 2,
     }
 
+    /// <summary>
+    /// アイテム種別ID (m_item_type_id)
+    /// キャラ・スキルの値はDataMaster.ItemTypeFind、イベント通貨はイベントクエストの呼び出し(500)と同じ。
+    /// スキル枠・スキル上限・イベントキャラの値はコードに書かれていないため、他と重ならない値を振っている。
+    /// </summary>
+    public static class eItem
+    {
+        public const int CHARA = 101;
+        public const int SKILL_PASSIVE = 102;
+        public const int SKILL_ACTIVE = 103;
+        public const int SKILL_SLOT = 104;
+        public const int SKILL_LIMIT = 105;
+        public const int EVENT_CURRENCY = 500;
+        public const int EVENT_CHARACTOR = 501;
+    }
+
+    /// <summary>
+    /// キャラ・アイテムのレアリティ (m_rare_id)
+    /// </summary>
+    public static class eCharRarity
+    {
+        public const int ONE = 1;
+        public const int TWO = 2;
+        public const int THREE = 3;
+        public const int FOUR = 4;
+        public const int FIVE = 5;
+    }
+
+    /// <summary>
+    /// 共通C#API (Ccs) : クエスト画面の各ファイルが別名として取り込む入れ物
+    /// </summary>
+    public static class CommonCsApi
+    {
+    }
+
     #endregion//ClassDef
 
     #region Params
@@ -1461,7 +1496,7 @@ public class ApiDef
         lerp.FusionAttack = (int)LerpCharLv(fixedChar, m_char.fusion_attack, m_char.max_fusion_attack, base_lv);
         lerp.FusionDefCut = (int)LerpCharLv(fixedChar, m_char.fusion_attack_def_cut, m_char.max_fusion_attack_def_cut, 1f);
 
-        CalculateCombatPoint(lerp, m_char, cData==null?0:((cData.MaxAwake==0)?0:1)!=0, battleLv,fixedChar, fixedChar);
+        CalculateCombatPoint(lerp, m_char, (cData==null?0:((cData.MaxAwake==0)?0:1))!=0, battleLv,fixedChar, fixedChar);
     }
     private static float LerpCharLv(int lv, int min, int max, float buff, eFloorType type = eFloorType.Nothing)
     {

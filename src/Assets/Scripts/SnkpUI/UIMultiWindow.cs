@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Def;
-using CharacterIllustration;
+using static CharacterIllustration;
 
 
 /// <summary>
@@ -67,7 +67,7 @@ public class UIMultiWindow : SnkpPopWindow {
 	protected override void InitWindow() {
 		_pMgr = GameObject.FindWithTag("PhotonManager").GetComponent<PhotonManager>();
 		if( _pMgr == null) {
-			SnkpDebug.LogError("PhotonManagerが無い", "Multi_Party");
+			LanritecDebug.LogError("PhotonManagerが無い", "Multi_Party");
 			return;
 		}
 		_questSelectObj 	= _transformPopwindow.Find ("Contents/QuestSelect").gameObject;
@@ -139,7 +139,7 @@ public class UIMultiWindow : SnkpPopWindow {
 			break;
 
 		default:
-			SnkpDebug.LogError("コンテンツ異常値:" + nextContent, "MultiWindow");
+			LanritecDebug.LogError("コンテンツ異常値:" + nextContent, "MultiWindow");
 			break;
 		}
 
@@ -180,7 +180,7 @@ public class UIMultiWindow : SnkpPopWindow {
 			_syvoraUIEventMgr.UIEventReject = false;
 			_pMgr.ChancelSearchJoinRandomRoom();
 			UpdateContents(eContent.GST_Room, true);
-			SnkpSndChannel.Instance.PlaySE( SnkpSndEnum.eName.se_ui_home_003, SnkpSndGroup.eSubGroup.Non);
+			LanritecSndChannel.Instance.PlaySE( LanritecSndEnum.eName.se_ui_home_003, LanritecSndGroup.eSubGroup.Non);
 			break;
 		case eContent.CMN_Party:
 			_syvoraUIEventMgr.UIEventReject = true;
@@ -214,7 +214,7 @@ public class UIMultiWindow : SnkpPopWindow {
 
 		_rMgr = GameObject.FindWithTag("RoomManager").GetComponent<PhotonRoomManager>();
 		if( _rMgr == null) {
-			SnkpDebug.LogError("RoomManagerが無い", "MultiWindow");
+			LanritecDebug.LogError("RoomManagerが無い", "MultiWindow");
 			if( act != null) { act(); }
 			return;
 		}
@@ -249,11 +249,11 @@ public class UIMultiWindow : SnkpPopWindow {
 
 		_rMgr = GameObject.FindWithTag("RoomManager").GetComponent<PhotonRoomManager>();
 		if( _rMgr == null) {
-			SnkpDebug.LogError("RoomManagerが無い", "MultiWindow");
+			LanritecDebug.LogError("RoomManagerが無い", "MultiWindow");
 			return;
 		}
 
-		SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002,SnkpSndGroup.eSubGroup.Non);
+		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002,LanritecSndGroup.eSubGroup.Non);
 
 		DataOnline.Data.PlayerList[0] = _rMgr.HostPlayer.PlayerData.PlayerID;
 		if( !string.IsNullOrEmpty( _rMgr.GuestPlayer1.PlayerName)) {
@@ -388,7 +388,7 @@ public class UIMultiWindow : SnkpPopWindow {
 
 		IEnumerator cr = Api_14008_OnlineBreakaway.CrApiComm( roomID);
 		yield return GameManager.Instance.StartCoroutine(cr);
-		SnkpApi.SnkpApiRes res = (SnkpApi.SnkpApiRes)cr.Current;
+		LanritecApi.LanritecApiRes res = (LanritecApi.LanritecApiRes)cr.Current;
 		
 		Loading.FinishConnecting();
 
@@ -405,11 +405,11 @@ public class UIMultiWindow : SnkpPopWindow {
 			locNum = eLocTextNum.MultiErrText7;
 			break;
 		default:
-			SnkpDebug.LogError("APIのエラーハンドリングが無い", "MultiWindow");
+			LanritecDebug.LogError("APIのエラーハンドリングが無い", "MultiWindow");
 			break;
 		}
 		
-		SnkpDebug.LogWarning( LocalizeText.GetLocalizeTextFormat( locNum), "MultiWindow");
+		LanritecDebug.LogWarning( LocalizeText.GetLocalizeTextFormat( locNum), "MultiWindow");
 	}
 	#endregion
 

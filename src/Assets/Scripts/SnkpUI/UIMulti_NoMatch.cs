@@ -1,7 +1,7 @@
 using UnityEngine;
 using Def;
-using CharacterIllustration;
-using CharaAttribute;
+using static CharacterIllustration;
+using static CharaAttribute;
 
 /// <summary>
 /// ルームが検索で見つからなかった時の画面.
@@ -11,13 +11,13 @@ public class UIMulti_NoMatch : UIMulti_ContentBase {
 	[SerializeField]
 	private UIInput 		_input;
 	[SerializeField]
-	private SnkpUIButton 	_passwordOnBtn;
+	private LanritecUIButton 	_passwordOnBtn;
 	[SerializeField]
-	private SnkpUIButton 	_passwordOffBtn;
+	private LanritecUIButton 	_passwordOffBtn;
 	[SerializeField]
-	private SnkpUIButton 	_friendOnBtn;
+	private LanritecUIButton 	_friendOnBtn;
 	[SerializeField] 
-	private SnkpUIButton 	_friendOffBtn;
+	private LanritecUIButton 	_friendOffBtn;
 
 	[SerializeField] private UILabel _header;
 	[SerializeField] private UILabel _subHeader;
@@ -46,7 +46,7 @@ public class UIMulti_NoMatch : UIMulti_ContentBase {
 			return;
 		}
 		SetPass( true);
-		SnkpSndChannel.Instance.PlaySE( SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non);
+		LanritecSndChannel.Instance.PlaySE( LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non);
 	}
 
 	/// <summary>
@@ -57,7 +57,7 @@ public class UIMulti_NoMatch : UIMulti_ContentBase {
 			return;
 		}
 		SetPass( false);
-		SnkpSndChannel.Instance.PlaySE( SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non);
+		LanritecSndChannel.Instance.PlaySE( LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non);
 	}
 
 	/// <summary>
@@ -76,7 +76,7 @@ public class UIMulti_NoMatch : UIMulti_ContentBase {
 			return;
 		}
 		SetMemberLimit(true);
-		SnkpSndChannel.Instance.PlaySE( SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non);
+		LanritecSndChannel.Instance.PlaySE( LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non);
 	}
 
 	/// <summary>
@@ -87,7 +87,7 @@ public class UIMulti_NoMatch : UIMulti_ContentBase {
 			return;
 		}
 		SetMemberLimit(false);
-		SnkpSndChannel.Instance.PlaySE( SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non);
+		LanritecSndChannel.Instance.PlaySE( LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non);
 	}
 
 	/// <summary>
@@ -132,7 +132,7 @@ public class UIMulti_NoMatch : UIMulti_ContentBase {
 		}
 		
 		_window.UpdateContents(UIMultiWindow.eContent.GST_Search, true);
-		SnkpSndChannel.Instance.PlaySE( SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non);
+		LanritecSndChannel.Instance.PlaySE( LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non);
 	}
 
 
@@ -143,7 +143,7 @@ public class UIMulti_NoMatch : UIMulti_ContentBase {
 		if( !_window.SyvoraUIEvtMgr.IsUIEventAcceptable( true)) {
 			return;
 		}
-		SnkpSndChannel.Instance.PlaySE( SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non);
+		LanritecSndChannel.Instance.PlaySE( LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non);
 
 		_window.UpdateContents(UIMultiWindow.eContent.GST_Matching, false);
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using UnityEngine;
-using LanritecApi;
+using static LanritecApi;
 
 /// <summary>
 /// フレンド管理クラス

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class UICurrencyWindow : LanritecPopWindow
+public class UICurrencyWindow : SnkpPopWindow
 {
     [SerializeField]
     private UILabel _chargeLbl;

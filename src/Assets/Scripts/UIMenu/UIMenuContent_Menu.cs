@@ -85,7 +85,7 @@ public class UIMenuContent_Menu : MonoBehaviour
 	{
 		MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = true;
 		var idx = (int)LanritecSndChannel.Instance.GetCurrentBgm();
-		var bgm_clip_save = LanritecSndData.Instance.AudioClipList[idx];
+		var bgm_clip_save = SnkpSndData.Instance.AudioClipList[idx];
 
 		var bgm = LanritecSndChannel.Instance.GetCurrentBgm();
 
@@ -101,7 +101,7 @@ public class UIMenuContent_Menu : MonoBehaviour
 		}
 		else
 		{
-			LanritecSndData.Instance.AudioClipList[idx] = bgm_clip_save;
+			SnkpSndData.Instance.AudioClipList[idx] = bgm_clip_save;
 			bgm_clip_save = null;
 		}
 		LanritecSndChannel.Instance.PlayBGM(bgm);

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ApiDef;
+using static ApiDef;
 
 /*
  * プレイヤーの現在のミッション達成状況を管理する.

@@ -828,12 +828,12 @@ public partial class BattleManager : MonoBehaviour
                 //直接スワイプさせる
                 p_Con.SetAttackButton(PlayerController.eAttackButtonState.NowPress, true);
 
-                StartCoroutine(SnkpUtil.Instance.DelayAction(0.1f, () => {
+                StartCoroutine(LanritecUtil.Instance.DelayAction(0.1f, () => {
                     p_Con.SetAttackButton(PlayerController.eAttackButtonState.Disable, false);
                 } ));
 
 
-                SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_bt_012	, SnkpSndGroup.eSubGroup.Non);
+                LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_bt_012	, LanritecSndGroup.eSubGroup.Non);
 
                 InputCountDownTime = 10;
                 p_Con.InputCountDownLabel.SetActive(false);

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// キャラリスト画面
 ///  パーティ編成画面選択画面と、装備撤去選択画面の兼用
 /// </summary>
-public class CharaListWindow : LanritecPopWindow
+public class CharaListWindow : SnkpPopWindow
 {
     [SerializeField]
     UIGrid _charaGrid;

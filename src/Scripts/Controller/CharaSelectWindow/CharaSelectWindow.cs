@@ -5,7 +5,7 @@ using System.Collections;
 /// <summary>
 /// キャラ図鑑
 /// </summary>
-public class CharaSelectWindow : LanritecPopWindow
+public class CharaSelectWindow : SnkpPopWindow
 {
     public enum sTitleType
     {

@@ -15,7 +15,7 @@ public class UIChara_SkillItem : MonoBehaviour {
     [SerializeField] private GameObject _limitStarObj;
     [SerializeField] private Transform _limitStarGridTf;
     [Header("--- 以下スキル強化画面で使用 -------")]
-    [SerializeField] private SnkpUIButton _btn;
+    [SerializeField] private LanritecUIButton _btn;
     [SerializeField] private UILabel _btnLabel;
     private const string SPRNAME_BTN_PWUP = "btn_kyoka_sita";
     private const string SPRNAME_BTN_TMK = "btn_henkou02_sita";
@@ -130,7 +130,7 @@ public class UIChara_SkillItem : MonoBehaviour {
             _tSkill = null;
             DataCommon.Data.SetIcon_Skill(ref _skillIcon, 0,_master);
 
-            if(this.gameObject.GetComponent<SnkpUIButton>() != null) this.gameObject.GetComponent<SnkpUIButton>().normalSprite = _skillIcon.spriteName;
+            if(this.gameObject.GetComponent<LanritecUIButton>() != null) this.gameObject.GetComponent<LanritecUIButton>().normalSprite = _skillIcon.spriteName;
 
             _name.gameObject.SetActive(false);
             _level.gameObject.SetActive(false);
@@ -159,7 +159,7 @@ public class UIChara_SkillItem : MonoBehaviour {
             }
 
             DataCommon.Data.SetIcon_Skill(ref _skillIcon, mSkillId, _master); 
-            if (this.gameObject.GetComponent<SnkpUIButton>() != null) this.gameObject.GetComponent<SnkpUIButton>().normalSprite = _skillIcon.spriteName;
+            if (this.gameObject.GetComponent<LanritecUIButton>() != null) this.gameObject.GetComponent<LanritecUIButton>().normalSprite = _skillIcon.spriteName;
 
             if (master == ApiDef.eSkillMaster.Passive)
             {
@@ -228,7 +228,7 @@ public class UIChara_SkillItem : MonoBehaviour {
         if (mSkillId == 0)
         {
             DataCommon.Data.SetIcon_Skill(ref _skillIcon, 0,_master);
-            if (this.gameObject.GetComponent<SnkpUIButton>() != null) this.gameObject.GetComponent<SnkpUIButton>().normalSprite = _skillIcon.spriteName;
+            if (this.gameObject.GetComponent<LanritecUIButton>() != null) this.gameObject.GetComponent<LanritecUIButton>().normalSprite = _skillIcon.spriteName;
 
             _name.gameObject.SetActive(false);
             _level.gameObject.SetActive(false);
@@ -255,7 +255,7 @@ public class UIChara_SkillItem : MonoBehaviour {
             }
 
             DataCommon.Data.SetIcon_Skill(ref _skillIcon, mSkillId, _master);
-            if (this.gameObject.GetComponent<SnkpUIButton>() != null) this.gameObject.GetComponent<SnkpUIButton>().normalSprite = _skillIcon.spriteName;
+            if (this.gameObject.GetComponent<LanritecUIButton>() != null) this.gameObject.GetComponent<LanritecUIButton>().normalSprite = _skillIcon.spriteName;
 
             if (master == ApiDef.eSkillMaster.Passive)
             {
@@ -305,7 +305,7 @@ public class UIChara_SkillItem : MonoBehaviour {
 
         if (_tSkill != null)
         {
-            SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002,SnkpSndGroup.eSubGroup.Non);
+            LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002,LanritecSndGroup.eSubGroup.Non);
             MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = true;
             if (_tSkill.Type == ApiDef.eSkillMaster.Active)
             {

@@ -36,7 +36,7 @@ public class UIChara_SkillUpPopup : SnkpPopWindow
     [SerializeField]
     private GameObject _LevelUpTarget;
     [SerializeField]
-    private SnkpUIButton _upBtn;
+    private LanritecUIButton _upBtn;
     [SerializeField]
     private GameObject _grid;
     [SerializeField]
@@ -200,7 +200,7 @@ public class UIChara_SkillUpPopup : SnkpPopWindow
 
             if (_relExpNext == 0)
             {
-                SnkpDebug.LogError("経験値不正", _tagLog);
+                LanritecDebug.LogError("経験値不正", _tagLog);
                 return;
             }
             _expBar.value = (float)_relExpCurrent / (float)_relExpNext;
@@ -263,9 +263,9 @@ public class UIChara_SkillUpPopup : SnkpPopWindow
         }
         _tamaAnim.enabled = true;
 
-        StartCoroutine(SnkpUtil.Instance.DelayAction(0.5f, () =>
+        StartCoroutine(LanritecUtil.Instance.DelayAction(0.5f, () =>
         {
-            SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_007, SnkpSndGroup.eSubGroup.Non);
+            LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_007, LanritecSndGroup.eSubGroup.Non);
             NGUITools.AddChild(_LevelUpTarget, _LevelUpPref);
         }));
     }

@@ -22,7 +22,7 @@ public class UIChara_SpecalUpParts : MonoBehaviour
 
     ApiDef.t_itemData _tItem;
     DataMaster.Item _mItem;
-    SnkpUIButton _upBtn;
+    LanritecUIButton _upBtn;
     UIChara_SkillUpPopup _spPopup;
 
     int _exp;
@@ -96,7 +96,7 @@ public class UIChara_SpecalUpParts : MonoBehaviour
 
         if (ItemNum.num > hasNum)
         {
-            SnkpDebug.LogErrorContinue("使用数が不正", _tagLog);
+            LanritecDebug.LogErrorContinue("使用数が不正", _tagLog);
             ItemNum.num = hasNum;
             return;
         }
@@ -148,7 +148,7 @@ public class UIChara_SpecalUpParts : MonoBehaviour
 
         if (ItemNum.num <= 0)
         {
-            SnkpDebug.LogErrorContinue("使用数が不正", _tagLog);
+            LanritecDebug.LogErrorContinue("使用数が不正", _tagLog);
 
             ItemNum.num = 0;
             return;

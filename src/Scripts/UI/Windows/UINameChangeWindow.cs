@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.Events;
 
-public class UINameChangeWindow : LanritecPopWindow {
+public class UINameChangeWindow : SnkpPopWindow {
 	/// <summary>
 	/// 入力エリア
 	/// </summary>

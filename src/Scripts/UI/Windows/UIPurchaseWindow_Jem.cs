@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// 購入画面.
 /// </summary>
-public class UIPurchaseWindow_Jem : LanritecPopWindow {
+public class UIPurchaseWindow_Jem : SnkpPopWindow {
 	/// <summary>
 	/// アイテムプレハブ
 	/// </summary>

@@ -3,7 +3,7 @@ using System.Collections;
 using UnityEngine;
 
 
-public class UIPurchaseWindow_Stamina : LanritecPopWindow {
+public class UIPurchaseWindow_Stamina : SnkpPopWindow {
 	/// <summary>
 	/// アイテムプレハブ
 	/// </summary>

@@ -9,13 +9,13 @@ public partial class Unit : MonoBehaviour
     private ApiDef.t_skillData GetTSkill(int tSkillID)
     {
         var skill = DataUserInfo.Data.SkillList.Find(x => x.SkillId == tSkillID);
-        if (skill == null) SnkpDebug.LogError("スキルデータ取得失敗 tSkillID:" + tSkillID);
+        if (skill == null) LanritecDebug.LogError("スキルデータ取得失敗 tSkillID:" + tSkillID);
         return skill;
     }
     private ApiDef.t_skillData GetTFriendSkill(int tSkillID)
     {
         var skill = b_Mgr.APIBattleData.HelpUser.skills.Find(x => x.SkillId == tSkillID);
-        if (skill == null) SnkpDebug.LogError("スキルデータ取得失敗 tSkillID:" + tSkillID);
+        if (skill == null) LanritecDebug.LogError("スキルデータ取得失敗 tSkillID:" + tSkillID);
         return skill;
     }
 
@@ -60,14 +60,14 @@ public partial class Unit : MonoBehaviour
 		_spineManager.SetEffectAnimation(SpineManager.eEffectMotion.transform, false);
 
 		//一定時間後に、演出の終了
-		StartCoroutine(SnkpUtil.Instance.DelayAction(
+		StartCoroutine(LanritecUtil.Instance.DelayAction(
 			EMERGE_TIME,
 			(Action)(() => {
 				this.TransformEnd();
 			})
 		));
 
-        SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_spn_common_019_s, SnkpSndGroup.eSubGroup.Non);
+        LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_spn_common_019_s, LanritecSndGroup.eSubGroup.Non);
 	}
 
     /// <summary>
@@ -77,7 +77,7 @@ public partial class Unit : MonoBehaviour
 	{
 		const float EASE_OUT_TIME = 2.0f;
 
-        StartCoroutine(SnkpUtil.Instance.DelayAction(
+        StartCoroutine(LanritecUtil.Instance.DelayAction(
             EASE_OUT_TIME,
             (Action)(() => {
                 _spineManager.SetOrderInLayerEffect(999);
@@ -366,8 +366,8 @@ public partial class Unit : MonoBehaviour
         //SPAttackObjectをオンにする
         Camera.main.GetComponent<CameraController>().SpecialCamera.gameObject.SetActive(true);
 
-        if(!isEnemy) SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_spn_common_011_s, SnkpSndGroup.eSubGroup.Non);
-        else SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_spn_common_011_2_s, SnkpSndGroup.eSubGroup.Non);
+        if(!isEnemy) LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_spn_common_011_s, LanritecSndGroup.eSubGroup.Non);
+        else LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_spn_common_011_2_s, LanritecSndGroup.eSubGroup.Non);
 
         // レイヤーの変更
         foreach (Transform tr in transform) tr.gameObject.layer = LayerMask.NameToLayer("SPObject");
@@ -750,7 +750,7 @@ public partial class Unit : MonoBehaviour
 
 		MoveEnd();
 
-        StartCoroutine(SnkpUtil.Instance.DelayAction(
+        StartCoroutine(LanritecUtil.Instance.DelayAction(
             UseActiveSkill.SkillEffectTime,
             (Action)(() => {
                 p_Con.SetAttackButton(PlayerController.eAttackButtonState.Disable, true);

@@ -19,7 +19,7 @@ using UnityEngine;
  *			get_treasure[<int>] : 宝ゲット数の配列（1：金宝、2：青宝、3：白宝)
  *			room_id : ルームID(省略可)
  */
-public class Api_09002_BattleEnd : SnkpApi, SnkpApi.SnkpApiCallback
+public class Api_09002_BattleEnd : LanritecApi, LanritecApi.LanritecApiCallback
 {
 	/**
 	 * @enum	eResult
@@ -73,7 +73,7 @@ public class Api_09002_BattleEnd : SnkpApi, SnkpApi.SnkpApiCallback
 		public HttpBody data_list;
 	}
 
-	void SnkpApiCallback.OnAnalyzeJson( SnkpApiRes res )
+	void LanritecApiCallback.OnAnalyzeJson( LanritecApiRes res )
 	{
 		try
 		{
@@ -92,7 +92,7 @@ public class Api_09002_BattleEnd : SnkpApi, SnkpApi.SnkpApiCallback
 		}
 	}
 
-	void SnkpApiCallback.OnAnalyzeData( SnkpApiRes res )
+	void LanritecApiCallback.OnAnalyzeData( LanritecApiRes res )
 	{
 		try
 		{
@@ -101,7 +101,7 @@ public class Api_09002_BattleEnd : SnkpApi, SnkpApi.SnkpApiCallback
 			ApiDef.SetValueArray_user_levelup_data_battle_end( _resJson.data_list.user_levelup );
 			ApiDef.SetValue_t_char_before( _resJson.data_list.before_chars );
 
-			if( SnkpUtilSmallThings.Str2int( _resJson.data_list.add_char_exp, out DataBattle.BattleEnd.add_char_exp, false ) == false )
+			if( LanritecUtilSmallThings.Str2int( _resJson.data_list.add_char_exp, out DataBattle.BattleEnd.add_char_exp, false ) == false )
 				throw new Exception();
 
 			if( _resJson.data_list.star3_reward.item_id != null )
@@ -109,11 +109,11 @@ public class Api_09002_BattleEnd : SnkpApi, SnkpApi.SnkpApiCallback
 			ApiDef.SetValueArray_t_battle_clear_reward( _resJson.data_list.clear_reward );
 			ApiDef.SetValue_t_reward_extra( _resJson.data_list.extra_endure_reward );
 
-			if( SnkpUtilSmallThings.Str2int( _resJson.data_list.add_coin, out DataBattle.BattleEnd.add_coin, true ) == false )
+			if( LanritecUtilSmallThings.Str2int( _resJson.data_list.add_coin, out DataBattle.BattleEnd.add_coin, true ) == false )
 				throw new Exception();
-			if( SnkpUtilSmallThings.Str2int( _resJson.data_list.star_add_coin, out DataBattle.BattleEnd.star_add_coin, true ) == false )
+			if( LanritecUtilSmallThings.Str2int( _resJson.data_list.star_add_coin, out DataBattle.BattleEnd.star_add_coin, true ) == false )
 				throw new Exception();
-			if( SnkpUtilSmallThings.Str2int( _resJson.data_list.extra_add_coin, out DataBattle.BattleEnd.extra_add_coin, true ) == false )
+			if( LanritecUtilSmallThings.Str2int( _resJson.data_list.extra_add_coin, out DataBattle.BattleEnd.extra_add_coin, true ) == false )
 				throw new Exception();
 
 			ApiDef.SetValueArray_t_battle_clear_reward_leader( _resJson.data_list.leader_reward );
@@ -121,15 +121,15 @@ public class Api_09002_BattleEnd : SnkpApi, SnkpApi.SnkpApiCallback
 			if( _resJson.data_list.meet_reward.item_id != null )
 				ApiDef.SetValue_t_reward_meet( _resJson.data_list.meet_reward );
 
-			SnkpApi.SetListValueSt<string, int>( _resJson.data_list.first_meet_users, ref DataBattle.BattleEnd.first_meet_users, true, src => {
+			LanritecApi.SetListValueSt<string, int>( _resJson.data_list.first_meet_users, ref DataBattle.BattleEnd.first_meet_users, true, src => {
 				int resInt;
-				if( SnkpUtilSmallThings.Str2int( src, out resInt, false ) == false )
+				if( LanritecUtilSmallThings.Str2int( src, out resInt, false ) == false )
 					throw new Exception();
 				return resInt;
 			} );
-			if( SnkpUtilSmallThings.Str2int( _resJson.data_list.max_first_meet_count, out DataBattle.BattleEnd.max_first_meet_count, true ) == false )
+			if( LanritecUtilSmallThings.Str2int( _resJson.data_list.max_first_meet_count, out DataBattle.BattleEnd.max_first_meet_count, true ) == false )
 				throw new Exception();
-			if( SnkpUtilSmallThings.Str2int( _resJson.data_list.first_meet_count, out DataBattle.BattleEnd.first_meet_count, true ) == false )
+			if( LanritecUtilSmallThings.Str2int( _resJson.data_list.first_meet_count, out DataBattle.BattleEnd.first_meet_count, true ) == false )
 				throw new Exception();
 
 			ApiDef.SetValue_t_user( _resJson.data_list.user );
@@ -147,11 +147,11 @@ public class Api_09002_BattleEnd : SnkpApi, SnkpApi.SnkpApiCallback
 		}
 	}
 
-	void SnkpApiCallback.OnFinish( SnkpApiRes res )
+	void LanritecApiCallback.OnFinish( LanritecApiRes res )
 	{
 	}
 
-	void SnkpApiCallback.OnError( SnkpApiRes res )
+	void LanritecApiCallback.OnError( LanritecApiRes res )
 	{
 	}
 

@@ -8,7 +8,7 @@ using UnityEngine;
  * @brief	戦闘不能時回復
  * @detail	戦闘後、戦闘不能となっていた場合、ソウルを消費し、復活する
  */
-public class Api_09003_BattleRevival : SnkpApi, SnkpApi.SnkpApiCallback
+public class Api_09003_BattleRevival : LanritecApi, LanritecApi.LanritecApiCallback
 {
 	ResJson _resJson;
 
@@ -30,7 +30,7 @@ public class Api_09003_BattleRevival : SnkpApi, SnkpApi.SnkpApiCallback
 		public HttpBody data_list;
 	}
 
-	void SnkpApiCallback.OnAnalyzeJson( SnkpApiRes res )
+	void LanritecApiCallback.OnAnalyzeJson( LanritecApiRes res )
 	{
 		try
 		{
@@ -49,7 +49,7 @@ public class Api_09003_BattleRevival : SnkpApi, SnkpApi.SnkpApiCallback
 		}
 	}
 
-	void SnkpApiCallback.OnAnalyzeData( SnkpApiRes res )
+	void LanritecApiCallback.OnAnalyzeData( LanritecApiRes res )
 	{
 		try
 		{
@@ -62,11 +62,11 @@ public class Api_09003_BattleRevival : SnkpApi, SnkpApi.SnkpApiCallback
 		}
 	}
 
-	void SnkpApiCallback.OnFinish( SnkpApiRes res )
+	void LanritecApiCallback.OnFinish( LanritecApiRes res )
 	{
 	}
 
-	void SnkpApiCallback.OnError( SnkpApiRes res )
+	void LanritecApiCallback.OnError( LanritecApiRes res )
 	{
 	}
 

@@ -13,11 +13,11 @@ using UnityEngine;
  *			quest_id : クエストID
  *			count : レイドプレイ回数
  */
-public class Api_09004_BattleRaid : SnkpApi, SnkpApi.SnkpApiCallback
+public class Api_09004_BattleRaid : LanritecApi, LanritecApi.LanritecApiCallback
 {
 	DataBattle.BattleRaidJson _resJson;
 
-	void SnkpApiCallback.OnAnalyzeJson( SnkpApiRes res )
+	void LanritecApiCallback.OnAnalyzeJson( LanritecApiRes res )
 	{
 		try
 		{
@@ -36,7 +36,7 @@ public class Api_09004_BattleRaid : SnkpApi, SnkpApi.SnkpApiCallback
 		}
 	}
 
-	void SnkpApiCallback.OnAnalyzeData( SnkpApiRes res )
+	void LanritecApiCallback.OnAnalyzeData( LanritecApiRes res )
 	{
 		try
 		{
@@ -49,11 +49,11 @@ public class Api_09004_BattleRaid : SnkpApi, SnkpApi.SnkpApiCallback
 		}
 	}
 
-	void SnkpApiCallback.OnFinish( SnkpApiRes res )
+	void LanritecApiCallback.OnFinish( LanritecApiRes res )
 	{
 	}
 
-	void SnkpApiCallback.OnError( SnkpApiRes res )
+	void LanritecApiCallback.OnError( LanritecApiRes res )
 	{
 	}
 

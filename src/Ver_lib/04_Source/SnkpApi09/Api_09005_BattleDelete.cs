@@ -11,7 +11,7 @@ using UnityEngine;
  *			token : トークン
  *			nonce : ナンス
  */
-public class Api_09005_BattleDelete : SnkpApi, SnkpApi.SnkpApiCallback
+public class Api_09005_BattleDelete : LanritecApi, LanritecApi.LanritecApiCallback
 {
 	ResJson _resJson;
 
@@ -32,7 +32,7 @@ public class Api_09005_BattleDelete : SnkpApi, SnkpApi.SnkpApiCallback
 		public HttpBody data_list;
 	}
 
-	void SnkpApiCallback.OnAnalyzeJson( SnkpApiRes res )
+	void LanritecApiCallback.OnAnalyzeJson( LanritecApiRes res )
 	{
 		try
 		{
@@ -51,7 +51,7 @@ public class Api_09005_BattleDelete : SnkpApi, SnkpApi.SnkpApiCallback
 		}
 	}
 
-	void SnkpApiCallback.OnAnalyzeData( SnkpApiRes res )
+	void LanritecApiCallback.OnAnalyzeData( LanritecApiRes res )
 	{
 		try
 		{
@@ -63,11 +63,11 @@ public class Api_09005_BattleDelete : SnkpApi, SnkpApi.SnkpApiCallback
 		}
 	}
 
-	void SnkpApiCallback.OnFinish( SnkpApiRes res )
+	void LanritecApiCallback.OnFinish( LanritecApiRes res )
 	{
 	}
 
-	void SnkpApiCallback.OnError( SnkpApiRes res )
+	void LanritecApiCallback.OnError( LanritecApiRes res )
 	{
 	}
 

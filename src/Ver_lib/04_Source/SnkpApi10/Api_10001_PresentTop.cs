@@ -13,7 +13,7 @@ using UnityEngine;
  *			nonce : ナンス
  *			history : ヒストリーフラグ ( 0：未受領のみを取得 1：受領済みのみを取得 省略可)
  */
-public class Api_10001_PresentTop : SnkpApi, SnkpApi.SnkpApiCallback
+public class Api_10001_PresentTop : LanritecApi, LanritecApi.LanritecApiCallback
 {
 	ResJson _resJson;
 
@@ -39,7 +39,7 @@ public class Api_10001_PresentTop : SnkpApi, SnkpApi.SnkpApiCallback
 		public HttpBody data_list;
 	}
 
-	void SnkpApiCallback.OnAnalyzeJson( SnkpApiRes res )
+	void LanritecApiCallback.OnAnalyzeJson( LanritecApiRes res )
 	{
 		try
 		{
@@ -58,7 +58,7 @@ public class Api_10001_PresentTop : SnkpApi, SnkpApi.SnkpApiCallback
 		}
 	}
 
-	void SnkpApiCallback.OnAnalyzeData( SnkpApiRes res )
+	void LanritecApiCallback.OnAnalyzeData( LanritecApiRes res )
 	{
 		try
 		{
@@ -78,11 +78,11 @@ public class Api_10001_PresentTop : SnkpApi, SnkpApi.SnkpApiCallback
 		}
 	}
 
-	void SnkpApiCallback.OnFinish( SnkpApiRes res )
+	void LanritecApiCallback.OnFinish( LanritecApiRes res )
 	{
 	}
 
-	void SnkpApiCallback.OnError( SnkpApiRes res )
+	void LanritecApiCallback.OnError( LanritecApiRes res )
 	{
 	}
 

@@ -13,7 +13,7 @@ using UnityEngine;
  *			nonce : ナンス
  *			id : プレゼントID(省略された場合は、現在保持しているプレゼント全てを受領)
  */
-public class Api_10002_PresentGet : SnkpApi, SnkpApi.SnkpApiCallback
+public class Api_10002_PresentGet : LanritecApi, LanritecApi.LanritecApiCallback
 {
 	ResJson _resJson;
 
@@ -43,7 +43,7 @@ public class Api_10002_PresentGet : SnkpApi, SnkpApi.SnkpApiCallback
 		public HttpBody data_list;
 	}
 
-	void SnkpApiCallback.OnAnalyzeJson( SnkpApiRes res )
+	void LanritecApiCallback.OnAnalyzeJson( LanritecApiRes res )
 	{
 		try
 		{
@@ -62,7 +62,7 @@ public class Api_10002_PresentGet : SnkpApi, SnkpApi.SnkpApiCallback
 		}
 	}
 
-	void SnkpApiCallback.OnAnalyzeData( SnkpApiRes res )
+	void LanritecApiCallback.OnAnalyzeData( LanritecApiRes res )
 	{
 		try
 		{
@@ -72,7 +72,7 @@ public class Api_10002_PresentGet : SnkpApi, SnkpApi.SnkpApiCallback
 			ApiDef.SetValue_t_char( _resJson.data_list.chars );
 			ApiDef.SetValue_t_skill( _resJson.data_list.skills );
 			ApiDef.SetValue_t_item( _resJson.data_list.items );
-			if( SnkpUtilSmallThings.Str2int( _resJson.data_list.no_added_items, out DataUserInfo.Data.no_added_items, true ) == false )
+			if( LanritecUtilSmallThings.Str2int( _resJson.data_list.no_added_items, out DataUserInfo.Data.no_added_items, true ) == false )
 				throw new System.Exception();
 			ApiDef.SetValueArray_user_levelup_data_present( _resJson.data_list.user_levelup );
 		}
@@ -83,11 +83,11 @@ public class Api_10002_PresentGet : SnkpApi, SnkpApi.SnkpApiCallback
 		}
 	}
 
-	void SnkpApiCallback.OnFinish( SnkpApiRes res )
+	void LanritecApiCallback.OnFinish( LanritecApiRes res )
 	{
 	}
 
-	void SnkpApiCallback.OnError( SnkpApiRes res )
+	void LanritecApiCallback.OnError( LanritecApiRes res )
 	{
 	}
 

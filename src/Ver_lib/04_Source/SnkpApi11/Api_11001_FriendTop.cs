@@ -12,7 +12,7 @@ using UnityEngine;
  *			token : トークン
  *			nonce : ナンス
  */
-public class Api_11001_FriendTop : SnkpApi, SnkpApi.SnkpApiCallback
+public class Api_11001_FriendTop : LanritecApi, LanritecApi.LanritecApiCallback
 {
 	ResJson _resJson;
 
@@ -43,7 +43,7 @@ public class Api_11001_FriendTop : SnkpApi, SnkpApi.SnkpApiCallback
 		public HttpBody data_list;
 	}
 
-	void SnkpApiCallback.OnAnalyzeJson( SnkpApiRes res )
+	void LanritecApiCallback.OnAnalyzeJson( LanritecApiRes res )
 	{
 		try
 		{
@@ -62,7 +62,7 @@ public class Api_11001_FriendTop : SnkpApi, SnkpApi.SnkpApiCallback
 		}
 	}
 
-	void SnkpApiCallback.OnAnalyzeData( SnkpApiRes res )
+	void LanritecApiCallback.OnAnalyzeData( LanritecApiRes res )
 	{
 		try
 		{
@@ -89,7 +89,7 @@ public class Api_11001_FriendTop : SnkpApi, SnkpApi.SnkpApiCallback
 			//----------------------------------------
 			// フレンドマルチ許可フラグ
 			//----------------------------------------
-			if( SnkpUtilSmallThings.Str2int( _resJson.data_list.is_friend_multi, out DataUserInfo.Data.IsFriendMulti, false ) == false )
+			if( LanritecUtilSmallThings.Str2int( _resJson.data_list.is_friend_multi, out DataUserInfo.Data.IsFriendMulti, false ) == false )
 				throw new System.Exception();
 		}
 		catch( Exception )
@@ -99,11 +99,11 @@ public class Api_11001_FriendTop : SnkpApi, SnkpApi.SnkpApiCallback
 		}
 	}
 
-	void SnkpApiCallback.OnFinish( SnkpApiRes res )
+	void LanritecApiCallback.OnFinish( LanritecApiRes res )
 	{
 	}
 
-	void SnkpApiCallback.OnError( SnkpApiRes res )
+	void LanritecApiCallback.OnError( LanritecApiRes res )
 	{
 	}
 

@@ -14,7 +14,7 @@ using UnityEngine;
  *			user_name : ユーザ名(open_idの指定がない場合に使用する)
  *			is_favorite : お気に入りフラグ：0=検索、1=お気に入り
  */
-public class Api_11002_FriendSearch : SnkpApi, SnkpApi.SnkpApiCallback
+public class Api_11002_FriendSearch : LanritecApi, LanritecApi.LanritecApiCallback
 {
 	ResJson _resJson;
 
@@ -38,7 +38,7 @@ public class Api_11002_FriendSearch : SnkpApi, SnkpApi.SnkpApiCallback
 		public HttpBody data_list;
 	}
 
-	void SnkpApiCallback.OnAnalyzeJson( SnkpApiRes res )
+	void LanritecApiCallback.OnAnalyzeJson( LanritecApiRes res )
 	{
 		try
 		{
@@ -57,7 +57,7 @@ public class Api_11002_FriendSearch : SnkpApi, SnkpApi.SnkpApiCallback
 		}
 	}
 
-	void SnkpApiCallback.OnAnalyzeData( SnkpApiRes res )
+	void LanritecApiCallback.OnAnalyzeData( LanritecApiRes res )
 	{
 		try
 		{
@@ -73,11 +73,11 @@ public class Api_11002_FriendSearch : SnkpApi, SnkpApi.SnkpApiCallback
 		}
 	}
 
-	void SnkpApiCallback.OnFinish( SnkpApiRes res )
+	void LanritecApiCallback.OnFinish( LanritecApiRes res )
 	{
 	}
 
-	void SnkpApiCallback.OnError( SnkpApiRes res )
+	void LanritecApiCallback.OnError( LanritecApiRes res )
 	{
 	}
 

@@ -63,7 +63,7 @@ public class MaxAwake : MonoBehaviour {
 	public void CardImpact()
 	{
 		// カードギューン
-		SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_020);
+		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_020);
 	}
 
 	public void EffectFinish()

@@ -181,7 +181,7 @@ public class UICharaContants_Skill : UICharaContants {
                     secondKey = DataMaster.GetAwakeInfo(_cMgr.CurrentTChar.AwakeId).equip_m_skill_stage_2;
                     break;
                 default:
-                    SnkpDebug.LogError("スロット番号不正 " + slotNo);
+                    LanritecDebug.LogError("スロット番号不正 " + slotNo);
                     return;
             }
             pop.Init(tSkill, firstKey, secondKey, _cMgr.CurrentTChar.Id, this);
@@ -211,7 +211,7 @@ public class UICharaContants_Skill : UICharaContants {
 		IEnumerator cr = Api_06001_SkillStrengthen.CrApiComm(tCharaID, skillSlot, items);
 		yield return GameManager.Instance.StartCoroutine (cr);
 
-		SnkpApi.SnkpApiRes res = (SnkpApi.SnkpApiRes)cr.Current;
+		LanritecApi.LanritecApiRes res = (LanritecApi.LanritecApiRes)cr.Current;
 
 		Loading.FinishConnecting ();
 
@@ -286,7 +286,7 @@ public class UICharaContants_Skill : UICharaContants {
 		IEnumerator cr = Api_06003_SkillGenerate.CrApiComm(tCharaID, skillSlot);
 		yield return GameManager.Instance.StartCoroutine (cr);
 
-		SnkpApi.SnkpApiRes res = (SnkpApi.SnkpApiRes)cr.Current;
+		LanritecApi.LanritecApiRes res = (LanritecApi.LanritecApiRes)cr.Current;
 		eLocTextNum textNum = eLocTextNum.CommonErr2;
 
 		Loading.FinishConnecting ();

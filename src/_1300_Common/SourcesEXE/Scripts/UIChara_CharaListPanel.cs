@@ -121,7 +121,7 @@ public class UIChara_CharaListPanel : MonoBehaviour {
 	{
 		if (_isfirstSort == false) {
 			if(!_isSecondSort){
-				SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002);
+				LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002);
 			}
 			ChangeSort ();
             _isSecondSort = false;
@@ -182,26 +182,26 @@ public class UIChara_CharaListPanel : MonoBehaviour {
 		_cardRef.GetComponent<Animation> ().enabled = true;
 		_cardRef.GetComponent<Animation> ().Play ("CharaGet");
 
-        SnkpSndEnum.eName se = SnkpSndEnum.eName.se_ui_home_012;
+        LanritecSndEnum.eName se = LanritecSndEnum.eName.se_ui_home_012;
         switch (mChara.m_rare_id)
         {
             case 1:
-                se = SnkpSndEnum.eName.se_ui_home_012;
+                se = LanritecSndEnum.eName.se_ui_home_012;
                 break;
             case 2:
-                se = SnkpSndEnum.eName.se_ui_home_013;
+                se = LanritecSndEnum.eName.se_ui_home_013;
                 break;
             case 3:
-                se = SnkpSndEnum.eName.se_ui_home_014;
+                se = LanritecSndEnum.eName.se_ui_home_014;
                 break;
             case 4:
-                se = SnkpSndEnum.eName.se_ui_home_014;
+                se = LanritecSndEnum.eName.se_ui_home_014;
                 break;
             case 5:
-                se = SnkpSndEnum.eName.se_ui_home_014;
+                se = LanritecSndEnum.eName.se_ui_home_014;
                 break;
         }
-        SnkpSndChannel.Instance.PlaySE(se);
+        LanritecSndChannel.Instance.PlaySE(se);
 
 		_effGacyaSyutyusenRef = NGUITools.AddChild (_cardPopPos, _effGacyaSyutyusen);
 
@@ -232,7 +232,7 @@ public class UIChara_CharaListPanel : MonoBehaviour {
 		IEnumerator cr = Api_05001_CharGet.CrApiComm (mid);
 		yield return GameManager.Instance.StartCoroutine (cr);
 		
-		SnkpApi.SnkpApiRes res = (SnkpApi.SnkpApiRes)cr.Current;
+		LanritecApi.LanritecApiRes res = (LanritecApi.LanritecApiRes)cr.Current;
 
 		Loading.FinishConnecting ();
 

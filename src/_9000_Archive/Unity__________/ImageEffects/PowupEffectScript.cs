@@ -89,7 +89,7 @@ public class PowupEffectScript : MonoBehaviour {
 
             // パーティクル演出のアニメーション中、
             // 被アニメーターが消えるのを防ぐため、1.5秒待ちを入れました。
-            StartCoroutine(SnkpUtil.Instance.DelayAction(1.5f, ()=>
+            StartCoroutine(LanritecUtil.Instance.DelayAction(1.5f, ()=>
             {
                 for (int i = 0; i < InsHitEffect.Count; i++)
                 {

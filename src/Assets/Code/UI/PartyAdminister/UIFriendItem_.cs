@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections ;
-using ApiDef;
+using static ApiDef;
 
 
 /// <summary>

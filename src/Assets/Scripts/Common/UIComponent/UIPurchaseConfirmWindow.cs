@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A little window to confirm if we want to buy a product.
 /// </summary>
-public class UIPurchaseConfirmWindow : LanritecPopWindow
+public class UIPurchaseConfirmWindow : SnkpPopWindow
 {
 	[SerializeField]
 	private UISprite		_labelSprite;

@@ -8,9 +8,9 @@ using UnityEngine;
 /// <summary>
 /// サウンドデータ管理クラス
 /// </summary>
-public class SnkpSndData : SnkpSingletonMonoBehaviour
+public class SnkpSndData : LanritecSingletonMonoBehaviour
 {
-	public	SnkpSndInfo		SoundInfoData;				///< サウンドのパラメーター
+	public	LanritecSndInfo		SoundInfoData;				///< サウンドのパラメーター
 	private	string			_tagLog;
 
 	private	Dictionary<string, int>		_sndIndexDic = new Dictionary<string, int>();	///< サウンド名から対応するIndex値を参照するバッファ（毎回参照しないように生成する）
@@ -25,7 +25,7 @@ public class SnkpSndData : SnkpSingletonMonoBehaviour
 	void Awake()
 	{
 		if (Instance != null) {
-			SnkpDebug.LogError("シングルトン二重起動", "?");
+			LanritecDebug.LogError("シングルトン二重起動", "?");
 			Destroy(gameObject);
 			return;
 		}
@@ -39,7 +39,7 @@ public class SnkpSndData : SnkpSingletonMonoBehaviour
 	void Start()
 	{
 		if (SoundInfoData == null) {
-			SnkpDebug.LogError("SoundInfoDataが設定されていない", "?");			
+			LanritecDebug.LogError("SoundInfoDataが設定されていない", "?");			
 		}
 		AudioClipList = new AudioClip[SoundInfoData.param.Count];
 
@@ -54,18 +54,18 @@ public class SnkpSndData : SnkpSingletonMonoBehaviour
 	/// </summary>
 	public	IEnumerator CrGetScriptableObject()
 	{
-		yield return SnkpAssetBundleLoader.Instance.StartCoroutine(SnkpAssetBundleLoader.CrLoadAssetBundle("SndScriptableObj", InterfaceABCache.eGroup.Temp, 0));
-		Dictionary<string, UnityEngine.Object> dic = SnkpAssetBundleLoader.GetAssetDic("SndScriptableObj", true);
+		yield return LanritecAssetBundleLoader.Instance.StartCoroutine(LanritecAssetBundleLoader.CrLoadAssetBundle("SndScriptableObj", InterfaceABCache.eGroup.Temp, 0));
+		Dictionary<string, UnityEngine.Object> dic = LanritecAssetBundleLoader.GetAssetDic("SndScriptableObj", true);
 		if( dic == null || !dic.ContainsKey("RTA_SnkpSndInfo.asset") ){
-			SnkpDebug.LogErrorContinue("SoundInfoDataが設定されていない", "?");
+			LanritecDebug.LogErrorContinue("SoundInfoDataが設定されていない", "?");
 		}else{
-			SoundInfoData = (SnkpSndInfo)dic["RTA_SnkpSndInfo.asset"];
+			SoundInfoData = (LanritecSndInfo)dic["RTA_SnkpSndInfo.asset"];
 			AudioClipList = new AudioClip[SoundInfoData.param.Count];
 
 			// 常時ロードされるサウンドデータのみロード
 			Instance.LoadAll();
 		}
-		SnkpAssetBundleLoader.ReleaseAssetBundle(InterfaceABCache.eGroup.Temp);
+		LanritecAssetBundleLoader.ReleaseAssetBundle(InterfaceABCache.eGroup.Temp);
 	}
 	//------------------------------------------------------------------------------
 	/// <summary>
@@ -92,16 +92,16 @@ public class SnkpSndData : SnkpSingletonMonoBehaviour
 	{
 		for (int i = 0; i < SoundInfoData.param.Count; i++)
 		{
-			if( !SnkpSndGroup.CheckRangeSubGroup(SoundInfoData.param[i].SubGroup) ) continue;
+			if( !LanritecSndGroup.CheckRangeSubGroup(SoundInfoData.param[i].SubGroup) ) continue;
 			
-			SnkpSndGroup.SubGroup subGrpInfo = SnkpSndGroup.SubGroupList[(int)SoundInfoData.param[i].SubGroup];
+			LanritecSndGroup.SubGroup subGrpInfo = LanritecSndGroup.SubGroupList[(int)SoundInfoData.param[i].SubGroup];
 			if (subGrpInfo.EveryLoadFlag == false
 				&& !string.IsNullOrEmpty(SoundInfoData.param[i].SrcName)
 			) {
 				AudioClipList[i] = Resources.Load<AudioClip>(SoundInfoData.param[i].SrcName);
 				if (AudioClipList[i] == false)
 				{
-					SnkpDebug.LogErrorContinue("リソースロード:失敗 [" + SoundInfoData.param[i].Name + "]", _tagLog);
+					LanritecDebug.LogErrorContinue("リソースロード:失敗 [" + SoundInfoData.param[i].Name + "]", _tagLog);
 				}
 			}
 		}
@@ -125,10 +125,10 @@ public class SnkpSndData : SnkpSingletonMonoBehaviour
 	/// 指定したサブグループのリソースを破棄する
 	/// </summary>
 	/// <param name="subGrp">サブグループ名</param>
-	public	void ReleaseSubGrp(SnkpSndGroup.eSubGroup subGrp)
+	public	void ReleaseSubGrp(LanritecSndGroup.eSubGroup subGrp)
 	{
-		if (!SnkpSndGroup.CheckRangeSubGroup(subGrp)) {
-			SnkpDebug.LogErrorContinue("リソース破棄:サブグループ名が不正[" + subGrp + "]", _tagLog);
+		if (!LanritecSndGroup.CheckRangeSubGroup(subGrp)) {
+			LanritecDebug.LogErrorContinue("リソース破棄:サブグループ名が不正[" + subGrp + "]", _tagLog);
 			return;
 		}
 		
@@ -163,7 +163,7 @@ public class SnkpSndData : SnkpSingletonMonoBehaviour
 	/// 指定したサウンドリソースを破棄する
 	/// </summary>
 	/// <param name="name">Sound名</param>
-	public	void Release(SnkpSndEnum.eName name)
+	public	void Release(LanritecSndEnum.eName name)
 	{
 		AudioClipList[(int)name] = null;
 	}
@@ -178,7 +178,7 @@ public class SnkpSndData : SnkpSingletonMonoBehaviour
 		if (idx >= 0) {
 			AudioClipList[idx] = null;
 		} else {
-			SnkpDebug.LogErrorContinue("サウンド破棄失敗:" + name, _tagLog);
+			LanritecDebug.LogErrorContinue("サウンド破棄失敗:" + name, _tagLog);
 		}
 	}
 	//------------------------------------------------------------------------------
@@ -186,7 +186,7 @@ public class SnkpSndData : SnkpSingletonMonoBehaviour
 	/// 指定したサウンドリソースがロードされているかどうか
 	/// </summary>
 	/// <param name="name">Sound名</param>
-	public	bool IsLoaded(SnkpSndEnum.eName name)
+	public	bool IsLoaded(LanritecSndEnum.eName name)
 	{
 		if (AudioClipList[(int)name] != null)	return true;
 		return	false;
@@ -204,7 +204,7 @@ public class SnkpSndData : SnkpSingletonMonoBehaviour
 			else							return false;
 		}
 		
-		SnkpDebug.LogErrorContinue("ロード判定失敗: " + name, _tagLog);
+		LanritecDebug.LogErrorContinue("ロード判定失敗: " + name, _tagLog);
 		return	false;
 	}
 	//------------------------------------------------------------------------------
@@ -212,7 +212,7 @@ public class SnkpSndData : SnkpSingletonMonoBehaviour
 	/// ResourcesのAssetsからサウンドデータをロードする
 	/// </summary>
 	/// <param name="name">サウンド名</param>
-	public	void		LoadFromResources(SnkpSndEnum.eName name)
+	public	void		LoadFromResources(LanritecSndEnum.eName name)
 	{
 		if (IsLoaded(name) == false)
 		{
@@ -233,6 +233,6 @@ public class SnkpSndData : SnkpSingletonMonoBehaviour
 			}
 			return;
 		}
-		SnkpDebug.LogErrorContinue("サウンドロード失敗: " + name, _tagLog);
+		LanritecDebug.LogErrorContinue("サウンドロード失敗: " + name, _tagLog);
 	}
 }

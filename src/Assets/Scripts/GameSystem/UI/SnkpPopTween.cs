@@ -56,14 +56,14 @@ public class SnkpPopTween : MonoBehaviour
 		// ポップアップのスクリプト以外で使用すると、
 		// 中央に表示されない
 		if (gameObject.GetComponent<SnkpPopWindow>() == null) {
-			SnkpDebug.LogError("ポップアップのスクリプトがありません",
+			LanritecDebug.LogError("ポップアップのスクリプトがありません",
 							  "PopTween");
 			return;
 		}
 
 		// 複数指定してたら怒る
 		if (gameObject.GetComponents<SnkpPopTween>().Length > 1) {
-			SnkpDebug.LogError("SnkpPopTweenを複数設定しないでください",
+			LanritecDebug.LogError("SnkpPopTweenを複数設定しないでください",
 							  "PopTween");
 			return;
 		}	

@@ -202,10 +202,10 @@ public class SnkpPopWindow : MonoBehaviour
 			_isBackBtn = false;
 			Transform trans = _transformPopwindow.Find("Button/Close");
 			if (trans != null) {
-				if(trans.gameObject.GetComponent<SnkpUIButton>() != null){
-					EventDelegate.Set(trans.gameObject.GetComponent<SnkpUIButton>().onClick, PushCloseBase);
+				if(trans.gameObject.GetComponent<LanritecUIButton>() != null){
+					EventDelegate.Set(trans.gameObject.GetComponent<LanritecUIButton>().onClick, PushCloseBase);
 				}else{
-					SnkpDebug.LogWarning("共通ボタンでないが大丈夫か？","?");
+					LanritecDebug.LogWarning("共通ボタンでないが大丈夫か？","?");
 					EventDelegate.Set(trans.gameObject.GetComponent<UIEventTrigger>().onClick, PushCloseBase);
 				}
 				_isBackBtn = trans.gameObject.activeSelf;
@@ -215,10 +215,10 @@ public class SnkpPopWindow : MonoBehaviour
 				if (!_addOKButton) {
 					trans.gameObject.SetActive(false);
 				}else{
-					if(trans.gameObject.GetComponent<SnkpUIButton>() != null){
-						EventDelegate.Set(trans.gameObject.GetComponent<SnkpUIButton>().onClick, PushOKBase);
+					if(trans.gameObject.GetComponent<LanritecUIButton>() != null){
+						EventDelegate.Set(trans.gameObject.GetComponent<LanritecUIButton>().onClick, PushOKBase);
 					}else{
-						SnkpDebug.LogWarning("共通ボタンでないが大丈夫か？","?");
+						LanritecDebug.LogWarning("共通ボタンでないが大丈夫か？","?");
 						EventDelegate.Set(trans.gameObject.GetComponent<UIEventTrigger>().onClick, PushOKBase);
 					}
 				}
@@ -228,10 +228,10 @@ public class SnkpPopWindow : MonoBehaviour
 				if (!_addCancelButton) {
 					trans.gameObject.SetActive(false);
 				}else{
-					if(trans.gameObject.GetComponent<SnkpUIButton>() != null){
-						EventDelegate.Set(trans.gameObject.GetComponent<SnkpUIButton>().onClick, PushCancelBase);
+					if(trans.gameObject.GetComponent<LanritecUIButton>() != null){
+						EventDelegate.Set(trans.gameObject.GetComponent<LanritecUIButton>().onClick, PushCancelBase);
 					}else{
-						SnkpDebug.LogWarning("共通ボタンでないが大丈夫か？","?");
+						LanritecDebug.LogWarning("共通ボタンでないが大丈夫か？","?");
 						EventDelegate.Set(trans.gameObject.GetComponent<UIEventTrigger>().onClick, PushCancelBase);
 					}
 				}
@@ -257,7 +257,7 @@ public class SnkpPopWindow : MonoBehaviour
 			int depthAdd = (SyvoraUIEventMgr.FindAllExistSnkpPopWindow().Count + 1) * 100;
 			UIPanel panel = transform.GetComponent<UIPanel>();	// ポップアップ共通ウィンドウ
 			if (panel == null) {
-				SnkpDebug.LogError("パネルが無い", "pop");
+				LanritecDebug.LogError("パネルが無い", "pop");
 				CloseWindow();
 				return;
 			}
@@ -270,7 +270,7 @@ public class SnkpPopWindow : MonoBehaviour
 		}
 		catch (System.Exception e) {
 			// エラーったので、操作させる
-			SnkpDebug.LogError(
+			LanritecDebug.LogError(
 				"ポップアップウィンドウ 初期化エラー\n" +
 				e.ToString(), gameObject.name); 
 			_isAnimationed = true;
@@ -279,7 +279,7 @@ public class SnkpPopWindow : MonoBehaviour
 		}
 
 		if( _isSEPlay ){
-	        SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_004, SnkpSndGroup.eSubGroup.Non);			// 音
+	        LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_004, LanritecSndGroup.eSubGroup.Non);			// 音
 		}
 
 	}
@@ -377,7 +377,7 @@ public class SnkpPopWindow : MonoBehaviour
 		}
 
 		if( _isSEPlay ){
-	        SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_005, SnkpSndGroup.eSubGroup.Non);			// 音
+	        LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_005, LanritecSndGroup.eSubGroup.Non);			// 音
 		}
 	}
 	

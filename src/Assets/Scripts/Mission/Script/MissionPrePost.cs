@@ -1,9 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SnkpApi;
-using DataMaster;
-using DataCommon;
+using static LanritecApi;
+using static DataMaster;
+using static DataCommon;
 
 /// <summary>
 /// バトル前後処理
@@ -15,8 +15,8 @@ public class MissionPrePost : GameMgrPrePostMonoBehaviour
 
     public override IEnumerator PreProcess()
     {
-        yield return StartCoroutine(SoundUtil.CrBgmDownload(SnkpSndEnum.eName.bgm_002));
-        SnkpSndChannel.Instance.PlayBGM(SnkpSndEnum.eName.bgm_002, SnkpSndChannel.eSwicthBgm.Stop, SnkpSndGroup.eSubGroup.Non);
+        yield return StartCoroutine(SoundUtil.CrBgmDownload(LanritecSndEnum.eName.bgm_002));
+        LanritecSndChannel.Instance.PlayBGM(LanritecSndEnum.eName.bgm_002, LanritecSndChannel.eSwicthBgm.Stop, LanritecSndGroup.eSubGroup.Non);
 
         // ミッションリスト取得
         yield return StartCoroutine(ApiMissionTop());
@@ -26,7 +26,7 @@ public class MissionPrePost : GameMgrPrePostMonoBehaviour
     public override IEnumerator PostProcess()
     {
         // バンドル開放
-        SnkpAssetBundleLoader.ReleaseAssetBundle(DataCommon.InterfaceABCache.eGroup.Bgm);
+        LanritecAssetBundleLoader.ReleaseAssetBundle(DataCommon.InterfaceABCache.eGroup.Bgm);
         yield break;
     }
 
@@ -38,13 +38,13 @@ public class MissionPrePost : GameMgrPrePostMonoBehaviour
     {
         IEnumerator cr = Api_21001_MissionTop.CrApiComm();
         yield return GameManager.Instance.StartCoroutine(cr);
-        SnkpApi.SnkpApiRes res = (SnkpApi.SnkpApiRes)cr.Current;
+        LanritecApi.LanritecApiRes res = (LanritecApi.LanritecApiRes)cr.Current;
 
         switch (res.HandlingCode)
         {
             default:
                 {
-                    SnkpDebug.LogError("APIのエラーハンドリングが無い", _tagLog);
+                    LanritecDebug.LogError("APIのエラーハンドリングが無い", _tagLog);
                 }
                 break;
 

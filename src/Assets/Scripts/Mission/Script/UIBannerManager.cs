@@ -1,4 +1,4 @@
-using DataCommon;
+using static DataCommon;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -62,7 +62,7 @@ public class UIBannerManager : MonoBehaviour
     {
         if (DataUserInfo.Data.Banners.Count == 0)
         {
-            SnkpDebug.LogErrorContinue("イベント情報取得失敗", _tagLog);
+            LanritecDebug.LogErrorContinue("イベント情報取得失敗", _tagLog);
             return;
         }
 
@@ -81,7 +81,7 @@ public class UIBannerManager : MonoBehaviour
             itemTexture.mainTexture = collection["banner_s.png"] as Texture;
             if (itemTexture.mainTexture == null)
             {
-                SnkpDebug.LogErrorContinue("バナー読み込み失敗(Id:" + i + ")", _tagLog);
+                LanritecDebug.LogErrorContinue("バナー読み込み失敗(Id:" + i + ")", _tagLog);
                 return;
             }
 
@@ -121,7 +121,7 @@ public class UIBannerManager : MonoBehaviour
             return;
         }
 
-        SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002);
+        LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002);
 
         SendRightBanner();
     }
@@ -154,7 +154,7 @@ public class UIBannerManager : MonoBehaviour
         {
             return;
         }
-        SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002);
+        LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002);
 
         SendLeftBanner();
     }
@@ -240,7 +240,7 @@ public class UIBannerManager : MonoBehaviour
                 }
                 else
                 {
-                    SnkpDebug.LogError("バナーのURLが空", _tagLog);
+                    LanritecDebug.LogError("バナーのURLが空", _tagLog);
                 }
             }
             _crNextBanner = StartCoroutine(CrNextBanner());

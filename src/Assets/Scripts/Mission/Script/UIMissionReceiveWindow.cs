@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
-using DataCommon;
-using DataMaster;
-using SnkpApi;
+using static DataCommon;
+using static DataMaster;
+using static LanritecApi;
 
 public class UIMissionReceiveWindow : SnkpPopWindow
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-public class UICharaCompareDialog : LanritecPopWindow {
+public class UICharaCompareDialog : SnkpPopWindow {
 
     [SerializeField] private CommonCharaIcon _iconTo;
     [SerializeField] private CommonCharaIcon _iconFrom;

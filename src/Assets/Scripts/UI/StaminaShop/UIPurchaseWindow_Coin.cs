@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// The window of purchase of ZeniShop.
 /// </summary>
-public class UIPurchaseWindow_Coin : LanritecPopWindow
+public class UIPurchaseWindow_Coin : SnkpPopWindow
 {
 	[SerializeField]
 	private GameObject		_itemPref;

@@ -5,7 +5,7 @@ using ALNETRO;
 using System;
 using UnityEngine.Events;
 
-public class UIProfileWindow : LanritecPopWindow
+public class UIProfileWindow : SnkpPopWindow
 {
 	// 外部より適宜設定されるデータ
 	private ApiDef.profileData			_otherProf				= null;						// 他人のプロフィール情報（外部より設定されるデータ）
@@ -666,7 +666,7 @@ public class UIProfileWindow : LanritecPopWindow
 		_commentInput.value	= DataUserInfo.Data.User.Comment;// 内容リセット
 	}
 	
-	public IEnumerator ApiFriendDel( int userID ,LanritecPopWindow closeObj )
+	public IEnumerator ApiFriendDel( int userID ,SnkpPopWindow closeObj )
 	{
 		//■１．APIアクセスカウント（処理中くるくらアイコンの表示処理に影響）
 		Loading.StartConnecting(false);

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System;
-using ApiDef;
+using static ApiDef;
 
 public class DataEvent
 {

@@ -1,4 +1,4 @@
-using ApiDef;
+using static ApiDef;
 using System.Collections.Generic;
 
 

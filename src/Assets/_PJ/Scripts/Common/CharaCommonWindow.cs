@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 
-public class CharaCommonWindow : LanritecPopWindow
+public class CharaCommonWindow : SnkpPopWindow
 {
     [SerializeField]
 	private GameObject _itemPref;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 
-public class CommonDialog : LanritecPopWindow
+public class CommonDialog : SnkpPopWindow
 {
     public enum eSelectBtn
     {

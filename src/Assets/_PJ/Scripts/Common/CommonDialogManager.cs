@@ -388,7 +388,7 @@ public class CommonDialogManager : LanritecSingletonMonoBehaviour
     // Parent = ヘッダにある、UIRootと、イベントブロッカーの子
     public void DiaShopFlow(GameObject parentObj, System.Action OnOpenedDlg = null)
     {
-        NGUITools.AddChild(parentObj, _diaWdwPref).GetComponent<UIPurchaseWindow_Jem>().ChangeDepth(LanritecPopWindow.eDepthLayer.Depth400, 20);
+        NGUITools.AddChild(parentObj, _diaWdwPref).GetComponent<UIPurchaseWindow_Jem>().ChangeDepth(SnkpPopWindow.eDepthLayer.Depth400, 20);
         if(OnOpenedDlg != null) OnOpenedDlg();
     }
 

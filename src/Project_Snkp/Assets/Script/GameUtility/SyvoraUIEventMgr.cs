@@ -29,6 +29,26 @@ public class SyvoraUIEventMgr : MonoBehaviour
 	}
 	public static bool GlobalUIEventReject = false;
 
+	// メッセージイベント（イベント名 → 処理）
+	Dictionary<string, System.Action<int>> _messageEventDic = new Dictionary<string, System.Action<int>>();
+
+	// メッセージイベントの処理を登録する（同じ名前は上書き）
+	public void SetFunc_MessageEvent( string eventName, System.Action<int> func )
+	{
+		_messageEventDic[eventName] = func;
+	}
+
+	// メッセージイベントを発行する（UIから）。登録がなければfalse
+	public bool SendMessageEvent( string eventName, int param )
+	{
+		System.Action<int> func;
+		if( !_messageEventDic.TryGetValue( eventName, out func ) || func == null ){
+			return false;
+		}
+		func( param );
+		return true;
+	}
+
 
 	
 	void Update()

@@ -6,20 +6,20 @@ using UnityEngine;
 public static class SoundUtil
 {
     //BGM
-    public static IEnumerator CrBgmDownload( SnkpSndEnum.eName bgmAB )
+    public static IEnumerator CrBgmDownload( LanritecSndEnum.eName bgmAB )
     {
         if ( SnkpSndData.Instance.IsLoaded( bgmAB ) ){
             yield break;
         }
-        if ( bgmAB == SnkpSndChannel.Instance.GetCurrentBgm() ){
+        if ( bgmAB == LanritecSndChannel.Instance.GetCurrentBgm() ){
             yield break;
         }
         //ダウンロード開始
         string bgmName = bgmAB.ToString();
 
-        yield return GameManager.Instance.StartCoroutine(SnkpAssetBundleLoader.CrLoadAssetBundle(bgmName, InterfaceABCache.eGroup.Bgm, 1));
+        yield return GameManager.Instance.StartCoroutine(LanritecAssetBundleLoader.CrLoadAssetBundle(bgmName, InterfaceABCache.eGroup.Bgm, 1));
 
-        var dic = SnkpAssetBundleLoader.GetAssetDic(bgmName, true) as Dictionary<string, Object>;
+        var dic = LanritecAssetBundleLoader.GetAssetDic(bgmName, true) as Dictionary<string, Object>;
 
         if ( dic == null ){
             yield break;
@@ -36,11 +36,11 @@ public static class SoundUtil
             if ( idx >= 0){
                 assetname = assetname.Substring(0, idx);
             }
-			if(!System.Enum.IsDefined(typeof(SnkpSndEnum.eName) , assetname)){
-				SnkpDebug.LogErrorContinue( "asset名がenum定義されていない :: [asset名]"+asset.name  ,"BGMLoad" );
+			if(!System.Enum.IsDefined(typeof(LanritecSndEnum.eName) , assetname)){
+				LanritecDebug.LogErrorContinue( "asset名がenum定義されていない :: [asset名]"+asset.name  ,"BGMLoad" );
 				continue;
 			}
-			int index = (int)System.Enum.Parse(typeof(SnkpSndEnum.eName), assetname);
+			int index = (int)System.Enum.Parse(typeof(LanritecSndEnum.eName), assetname);
 
             if ( SnkpSndData.Instance.AudioClipList[index] != null )
             {
@@ -53,8 +53,8 @@ public static class SoundUtil
     //SE/Voice共通
     public static IEnumerator CrSoundDownload(string abName,InterfaceABCache.eGroup cacheGroup)
     {
-        yield return GameManager.Instance.StartCoroutine(SnkpAssetBundleLoader.CrLoadAssetBundle(abName, cacheGroup, 0));
-		var dic = SnkpAssetBundleLoader.GetAssetDic(abName, true) as Dictionary<string, Object>;
+        yield return GameManager.Instance.StartCoroutine(LanritecAssetBundleLoader.CrLoadAssetBundle(abName, cacheGroup, 0));
+		var dic = LanritecAssetBundleLoader.GetAssetDic(abName, true) as Dictionary<string, Object>;
 
         if ( dic == null ){
             yield break;
@@ -74,7 +74,7 @@ public static class SoundUtil
             int index = SnkpSndData.Instance.GetSndInfoIndex(assetname);
 
             if ( index < 0){
-                SnkpDebug.LogErrorContinue( "asset名が不正 :" + assetname ,"SeVoLoad" );
+                LanritecDebug.LogErrorContinue( "asset名が不正 :" + assetname ,"SeVoLoad" );
                 continue;
             }
 
@@ -90,7 +90,7 @@ public static class SoundUtil
     //SE/Voice共通
     public static void SoundUnload(string abName ,InterfaceABCache.eGroup cacheGroup)
     {
-		var dic = SnkpAssetBundleLoader.GetAssetDic(abName, false) as Dictionary<string, Object>;
+		var dic = LanritecAssetBundleLoader.GetAssetDic(abName, false) as Dictionary<string, Object>;
 
         if (dic == null)
         {

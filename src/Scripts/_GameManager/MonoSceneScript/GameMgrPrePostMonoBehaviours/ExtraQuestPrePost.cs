@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using ApiDef;
+using static ApiDef;
 using Ccs = ApiDef.CommonCsApi;
 
 
@@ -19,13 +19,13 @@ public class ExtraQuestPrePost : GameMgrPrePostMonoBehaviour {
 
 		yield return StartCoroutine ( CrLoadExtraAB () );
 
-		yield return GameManager.Instance.StartCoroutine ( SoundUtil.CrBgmDownload ( SnkpSndEnum.eName.bgm_024 ) );
-		SnkpSndChannel.Instance.PlayBGM ( SnkpSndEnum.eName.bgm_024, SnkpSndChannel.eSwicthBgm.Stop, SnkpSndGroup.eSubGroup.Non, 0.0f );
+		yield return GameManager.Instance.StartCoroutine ( SoundUtil.CrBgmDownload ( LanritecSndEnum.eName.bgm_024 ) );
+		LanritecSndChannel.Instance.PlayBGM ( LanritecSndEnum.eName.bgm_024, LanritecSndChannel.eSwicthBgm.Stop, LanritecSndGroup.eSubGroup.Non, 0.0f );
 	}
 
 	public override IEnumerator PostProcess() {
 		ABLoaderExtraQuest.ReleaseAssetBundle ();
-		SnkpAssetBundleLoader.ReleaseAssetBundle ( InterfaceABCache.eGroup.Bgm );
+		LanritecAssetBundleLoader.ReleaseAssetBundle ( InterfaceABCache.eGroup.Bgm );
 		yield break;
 	}
 
@@ -39,7 +39,7 @@ public class ExtraQuestPrePost : GameMgrPrePostMonoBehaviour {
 
 		IEnumerator cr = Api_07002_QuestExtra.CrApiComm ();
 		yield return StartCoroutine ( cr );
-		SnkpApi.SnkpApiRes res = ( SnkpApi.SnkpApiRes )cr.Current;
+		LanritecApi.LanritecApiRes res = ( LanritecApi.LanritecApiRes )cr.Current;
 
 		eLocTextNum textNum = eLocTextNum.CommonErr2;
 		switch ( res.HandlingCode ) {
@@ -52,7 +52,7 @@ public class ExtraQuestPrePost : GameMgrPrePostMonoBehaviour {
 		}
 
 		// エラー発生時はエラー後のシーンへ繋げる為 アプリ強制リセット
-		yield return GameManager.Instance.StartCoroutine ( SnkpErrorEvent.Instance.CrErrorReset ( LocalizeText.GetLocalizeTextFormat ( textNum ) ) );
+		yield return GameManager.Instance.StartCoroutine ( LanritecErrorEvent.Instance.CrErrorReset ( LocalizeText.GetLocalizeTextFormat ( textNum ) ) );
 	}
 
 	private IEnumerator CrLoadExtraAB () {

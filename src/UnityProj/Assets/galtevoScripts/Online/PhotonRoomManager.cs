@@ -435,7 +435,7 @@ public class PhotonRoomManager : MonoBehaviour
                 break;
 
         }
-        StartCoroutine(SnkpUtil.Instance.DelayAction(1f, () => 
+        StartCoroutine(LanritecUtil.Instance.DelayAction(1f, () => 
         {
             if ( p_Mgr.GetisMasterClient )
             {

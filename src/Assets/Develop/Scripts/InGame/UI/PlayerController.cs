@@ -1,8 +1,8 @@
 using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
-using DataCommon;
-using ApiDef;
+using static DataCommon;
+using static ApiDef;
 
 /// <summary>
 /// プレイヤーの操作兼HUDリスナーコントローラ

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 
-public class BbsIconSelectWindow : LanritecPopWindow
+public class BbsIconSelectWindow : SnkpPopWindow
 {
     [SerializeField]
     GameObject _itemPref;

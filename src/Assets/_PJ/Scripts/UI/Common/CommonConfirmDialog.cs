@@ -1,7 +1,7 @@
 using UnityEngine;
 
 
-public class CommonConfirmDialog : LanritecPopWindow
+public class CommonConfirmDialog : SnkpPopWindow
 {
     // 引数設定用
     [SerializeField] private UILabel _numValue;

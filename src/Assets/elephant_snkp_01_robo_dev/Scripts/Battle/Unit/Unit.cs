@@ -178,7 +178,7 @@ public partial class Unit : MonoBehaviour
 
         if( b_Mgr.CombineAttackMainUnit == this.gameObject )
         {
-            SnkpSndChannel.Instance.PlaySE( SnkpSndEnum.eName.se_spn_common_056_s , SnkpSndGroup.eSubGroup.Non );
+            LanritecSndChannel.Instance.PlaySE( LanritecSndEnum.eName.se_spn_common_056_s , LanritecSndGroup.eSubGroup.Non );
         }
     }
 
@@ -795,7 +795,7 @@ public partial class Unit : MonoBehaviour
 
         _baseSp.StartSpecialEffect                      ();
 
-            StartCoroutine( SnkpUtil.Instance.DelayAction(0.5f, delegate()
+            StartCoroutine( LanritecUtil.Instance.DelayAction(0.5f, delegate()
             {
                 Instantiate(    ParticleController.LoadParticle( Define.BATTLE_PREFAB_EFFECT_PATH + "font_01" )         , 
                                 new Vector3( transform.position.x - 0.5f, transform.position.y + 3f, transform.position.z )   , 

@@ -51,7 +51,7 @@ public class UIMulti_PartyWait : UIMulti_ContentBase
 		{
 			if(elm == null)
 			{
-				SnkpDebug.LogError("Slotの参照がnull", _tagLog);
+				LanritecDebug.LogError("Slotの参照がnull", _tagLog);
 				return;
 			}
 		}
@@ -287,7 +287,7 @@ public class UIMulti_PartyWait : UIMulti_ContentBase
 				break;
 
 			default:
-				SnkpDebug.LogError("役割不正", _tagLog);
+				LanritecDebug.LogError("役割不正", _tagLog);
 				break;
 		}
 	}

@@ -9,7 +9,7 @@ public class UIMulti_QuestSelect : UIMulti_ContentBase
 	private GameObject _gridObj;
 
 	[SerializeField]
-	private SnkpUIButton[] _difficultBtns;
+	private LanritecUIButton[] _difficultBtns;
 
 	/// <summary>
 	/// 初期化処理
@@ -87,7 +87,7 @@ public class UIMulti_QuestSelect : UIMulti_ContentBase
 		}
 
 		//押されたボタン音
-		SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non);
+		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non);
 
 		try
 		{
@@ -96,7 +96,7 @@ public class UIMulti_QuestSelect : UIMulti_ContentBase
 		}
 		catch(Exception ex)
 		{
-			SnkpDebug.LogError(ex + "\n難易度変更失敗:" + btn.gameObject.name, _tagLog);
+			LanritecDebug.LogError(ex + "\n難易度変更失敗:" + btn.gameObject.name, _tagLog);
 		}
 	}
 }

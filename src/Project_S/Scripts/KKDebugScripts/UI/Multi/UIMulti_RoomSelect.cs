@@ -11,13 +11,13 @@ public class UIMulti_RoomSelect : UIMulti_ContentBase
 	private UIInput _input;
 
 	[SerializeField]
-	private SnkpUIButton _passwordOnBtn;
+	private LanritecUIButton _passwordOnBtn;
 	[SerializeField]
-	private SnkpUIButton _passwordOffBtn;
+	private LanritecUIButton _passwordOffBtn;
 	[SerializeField]
-	private SnkpUIButton _friendOnBtn;
+	private LanritecUIButton _friendOnBtn;
 	[SerializeField]
-	private SnkpUIButton _friendOffBtn;
+	private LanritecUIButton _friendOffBtn;
 
 	private bool _isPassOn = false;
 	private bool _isPlaySE = true;
@@ -81,7 +81,7 @@ public class UIMulti_RoomSelect : UIMulti_ContentBase
 		
 		if(_isPlaySE)
 		{
-			SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non);
+			LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non);
 		}
 		_isPlaySE = true;
 	}
@@ -137,7 +137,7 @@ public class UIMulti_RoomSelect : UIMulti_ContentBase
 			return;
 		}
 
-		SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non);
+		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non);
 		_window.UpdateContents(UIMultiWindow.eContent.GST_Matching);
 
 		//検索要求
@@ -173,7 +173,7 @@ public class UIMulti_RoomSelect : UIMulti_ContentBase
 		}
 
 		SetPass(true);
-		SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non);
+		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non);
 	}
 	public void OnPushPassOff()
 	{
@@ -184,7 +184,7 @@ public class UIMulti_RoomSelect : UIMulti_ContentBase
 		}
 
 		SetPass(false);
-		SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non);
+		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non);
 	}
 	private void SetPass(bool inOn)
 	{
@@ -203,7 +203,7 @@ public class UIMulti_RoomSelect : UIMulti_ContentBase
 		}
 
 		SetMemberLimit(true);
-		SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non);
+		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non);
 	}
 	public void OnPushEvery()
 	{
@@ -214,7 +214,7 @@ public class UIMulti_RoomSelect : UIMulti_ContentBase
 		}
 
 		SetMemberLimit(false);
-		SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non);
+		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non);
 	}
 	private void SetMemberLimit(bool isFriendOnly)
 	{

@@ -101,7 +101,7 @@ public class UIShopCrystallizeChangeItem : MonoBehaviour {
 
 		if(this.ItemNum.num > this._hasNum)
 		{
-			SnkpDebug.LogErrorContinue("使用数が不正", this._tagLog);
+			LanritecDebug.LogErrorContinue("使用数が不正", this._tagLog);
 			this.ItemNum.num = this._hasNum;
 			return;
 		}
@@ -152,7 +152,7 @@ public class UIShopCrystallizeChangeItem : MonoBehaviour {
 		sub_num = Mathf.Min(sub_num, this.ItemNum.num);
 		if(this.ItemNum.num <= 0)
 		{
-			SnkpDebug.LogErrorContinue("使用数が不正", this._tagLog);
+			LanritecDebug.LogErrorContinue("使用数が不正", this._tagLog);
 			this.ItemNum.num = 0;
 			return;
 		}

@@ -5,7 +5,7 @@ public class UIShopItem : MonoBehaviour
 	private ApiDef.shop_itemData _shopItemDat;
 	private UIShopManager _sMgr;
 
-	[SerializeField] private SnkpUIButton _itemBtn;
+	[SerializeField] private LanritecUIButton _itemBtn;
 	[SerializeField] private UISprite _iconSprite;
 	[SerializeField] private UISprite _iconFrame;
 	[SerializeField] private UISprite _iconKira;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class UIGachaDetailWindow : LanritecPopWindow
+public class UIGachaDetailWindow : SnkpPopWindow
 {
 	[SerializeField]
 	private UIScrollView _scrollview;

@@ -11,7 +11,7 @@ public class UIShopCrystallizeChangeDialog : SnkpPopWindow {
 
 	[SerializeField] private UILabel _btnLbl;
 
-	[SerializeField] private SnkpUIButton _btn;
+	[SerializeField] private LanritecUIButton _btn;
 
 	[SerializeField] private GameObject _grid;
 
@@ -149,7 +149,7 @@ public class UIShopCrystallizeChangeDialog : SnkpPopWindow {
 		this._exchangeSum -= num;
 		if (this._exchangeSum < 0)
 		{
-			SnkpDebug.LogError("交換数が不正 : " + num, "?");
+			LanritecDebug.LogError("交換数が不正 : " + num, "?");
 			return;
 		}
 		if (this._exchangeSum == 0)
@@ -167,7 +167,7 @@ public class UIShopCrystallizeChangeDialog : SnkpPopWindow {
 		Loading.StartConnecting(false);
 		IEnumerator cr = Api_17004_ShopExchange.CrApiComm(items);
 		yield return base.StartCoroutine(cr);
-		SnkpApi.SnkpApiRes res = (SnkpApi.SnkpApiRes)cr.Current;
+		LanritecApi.LanritecApiRes res = (LanritecApi.LanritecApiRes)cr.Current;
 		Loading.FinishConnecting();
 		this._syvoraUIEventMgr.UIEventReject = false;
 		eLocTextNum text = eLocTextNum.CommonErr1;
@@ -188,7 +188,7 @@ public class UIShopCrystallizeChangeDialog : SnkpPopWindow {
 			text = eLocTextNum.CharaErr1;
 			break;
 		default:
-			SnkpDebug.LogError("APIのエラーハンドリングが無い", this._tagLog);
+			LanritecDebug.LogError("APIのエラーハンドリングが無い", this._tagLog);
 			yield break;
 		}
 		base.StartCoroutine(CommonDialogManager.Instance.CrMessageDialog_OK(base.transform.parent.gameObject, CommonDialogManager.eTitleKind.Error, LocalizeText.GetLocalizeTextFormat(text, new object[0]), true, null, null, false));

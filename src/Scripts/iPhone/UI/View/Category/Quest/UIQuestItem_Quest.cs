@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 using BattleDefine;
-using ApiDef;
+using static ApiDef;
 /*===========================================================================*/
 /*!
     @file   UIQuestItem_Quest.cs

@@ -1,5 +1,5 @@
 using UnityEngine;
-using CommonDialogManager_NS;
+using static CommonDialogManager_NS;
 
 /*===========================================================================*/
 /*!

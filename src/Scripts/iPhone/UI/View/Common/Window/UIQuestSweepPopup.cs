@@ -4,9 +4,9 @@ using System.Collections.Generic;
 using System;
 
 using BattleDefine;
-using CommonDialogManager_NS;
+using static CommonDialogManager_NS;
 
-public class UIQuestSweepPopup : LanritecPopWindow
+public class UIQuestSweepPopup : SnkpPopWindow
 {
 	[SerializeField] private UIGrid _grid = null;
 	[SerializeField] private UIScrollView _scroll = null;

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// ランクアッププレハブ
 /// </summary>
-public class UICommon_RankUpPopup : LanritecPopWindow
+public class UICommon_RankUpPopup : SnkpPopWindow
 {
 
 	[SerializeField]

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// 元素足りません共通窓
 /// </summary>
-public class UIDiaShortageDialog : LanritecPopWindow
+public class UIDiaShortageDialog : SnkpPopWindow
 {
 
 	[SerializeField]

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// 法にもとづく表記
 /// </summary>
-public class UILawInfoDialog : LanritecPopWindow
+public class UILawInfoDialog : SnkpPopWindow
 {
 
 	[SerializeField]

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ApiDef;
+using static ApiDef;
 using ApiClient;
 
 public class UIShopManager : MonoBehaviour {
@@ -93,7 +93,7 @@ public class UIShopManager : MonoBehaviour {
 		
 		// 取得した情報が無ければ(鍵付きは考慮しない)　エラー
 		if (_tabGrid.transform.childCount == 0) {
-			SnkpDebug.LogError("ショップ情報無し", _tagLog); 
+			LanritecDebug.LogError("ショップ情報無し", _tagLog); 
 			return;
 		}
 		_tabGrid.Reposition();
@@ -170,7 +170,7 @@ public class UIShopManager : MonoBehaviour {
 		// イベント用の表示
 		if(_currentShop.type == 4){
 			_eventLimitObj.SetActive(true);
-			_eventLimitLbl.text = SnkpUtilSmallThings.UnixTime2DateTime(_currentShop.end).ToString("MM/dd hh:mmまで");
+			_eventLimitLbl.text = LanritecUtilSmallThings.UnixTime2DateTime(_currentShop.end).ToString("MM/dd hh:mmまで");
 		}else _eventLimitObj.SetActive(false);
 
 		// 結晶化ボタン
@@ -216,7 +216,7 @@ public class UIShopManager : MonoBehaviour {
 				_currencyValue.text = num.ToString("#,0");
 				break;
 			default:
-				SnkpDebug.LogError("ショップで使用する通貨が不正:" + _currentShop.type, _tagLog);
+				LanritecDebug.LogError("ショップで使用する通貨が不正:" + _currentShop.type, _tagLog);
 				return;
 		}
 	}
@@ -225,7 +225,7 @@ public class UIShopManager : MonoBehaviour {
 	#region belows
 	// 更新の残り時間
 	private void SetLeftTime(){
-		_leftTime = new TimeSpan(0, 0, SnkpUtilSmallThings.GetLeftTime(_currentShop.renewal_time));
+		_leftTime = new TimeSpan(0, 0, LanritecUtilSmallThings.GetLeftTime(_currentShop.renewal_time));
 		if (_crLeftTimer != null) StopCoroutine(_crLeftTimer);
 		_crLeftTimer = StartCoroutine(CrCountTime());
 	}
@@ -319,7 +319,7 @@ public class UIShopManager : MonoBehaviour {
 				textNum = eLocTextNum.ShopText13;
 				break;
 			default:
-				SnkpDebug.LogWarning("アイテムを消費するのは想定外なので要実装", "Shop_Reset");
+				LanritecDebug.LogWarning("アイテムを消費するのは想定外なので要実装", "Shop_Reset");
 				return;
 		}
 
@@ -372,7 +372,7 @@ public class UIShopManager : MonoBehaviour {
 		
 		var handler = Api_17003_ShopReset.CrApiComm(shopId);
 		yield return StartCoroutine(handler);
-		SnkpApi.SnkpApiRes res = (SnkpApi.SnkpApiRes)handler.Current;
+		LanritecApi.LanritecApiRes res = (LanritecApi.LanritecApiRes)handler.Current;
 		
 		Loading.FinishConnecting();
 		
@@ -386,7 +386,7 @@ public class UIShopManager : MonoBehaviour {
 			case 17003001: error = eLocTextNum.CommonErr1;		break;	// パラメタ不正
 			case 17003002: error = eLocTextNum.CommonErr1;		break;	// 残額不足
 			case 17003003: error = eLocTextNum.CommonErr1;		break;	// 引いたら0以下
-			default:					 SnkpDebug.LogError("APIのエラーハンドリングが無い", _tagLog);	yield break;	// 予期せぬエラー
+			default:					 LanritecDebug.LogError("APIのエラーハンドリングが無い", _tagLog);	yield break;	// 予期せぬエラー
 		}
 		
 		StartCoroutine(CommonDialogManager.Instance.CrMessageDialog_OK(_root, CommonDialogManager.eTitleKind.Error
@@ -398,7 +398,7 @@ public class UIShopManager : MonoBehaviour {
 		Loading.StartConnecting(false);
 		var handler = Api_17002_ShopBuy.CrApiComm(shopItemId);
 		yield return GameManager.Instance.StartCoroutine(handler);
-		SnkpApi.SnkpApiRes res = (SnkpApi.SnkpApiRes)handler.Current;
+		LanritecApi.LanritecApiRes res = (LanritecApi.LanritecApiRes)handler.Current;
 		
 		Loading.FinishConnecting();
 		
@@ -413,7 +413,7 @@ public class UIShopManager : MonoBehaviour {
 			case 17002003: error = eLocTextNum.CharaErr3;	break;	// 世界の壁
 			case 17002004: error = eLocTextNum.ShopErr1;	break;	// 残額不足
 			case 17002005: error = eLocTextNum.ShopErr5;	break;	// 売り切れ
-			default:					 SnkpDebug.LogError("APIのエラーハンドリングが無い", "ShopBuy");	yield break;	// 予期せぬエラー
+			default:					 LanritecDebug.LogError("APIのエラーハンドリングが無い", "ShopBuy");	yield break;	// 予期せぬエラー
 		}
 		
 		GameManager.Instance.StartCoroutine(CommonDialogManager.Instance.CrMessageDialog_OK(null, CommonDialogManager.eTitleKind.Error, LocalizeText.GetLocalizeTextFormat(error)));
@@ -426,7 +426,7 @@ public class UIShopManager : MonoBehaviour {
 	public IEnumerator CrSoldOutSEPlay(){
 		MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = false;
 		yield return new WaitForSeconds(0.2753871f);
-		SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_026, SnkpSndGroup.eSubGroup.Non);
+		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_026, LanritecSndGroup.eSubGroup.Non);
 		MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = false;
 	}
 }

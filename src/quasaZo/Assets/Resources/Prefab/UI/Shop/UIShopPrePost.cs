@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ApiDef;
+using static ApiDef;
 
 public class ShopPrePost : GameMgrPrePostMonoBehaviour {
 	private const string _tagLog = "ShopPrePost";
@@ -46,13 +46,13 @@ public class ShopPrePost : GameMgrPrePostMonoBehaviour {
 		}
 
 
-		yield return StartCoroutine(SoundUtil.CrBgmDownload(SnkpSndEnum.eName.bgm_002));
-		SnkpSndChannel.Instance.PlayBGM(SnkpSndEnum.eName.bgm_002, SnkpSndChannel.eSwicthBgm.Stop, SnkpSndGroup.eSubGroup.Non);
+		yield return StartCoroutine(SoundUtil.CrBgmDownload(LanritecSndEnum.eName.bgm_002));
+		LanritecSndChannel.Instance.PlayBGM(LanritecSndEnum.eName.bgm_002, LanritecSndChannel.eSwicthBgm.Stop, LanritecSndGroup.eSubGroup.Non);
 	}
 
 	public override IEnumerator PostProcess() {
 		ABLoaderShop.ReleaseAssetBundle();
-		SnkpAssetBundleLoader.ReleaseAssetBundle(InterfaceABCache.eGroup.Bgm);
+		LanritecAssetBundleLoader.ReleaseAssetBundle(InterfaceABCache.eGroup.Bgm);
 		yield break;
 	}
 
@@ -62,10 +62,10 @@ public class ShopPrePost : GameMgrPrePostMonoBehaviour {
 	public static IEnumerator ApiShopTop(){
 		var handler = Api_17001_ShopTop.CrApiComm();
 		yield return GameManager.Instance.StartCoroutine(handler);
-		SnkpApi.SnkpApiRes res = (SnkpApi.SnkpApiRes)handler.Current;
+		LanritecApi.LanritecApiRes res = (LanritecApi.LanritecApiRes)handler.Current;
 		switch(res.HandlingCode){
 			case 0: yield break;	// 正常終了
-			default: SnkpDebug.LogError("APIのエラーハンドリングが無い", _tagLog); yield break;	// 予期せぬエラー
+			default: LanritecDebug.LogError("APIのエラーハンドリングが無い", _tagLog); yield break;	// 予期せぬエラー
 		}
 	}
 

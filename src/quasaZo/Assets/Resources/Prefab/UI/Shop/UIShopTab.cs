@@ -47,12 +47,12 @@ public class UIShopTab : MonoBehaviour {
 	#region Unity function
 	public void OnPushTab(){
 		_sMgr.ChangeTab(_shopID, gameObject, true);
-		SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non);
+		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non);
 	}
 	public void OnPushLock(){
 		if (!MetaSceneManager.SyvoraUIEvtMgr.IsUIEventAcceptable(true, false)) return;
 		CommonDialogManager.Instance.ShowBalloonPopup(gameObject, new Vector3(-80f, 0f), _lockstr, 1.5f, NGUIText.Alignment.Center);
-		SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_003, SnkpSndGroup.eSubGroup.Non);
+		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_003, LanritecSndGroup.eSubGroup.Non);
 	}
 	#endregion
 

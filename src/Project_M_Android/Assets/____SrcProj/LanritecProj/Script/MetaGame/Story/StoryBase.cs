@@ -2149,11 +2149,11 @@ public class StoryBase : MonoBehaviour
 									assetname = assetname.Substring (0, idx);
 								}
 								int snkpidx					= (int) System.Enum.Parse (typeof (LanritecSndEnum.eName), assetname);
-								if (LanritecSndData.Instance.AudioClipList [snkpidx] != null) {
+								if (SnkpSndData.Instance.AudioClipList [snkpidx] != null) {
 									// 登録済みだった場合は登録しない
 									continue;
 								}
-								LanritecSndData.Instance.AudioClipList[snkpidx] = asset;
+								SnkpSndData.Instance.AudioClipList[snkpidx] = asset;
 							}
 
 							// BGM再生

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityStandardAssets.ImageEffects;
 using System.Collections;
 using System.Collections.Generic;
-using DataStudent;
+using static DataStudent;
 using System.Linq;
 
 public class UIHomeManager : MonoBehaviour
@@ -22,7 +22,7 @@ public class UIHomeManager : MonoBehaviour
     bool _isOpenNewsNow;
 
     [SerializeField]
-    SnkpUIButton _tapjoy_btn;
+    LanritecUIButton _tapjoy_btn;
 
     GameObject _akapotiObj_Present;
     GameObject _akapotiObj_Mission;
@@ -31,13 +31,13 @@ public class UIHomeManager : MonoBehaviour
     GameObject _akapotiObj_Friend;
 
     [SerializeField]
-    SnkpUIButton _missionBtn;
+    LanritecUIButton _missionBtn;
 
     [SerializeField]
-    SnkpUIButton _campaignBtn;
+    LanritecUIButton _campaignBtn;
 
     [SerializeField]
-    SnkpUIButton _friendBtn;
+    LanritecUIButton _friendBtn;
 
     [SerializeField]
     GameObject _missionLock;
@@ -284,7 +284,7 @@ public class UIHomeManager : MonoBehaviour
         else
         {
             MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = true;
-            SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non);
+            LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non);
             GameManager.FinishGameState(GameManager.eDicideNextGameState.ToTitle);
         }
     }
@@ -436,7 +436,7 @@ public class UIHomeManager : MonoBehaviour
     {
         if (!MetaSceneManager.SyvoraUIEvtMgr.IsUIEventAcceptable(true)) return;
         MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = true;
-        SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non);
+        LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non);
         GameManager.FinishGameState(GameManager.eDicideNextGameState.ToFriend);
     }
 
@@ -444,7 +444,7 @@ public class UIHomeManager : MonoBehaviour
     {
         if (!MetaSceneManager.SyvoraUIEvtMgr.IsUIEventAcceptable(true)) return;
         MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = true;
-        SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non);
+        LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non);
         GameManager.FinishGameState(GameManager.eDicideNextGameState.ToMenu, new GameMgrSceneStack.SceneData(), false);
     }
 
@@ -464,7 +464,7 @@ public class UIHomeManager : MonoBehaviour
     {
         if (!MetaSceneManager.SyvoraUIEvtMgr.IsUIEventAcceptable(true)) return;
         GameManager.FinishGameState(GameManager.eDicideNextGameState.ToMission, new GameMgrSceneStack.SceneData(), false);
-        SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non);
+        LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non);
         StoryBase.Skip();
     }
 
@@ -472,7 +472,7 @@ public class UIHomeManager : MonoBehaviour
     {
         if (!MetaSceneManager.SyvoraUIEvtMgr.IsUIEventAcceptable(true)) return;
         GameManager.FinishGameState(GameManager.eDicideNextGameState.ToCampaign, new GameMgrSceneStack.SceneData(), false);
-        SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non);
+        LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non);
         StoryBase.Skip();
     }
 
@@ -531,7 +531,7 @@ public class UIHomeManager : MonoBehaviour
     public void OnReleaseTwitter()
     {
         if (!MetaSceneManager.SyvoraUIEvtMgr.IsUIEventAcceptable(true)) return;
-        SnkpUtilSmallThings.BootBrowser("https://social.example/game_official");
+        LanritecUtilSmallThings.BootBrowser("https://social.example/game_official");
     }
 
     public void OnReleaseTapjoy()
@@ -873,7 +873,7 @@ public class UIHomeManager : MonoBehaviour
 
     void OnTapSpine(int mCharaId)
     {
-        SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002, SnkpSndGroup.eSubGroup.Non);
+        LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non);
         MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = true;
 
         if (_topUIs.GetComponent<UIWidget>().isAnchored)
@@ -954,9 +954,9 @@ public class UIHomeManager : MonoBehaviour
 
     public void PushProfBack()
     {
-        SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_003, SnkpSndGroup.eSubGroup.Non);
+        LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_003, LanritecSndGroup.eSubGroup.Non);
         //ボイスを止める
-        SnkpSndChannel.Instance.StopMainGroup(SnkpSndGroup.eMainGroup.VOICE);
+        LanritecSndChannel.Instance.StopMainGroup(LanritecSndGroup.eMainGroup.VOICE);
         MoveUIs(true);
         MotionViewSpine.SetActive(false);
         SwichViewSpine(true);
@@ -998,7 +998,7 @@ public class UIHomeManager : MonoBehaviour
 
         if (tex == null)
         {
-            SnkpDebug.LogError("背景データ初期化失敗", _tagLog);
+            LanritecDebug.LogError("背景データ初期化失敗", _tagLog);
             return;
         }
 

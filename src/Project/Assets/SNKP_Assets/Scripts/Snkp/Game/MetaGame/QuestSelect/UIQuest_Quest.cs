@@ -3,7 +3,7 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 
-using ApiDef;
+using static ApiDef;
 
 //****************************************************************
 // クエスト選択画面の下部パーツ
@@ -15,7 +15,7 @@ public class UIQuest_Quest : MonoBehaviour {
 	[SerializeField] private UILabel _stageName;
 
 	[SerializeField] private GameObject _questItemPref;
-	[SerializeField] private SnkpUIButton _storyBtn;
+	[SerializeField] private LanritecUIButton _storyBtn;
 	[SerializeField] private UILabel _storyBtnLbl;
 
 	[SerializeField] private GameObject _storyBtnLock;
@@ -76,11 +76,11 @@ public class UIQuest_Quest : MonoBehaviour {
 
 		//--- エラーチェック
 		if( _qMgr == null ) {
-			SnkpDebug.LogError("クエストマネージャ取得失敗", "QuestSelect" );
+			LanritecDebug.LogError("クエストマネージャ取得失敗", "QuestSelect" );
 			return;
 		}
 		if (_questList == null) {
-			SnkpDebug.LogError("クエストリスト取得失敗", "QuestSelect" );
+			LanritecDebug.LogError("クエストリスト取得失敗", "QuestSelect" );
 			return;
 		} else {
 			// 難易度IDを末尾に付けたスプライト

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using ApiDef;						// サーバー関係
+using static ApiDef;						// サーバー関係
 
 //--- マップ上のステージボタン ----------
 
@@ -148,7 +148,7 @@ public class UIStageBtn : MonoBehaviour {
 			
 			break;
 		default:
-			SnkpDebug.LogError("btn_" + _btnID + ": 進捗不正->" + progListData.progress, _tagLog);
+			LanritecDebug.LogError("btn_" + _btnID + ": 進捗不正->" + progListData.progress, _tagLog);
 			break;
 		}
 		
@@ -178,7 +178,7 @@ public class UIStageBtn : MonoBehaviour {
 		
 		//--- プレハブの指定
 		if( _questSelectPrefab == null){
-			SnkpDebug.LogError( "クエスト選択ウィンドウのプレハブが空", "QstBtn" );			
+			LanritecDebug.LogError( "クエスト選択ウィンドウのプレハブが空", "QstBtn" );			
 			return;
 		}
 
@@ -200,7 +200,7 @@ public class UIStageBtn : MonoBehaviour {
 	public void WindowOpen(int targetStageID) {
 		//--- プレハブの指定
 		if( _questSelectPrefab == null){
-			SnkpDebug.LogError( "クエスト選択ウィンドウのプレハブが空", "QstBtn" );			
+			LanritecDebug.LogError( "クエスト選択ウィンドウのプレハブが空", "QstBtn" );			
 			return;
 		}
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using ApiDef;
+using static ApiDef;
 
 public class UIStarRewardsWindow : SnkpPopWindow {
 

@@ -135,15 +135,15 @@ public class UIMenuManager : MonoBehaviour
 		{
 		case eContent.Menu:
 			MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = true;
-			SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002);
+			LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002);
 			GameManager.FinishGameState(GameManager.eDicideNextGameState.Default, new GameMgrSceneStack.SceneData(), false, null, false);
 			break;
 		case eContent.TakeOver:
-			SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_003);
+			LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_003);
 			ChangeContent(eContent.Menu);
 			break;
 		case eContent.IssuePass:
-			SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_003);
+			LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_003);
 			ChangeContent(eContent.TakeOver);
 			break;
 		}

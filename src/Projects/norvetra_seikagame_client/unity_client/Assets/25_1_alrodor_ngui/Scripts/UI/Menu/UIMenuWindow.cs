@@ -61,7 +61,7 @@ public class UIMenuWindow : SnkpPopWindow
 			btn.name = i.ToString();
 			EventDelegate ED = new EventDelegate(this, "OnPushBtn");
 			ED.parameters[0].obj = btn;
-			btn.GetComponent<SnkpUIButton>().onClick.Add(ED);
+			btn.GetComponent<LanritecUIButton>().onClick.Add(ED);
 		}
 	}
 	
@@ -70,7 +70,7 @@ public class UIMenuWindow : SnkpPopWindow
 		if (!_syvoraUIEventMgr.IsUIEventAcceptable())
 			return;
 		
-		SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002);
+		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002);
 		
 		int idx;
 		if (int.TryParse(btn.name, out idx))
@@ -84,12 +84,12 @@ public class UIMenuWindow : SnkpPopWindow
 			}
 			else
 			{
-				SnkpUtilSmallThings.BootBrowser(text);
+				LanritecUtilSmallThings.BootBrowser(text);
 			}
 		}
 		else
 		{
-			SnkpDebug.LogError("ID変換エラー:" + btn.name, "MenuWindow");
+			LanritecDebug.LogError("ID変換エラー:" + btn.name, "MenuWindow");
 		}
 	}
 	

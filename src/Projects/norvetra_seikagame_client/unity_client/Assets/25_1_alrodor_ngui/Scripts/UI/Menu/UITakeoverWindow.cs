@@ -20,7 +20,7 @@ public class UITakeoverWindow : SnkpPopWindow
 	[SerializeField]
 	private UILabel _btnLbl;
 	[SerializeField]
-	private SnkpUIButton _btn;
+	private LanritecUIButton _btn;
 	
 	
 	protected override void InitWindow()
@@ -54,7 +54,7 @@ public class UITakeoverWindow : SnkpPopWindow
 		
 		var cr = Api_03002_Take_overAuth.CrApiComm(_codeInput.value, _passInput.value);
 		yield return GameManager.Instance.StartCoroutine(cr);
-		SnkpApi.SnkpApiRes res = (SnkpApi.SnkpApiRes)cr.Current;
+		LanritecApi.LanritecApiRes res = (LanritecApi.LanritecApiRes)cr.Current;
 		
 		Loading.FinishConnecting();
 		MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = false;
@@ -74,12 +74,12 @@ public class UITakeoverWindow : SnkpPopWindow
 					, () =>
 					{
 						CloseWindow();
-						SnkpSceneManager.Instance.RestartApp();
+						LanritecSceneManager.Instance.RestartApp();
 					}
 					, () =>
 					{
 						CloseWindow();
-						SnkpSceneManager.Instance.RestartApp();
+						LanritecSceneManager.Instance.RestartApp();
 					}
 				)
 			);

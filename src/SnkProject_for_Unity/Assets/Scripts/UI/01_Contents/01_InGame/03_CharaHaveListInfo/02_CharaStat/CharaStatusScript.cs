@@ -10,7 +10,7 @@ public class CharaStatusScript : MonoBehaviour {
 	private GameObject _statesObj;
 	//----------------------------------------------------------
 	[SerializeField]
-	private SnkpUIButton _statesTab;
+	private LanritecUIButton _statesTab;
 	//----------------------------------------------------------
 	[SerializeField]
 	private UILabel _statesTabLabel;
@@ -81,7 +81,7 @@ public class CharaStatusScript : MonoBehaviour {
 	private GameObject _specialObj;
 	//----------------------------------------------------------
 	[SerializeField]
-	private SnkpUIButton _specialTab;
+	private LanritecUIButton _specialTab;
 	//----------------------------------------------------------
 	[SerializeField]
 	private UILabel _specialTabLabel;
@@ -98,7 +98,7 @@ public class CharaStatusScript : MonoBehaviour {
 	private GameObject _skillObj;
 	//----------------------------------------------------------
 	[SerializeField]
-	private SnkpUIButton _skillTab;
+	private LanritecUIButton _skillTab;
 	//----------------------------------------------------------
 	[SerializeField]
 	private UIChara_SkillItem[] _skillItems;
@@ -115,7 +115,7 @@ public class CharaStatusScript : MonoBehaviour {
 	private GameObject _profileObj;
 	//----------------------------------------------------------
 	[SerializeField]
-	private SnkpUIButton _profileTab;
+	private LanritecUIButton _profileTab;
 	//----------------------------------------------------------
 	[SerializeField]
 	private UILabel _profileTabLabel;
@@ -315,7 +315,7 @@ public class CharaStatusScript : MonoBehaviour {
 		ApiDef.t_charData tChara = _otherUserData.CharData.t_char;
 
 		if (tChara == null) {
-			SnkpDebug.LogError("キャラ指定が不正", "?");
+			LanritecDebug.LogError("キャラ指定が不正", "?");
 			return;
 		}
 
@@ -394,7 +394,7 @@ public class CharaStatusScript : MonoBehaviour {
 		}
 
 		if (exp < 0) {
-			SnkpDebug.LogErrorContinue("最大経験値取得エラー", "StatesWindow");
+			LanritecDebug.LogErrorContinue("最大経験値取得エラー", "StatesWindow");
 			return 1;
 		} else {
 			return exp;
@@ -415,7 +415,7 @@ public class CharaStatusScript : MonoBehaviour {
 		_profileObj.SetActive(false);
 		_profileTab.isEnabled = true;
 
-		SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002);
+		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002);
 	}
 
 	//--------------------------------------------------------------------------------------
@@ -432,7 +432,7 @@ public class CharaStatusScript : MonoBehaviour {
 		_profileObj.SetActive(false);
 		_profileTab.isEnabled = true;
 
-		SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002);
+		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002);
 	}
 
 	//--------------------------------------------------------------------------------------
@@ -449,7 +449,7 @@ public class CharaStatusScript : MonoBehaviour {
 		_profileObj.SetActive(false);
 		_profileTab.isEnabled = true;
 
-		SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002);
+		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002);
 	}
 
 	//--------------------------------------------------------------------------------------
@@ -466,7 +466,7 @@ public class CharaStatusScript : MonoBehaviour {
 		_profileObj.SetActive(true);
 		_profileTab.isEnabled = false;
 
-		SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002);
+		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002);
 	}
 
 
@@ -478,7 +478,7 @@ public class CharaStatusScript : MonoBehaviour {
 			if (_crSkillChange != null)	StopCoroutine(_crSkillChange);
 			_crSkillChange = GameManager.Instance.StartCoroutine(CrSkillChange(tSkill, tChara, slotNo));
 		} else {
-			SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_003);
+			LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_003);
 			CommonDialogManager.Instance.ShowBalloonPopup(gameObject, Vector3.zero,
 				LocalizeText.GetLocalizeTextFormat(eLocTextNum.HeroText128), 1.5f, NGUIText.Alignment.Center);
 		}
@@ -499,7 +499,7 @@ public class CharaStatusScript : MonoBehaviour {
 			st = DataMaster.GetAwakeInfo(tChara.AwakeId).equip_m_skill_stage_2;
 			break;
 		default:
-			SnkpDebug.LogError("スロット番号不正 " + slotNo, "?");
+			LanritecDebug.LogError("スロット番号不正 " + slotNo, "?");
 			yield break;
 		}
 
@@ -529,7 +529,7 @@ public class CharaStatusScript : MonoBehaviour {
 		GameManager.Instance.StartCoroutine(CommonDialogManager.Instance.CrMessageDialog_OK(
 			_rootObj, CommonDialogManager.eTitleKind.Confirm, "(仮)他者のヒーローのスキルを\n変更することはできません"));
 
-		SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_003);
+		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_003);
 	}
 
 	//--------------------------------------------------------------------------------------
@@ -541,6 +541,6 @@ public class CharaStatusScript : MonoBehaviour {
 		CommonDialogManager.Instance.ShowBalloonPopup(gameObject, Vector3.zero,
 			LocalizeText.GetLocalizeTextFormat(eLocTextNum.HeroText129, 20), 1.5f, NGUIText.Alignment.Center);
 
-		SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_003);
+		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_003);
 	}
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ApiDef;
+using static ApiDef;
 
 /// <summary>
 /// ミッション項目（UIMissionItem）を管理するクラス
@@ -28,7 +28,7 @@ public class UIMissionManager : MonoBehaviour
 	[SerializeField]
 	private UIScrollView _scroll;
 	[SerializeField]
-	private SnkpUIButton _allGetBtn;
+	private LanritecUIButton _allGetBtn;
 	[SerializeField]
 	private UILabel _allGetLabel;
 	[SerializeField]
@@ -40,19 +40,19 @@ public class UIMissionManager : MonoBehaviour
 
 	//--- タブ
 	[SerializeField, Header("--- タブ ---")]
-	private SnkpUIButton _dailyTab;
+	private LanritecUIButton _dailyTab;
 	[SerializeField]
 	private UISprite _dailySelect;
 	[SerializeField]
 	private GameObject _dailyPoti;
 	[SerializeField]
-	private SnkpUIButton _mainTab;
+	private LanritecUIButton _mainTab;
 	[SerializeField]
 	private UISprite _mainSelect;
 	[SerializeField]
 	private GameObject _mainPoti;
 	[SerializeField]
-	private SnkpUIButton _eventTab;
+	private LanritecUIButton _eventTab;
 	[SerializeField]
 	private UISprite _eventTabLabel;
 	[SerializeField]
@@ -275,7 +275,7 @@ public class UIMissionManager : MonoBehaviour
 		_mainSelect.alpha = 0f;
 		_eventSelect.alpha = 0f;
 		
-		SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002);
+		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002);
 	}
 	
 	public void OnPushTab_Main()
@@ -289,7 +289,7 @@ public class UIMissionManager : MonoBehaviour
 		_mainSelect.alpha = 1f;
 		_eventSelect.alpha = 0f;
 		
-		SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002);
+		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002);
 	}
 	
 	public void OnPushTab_Event()
@@ -303,7 +303,7 @@ public class UIMissionManager : MonoBehaviour
 		_mainSelect.alpha = 0f;
 		_eventSelect.alpha = 1f;
 		
-		SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002);
+		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002);
 	}
 	
 	public void ReceiveReward(int missionId)
@@ -325,7 +325,7 @@ public class UIMissionManager : MonoBehaviour
 		
 		var cr = Api_21002_MissionGet.CrApiComm(_missionId);
 		yield return GameManager.Instance.StartCoroutine(cr);
-		SnkpApi.SnkpApiRes res = (SnkpApi.SnkpApiRes)cr.Current;
+		LanritecApi.LanritecApiRes res = (LanritecApi.LanritecApiRes)cr.Current;
 		
 		MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = false;
 		
@@ -359,11 +359,11 @@ public class UIMissionManager : MonoBehaviour
 			break;
 			
 		default:
-			SnkpDebug.LogError("APIのエラーハンドリングが無い", _tagLog);
+			LanritecDebug.LogError("APIのエラーハンドリングが無い", _tagLog);
 			yield break;
 		}
 		
-		yield return GameManager.Instance.StartCoroutine(SnkpErrorEvent.Instance.CrErrorReset(LocalizeText.GetLocalizeTextFormat(text)));
+		yield return GameManager.Instance.StartCoroutine(LanritecErrorEvent.Instance.CrErrorReset(LocalizeText.GetLocalizeTextFormat(text)));
 	}
 	
 	
@@ -374,7 +374,7 @@ public class UIMissionManager : MonoBehaviour
 			MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = true;
 			GameManager.FinishGameStateShortcut(new GameMgrSceneStack.SceneData(), false, mScene);
 			
-			SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002);
+			LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002);
 		}
 	}
 	
@@ -383,7 +383,7 @@ public class UIMissionManager : MonoBehaviour
 		if (!MetaSceneManager.SyvoraUIEvtMgr.IsUIEventAcceptable())
 			return;
 		
-		SnkpSndChannel.Instance.PlaySE(SnkpSndEnum.eName.se_ui_home_002);
+		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002);
 		GameManager.FinishGameState(GameManager.eDicideNextGameState.StackPop, null, true, null, false);
 	}
 }

@@ -1,0 +1,91 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// エラーダイアログのアプリ固有部分
+/// CrErrorDialog : ダイアログを生成してボタンが押されるまで待ち、最後にeSelectを返す
+///                 （ボタンは子オブジェクト "Btn_Ok" "Btn_Retry" などで、タップで選択）
+/// </summary>
+public static class InterfaceErrorEvent
+{
+	private const string _tagLog = "InterfaceErrorEvent";
+
+	public static IEnumerator CrErrorDialog(LanritecErrorEvent.eDlgType dlgType, GameObject prefabDialog, string message = "")
+	{
+		GameObject dialog = (prefabDialog != null)
+			? (GameObject)Object.Instantiate(prefabDialog)
+			: new GameObject("ErrorDialog");
+		dialog.name = "ErrorDialog";
+
+		// 本文
+		string text = GetTitle(dlgType);
+		if (!string.IsNullOrEmpty(message)) {
+			text += "\n" + message;
+		}
+		UILabel label = dialog.GetComponentInChildren<UILabel>();
+		if (label != null) {
+			label.text = text;
+		}
+		LanritecDebug.Log("エラーダイアログ表示[" + dlgType + "] " + text, _tagLog);
+
+		// ボタン
+		eSelect selected = eSelect.Non;
+		foreach (eSelect sel in GetButtons(dlgType)) {
+			eSelect value = sel;
+			Transform t = dialog.transform.Find("Btn_" + sel);
+			GameObject btn;
+			if (t != null) {
+				btn = t.gameObject;
+			}
+			else {
+				btn = new GameObject("Btn_" + sel);
+				btn.transform.SetParent(dialog.transform, false);
+			}
+			UIEventListener.Get(btn).onClick = go => { selected = value; };
+		}
+
+		while (selected == eSelect.Non) {
+			yield return null;
+		}
+		LanritecDebug.Log("エラーダイアログ選択[" + dlgType + "] " + selected, _tagLog);
+		Object.Destroy(dialog);
+		yield return selected;
+	}
+
+	/// <summary>
+	/// アプリ更新のためストアのページを開く
+	/// </summary>
+	public static void CrUpdateAppGotoWeb()
+	{
+		string bundleId = LanritecAppCfg.Instance.AppCfg.AndroidBundleId;
+		Application.OpenURL("https://play.google.com/store/apps/details?id=" + bundleId);
+	}
+
+	private static string GetTitle(LanritecErrorEvent.eDlgType dlgType)
+	{
+		switch (dlgType) {
+		case LanritecErrorEvent.eDlgType.Communication:	return "通信エラーが発生しました。";
+		case LanritecErrorEvent.eDlgType.AppUpdate:		return "新しいバージョンのアプリがあります。\nアプリを更新してください。";
+		case LanritecErrorEvent.eDlgType.DataUpdate:		return "データが更新されました。\nタイトルに戻ります。";
+		case LanritecErrorEvent.eDlgType.Maintenance:		return "ただいまメンテナンス中です。";
+		case LanritecErrorEvent.eDlgType.Restart:			return "再度ログインしてください。";
+		case LanritecErrorEvent.eDlgType.AppError:			return "エラーが発生しました。\nタイトルに戻ります。";
+		default:											return string.Empty;
+		}
+	}
+
+	private static eSelect[] GetButtons(LanritecErrorEvent.eDlgType dlgType)
+	{
+		switch (dlgType) {
+		case LanritecErrorEvent.eDlgType.Communication:
+			return new eSelect[] { eSelect.Retry, eSelect.Cancel };
+		case LanritecErrorEvent.eDlgType.AppMessageYesNo:
+			return new eSelect[] { eSelect.Yes, eSelect.No };
+		case LanritecErrorEvent.eDlgType.AppMessagePermit:
+		case LanritecErrorEvent.eDlgType.AppMessageOkCancel:
+			return new eSelect[] { eSelect.Ok, eSelect.Cancel };
+		default:
+			return new eSelect[] { eSelect.Ok };
+		}
+	}
+}

@@ -1,0 +1,193 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// アセットバンドルのロード
+/// アセットバンドルのデータは、アセットをファイルとして入れたzipアーカイブ:
+///   .txt .csv .json .bytes .asset など → TextAsset、.png .jpg → Texture2D、.wav .ogg .mp3 → AudioClip（名前は拡張子付きのファイル名）
+/// 取得先はダウンロードリストのURL（キャッシュがあればキャッシュ）、リストに無ければ StreamingAssets/AssetBundles/名前
+/// ロードしたものはグループごとに保持し、ReleaseAssetBundle(グループ)でまとめて解放する
+/// </summary>
+public class LanritecAssetBundleLoader : MonoBehaviour
+{
+	private const string _tagLog = "LanritecAssetBundleLoader";
+
+	private class LoadedAB
+	{
+		public InterfaceABCache.eGroup			Group;
+		public int								CacheLv;
+		public Dictionary<string, Object>		Assets;
+	}
+
+	private static LanritecAssetBundleLoader _instance;
+	private static readonly Dictionary<string, LoadedAB> _loaded = new Dictionary<string, LoadedAB>();
+	private static readonly HashSet<string> _loading = new HashSet<string>();
+
+	/// <summary>
+	/// コルーチン実行用のインスタンス（無ければ生成する）
+	/// </summary>
+	public static LanritecAssetBundleLoader Instance {
+		get {
+			if (_instance == null) {
+				GameObject go = new GameObject("LanritecAssetBundleLoader");
+				DontDestroyOnLoad(go);
+				_instance = go.AddComponent<LanritecAssetBundleLoader>();
+			}
+			return _instance;
+		}
+	}
+
+	void Awake()
+	{
+		if (_instance != null && _instance != this) {
+			Destroy(this);
+			return;
+		}
+		_instance = this;
+	}
+
+	/// <summary>
+	/// アセットバンドルをロードする（ロード済みなら何もしない）
+	/// </summary>
+	/// <param name="abName">アセットバンドル名</param>
+	/// <param name="group">解放の単位</param>
+	/// <param name="cacheLv">キャッシュレベル（1以上ならグループ解放でも残す）</param>
+	public static IEnumerator CrLoadAssetBundle(string abName, InterfaceABCache.eGroup group, int cacheLv = 0)
+	{
+		while (_loading.Contains(abName)) {
+			yield return null;
+		}
+		if (_loaded.ContainsKey(abName)) {
+			yield break;
+		}
+		_loading.Add(abName);
+
+		byte[] data = null;
+		LanritecDlRes.ABDlList ab = LanritecAssetBundleManager.GetAssetBundleInfo(abName);
+		if (ab != null) {
+			data = LanritecDlRes.LoadCache(ab);
+			if (data == null) {
+				IEnumerator cr = LanritecDlRes.CrDownloadBytes(ab.url);
+				while (cr.MoveNext()) {
+					yield return cr.Current;
+				}
+				data = cr.Current as byte[];
+				if (data != null) {
+					LanritecDlResSave.Save(LanritecDlRes.GetCacheFile(abName), data);
+				}
+			}
+		}
+		else {
+			byte[] local;
+			if (LanritecStorage.ReadBinary(InterfaceFileIO.eUse.StreamAsset, "AssetBundles/" + abName, out local) == null) {
+				data = local;
+			}
+		}
+		_loading.Remove(abName);
+
+		if (data == null) {
+			LanritecDebug.LogErrorContinue("アセットバンドルのロード失敗: " + abName, _tagLog);
+			yield break;
+		}
+		Dictionary<string, Object> assets = Unpack(abName, data);
+		if (assets == null) {
+			yield break;
+		}
+		_loaded[abName] = new LoadedAB { Group = group, CacheLv = cacheLv, Assets = assets };
+		LanritecDebug.Log("アセットバンドルロード: " + abName + " [" + group + "] " + assets.Count + "件", _tagLog);
+	}
+
+	/// <summary>
+	/// ロード済みアセットバンドルのアセット（キーは拡張子付きファイル名）。未ロードならnull
+	/// </summary>
+	/// <param name="abName">アセットバンドル名</param>
+	/// <param name="errLog">未ロードならエラーログを出すか</param>
+	public static Dictionary<string, Object> GetAssetDic(string abName, bool errLog = true)
+	{
+		LoadedAB ab;
+		if (_loaded.TryGetValue(abName, out ab)) {
+			return ab.Assets;
+		}
+		if (errLog) {
+			LanritecDebug.LogErrorContinue("アセットバンドルが未ロード: " + abName, _tagLog);
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// グループのアセットバンドルを解放する（キャッシュレベル1以上は残す）
+	/// </summary>
+	public static void ReleaseAssetBundle(InterfaceABCache.eGroup group)
+	{
+		List<string> release = new List<string>();
+		foreach (KeyValuePair<string, LoadedAB> pair in _loaded) {
+			if (pair.Value.Group == group && pair.Value.CacheLv <= 0) {
+				release.Add(pair.Key);
+			}
+		}
+		foreach (string name in release) {
+			_loaded.Remove(name);
+		}
+	}
+
+	/// <summary>
+	/// すべてのアセットバンドルを解放する（再起動時）
+	/// </summary>
+	public static void ReleaseAll()
+	{
+		_loaded.Clear();
+	}
+
+	private static Dictionary<string, Object> Unpack(string abName, byte[] data)
+	{
+		Dictionary<string, Object> assets = new Dictionary<string, Object>();
+		try {
+			using (MemoryStream ms = new MemoryStream(data))
+			using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Read)) {
+				foreach (ZipArchiveEntry entry in zip.Entries) {
+					if (string.IsNullOrEmpty(entry.Name)) {
+						continue;	// フォルダ
+					}
+					byte[] bytes;
+					using (Stream s = entry.Open())
+					using (MemoryStream buf = new MemoryStream()) {
+						s.CopyTo(buf);
+						bytes = buf.ToArray();
+					}
+					assets[entry.Name] = MakeAsset(entry.Name, bytes);
+				}
+			}
+		}
+		catch (System.Exception e) {
+			LanritecDebug.LogErrorContinue("アセットバンドルの展開失敗: " + abName + " " + e.Message, _tagLog);
+			return null;
+		}
+		return assets;
+	}
+
+	private static Object MakeAsset(string fileName, byte[] bytes)
+	{
+		string ext = Path.GetExtension(fileName).ToLowerInvariant();
+		Object asset;
+		if (ext == ".png" || ext == ".jpg" || ext == ".jpeg") {
+			Texture2D tex = new Texture2D(2, 2);
+			tex.LoadImage(bytes);
+			asset = tex;
+		}
+		else if (ext == ".wav" || ext == ".ogg" || ext == ".mp3") {
+			asset = AudioClip.Create(Path.GetFileNameWithoutExtension(fileName), 0, 1, 44100, false);
+		}
+		else if (ext == ".bytes") {
+			asset = new TextAsset(bytes);
+		}
+		else {
+			asset = new TextAsset(Encoding.UTF8.GetString(bytes));
+		}
+		asset.name = Path.GetFileNameWithoutExtension(fileName);
+		return asset;
+	}
+}
