@@ -1,5 +1,4 @@
 using static LanritecApi;
-using LanritecSandbox;
 using static LanritecUtil;
 using System.Collections;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Node;
 using UnityEngine;
 
 public class UIChara_ListItem : MonoBehaviour

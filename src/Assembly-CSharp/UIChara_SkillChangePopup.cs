@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Node;
 using UnityEngine;
 
 public class UIChara_SkillChangePopup : SnkpPopWindow

@@ -4,13 +4,13 @@ using System;
 /// 通信先の設定（アプリ固有）
 /// APIサーバのアドレスは設定から読む（固定のアドレスは持たない）:
 ///   1. ApiSvrAddr（起動処理やテストが設定する）
-///   2. 環境変数 LANRITEC_API_SERVER（例 "http://127.0.0.1:8080/"）
+///   2. 環境変数 LANRITEC_API_SERVER（LanritecDefinition_ENV.API_SERVER）（例 "http://127.0.0.1:8080/"）
 /// 接続先の種類は ServerCfg、または環境変数 LANRITEC_SERVER_CFG（Develop/Staging/Master）。
 /// </summary>
 public static class InterfaceNetwork
 {
-	public const string EnvApiServer = "LANRITEC_API_SERVER";
-	public const string EnvServerCfg = "LANRITEC_SERVER_CFG";
+	public const string EnvApiServer = LanritecDefinition_ENV.API_SERVER;
+	public const string EnvServerCfg = LanritecDefinition_ENV.SERVER_CFG;
 
 	/// <summary>
 	/// 接続先サーバの種類

@@ -52,10 +52,13 @@ namespace GameServerStandIn
 					return ro;
 				case JsonArray a: return new JsonArray(a.Select(S).ToArray());
 				default:
-					var e = n.GetValue<JsonElement>();
-					if (e.ValueKind == JsonValueKind.String) return JsonValue.Create(e.GetString());
-					if (e.ValueKind == JsonValueKind.True || e.ValueKind == JsonValueKind.False) return JsonValue.Create(e.GetBoolean() ? "1" : "0");
-					return JsonValue.Create(e.GetRawText());
+					switch (n.GetValueKind())
+					{
+						case JsonValueKind.String: return JsonValue.Create(n.GetValue<string>());
+						case JsonValueKind.True: return JsonValue.Create("1");
+						case JsonValueKind.False: return JsonValue.Create("0");
+						default: return JsonValue.Create(n.ToJsonString());
+					}
 			}
 		}
 

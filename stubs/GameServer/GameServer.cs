@@ -55,7 +55,7 @@ namespace GameServerStandIn
 		/// <summary>Everything the server holds: the seed and what requests changed since.</summary>
 		public GameState State { get; private set; }
 		public string BaseUrl { get; private set; }
-		/// <summary>Every URI answered, in the order of the API numbers.</summary>
+		/// <summary>Every URI answered.</summary>
 		public IEnumerable<string> Uris => _handlers.Keys;
 
 		public GameServer() : this(null) { }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using static ApiDef;
-using Brineno;
 using Ccs = ApiDef.CommonCsApi;
 
 /// <summary>

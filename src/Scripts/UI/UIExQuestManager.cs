@@ -1,5 +1,4 @@
 using UnityEngine;
-using Brineno;
 using Ccs = ApiDef.CommonCsApi;
 
 public class UIExQuestManager : MonoBehaviour

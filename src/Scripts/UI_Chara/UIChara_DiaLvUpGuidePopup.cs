@@ -88,7 +88,7 @@ public class UIChara_DiaLvUpGuidePopup : SnkpPopWindow
 		_playerUpLvLabel.text				= NowSetLevel.ToString();
 		//今の戦闘力
 		_playerNowCombatLabel.text			= _UiCharMgr.CurrentTChar.Lerp.CombatPoint.ToString();
-		LerpCharData upStatus				= ApiDef.GetLerpCharDataPlayerLevel( _UiCharMgr.CurrentTChar , NowSetLevel );
+		ApiDef.LerpCharData upStatus				= ApiDef.GetLerpCharDataPlayerLevel( _UiCharMgr.CurrentTChar , NowSetLevel );
 		_playerUpCombatLabel.text			= upStatus.CombatPoint.ToString();
 
 		//ダイヤ消費
@@ -141,7 +141,7 @@ public class UIChara_DiaLvUpGuidePopup : SnkpPopWindow
 	{
 		this.NowSetLevel				+= diff;
 		this._playerUpLvLabel.text		= NowSetLevel.ToString();
-		LerpCharData upStatus			= ApiDef.GetLerpCharDataPlayerLevel( _UiCharMgr.CurrentTChar , NowSetLevel );
+		ApiDef.LerpCharData upStatus			= ApiDef.GetLerpCharDataPlayerLevel( _UiCharMgr.CurrentTChar , NowSetLevel );
 		_playerUpCombatLabel.text		= upStatus.CombatPoint.ToString();
 
 

@@ -297,7 +297,7 @@ public class SpineManager : MonoBehaviour
 					if (gameObject.GetComponent<Unit> () == null) {
 						return;
 					}
-					if (gameObject.GetComponent<Unit> ().UnitState == Unit.eUnitState.Skill) {
+					if (gameObject.GetComponent<Unit> ().UnitState == Unit_Base.eUnitState.Skill) {
 						LanritecSndChannel.Instance.PlaySE(e.Data.name, LanritecSndGroup.eSubGroup.Non);
 					}
 					return;
@@ -319,16 +319,16 @@ public class SpineManager : MonoBehaviour
 			}
 			if (!gameObject.GetComponent<Unit> ().isEnemy) {    //エネミーは除外
 				if (e.Data.name == "just") {
-					if(gameObject.GetComponent<Unit>().UnitState == Unit.eUnitState.Skill)
+					if(gameObject.GetComponent<Unit>().UnitState == Unit_Base.eUnitState.Skill)
 					{
 						gameObject.GetComponent<Unit>().StartActiveSkillAttackCountDown();
 					}
-					else if(gameObject.GetComponent<Unit>().UnitState == Unit.eUnitState.CombineAttack)	//連携
+					else if(gameObject.GetComponent<Unit>().UnitState == Unit_Base.eUnitState.CombineAttack)	//連携
 					{
 						//何も処理しない
 
 					}
-					else if(gameObject.GetComponent<Unit>().UnitState == Unit.eUnitState.Attack)	//通常攻撃
+					else if(gameObject.GetComponent<Unit>().UnitState == Unit_Base.eUnitState.Attack)	//通常攻撃
 					{
 						gameObject.GetComponent<Unit>().StartRushInputCount();
 					}

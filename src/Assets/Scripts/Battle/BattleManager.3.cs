@@ -1,5 +1,4 @@
 using UnityEngine;
-using PandoraConstant;
 using Boomlagoon.JSON;
 
 //-----------------------------

@@ -659,24 +659,24 @@ public partial class BattleManager : MonoBehaviour {
 	IEnumerator LoadAssetBundleAndInitializeData()
 	{
 		// ステージBGのロード
-		AssetBundleManager.LoadAssetBundleCount++;
+		LanritecAssetBundleManager.LoadAssetBundleCount++;
 		yield return StartCoroutine( ABLoaderStageBG.LoadAssetBundleBG( LoadAssetBundleBGName ) );
 
 		// ステージBGMのロード
-		AssetBundleManager.LoadAssetBundleCount++;
+		LanritecAssetBundleManager.LoadAssetBundleCount++;
 		yield return StartCoroutine( ABLoaderStageBGM.LoadAssetBundleBGM( LoadAssetBundleBGMName ) );
 
 		// スキル使用ボイス
-		AssetBundleManager.LoadAssetBundleCount++;
+		LanritecAssetBundleManager.LoadAssetBundleCount++;
 		yield return StartCoroutine( ABLoaderSkillUseVoice.LoadAssetBundleSkillUseVoice( LoadAssetBundleCharID ) );
 		
 		// スキルオノマトペ
-		AssetBundleManager.LoadAssetBundleCount++;
+		LanritecAssetBundleManager.LoadAssetBundleCount++;
 		yield return StartCoroutine( ABLoaderMigawariEffectUI
 		                             .LoadAssetBundleMigawariEffectUI( APIBattleData.AllBattleData[0].PlayerSide ) );
 		
 		// 技名画像UI
-		AssetBundleManager.LoadAssetBundleCount++;
+		LanritecAssetBundleManager.LoadAssetBundleCount++;
 		yield return StartCoroutine( ABLoaderNameChangeEffectUI
 		                             .LoadAssetBundleNameChangeEffectUI( APIBattleData.AllBattleData[0].PlayerSide ) );
 

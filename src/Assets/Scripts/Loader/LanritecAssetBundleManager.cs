@@ -23,6 +23,11 @@ public static class LanritecAssetBundleManager
 	private static eInitState _isInited = eInitState.NotYet;
 	private static Dictionary<string, LanritecDlRes.ABDlList> _abList = new Dictionary<string, LanritecDlRes.ABDlList>();
 
+	/// <summary>
+	/// 開始したアセットバンドル読み込みの数（バトルの読み込み進行）
+	/// </summary>
+	public static int LoadAssetBundleCount { get; set; }
+
 	public static eInitState IsInited {
 		get { return _isInited; }
 		set { _isInited = value; }
@@ -35,6 +40,7 @@ public static class LanritecAssetBundleManager
 	{
 		_abList.Clear();
 		_isInited = eInitState.NotYet;
+		LoadAssetBundleCount = 0;
 		LanritecAssetBundleLoader.ReleaseAll();
 		LanritecDebug.Log("アセットバンドル管理を初期化", _tagLog);
 	}

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using static LanritecApi;
-using LanritecErrSys;
 
 public class MultiMainPrePost : GameMgrPrePostMonoBehaviour
 {

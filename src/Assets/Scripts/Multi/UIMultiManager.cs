@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using static LanritecApi;
-using LanritecCommon;
-using LanritecErrSys;
 
 /// <summary>
 /// UIMultiManager

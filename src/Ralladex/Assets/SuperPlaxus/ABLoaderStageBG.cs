@@ -9,6 +9,24 @@ public static class ABLoaderStageBG {
     {
         yield return LanritecAssetBundleLoader.Instance.StartCoroutine( LanritecAssetBundleLoader.CrLoadAssetBundle( abName , InterfaceABCache.eGroup.StageBG ) );
     }
+    /// <summary>
+    /// バトルで使う背景をまとめてロード
+    /// </summary>
+    public static IEnumerator LoadAssetBundleBG( List<string> abNames )
+    {
+        if( abNames == null )
+        {
+            yield break;
+        }
+        for( int i = 0 ; i < abNames.Count ; i++ )
+        {
+            if( string.IsNullOrEmpty( abNames[ i ] ) )
+            {
+                continue;
+            }
+            yield return LanritecAssetBundleLoader.Instance.StartCoroutine( CrLoadBGAssetBundle( abNames[ i ] ) );
+        }
+    }
     public static Dictionary<string , Object> GetAssetDic( string abName )
     {
         return LanritecAssetBundleLoader.GetAssetDic( abName , true );

@@ -1,6 +1,4 @@
 using System;
-using LanritecAccessAPI;
-using LanritecControllerCommon;
 
 /// <summary>
 /// バトル画面で使用するデータ一式

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using LanritecAccessAPI;
-using LanritecControllerCommon;
 
 /// <summary>
 /// キャンペーン情報

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using Env = LanritecDefinition_ENV;
-using Utility;
 
 public partial class Unit : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Network;
 
 /// <summary>
 /// キャラ詳細：共通スキルアイテム

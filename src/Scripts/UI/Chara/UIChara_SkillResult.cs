@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Network;
 
 /// <summary>
 /// 強化/玉化結果ポップアップ

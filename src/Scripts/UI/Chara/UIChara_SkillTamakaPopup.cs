@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Network;
 
 /// <summary>
 /// 玉化項確認ポップアップ

@@ -1,7 +1,6 @@
 using System;
 
 using UnityEngine;
-using DeviceKit;
 public class UIMultiContent_Host : MonoBehaviour
 {
 	[SerializeField]

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
-using DeviceKit;
 
 
 public class UIMultiContent_Main : MonoBehaviour

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using UnityEngine;
-using DeviceKit;
 
 public class UIMultiItem_Party : MonoBehaviour
 {

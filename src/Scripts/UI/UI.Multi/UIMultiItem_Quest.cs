@@ -1,5 +1,4 @@
 using UnityEngine;
-using DeviceKit;
 
 public class UIMultiItem_Quest : MonoBehaviour
 {

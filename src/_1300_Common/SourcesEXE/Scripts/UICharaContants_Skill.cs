@@ -1,4 +1,3 @@
-using KeepPool;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -26,7 +26,7 @@ public class MissionPrePost : GameMgrPrePostMonoBehaviour
     public override IEnumerator PostProcess()
     {
         // バンドル開放
-        LanritecAssetBundleLoader.ReleaseAssetBundle(DataCommon.InterfaceABCache.eGroup.Bgm);
+        LanritecAssetBundleLoader.ReleaseAssetBundle(InterfaceABCache.eGroup.Bgm);
         yield break;
     }
 

@@ -3,10 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using BattleDefine;
 using System.Xml.Linq;
-using Sollator.AdvData;
-using DOTA;
 
 public partial class BattleManager : MonoBehaviour
 {

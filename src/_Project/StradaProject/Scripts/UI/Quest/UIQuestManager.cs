@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Linq;
-using MetaNetwork;
-using Lanritec;
 using UnityEngine;
 
 public class UIQuestManager : MonoBehaviour

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using BattleDefine;
 using static ApiDef;
 /*===========================================================================*/
 /*!

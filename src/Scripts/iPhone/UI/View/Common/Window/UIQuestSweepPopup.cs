@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 
-using BattleDefine;
 using static CommonDialogManager_NS;
 
 public class UIQuestSweepPopup : SnkpPopWindow

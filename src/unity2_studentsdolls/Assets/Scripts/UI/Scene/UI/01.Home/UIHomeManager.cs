@@ -765,7 +765,7 @@ public class UIHomeManager : MonoBehaviour
             UnitObj.GetComponent<UIHomeSpineUnit>().CharacterNameText.text = LocalizeText.GetLocalizeText(eLocalizeText.LocCharName_jp, LoadHomeSpine[i].MCharId);
 
             // 新入生かどうか
-            UnitObj.GetComponent<UIHomeSpineUnit>().IsFreshman = LoadHomeSpine[i].Type == SelectionType.Freshman;
+            UnitObj.GetComponent<UIHomeSpineUnit>().IsFreshman = LoadHomeSpine[i].Type == DataStudent.SelectionType.Freshman;
 
             // リストに登録
             HomeSpineUnits.Add(UnitObj);

@@ -1,0 +1,79 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// キャラ強化：覚醒コンテンツ
+/// 現在の覚醒段階を表示し、ボタンで覚醒APIを呼ぶ
+/// </summary>
+public class UICharaContants_Awake : UICharaContants
+{
+	#region 変数
+	[SerializeField] private UILabel _awakeLabel;		// 現在の覚醒段階
+	[SerializeField] private GameObject _execButton;	// 覚醒ボタン
+	[SerializeField] private UIToggle _universalToggle;	// 汎用素材を使う
+	private const int AWAKE_TYPE = 1;	// 覚醒（2は奥義：UICharaContants_Ougi）
+	private bool _isConnecting = false;
+	#endregion
+
+	#region メソッド
+	public override void SetParam()
+	{
+		UpdateParam();
+	}
+
+	public override void UpdateParam()
+	{
+		if (_cMgr == null || _cMgr.CurrentTChar == null)
+			return;
+		if (_awakeLabel != null)
+			_awakeLabel.text = _cMgr.CurrentTChar.AwakeId.ToString();
+		if (_execButton != null)
+			_execButton.SetActive(!_isConnecting);
+	}
+
+	/// <summary>
+	/// [覚醒]ボタン（覚醒ガイドポップアップからも呼ばれる）
+	/// </summary>
+	public void StartAwakeBtn()
+	{
+		if (_isConnecting || _cMgr == null || _cMgr.CurrentTChar == null)
+			return;
+		if (!MetaSceneManager.SyvoraUIEvtMgr.IsUIEventAcceptable(true))
+			return;
+		StartCoroutine(ApiExec(_cMgr.CurrentTChar.Id));
+	}
+
+	/// <summary>
+	/// API通信 覚醒
+	/// </summary>
+	private IEnumerator ApiExec(int tid)
+	{
+		_isConnecting = true;
+		Loading.StartConnecting(false);
+		MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = true;
+		int universal = (_universalToggle != null && _universalToggle.value) ? 1 : 0;
+		IEnumerator cr = Api_05005_CharAwake.CrApiComm(tid, AWAKE_TYPE, universal);
+		yield return GameManager.Instance.StartCoroutine(cr);
+		LanritecApi.LanritecApiRes res = (LanritecApi.LanritecApiRes)cr.Current;
+		Loading.FinishConnecting();
+		MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = false;
+		_isConnecting = false;
+
+		if (res.HandlingCode == 0)
+		{
+			// 正常
+			LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_007, LanritecSndGroup.eSubGroup.Non);
+			_cMgr.UpdateTCharaData();
+			_pwPanel.UpdateParam();
+			yield break;
+		}
+
+		yield return GameManager.Instance.StartCoroutine(CommonDialogManager.Instance.CrMessageDialog_OK(
+			_rootObj,
+			CommonDialogManager.eTitleKind.Error,
+			LocalizeText.GetLocalizeTextFormat(eLocTextNum.CommonErr1),
+			true));
+		UpdateParam();
+	}
+	#endregion
+}
