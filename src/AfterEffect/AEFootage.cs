@@ -106,3 +106,44 @@ public class AESpriteRenderer : MonoBehaviour
 {
     public AfterEffectAnimation anim;
 }
+
+/// <summary>
+/// フッテージ（AEのレイヤーひとつ分の素材）のベースクラス
+///  AfterEffectAnimation がレイヤーごとに生成し、plane に絵を貼る
+/// </summary>
+public class AEFootage
+{
+    protected AfterEffectAnimation _anim;   // 持ち主のアニメーション
+    protected AELayerTemplate _layer;       // レイヤー情報
+    public GameObject plane;                // 描画するオブジェクト
+    public AELayerBlendingType blending = AELayerBlendingType.NORMAL;
+    public float w = 1f;                    // サイズ補正（横）
+    public float h = 1f;                    // サイズ補正（縦）
+
+    private Color _color = Color.white;
+
+    //////////////////////////////////////////////////
+    // 初期化：レイヤーと描画先を受け取り、マテリアルを作る
+    public void Init(AfterEffectAnimation anim, AELayerTemplate layer, GameObject planeObj)
+    {
+        _anim = anim;
+        _layer = layer;
+        plane = planeObj;
+        blending = layer.blending;
+        SetMaterial();
+    }
+
+    //////////////////////////////////////////////////
+    // マテリアルを作る（描画方法ごとに拡張する）
+    public virtual void SetMaterial()
+    {
+    }
+
+    //////////////////////////////////////////////////
+    // 色（不透明度）
+    public virtual Color color
+    {
+        get { return _color; }
+        set { _color = value; }
+    }
+}

@@ -66,7 +66,7 @@ public static class LanritecUtilSmallThings
 	}
 
 	/// <summary>列挙子の名前または数値から変換する</summary>
-	public static bool Str2enum<T>(string src, out T dst, bool permitEmpty = false) where T : struct
+	public static bool Str2enum<T>(this string src, out T dst, bool permitEmpty = false) where T : struct
 	{
 		dst = default(T);
 		if (string.IsNullOrEmpty(src)) {

@@ -188,16 +188,16 @@ public static class Define
 	}
 
 	/// <summary>
-	/// スキル枠
+	/// スキル枠（Main1～Sub2はスロット番号skill_1～skill_4、Main/Subは枠の種類）
 	/// </summary>
 	public enum eSkillType
 	{
-		Main	= 0,	// メイン
-		Main1,
-		Main2,
-		Sub,			// サブ
-		Sub1,
-		Sub2,
+		Main	= 0,	// メイン枠
+		Main1	= 1,	// スロット1
+		Main2	= 2,	// スロット2
+		Sub1	= 3,	// スロット3
+		Sub2	= 4,	// スロット4
+		Sub		= 5,	// サブ枠
 	}
 
 	/// <summary>

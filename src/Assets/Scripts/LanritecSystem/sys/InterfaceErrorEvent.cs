@@ -29,9 +29,9 @@ public static class InterfaceErrorEvent
 		LanritecDebug.Log("エラーダイアログ表示[" + dlgType + "] " + text, _tagLog);
 
 		// ボタン
-		eSelect selected = eSelect.Non;
-		foreach (eSelect sel in GetButtons(dlgType)) {
-			eSelect value = sel;
+		LanritecErrorEvent.eDlgReply selected = LanritecErrorEvent.eDlgReply.Non;
+		foreach (LanritecErrorEvent.eDlgReply sel in GetButtons(dlgType)) {
+			LanritecErrorEvent.eDlgReply value = sel;
 			Transform t = dialog.transform.Find("Btn_" + sel);
 			GameObject btn;
 			if (t != null) {
@@ -44,7 +44,7 @@ public static class InterfaceErrorEvent
 			UIEventListener.Get(btn).onClick = go => { selected = value; };
 		}
 
-		while (selected == eSelect.Non) {
+		while (selected == LanritecErrorEvent.eDlgReply.Non) {
 			yield return null;
 		}
 		LanritecDebug.Log("エラーダイアログ選択[" + dlgType + "] " + selected, _tagLog);
@@ -74,18 +74,18 @@ public static class InterfaceErrorEvent
 		}
 	}
 
-	private static eSelect[] GetButtons(LanritecErrorEvent.eDlgType dlgType)
+	private static LanritecErrorEvent.eDlgReply[] GetButtons(LanritecErrorEvent.eDlgType dlgType)
 	{
 		switch (dlgType) {
 		case LanritecErrorEvent.eDlgType.Communication:
-			return new eSelect[] { eSelect.Retry, eSelect.Cancel };
+			return new LanritecErrorEvent.eDlgReply[] { LanritecErrorEvent.eDlgReply.Retry, LanritecErrorEvent.eDlgReply.Cancel };
 		case LanritecErrorEvent.eDlgType.AppMessageYesNo:
-			return new eSelect[] { eSelect.Yes, eSelect.No };
+			return new LanritecErrorEvent.eDlgReply[] { LanritecErrorEvent.eDlgReply.Yes, LanritecErrorEvent.eDlgReply.No };
 		case LanritecErrorEvent.eDlgType.AppMessagePermit:
 		case LanritecErrorEvent.eDlgType.AppMessageOkCancel:
-			return new eSelect[] { eSelect.Ok, eSelect.Cancel };
+			return new LanritecErrorEvent.eDlgReply[] { LanritecErrorEvent.eDlgReply.Ok, LanritecErrorEvent.eDlgReply.Cancel };
 		default:
-			return new eSelect[] { eSelect.Ok };
+			return new LanritecErrorEvent.eDlgReply[] { LanritecErrorEvent.eDlgReply.Ok };
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using eSelect = LanritecErrorEvent.eDlgReply;
 
 public class LanritecErrorEvent : LanritecSingletonMonoBehaviour
 {
@@ -14,6 +15,18 @@ public class LanritecErrorEvent : LanritecSingletonMonoBehaviour
 		AppMessageYesNo,
 		AppMessagePermit,
 		AppMessageOkCancel,
+	}
+
+	/// <summary>
+	/// ダイアログで選ばれたボタン（InterfaceErrorEvent.CrErrorDialogの結果、このファイルではeSelect）
+	/// </summary>
+	public enum eDlgReply : int{
+		Non = -1,	// 未選択
+		Ok = 0,		// OK
+		Cancel,		// キャンセル
+		Yes,		// はい
+		No,			// いいえ
+		Retry,		// リトライ
 	}
 
 	public static LanritecErrorEvent Instance;
