@@ -58,7 +58,7 @@ public class UnitCard : MonoBehaviour {
 			_cardBG.spriteName = _cardFrameEn[1,1];
 			_titleBG.spriteName = _cardTitleBGEn[0];
 			_rarity.enabled = false;
-			UIChara_CommonUIs.SetStars (-1, _star.transform, _star6, "card_hoshi_gld");
+			UIChara_CommonUIs.SetStars (-1, _star.transform, _star6, "card_hoshi_gld", "UnitCard");
 			if (_ougiIcon != null) {
 				_ougiIcon.SetActive (false);
 			}
@@ -72,7 +72,7 @@ public class UnitCard : MonoBehaviour {
 
 			if (data != null) {
 				//インスタンスから来て入る場合はApiDefから情報を引いて、進化の星とタイトルBGの状態を設定する
-				UIChara_CommonUIs.SetStars (data.AwakeId, _star.transform, _star6, "card_hoshi_gld");
+				UIChara_CommonUIs.SetStars (data.AwakeId, _star.transform, _star6, "card_hoshi_gld", "UnitCard");
 
 				_titleBG.spriteName = _cardTitleBG [data.EvolutionId];
 				if (_ougiIcon != null) {
@@ -82,7 +82,7 @@ public class UnitCard : MonoBehaviour {
 			} else {
 				//マスターデータから来る場合はマスターデータのAwakeから星を設定し、タイトルBGは基底状態に設定する
 				_titleBG.spriteName = _cardTitleBG [0];
-				UIChara_CommonUIs.SetStars (chara.get_awake, _star.transform, _star6, "card_hoshi_gld");
+				UIChara_CommonUIs.SetStars (chara.get_awake, _star.transform, _star6, "card_hoshi_gld", "UnitCard");
 				if (_ougiIcon != null) {
 					_ougiIcon.SetActive (false);
 				}

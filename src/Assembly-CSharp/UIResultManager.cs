@@ -452,7 +452,7 @@ public class UIResultManager : MonoBehaviour
 		StartCoroutine(CommonDialogManager.Instance.CrMessageDialog_YesNo(this.uiRoot,
 				CommonDialogManager.eTitleKind.Confirm,
 				LocalizeText.GetLocalizeTextFormat(eLocTextNum.BattleResultText5, _otherProf[friend_idx].Name, _otherProf[friend_idx].Level),
-				okAction: okAction));
+				true, onPushYes: okAction));
 	}
 
 	/// <summary>
@@ -468,12 +468,12 @@ public class UIResultManager : MonoBehaviour
 		StartCoroutine(CommonDialogManager.Instance.CrMessageDialog_YesNo(this.uiRoot,
 				CommonDialogManager.eTitleKind.Friend_Request,
 				LocalizeText.GetLocalizeTextFormat(eLocTextNum.BattleResultText6, _otherProf[friend_idx].Name, _otherProf[friend_idx].Level),
-				okAction: () =>
+				true, onPushYes: () =>
 				{
 					StartCoroutine(ApiSendRequest(_otherProf[friend_idx].UserId));
 					_isConnecting = false;
 				},
-				cancelAction: cancelAction));
+				onPushNo: cancelAction));
 	}
 	#endregion
 }

@@ -24,6 +24,13 @@ public abstract class LanritecApi : LanritecWWWBase, LanritecWWWBase.LanritecWWW
 		Pirated		= 18,			// 海賊版
 	}
 
+	/// <summary>
+	/// ハンドリングコード(LanritecApiRes.HandlingCode)。0以外はサーバーのエラーコード(ApiDef.eResultCode)
+	/// </summary>
+	public enum HC {
+		NORMAL_FINISH	= 0,		// 処理成功
+	}
+
 	protected enum eDebugComm {
 		CommApi			= 0,	// 通信でAPI実行
 		JsonText		= 1,	// テキストからJSON生成

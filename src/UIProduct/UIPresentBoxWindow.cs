@@ -274,7 +274,7 @@ public class UIPresentBoxWindow : SnkpPopWindow
 			break;
 
 		//通信成功
-		case ( int )ApiDef.ResponseCode.SUCCESS:
+		case ( int )LanritecApi.HC.NORMAL_FINISH:
 			action();
 			break;
 		}

@@ -11,7 +11,11 @@ public static class Define
 	public const string BATTLE_PREFAB_UI_PATH			= "Battle/Prefab/UI/";				// UIのプレハブ
 	public const string BATTLE_PREFAB_CONDITION_PATH	= "Battle/Prefab/Condition/";		// 状態異常のプレハブ
 	public const string BATTLE_UI_TEXTURE_PATH			= "Battle/Texture/UI/";				// UIのテクスチャ
-	public const string BATTLE_ICON_TEXTURE_PATH		= "Battle/Texture/Icon/";			// アイコンのテクスチャ
+	// 属性アイコンのテクスチャ（Unit_Base.eAttributeの値で引く）
+	public static readonly string[] BATTLE_ICON_TEXTURE_PATH = new string[] {
+		"Battle/Texture/Icon/zokusei_0", "Battle/Texture/Icon/zokusei_1", "Battle/Texture/Icon/zokusei_2",
+		"Battle/Texture/Icon/zokusei_3", "Battle/Texture/Icon/zokusei_4", "Battle/Texture/Icon/zokusei_5",
+	};
 	public const string BATTLE_CONDITION_TEXTURE_PATH	= "Battle/Texture/Condition/";		// 状態異常のテクスチャ
 	public const string BATTLE_TUTO_TEXTURE_PATH		= "Battle/Texture/Tutorial/";		// チュートリアルのテクスチャ
 	public const string RESULT_UI_TEXTURE_PATH			= "Result/Texture/";				// リザルトのテクスチャ

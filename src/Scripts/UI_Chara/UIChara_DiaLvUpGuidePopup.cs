@@ -228,7 +228,7 @@ public class UIChara_DiaLvUpGuidePopup : SnkpPopWindow
 
 	public void OnPushLvUpBtn()
 	{
-		if( !this._syvoraUIEventMgr.IsUIEventAcceptable( throwMessage:true , checkOnlyUIMode:false ) )	return;
+		if( !this._syvoraUIEventMgr.IsUIEventAcceptable( true , false ) )	return;
 
 
 

@@ -85,7 +85,7 @@ public class UIChara_DiaPowUpGuidePopup : SnkpPopWindow
 
 	public void OnPushDiaPowUpBtn()
 	{
-		if( !this._syvoraUIEventMgr.IsUIEventAcceptable( throwMessage:true , checkOnlyUIMode:false ) )	return;
+		if( !this._syvoraUIEventMgr.IsUIEventAcceptable( true , false ) )	return;
 
 		if( DataUserInfo.Data.GetDiaNum() < NeedUseDia )
 		{

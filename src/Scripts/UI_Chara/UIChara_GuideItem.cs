@@ -150,7 +150,7 @@ public class UIChara_GuideItem : MonoBehaviour
 
 	public void OnPushBtn()
 	{
-		if( !this._guidePp.SyvoraUIEvtMgr.IsUIEventAcceptable( throwMessage:true , checkOnlyUIMode:false ) )	return;
+		if( !this._guidePp.SyvoraUIEvtMgr.IsUIEventAcceptable( true , false ) )	return;
 
 		this._guidePp.SyvoraUIEvtMgr.UIEventReject		= true;
 

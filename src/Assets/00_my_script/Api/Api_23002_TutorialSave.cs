@@ -141,13 +141,21 @@ public class Api_23002_TutorialSave : LanritecApi, LanritecApi.LanritecApiCallba
     }
 
     /// <summary>
+    /// flagの値: DataUserInfo.StartTutorialの並び(awake=1,skill=2,present=3,friend=4,mission=5,shop=6,...)
+    /// </summary>
+    public static class eTutArg
+    {
+        public const int Mission = 5;
+    }
+
+    /// <summary>
     /// ステータス更新　汎用処理
     /// </summary>
     /// <param name="progress"></param>
     /// <returns></returns>
     public static IEnumerator CrApiComm_GeneralPurpose(int progress)
     {
-        Loading.StartConnecting(isApiOnly: false);
+        Loading.StartConnecting(false);
         var cr = CrApiComm(progress);
         yield return GameManager.Instance.StartCoroutine(cr);
         Loading.FinishConnecting();

@@ -42,11 +42,11 @@ public class UITfCutin : MonoBehaviour
         string colorStr = "#000000";
         switch (attr)
         {
-            case Unit.eAttribute.Fire:      colorStr = "#FE6000";   break;
-            case Unit.eAttribute.Water:     colorStr = "#0078F2";   break;
-            case Unit.eAttribute.Wood:      colorStr = "#039F00";   break;
-            case Unit.eAttribute.Light:     colorStr = "#FEC923";   break;
-            case Unit.eAttribute.Darkness:  colorStr = "#7F00C3";   break;
+            case Unit_Base.eAttribute.Fire:      colorStr = "#FE6000";   break;
+            case Unit_Base.eAttribute.Water:     colorStr = "#0078F2";   break;
+            case Unit_Base.eAttribute.Wood:      colorStr = "#039F00";   break;
+            case Unit_Base.eAttribute.Light:     colorStr = "#FEC923";   break;
+            case Unit_Base.eAttribute.Darkness:  colorStr = "#7F00C3";   break;
         }
         if (ColorUtility.TryParseHtmlString(colorStr, out color))
         {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Spine;
 using AnimationState = Spine.AnimationState;
 using EventType = Spine.EventType;
+using Animation = Spine.Animation;
 using GameDataEditor;
 
 public class SpineManager : MonoBehaviour

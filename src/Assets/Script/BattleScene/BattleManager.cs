@@ -3,7 +3,10 @@ using UnityEngine;
 
 public partial class BattleManager : MonoBehaviour
 {
+    // CombineAttackPlayersUnits: the identical field in Assets/Scripts/Battle/BattleManager.cs builds
+#if BATTLE_UNUSED_COPY
     public Dictionary<Unit, CombineTargetClass> CombineAttackPlayersUnits = new Dictionary<Unit, CombineTargetClass>();
+#endif
 
     public void StartHeroCombineAttack()
     {
@@ -121,14 +124,14 @@ public partial class BattleManager : MonoBehaviour
 
         for (int i = 0; i < UnitList.Count; i++)
         {
-            if (UnitList[i].UnitType == Unit.eUnitType.Attacker)
+            if (UnitList[i].UnitType == Unit_Base.eUnitType.Attacker)
             {
-                CombineAttackPlayersUnits[UnitList[i]] = ReturnCombineAttackUnitPosition(UnitList[i].GetComponent<Unit>(), AttackUnitCount, Unit.eUnitType.Attacker);
+                CombineAttackPlayersUnits[UnitList[i]] = ReturnCombineAttackUnitPosition(UnitList[i].GetComponent<Unit>(), AttackUnitCount, Unit_Base.eUnitType.Attacker);
                 AttackUnitCount++;
             }
-            else if (UnitList[i].UnitType == Unit.eUnitType.Shooter)
+            else if (UnitList[i].UnitType == Unit_Base.eUnitType.Shooter)
             {
-                CombineAttackPlayersUnits[UnitList[i]] = ReturnCombineAttackUnitPosition(UnitList[i].GetComponent<Unit>(), ShooterUnitCount, Unit.eUnitType.Shooter);
+                CombineAttackPlayersUnits[UnitList[i]] = ReturnCombineAttackUnitPosition(UnitList[i].GetComponent<Unit>(), ShooterUnitCount, Unit_Base.eUnitType.Shooter);
                 ShooterUnitCount++;
             }
         }
@@ -148,7 +151,7 @@ public partial class BattleManager : MonoBehaviour
         return true;
     }
 
-    CombineTargetClass ReturnCombineAttackUnitPosition(Unit AttackUnit, int SetPositionCase, Unit.eUnitType _AttackType)
+    CombineTargetClass ReturnCombineAttackUnitPosition(Unit AttackUnit, int SetPositionCase, Unit_Base.eUnitType _AttackType)
     {
         CombineTargetClass _CombineTarget = new CombineTargetClass();
 
@@ -156,7 +159,7 @@ public partial class BattleManager : MonoBehaviour
         Unit TargetUnit = CombineTargetObj.GetComponent<Unit>();
         AttackUnit.AttackTargetObj = TargetUnit.gameObject;
 
-        if (_AttackType == Unit.eUnitType.Attacker)
+        if (_AttackType == Unit_Base.eUnitType.Attacker)
         {
 
             switch (SetPositionCase)
@@ -219,7 +222,7 @@ public partial class BattleManager : MonoBehaviour
                     break;
             }
         }
-        else if (_AttackType == Unit.eUnitType.Shooter)
+        else if (_AttackType == Unit_Base.eUnitType.Shooter)
         {
             switch (SetPositionCase)
             {
@@ -292,7 +295,7 @@ public partial class BattleManager : MonoBehaviour
         int Count = 0;
         foreach (KeyValuePair<Unit, CombineTargetClass> Attacker in CombineAttackPlayersUnits)
         {
-            if (Attacker.Key.UnitType == Unit.eUnitType.Shooter)
+            if (Attacker.Key.UnitType == Unit_Base.eUnitType.Shooter)
             {
                 Count++;
             }
@@ -304,7 +307,7 @@ public partial class BattleManager : MonoBehaviour
         int Count = 0;
         foreach (KeyValuePair<Unit, CombineTargetClass> Attacker in CombineAttackPlayersUnits)
         {
-            if (Attacker.Key.UnitType == Unit.eUnitType.Attacker)
+            if (Attacker.Key.UnitType == Unit_Base.eUnitType.Attacker)
             {
                 Count++;
             }
@@ -772,7 +775,7 @@ public partial class BattleManager : MonoBehaviour
                 }
                 else
                 {
-                    ResetUnitAttackPhase(Unit.eAttackMoveCategory.CombineAttackMove, true);
+                    ResetUnitAttackPhase(Unit_Base.eAttackMoveCategory.CombineAttackMove, true);
                 }
 
                 CBBackGround.SetActive(false);

@@ -123,6 +123,11 @@ public partial class BattleManager : MonoBehaviour {
 		YetInit,				// マルチイニットの完了までのステート
 
 		HostSubUnit,	// サブユニットのオート攻撃挙動
+
+		HostOnly,						// マルチ: ステートなし(null扱い、送らない)
+		ProductionWaitBossPhaseSerch,	// 変身後、ボス演出前のウエイト
+		Init,							// ストーリー後に遷移しない
+		InvalidState,					// 無効なステート
 	}
 
 	/// 戦闘終了条件
@@ -211,6 +216,9 @@ public partial class BattleManager : MonoBehaviour {
         ,  Tutorial55			// スピリット装備
 
         ,  Tutorial56         // 3回以上リトライした時のチュートリアル追加テキスト
+
+        ,  ActionByBase       // ラッシュ入力待ちの範囲の始まり(この値は含まない)
+        ,  Tutorial_3_4       // ラッシュ入力待ちの範囲の終わり
 
 	}
 

@@ -673,12 +673,12 @@ public partial class BattleManager : MonoBehaviour {
 		// スキルオノマトペ
 		LanritecAssetBundleManager.LoadAssetBundleCount++;
 		yield return StartCoroutine( ABLoaderMigawariEffectUI
-		                             .LoadAssetBundleMigawariEffectUI( APIBattleData.AllBattleData[0].PlayerSide ) );
+		                             .LoadAssetBundleMigawariEffectUI( BattleManager.PlayerSide ) );
 		
 		// 技名画像UI
 		LanritecAssetBundleManager.LoadAssetBundleCount++;
 		yield return StartCoroutine( ABLoaderNameChangeEffectUI
-		                             .LoadAssetBundleNameChangeEffectUI( APIBattleData.AllBattleData[0].PlayerSide ) );
+		                             .LoadAssetBundleNameChangeEffectUI( BattleManager.PlayerSide ) );
 
 
 		if(BattlePrePost.ModeDetail == BattlePrePost.eMode.Tutorial1)
@@ -692,6 +692,8 @@ public partial class BattleManager : MonoBehaviour {
 		
 		SyvoraUIEvtMgr.SetFunc_MessageEvent(BattleActiveSkillUIEvent.ACTIVESKILL_ATTACK, ActiveSkillPlayerAttack);
 
+		// 残りの読み込み(サウンド・ボイス・Spine)とユニット生成、PhaseStartへ
+		yield return StartCoroutine(RoadingAssetBundle());
 	}
 
 	/// <summary>

@@ -292,7 +292,7 @@ public class DataUserInfo
 	{
 		get
 		{
-			return Tutorial.progress < ApiDef.eTutorialProgress.SeedMonster || FinishTutorial;
+			return Tutorial.progress != Define.eTutorial.Clear || FinishTutorial;
 		}
 	}
 

@@ -1112,6 +1112,45 @@ public class ApiDef
     }
 
     /// <summary>
+    /// プレゼントの定義
+    /// </summary>
+    public class CommonDef_Present
+    {
+        /// <summary>
+        /// アイコンに枠を付けないアイテム種別 (m_item_type_id)
+        /// 値は他の一覧(UIMessageLogItemの枠なし種別 50～54,101～103,200,201)と同じものを、この順に振っている。
+        /// </summary>
+        public enum ItemType
+        {
+            LVUP_STONE = 50,
+            RARE_UP_STONE = 51,
+            FRIEND_POINT_RETURN_ITEM = 52,
+            CAKE = 53,
+            FRIEND_POINT_RETURN_ADD_ITEM = 54,
+            STAMINA = 101,
+            GOLD = 102,
+            KEY_FREE = 103,
+            KEY_CASH_PAID = 200,
+            KEY_CASH_CHARGE = 201,
+        }
+    }
+
+    /// <summary>
+    /// サーバーのエラーコード(ハンドリング対象)
+    /// スタミナ不足は80000001、掃討(09004 battle/raid)のエラーは9004001～9004006 (UIExQuest_Difficultの扱いと同じ)
+    /// </summary>
+    public enum eResultCode
+    {
+        E_STAMINA = 80000001,               // スタミナが足りない
+        E_RAID_TARGET = 9004001,            // キャラがターゲット
+        E_RAID_WAVE = 9004002,              // ウェーブ数マックス
+        E_RAID_RANKING = 9004003,           // ランキング圏外
+        E_RAID_REWARD_SHORT = 9004004,      // アイテム在庫が足りない
+        E_RAID_USER_LVUP = 9004005,         // ユーザLvUP
+        E_RAID_REWARD_OVER = 9004006,       // アイテム在庫オーバー
+    }
+
+    /// <summary>
     /// キャラ・アイテムのレアリティ (m_rare_id)
     /// </summary>
     public static class eCharRarity

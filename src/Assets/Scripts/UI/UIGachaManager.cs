@@ -492,7 +492,7 @@ public partial class UIGachaManager : MonoBehaviour
                 DataMaster.GetAbilityInfo(mChar.sp_attack_type[0]).w_max);
 
         int mSkillId = mChar.skill[0];
-        DataCommon.Data.SetIcon_Skill(ref _skillIcon, mSkillId);
+        DataCommon.Data.SetIcon_Skill(ref _skillIcon, mSkillId, ApiDef.eSkillMaster.Active);
         _skillName.text = LocalizeText.GetLocalizeText(eLocalizeText.LocActiveSkillName, mSkillId);
         DataMaster.SkillActive skillInfo = DataMaster.GetActiveSkillInfo(mSkillId);
         DataMaster.Ability abilityInfo = DataMaster.GetAbilityInfo(skillInfo.method_param_1);

@@ -407,7 +407,7 @@ public class UIFriendManager : MonoBehaviour
     /// <param name="isFavorite"></param>
     private IEnumerator CrApiSearchFriend(Api_11002_FriendSearch.eSearchType type, string keyword, bool isFavorite)
     {
-        Loading.StartConnecting(showAnimation:false);
+        Loading.StartConnecting(false);
         IEnumerator cr;
         cr = Api_11002_FriendSearch.CrApiComm(type, keyword,isFavorite);
         yield return GameManager.Instance.StartCoroutine(cr);
@@ -423,7 +423,7 @@ public class UIFriendManager : MonoBehaviour
     /// <param name="userID"></param>
     public IEnumerator ApiAgreeFriend(int userID)
     {
-        Loading.StartConnecting(showAnimation:false);
+        Loading.StartConnecting(false);
         IEnumerator cr;
         cr = Api_11005_FriendAgree.CrApiComm(userID);
         yield return GameManager.Instance.StartCoroutine(cr);
@@ -467,7 +467,7 @@ public class UIFriendManager : MonoBehaviour
     /// <param name="userID"></param>
     public IEnumerator ApiDenialFriend(int userID)
     {
-        Loading.StartConnecting(showAnimation:false);
+        Loading.StartConnecting(false);
         IEnumerator cr;
         cr = Api_11006_FriendDenial.CrApiComm(userID);
         yield return GameManager.Instance.StartCoroutine(cr);
@@ -505,7 +505,7 @@ public class UIFriendManager : MonoBehaviour
     /// <param name="userID"></param>
     public IEnumerator ApiChancelRequest(int userID)
     {
-        Loading.StartConnecting(showAnimation:false);
+        Loading.StartConnecting(false);
         IEnumerator cr;
         cr = Api_11004_FriendCancel.CrApiComm(userID);
         yield return GameManager.Instance.StartCoroutine(cr);
@@ -544,7 +544,7 @@ public class UIFriendManager : MonoBehaviour
     /// <param name="userID"></param>
     public IEnumerator ApiBlockChancel(int userID)
     {
-        Loading.StartConnecting(showAnimation:false);
+        Loading.StartConnecting(false);
         IEnumerator cr;
         cr = Api_12002_BlockDelete.CrApiComm(userID);
         yield return GameManager.Instance.StartCoroutine(cr);

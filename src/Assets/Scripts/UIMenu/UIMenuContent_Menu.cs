@@ -104,7 +104,7 @@ public class UIMenuContent_Menu : MonoBehaviour
 			SnkpSndData.Instance.AudioClipList[idx] = bgm_clip_save;
 			bgm_clip_save = null;
 		}
-		LanritecSndChannel.Instance.PlayBGM(bgm);
+		LanritecSndChannel.Instance.PlayBGM(bgm, LanritecSndChannel.eSwicthBgm.Stop);
 		yield return new WaitForSeconds(1);
 		MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = false;
 	}

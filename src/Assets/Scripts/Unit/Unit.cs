@@ -486,7 +486,7 @@ public partial class Unit : MonoBehaviour {
 		{
 			if(_spineManager.CheckAnimationName(11.ToString() + "_" + SpineManager.eUnitMotion.win2.ToString(), false))
 			{
-				_spineManager.SetUnitAnimation(SpineManager.eUnitMotion.win2);
+				_spineManager.SetUnitAnimation(SpineManager.eUnitMotion.win2, true);
 			}
 		}
 	}

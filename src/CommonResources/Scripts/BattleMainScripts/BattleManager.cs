@@ -40,7 +40,7 @@ public partial class BattleManager : MonoBehaviour
         DataCommon.Data.ToBattleEnd.hp.Clear();
 		foreach( GameObject obj in (PlayersList) ) {
 			ApiDef.tCharHp hp = new ApiDef.tCharHp(
-				unit_id: obj.GetComponent<Unit>().Param.UnitID,
+				t_char_id: obj.GetComponent<Unit>().Param.UnitID,
 				hp: obj.GetComponent<Unit>().Param.HP
 				);
 			DataCommon.Data.ToBattleEnd.hp.Add( hp );

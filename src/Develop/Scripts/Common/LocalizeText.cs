@@ -31,6 +31,18 @@ public class LocalizeText : LanritecSingletonMonoBehaviour
 
     static LocalizeText Instance;
 
+    /// <summary>
+    /// エラーテキスト表(LocalizeErrText)のId: ダイアログのボタンの文字
+    /// (Title.csのダイアログと同じく、5が決定、15がキャンセル)
+    /// </summary>
+    public enum eLocTextErrNum
+    {
+        Button_Ok = 5,
+        Bottun_Yes = 5,
+        Bottun_No = 15,
+    }
+
+
     void Awake()
     {
         if (Instance != null) {

@@ -132,6 +132,8 @@ public partial class Unit : MonoBehaviour
     public int OverKillDamage;     //オーバーキルした時に生じるダメージ値
     public IEnumerator AttributeDownCoroutine;
 
+    // eAttackSetType: the copy in Assets/GameResources/Project/BattleMid/Description/Unit.cs builds; these values are used nowhere
+#if BATTLE_UNUSED_COPY
     public enum eAttackSetType
     {
         NONE = -1, //リセットされた
@@ -141,6 +143,7 @@ public partial class Unit : MonoBehaviour
         SLIP_ATTACK, //強攻撃のPush up版
 
     }
+#endif
     public eAttackSetType AttackSetType;    //技をセットした時のタイプ
 
     private IEnumerator StepCoroutine;

@@ -33,7 +33,8 @@ public class CharaListWindow : SnkpPopWindow
     {
         Non,
         Leader,
-        Unregist
+        Unregist,
+        Searched,	// マルチの検索用キャラ(スロット0)
     }
     /// <summary>リストの要素</summary>
     public enum eSelectState
@@ -252,6 +253,11 @@ public class CharaListWindow : SnkpPopWindow
 
             case eRemarkReason.Unregist:
                 CommonDialogManager.Instance.ShowBalloonPopup( gameObject, _remarkBtn.transform.localPosition, "未登録キャラをはずすことはできません", 1.5f, NGUIText.Alignment.Center);
+
+                break;
+
+            case eRemarkReason.Searched:
+                CommonDialogManager.Instance.ShowBalloonPopup( gameObject, _remarkBtn.transform.localPosition, "検索用キャラをはずすことはできません", 1.5f, NGUIText.Alignment.Center);
 
                 break;
             default:

@@ -367,7 +367,7 @@ public partial class GameManager : LanritecSingletonMonoBehaviour
 			
 			if (!_stateInfoNow.NoScene)
 			{
-				LanritecSceneManager.Instance.LoadMainScene(_stateInfoNow.NowState.ToString());
+				LanritecSceneManager.Instance.LoadMainScene(_stateInfoNow.NowState.ToString(), true);
 			}
 			break;
 		case eInternalState.WaitLoadScene:
@@ -518,7 +518,7 @@ public partial class GameManager : LanritecSingletonMonoBehaviour
 	/// <param name="clearStack">スタック切り替え(大きいメニュー)</param>
 	/// <param name="shortcutData">次のシーンを強制的に変更</param>
 	/// <param name="noPush">強制防止</param>
-	public static void FinishGameState(eDicideNextGameState nextType, GameMgrSceneStack.SceneData pushData, bool clearStack, GameMgrSceneStack.SceneData shortcutData=null, bool noPush=false)
+	public static void FinishGameState(eDicideNextGameState nextType=eDicideNextGameState.Default, GameMgrSceneStack.SceneData pushData=null, bool clearStack=false, GameMgrSceneStack.SceneData shortcutData=null, bool noPush=false)
 	{
 		if(GameManager.Instance._stateInfoNow.NowState == GameManager.Instance._befState && GameManager.Instance._disableFrame > 0){
 			LanritecDebug.LogWarning("連続シーン切り替え",GameManager.Instance._tagLog);

@@ -17,7 +17,7 @@ public class GameMgrSceneStack {
 
 		}
 
-		public SceneData(string scene, string param, object insideInfo, bool fixSceneName=false){
+		public SceneData(string scene, string param, object insideInfo=null, bool fixSceneName=false){
 			this.Scene = scene;
 			if(!string.IsNullOrEmpty(param)){
 				this.Param = param.Split(new char[]{','});

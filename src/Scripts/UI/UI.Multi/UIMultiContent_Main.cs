@@ -275,7 +275,7 @@ public class UIMultiContent_Main : MonoBehaviour
 		LanritecApi.LanritecApiRes res = (LanritecApi.LanritecApiRes)cr.Current;
 
 		eLocTextNum textNum = eLocTextNum.CommonErr2;
-		switch (res.HandlingCode)
+		switch ((Api_14001_OnlineSet.HC)res.HandlingCode)
 		{
 			case Api_14001_OnlineSet.HC.Success					:	// 処理成功
 				yield break;

@@ -58,7 +58,7 @@ public class UINameChangeWindow : SnkpPopWindow {
 	/// Randomボタンを押下された際の処理
 	/// </summary>
 	public void OnPushRandom() {
-		if(!_syvoraUIEventMgr.IsUIEventAcceptable(bBlockCheck: true)){return;}
+		if(!_syvoraUIEventMgr.IsUIEventAcceptable(true)){return;}
 		string tName = string.Empty;
 
 		//ランダムな名前を1個取る
@@ -88,7 +88,7 @@ public class UINameChangeWindow : SnkpPopWindow {
 	/// OKボタンを押下された際の処理
 	/// </summary>
 	public void PushOK() {
-		if(!_syvoraUIEventMgr.IsUIEventAcceptable(bBlockCheck: true)) {return;}
+		if(!_syvoraUIEventMgr.IsUIEventAcceptable(true)) {return;}
 
 		//ダイヤ足りるかチェック
 		if(DataUserInfo.Data.GetDiaNum() < 300) {

@@ -194,24 +194,24 @@ public partial class Unit : MonoBehaviour
 
         if (!isEnemy)
         {
-            SetAbilityTarget(AtkAbility);
+            SetAbilityTarget(AtkAbility, 0);
         }
         else
         {
             switch (AttackSetType)
             {
                 case eAttackSetType.StAttack:  
-                    SetAbilityTarget(AtkAbility);
+                    SetAbilityTarget(AtkAbility, 0);
                     break;
                 case eAttackSetType.RushAttack: 
-                    SetAbilityTarget(SAtkAbility);
+                    SetAbilityTarget(SAtkAbility, 1);
                     break;
                 case eAttackSetType.SpAttack:
                     _moveTime = 0.5f;
-                    SetAbilityTarget(SpAbility);
+                    SetAbilityTarget(SpAbility, 2);
                     break;
                 default:
-                    SetAbilityTarget(AtkAbility);
+                    SetAbilityTarget(AtkAbility, 0);
                     break;
             }
         }
@@ -377,7 +377,7 @@ public partial class Unit : MonoBehaviour
         for (int i = 0; i < SpAbility.UnitAbilityParams.Count; i++)
         {
             var param = SpAbility.UnitAbilityParams[i];
-            if (param.AbilityCategory == Ability_Base.eAbilityCategory.Support) //対象は自分またはは味方
+            if (param.TargetType == Ability_Base.eTargetType.FRIEND) //対象は自分またはは味方
             {
                 _isSelf = true;
                 break;
@@ -557,7 +557,7 @@ public partial class Unit : MonoBehaviour
         SetAbilityTarget(SAtkAbility, 1);
         StartStepZanzou(true);
         TargetObj.GetComponent<Unit>().TweenMoveStop("move");
-        if(SAtkAbility.HitType == UnitAbility.eHitType.ApplyCondition) TargetObj.GetComponent<Unit>().UnitState = Unit_Base.eUnitState.Damage;
+        if(SAtkAbility.HitType == UnitAbility.eHit.ATTACK) TargetObj.GetComponent<Unit>().UnitState = Unit_Base.eUnitState.Damage;
 
         b_Mgr.ChangeStatePhase(BattleManager.State.PlayerRushAttackPhase); // Stateの変更 ダッシュ攻撃中
 
@@ -593,7 +593,7 @@ public partial class Unit : MonoBehaviour
 
         TargetObj.GetComponent<Unit>().TweenMoveStop("move");
 
-        if (SAtkAbility.HitType == UnitAbility.eHitType.ApplyCondition) TargetObj.GetComponent<Unit>().UnitState = Unit_Base.eUnitState.Damage;
+        if (SAtkAbility.HitType == UnitAbility.eHit.ATTACK) TargetObj.GetComponent<Unit>().UnitState = Unit_Base.eUnitState.Damage;
         _unitState = Unit_Base.eUnitState.SpAttack;
         b_Mgr.ChangeStatePhase(BattleManager.State.SPAttackPhase); // Stateの変更
 
@@ -732,7 +732,7 @@ public partial class Unit : MonoBehaviour
             list.Clear();
         }
         _attackTargetObjs.Clear();
-        SetAbilityTarget(this.UseActiveSkill.UseAbility);
+        SetAbilityTarget(this.UseActiveSkill.UseAbility, 0);
 
         HitAbility(_spineTag);
 

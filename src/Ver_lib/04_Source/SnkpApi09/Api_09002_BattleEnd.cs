@@ -199,7 +199,7 @@ public class Api_09002_BattleEnd : LanritecApi, LanritecApi.LanritecApiCallback
 		//----------------------------------------
 		// API通信
 		//----------------------------------------
-		api.StartApiComm( 9002, "battle/end", body, api, isOut_Log: true, isOut_Err:true );
+		api.StartApiComm( 9002, "battle/end", body, api, debugLog: true, autoRetry: true );
 
 		//----------------------------------------
 		// APIを待つ

@@ -81,7 +81,7 @@ public class Api_09003_BattleRevival : LanritecApi, LanritecApi.LanritecApiCallb
 	public static IEnumerator CrApiComm()
 	{
 		var api = GameManager.Instance.gameObject.AddComponent<Api_09003_BattleRevival>();
-		api.StartApiComm( 9003, "battle/revival", null, api, isOut_Log : true, isOut_Err: true );
+		api.StartApiComm( 9003, "battle/revival", null, api, debugLog: true, autoRetry: true );
 
 		var cr = api.CrIsDone();
 		yield return GameManager.Instance.StartCoroutine( cr );

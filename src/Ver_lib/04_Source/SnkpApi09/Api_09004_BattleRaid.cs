@@ -83,7 +83,7 @@ public class Api_09004_BattleRaid : LanritecApi, LanritecApi.LanritecApiCallback
 		//----------------------------------------
 		// API通信
 		//----------------------------------------
-		api.StartApiComm( 9004, "battle/raid", body, api, isOut_Log: true, isOut_Err:true );
+		api.StartApiComm( 9004, "battle/raid", body, api, debugLog: true, autoRetry: true );
 
 		//----------------------------------------
 		// APIを待つ

@@ -89,7 +89,7 @@ public class Api_09005_BattleDelete : LanritecApi, LanritecApi.LanritecApiCallba
 		//----------------------------------------
 		// API通信
 		//----------------------------------------
-		api.StartApiComm( 9005, "battle/delete", null, api, isOut_Log: true, isOut_Err:true );
+		api.StartApiComm( 9005, "battle/delete", null, api, debugLog: true, autoRetry: true );
 
 		//----------------------------------------
 		// APIを待つ

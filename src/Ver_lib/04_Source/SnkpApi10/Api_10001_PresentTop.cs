@@ -115,7 +115,7 @@ public class Api_10001_PresentTop : LanritecApi, LanritecApi.LanritecApiCallback
 		//----------------------------------------
 		// API通信
 		//----------------------------------------
-		api.StartApiComm( 10001, "present/top", body, api, isOut_Log: true, isOut_Err:true );
+		api.StartApiComm( 10001, "present/top", body, api, debugLog: true, autoRetry: true );
 
 		//----------------------------------------
 		// APIを待つ

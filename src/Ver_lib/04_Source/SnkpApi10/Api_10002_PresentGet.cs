@@ -118,7 +118,7 @@ public class Api_10002_PresentGet : LanritecApi, LanritecApi.LanritecApiCallback
 		//----------------------------------------
 		// API通信
 		//----------------------------------------
-		api.StartApiComm( 10002, "present/get", body, api, isOut_Log: true, isOut_Err:true );
+		api.StartApiComm( 10002, "present/get", body, api, debugLog: true, autoRetry: true );
 
 		//----------------------------------------
 		// APIを待つ

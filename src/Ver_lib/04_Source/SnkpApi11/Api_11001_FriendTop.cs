@@ -130,7 +130,7 @@ public class Api_11001_FriendTop : LanritecApi, LanritecApi.LanritecApiCallback
 		//----------------------------------------
 		// API通信
 		//----------------------------------------
-		api.StartApiComm( 11001, "friend/top", body, api, isOut_Log: true, isOut_Err:true );
+		api.StartApiComm( 11001, "friend/top", body, api, debugLog: true, autoRetry: true );
 
 		//----------------------------------------
 		// APIを待つ

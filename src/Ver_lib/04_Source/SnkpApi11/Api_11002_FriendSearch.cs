@@ -123,7 +123,7 @@ public class Api_11002_FriendSearch : LanritecApi, LanritecApi.LanritecApiCallba
 		//----------------------------------------
 		// API通信
 		//----------------------------------------
-		api.StartApiComm( 11002, "friend/search", body, api, isOut_Log: true, isOut_Err:true );
+		api.StartApiComm( 11002, "friend/search", body, api, debugLog: true, autoRetry: true );
 
 		//----------------------------------------
 		// APIを待つ

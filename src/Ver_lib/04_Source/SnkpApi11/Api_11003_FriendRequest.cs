@@ -10,6 +10,23 @@ using UnityEngine;
  */
 public class Api_11003_FriendRequest : LanritecApi, LanritecApi.LanritecApiCallback
 {
+	/// <summary>ハンドリングコード (UIFriendManager.ApiSendRequest と同じコードとメッセージ)</summary>
+	public enum eHandling
+	{
+		Success							= 0,
+		InvalidParam					= 11003001,	// 自分のID
+		UnreachedRequireResource		= 11003002,	// 申請相手のライフが0
+		UnenoughRankPoint				= 11003003,	// 自分のライフが0
+		UnenoughRankPointInConnection	= 11003004,	// フレンド数が上限
+		UnexpectedRankUpCoefficient		= 11003005,	// 申請相手のフレンド数が上限
+		AddableFriendsNum				= 11003006,
+		OverAddableFriendsNum			= 11003007,	// 既に申請しています
+		AnotherProcessing				= 11003008,	// ブロックしあっている
+		SuccessApplied					= 11003009,
+		UnenoughFriendPoint				= 11003010,
+		PairCreatedButUnconnected		= 11003011,
+	}
+
 	ResJson _resJson;
 
 	/**
@@ -104,7 +121,7 @@ public class Api_11003_FriendRequest : LanritecApi, LanritecApi.LanritecApiCallb
 		//----------------------------------------
 		// API通信
 		//----------------------------------------
-		api.StartApiComm( 11003, "friend/request", body, api, isOut_Log: true, isOut_Err: true );
+		api.StartApiComm( 11003, "friend/request", body, api, debugLog: true, autoRetry: true );
 
 		//----------------------------------------
 		// APIを待つ

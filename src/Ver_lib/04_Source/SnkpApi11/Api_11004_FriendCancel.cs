@@ -104,7 +104,7 @@ public class Api_11004_FriendCancel : LanritecApi, LanritecApi.LanritecApiCallba
 		//----------------------------------------
 		// API通信
 		//----------------------------------------
-		api.StartApiComm( 11004, "friend/cancel", body, api, isOut_Log: true, isOut_Err: true );
+		api.StartApiComm( 11004, "friend/cancel", body, api, debugLog: true, autoRetry: true );
 
 		//----------------------------------------
 		// APIを待つ

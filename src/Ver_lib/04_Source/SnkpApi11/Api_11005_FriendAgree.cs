@@ -111,7 +111,7 @@ public class Api_11005_FriendAgree : LanritecApi, LanritecApi.LanritecApiCallbac
 		//----------------------------------------
 		// API通信
 		//----------------------------------------
-		api.StartApiComm( 11005, "friend/agree", body, api, isOut_Log: true, isOut_Err: true );
+		api.StartApiComm( 11005, "friend/agree", body, api, debugLog: true, autoRetry: true );
 
 		//----------------------------------------
 		// APIを待つ

@@ -8,6 +8,17 @@ public class Api_12001_BlockAdd : LanritecApi, LanritecApi.LanritecApiCallback
 	//----------------------------------------------------
 	// ClassConst
 	//----------------------------------------------------
+	/// <summary>ハンドリングコード (UIProfileWindow と同じコードとメッセージ)</summary>
+	public enum eHandling
+	{
+		Success					= 0,
+		InvalidParam			= 12001001,
+		OverAddableBlocksNum	= 12001002,
+		FriendNotBlockable		= 12001003,
+		BlockableBlocksNum		= 12001004,
+		AnotherProcessing		= 12001005,
+		AlreadyBlockAdded		= 12001006,
+	}
 
 	//----------------------------------------------------
 	// ClassDef

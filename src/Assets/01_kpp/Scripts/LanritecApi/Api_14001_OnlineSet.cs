@@ -12,6 +12,16 @@ public class Api_14001_OnlineSet : LanritecApi, LanritecApi.LanritecApiCallback
 	//----------------------------------------------------
 	// ClassDef
 	//----------------------------------------------------
+	/// <summary>
+	/// ハンドリングコード (14001*1000+n)
+	/// </summary>
+	public enum HC
+	{
+		Success				= 0,			// 処理成功
+		ErrOccurApi			= 14001001,		// API共通エラー
+		ErrNotHaveAbility	= 14001002,		// 所持していないキャラが編成対象に含まれている
+	}
+
 	[Serializable]
 	private class ResJson
 	{

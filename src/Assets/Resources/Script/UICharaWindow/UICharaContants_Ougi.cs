@@ -264,7 +264,7 @@ public class UICharaContants_Ougi : UICharaContants
 		Camera.main.Render();
 		_cMgr.UpDownBtn.SetActive(false);
 
-		_unitCard.SetUp(_cMgr.CurrentMChar, _cMgr.CurrentTChar);
+		_unitCard.SetUp(_cMgr.CurrentMChar, _cMgr.CurrentTChar, 0);
 		_anim2.Play("AwakeAnimation");
 		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_027,LanritecSndGroup.eSubGroup.Non);
 	}

@@ -97,7 +97,7 @@ public class LanritecAppCfg : LanritecSingletonMonoBehaviour
 		_framerate.Frame = frame;
 		_framerate.Vsync = vsync;
 	}
-	private void SetFramerate()
+	public void SetFramerate()
 	{
 		Application.targetFrameRate = _framerate.Frame;
 		QualitySettings.vSyncCount	= _framerate.Vsync;

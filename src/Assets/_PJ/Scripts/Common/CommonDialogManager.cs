@@ -177,7 +177,7 @@ public class CommonDialogManager : LanritecSingletonMonoBehaviour
     /// <param name="addCloseBtn">閉じるボタンをつけるかどうか</param>
     /// <returns>eSelectBtn １なら閉じる、３なら右(OK)</returns>
     public IEnumerator CrMessageDialog_OK(GameObject uiRootObj,
-        CommonDialogManager.eTitleKind titleSprName, string text, bool addCloseBtn,
+        CommonDialogManager.eTitleKind titleSprName, string text, bool addCloseBtn = true,
         System.Action onPushClose = null, System.Action onPushOk = null,
         bool permitConnecting = false)
     {
@@ -288,7 +288,7 @@ public class CommonDialogManager : LanritecSingletonMonoBehaviour
     /// <param name="useNum">消費アイテムの個数</param>
     /// <param name="closeAfterBtn">trueはokかcloseを押したらウィンドウを閉じる</param>
     public void ShowConfirmDialog(GameObject uiRootObj, eConfirmType confirmType, string descStr, int useNum, UnityEngine.Events.UnityAction onPushBtn,
-        UnityEngine.Events.UnityAction onPushClose, bool addClosebtn = true, bool closeAfterBtn = true)
+        UnityEngine.Events.UnityAction onPushClose = null, bool addClosebtn = true, bool closeAfterBtn = true)
     {
         bool destroyRoot = false;
         if (uiRootObj == null){

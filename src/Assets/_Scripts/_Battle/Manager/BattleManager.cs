@@ -7,6 +7,8 @@ using System.Xml.Linq;
 
 public partial class BattleManager : MonoBehaviour
 {
+	// State, BattleEndType, eTutoState: the copies in Assets/Scripts/Battle/BattleManager.3.cs build; these are used nowhere
+#if BATTLE_UNUSED_COPY
     public enum State
     {
         Start,
@@ -41,8 +43,11 @@ public partial class BattleManager : MonoBehaviour
         Tutorial52,
         Tutorial53,
 	}
+#endif
 
 	#region PlayerAttackDataSet
+	// UnitATKData: the copy in BattleManager.cs (root) builds; this one lacks UnitID and [Serializable]
+#if BATTLE_UNUSED_COPY
 	public class UnitATKData
 	{ 
 		public GameObject UnitObj;
@@ -52,6 +57,7 @@ public partial class BattleManager : MonoBehaviour
 		public float CountDownNum;
 		public string UnitAttackName;
 	}
+#endif
 
 	public void PlayerAttackStartDataSetSingle()
 	{

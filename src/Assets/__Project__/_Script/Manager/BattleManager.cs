@@ -86,7 +86,7 @@ public partial class BattleManager : MonoBehaviour
 				);
 
 				// トランスフォームモードボタンを変身可能状態へ
-				p_Con.CheckTransformButtonMode(isInit:false);
+				p_Con.CheckTransformButtonMode(isStartPlayerTurn:false);
 
 				// 初回更新にしておく
 				isBattlePhaseinit = false;
@@ -403,7 +403,7 @@ public partial class BattleManager : MonoBehaviour
 							p_Con.SetAttackButton(PlayerController.eAttackButtonState.Enable);
 
 							// トランスフォームモードボタンを変身可能状態へ
-							p_Con.CheckTransformButtonMode(isInit:true);
+							p_Con.CheckTransformButtonMode(isStartPlayerTurn:true);
 
 							// 自身にターンボタンのオーラを起動
 							if (AttackUnit[0]._spCont >= 1000f)
@@ -430,7 +430,7 @@ public partial class BattleManager : MonoBehaviour
 								p_Con.SetAttackButton(PlayerController.eAttackButtonState.Enable);
 							}
 							//自分が行動値の中に攻撃権が来たら、自分の周りの行動回数アイコンを表示する。
-							AttackUnit[0].SetPosIconObj();
+							AttackUnit[0].SetPosIconObj(0, true);
 						}
 						else
 						{
@@ -450,7 +450,7 @@ public partial class BattleManager : MonoBehaviour
 					{
 						// ユーザー最配置だと一度ターンがスルーされてしまうときがあるため
 						// もしターンキャラがユーザーの場合はチュートリアル進行
-						TutorialAttackStep(isEnemyAttack: AttackUnit[0].isEnemy);
+						TutorialAttackStep(is_enemy: AttackUnit[0].isEnemy);
 					}
 				}
 				break;
@@ -632,7 +632,7 @@ public partial class BattleManager : MonoBehaviour
 								p_Con.SetAttackButton(PlayerController.eAttackButtonState.Enable);
 
 								// トランスフォームモードボタンを変身可能状態へ
-								p_Con.CheckTransformButtonMode(isInit:true);
+								p_Con.CheckTransformButtonMode(isStartPlayerTurn:true);
 
 								if (AttackUnit[0]._spCont >= 1000f)
 								{
@@ -658,7 +658,7 @@ public partial class BattleManager : MonoBehaviour
 									p_Con.SetAttackButton(PlayerController.eAttackButtonState.Enable);
 								}
 								//自分が行動値の中に攻撃権が来たら、自分の周りの行動回数アイコンを表示する。
-								AttackUnit[0].SetPosIconObj();
+								AttackUnit[0].SetPosIconObj(0, true);
 							}
 							else
 							{
@@ -676,7 +676,7 @@ public partial class BattleManager : MonoBehaviour
 							{
 								// ユーザー最配置だと一度ターンがスルーされてしまうときがあるため
 								// もしターンキャラがユーザーの場合はチュートリアル進行
-								TutorialAttackStep(isEnemyAttack: AttackUnit[0].isEnemy);
+								TutorialAttackStep(is_enemy: AttackUnit[0].isEnemy);
 							}
 						}
 
@@ -684,7 +684,7 @@ public partial class BattleManager : MonoBehaviour
 						if (BattlePrePost.ModeDetail == BattlePrePost.eMode.Tutorial1 ||
 							BattlePrePost.ModeDetail == BattlePrePost.eMode.Tutorial2)
 						{
-							TutorialAttackedStep( isEnemyAttacked: isEnemyTurn );
+							TutorialAttackedStep( is_enemy: isEnemyTurn );
 						}
 					}
 				}

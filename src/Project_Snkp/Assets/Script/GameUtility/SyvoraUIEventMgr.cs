@@ -112,7 +112,7 @@ public class SyvoraUIEventMgr : MonoBehaviour
 			}
 			//ローディング中は抜ける
 			if (gameObject.scene.name != "CommonScene") {
-				if( Loading.GetLoadingMode != Loading.LOADING_MODE.NON) {
+				if( Loading.GetLoadingMode != Loading.eMode.Off) {
 					return false;
 				}
 			}

@@ -206,7 +206,7 @@ public class UnitAbility : MonoBehaviour {
             break;
             case Ability_Base.eRange.Select:
                 // 単体
-                if (firstAbility.TargetType != Ability_Base.eTarget.Enemy) {
+                if (firstAbility.TargetType != Ability_Base.eTargetType.ENEMY) {
                     // 相手でなければ
                     AttackMoveType = ePos.SHORT_ATTACK;
                 }

@@ -63,6 +63,14 @@ public class BuffIcon : MonoBehaviour
         Hate,
         ResistDebuff,
         Max,
+
+        // 別名: Unit.CheckBuffIcon の書き方 (buff_value は Max 個)
+        Attack = Damage,
+        Defence = Defense,
+        Blow = KnockBack,
+        CriticalChance = Critical,
+        Reflection = Counter,
+        Regen = Regene,
     }
 
     [SerializeField]

@@ -129,6 +129,10 @@ public class Ability_Base : MonoBehaviour {
         /// </summary>
         ResisitDebuffDown = 30,
 
+        // 別名: 同じ値を別の名前で呼ぶ箇所がある
+        ATK_A = Attack,
+        Damage = Attack,
+        HEAL = Recovery,
     }
 
     public void Recover()
@@ -208,6 +212,9 @@ public class Ability_Base : MonoBehaviour {
         SelectPlus1 = 2,
         SelectPlus2 = 3,
         All = 4,
+
+        // 別名: 自分
+        Self = Mine,
     }
 
     public enum eTargetType
@@ -216,5 +223,8 @@ public class Ability_Base : MonoBehaviour {
         ENEMY = 1,
         ALL = 2,
 
+        // 別名: 味方(自分の側)
+        NONE = FRIEND,
+        Ally = FRIEND,
     }
 }

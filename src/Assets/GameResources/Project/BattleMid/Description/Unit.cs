@@ -218,7 +218,7 @@ public partial class Unit : MonoBehaviour {
             lastTiming = Unit.eTiming.Perfect;
 
             // エフェクトが入ってないので仮でHIT演出
-            Camera.main.GetComponent<CameraController>().ShakeCamera(0.3f, 0.3f, 0.3f);
+            Camera.main.GetComponent<CameraController>().ShakeCamera(0.3f, 0.3f, 0.3f, 0.3f);
             if (UnitState == Unit_Base.eUnitState.Attack) StartCoroutine(HitStop(AttackTargetObj, gameObject, 0.25f));
         }
         // 少なめで赤

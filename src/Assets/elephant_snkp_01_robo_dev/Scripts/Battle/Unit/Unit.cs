@@ -16,7 +16,7 @@ public partial class Unit : MonoBehaviour
         // 常にStepMoveとして動作する
         StartStepZanzou( true );
         TargetObj.GetComponent<Unit>().TweenMoveStop( "move" );
-        if ( ability.HitType == Unit_Base.eAttackType.Blow )
+        if ( ability.HitType == UnitAbility.eHit.ATTACK )
         {
             TargetObj.GetComponent<Unit>().UnitState = Unit_Base.eUnitState.Damage;
         }

@@ -103,7 +103,7 @@ public class UIMulti_RoomSelect : UIMulti_ContentBase
 		//Nullチェック
 		if (_window.RoomList == null)
 		{
-			_window.UpdateContents(UIMultiWindow.eContent.GST_NoMatch);
+			_window.UpdateContents(UIMultiWindow.eContent.GST_NoMatch, true);
 			return;
 		}
 
@@ -120,7 +120,7 @@ public class UIMulti_RoomSelect : UIMulti_ContentBase
 
 		if (_grid.transform.childCount == 0)
 		{
-			_window.UpdateContents(UIMultiWindow.eContent.GST_NoMatch);
+			_window.UpdateContents(UIMultiWindow.eContent.GST_NoMatch, true);
 			return;
 		}
 		return;
@@ -138,7 +138,7 @@ public class UIMulti_RoomSelect : UIMulti_ContentBase
 		}
 
 		LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non);
-		_window.UpdateContents(UIMultiWindow.eContent.GST_Matching);
+		_window.UpdateContents(UIMultiWindow.eContent.GST_Matching, true);
 
 		//検索要求
 		_mMgr.Ph_RandomSearch();

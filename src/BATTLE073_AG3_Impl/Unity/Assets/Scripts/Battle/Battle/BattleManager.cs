@@ -23,17 +23,17 @@ public partial class BattleManager : MonoBehaviour
                 break;
             case 2:
                 //一瞬で黒セピア
-                ((CameraController)Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.GetComponent<CombineManager>().StartTwoPersonCutIn();
+                (Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.GetComponent<CombineManager>().StartTwoPersonCutIn();
                 break;
             case 3:
                 //一瞬で黒セピア
-                ((CameraController)Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.GetComponent<CombineManager>().TwoPersonCutIn.SetActive(false);
-                ((CameraController)Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.GetComponent<CombineManager>().StartThreePersonCutIn();
+                (Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.GetComponent<CombineManager>().TwoPersonCutIn.SetActive(false);
+                (Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.GetComponent<CombineManager>().StartThreePersonCutIn();
                 break;
             case 4:
                 //一瞬で黒セピア
-                ((CameraController)Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.GetComponent<CombineManager>().ThreePersonCutIn.SetActive(false);
-                ((CameraController)Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.GetComponent<CombineManager>().StartFourPersonCutIn();
+                (Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.GetComponent<CombineManager>().ThreePersonCutIn.SetActive(false);
+                (Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.GetComponent<CombineManager>().StartFourPersonCutIn();
                 break;
             default:
                 break;
@@ -58,17 +58,17 @@ public partial class BattleManager : MonoBehaviour
                 break;
             case 2:
                 //一瞬で黒セピア
-                ((CameraController)Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.GetComponent<CombineManager>().StartTwoPersonCutIn();
+                (Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.GetComponent<CombineManager>().StartTwoPersonCutIn();
                 break;
             case 3:
                 //瞬間にすりかえ
-                ((CameraController)Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.GetComponent<CombineManager>().TwoPersonCutIn.SetActive(false);
-                ((CameraController)Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.GetComponent<CombineManager>().StartThreePersonCutIn();
+                (Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.GetComponent<CombineManager>().TwoPersonCutIn.SetActive(false);
+                (Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.GetComponent<CombineManager>().StartThreePersonCutIn();
                 break;
             case 4:
                 //瞬間にすりかえ
-                ((CameraController)Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.GetComponent<CombineManager>().ThreePersonCutIn.SetActive(false);
-                ((CameraController)Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.GetComponent<CombineManager>().StartFourPersonCutIn();
+                (Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.GetComponent<CombineManager>().ThreePersonCutIn.SetActive(false);
+                (Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.GetComponent<CombineManager>().StartFourPersonCutIn();
                 break;
             default:
                 break;
@@ -94,8 +94,8 @@ public partial class BattleManager : MonoBehaviour
     public void StartCombineAttackToAll()
     {
         //迷わず演出を消してしまう
-        ((CameraController)Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.GetComponent<CombineManager>().DestractAllCutIn();
-        ((CameraController)Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.SetActive(false);
+        (Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.GetComponent<CombineManager>().DestractAllCutIn();
+        (Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.SetActive(false);
         this.StartHeroCombineAttack();
     }
 
@@ -437,7 +437,7 @@ public partial class BattleManager : MonoBehaviour
             LanritecTimeScale.Instance.Pause();
             UIBattleErrorWindow _errorWindow = NGUITools.AddChild(GameObject.FindGameObjectWithTag("UIRoot"), this._uiBattleErrorWindowPref).GetComponent<UIBattleErrorWindow>();
             //戦闘画面の処理を完全に止める為巡の中に入ってセットする
-            ((CameraController)Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.SetActive(false);
+            (Camera.main.GetComponent<CameraController>().CombineCamera).gameObject.SetActive(false);
         }
 
         _state = State.Error;
@@ -517,7 +517,7 @@ public partial class BattleManager : MonoBehaviour
                 VoiceController.Instance.PlayVoice(p_Con.GetActiveUnit().GetComponent<Unit>().Param.UnitMID, VoiceController.eVoiceCategory.Win);
 
             BattleFinishCutIn = (GameObject)Instantiate(Resources.Load(Define.BATTLE_PREFAB_UI_PATH + "Eff_Battlefinish"), Vector3.zero, Quaternion.identity);
-            BattleFinishCutIn.transform.parent = ((CameraController)Camera.main.GetComponent<CameraController>().BattleUnitUICamera).transform;
+            BattleFinishCutIn.transform.parent = (Camera.main.GetComponent<CameraController>().BattleUnitUICamera).transform;
             BattleFinishCutIn.transform.localPosition = new Vector3(0, 0, 5);
             BattleFinishCutIn.transform.localScale = new Vector3(1, 1, 1);
             this.EnableAllUnitCanvasUI(false);
@@ -526,7 +526,7 @@ public partial class BattleManager : MonoBehaviour
         {
             LanritecSndChannel.Instance.ChangeMainGroupVolume(LanritecSndGroup.eMainGroup.BGM, 0f, -0.5f, false);
             BattleFailedCutIn = (GameObject)Instantiate(Resources.Load(Define.BATTLE_PREFAB_UI_PATH + "Eff_Battlefailed"), Vector3.zero, Quaternion.identity);
-            BattleFailedCutIn.transform.parent = ((CameraController)Camera.main.GetComponent<CameraController>().BattleUnitUICamera).transform;
+            BattleFailedCutIn.transform.parent = (Camera.main.GetComponent<CameraController>().BattleUnitUICamera).transform;
             BattleFailedCutIn.transform.localPosition = new Vector3(0, 0, 5);
             BattleFailedCutIn.transform.localScale = new Vector3(1, 1, 1);
             this.EnableAllUnitCanvasUI(false);

@@ -72,7 +72,7 @@ public class UIQuestItem_Party : MonoBehaviour
 	}
 	public void OnPushItem()
 	{
-		if( !_questWindow.SyvoraUIEvtMgr.IsUIEventAcceptable( isTab:true , isClose:false ) )
+		if( !_questWindow.SyvoraUIEvtMgr.IsUIEventAcceptable( true , false ) )
 		{
 			return;
 		}
@@ -91,7 +91,7 @@ public class UIQuestItem_Party : MonoBehaviour
 	
 	public void OnHoldItem()
 	{
-		if( !_questWindow.SyvoraUIEvtMgr.IsUIEventAcceptable( isTab:true , isClose:false ) ) { return; }
+		if( !_questWindow.SyvoraUIEvtMgr.IsUIEventAcceptable( true , false ) ) { return; }
 		_isHoldOn = true;
 		if( DataUserInfo.Data.IsTutorial )
 		{

@@ -158,7 +158,7 @@ public class UIQuestItem_Quest : MonoBehaviour
 	// クエスト開始
 	public void OnReleaseQuest()
 	{
-		if( !_questWindow.SyvoraUIEvtMgr.IsUIEventAcceptable( isTab:true , isClose:false ) )
+		if( !_questWindow.SyvoraUIEvtMgr.IsUIEventAcceptable( true , false ) )
 		{
 			return;
 		}
@@ -190,7 +190,7 @@ public class UIQuestItem_Quest : MonoBehaviour
 
 	public void OnReleaseSweepOne()
 	{
-		if( !_questWindow.SyvoraUIEvtMgr.IsUIEventAcceptable( isTab:true , isClose:false ) )
+		if( !_questWindow.SyvoraUIEvtMgr.IsUIEventAcceptable( true , false ) )
 		{
 			return;
 		}
@@ -213,7 +213,7 @@ public class UIQuestItem_Quest : MonoBehaviour
 
 	public void OnReleaseSweepTen()
 	{
-		if( !_questWindow.SyvoraUIEvtMgr.IsUIEventAcceptable( isTab:true , isClose:false ) )
+		if( !_questWindow.SyvoraUIEvtMgr.IsUIEventAcceptable( true , false ) )
 		{
 			return;
 		}
@@ -264,7 +264,7 @@ public class UIQuestItem_Quest : MonoBehaviour
 
 		eLocTextNum textNum = eLocTextNum.CharaErr5;
 
-		switch( res.HandlingCode )
+		switch( (LanritecApi.HC)res.HandlingCode )
 		{
 			case LanritecApi.HC.NORMAL_FINISH:
 				UIQuestSweepPopup qsp = NGUITools.AddChild( _rootObj ,_questSweepWindow.gameObject).GetComponent<UIQuestSweepPopup>();

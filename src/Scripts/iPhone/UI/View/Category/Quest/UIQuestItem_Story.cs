@@ -60,7 +60,7 @@ public class UIQuestItem_Story : MonoBehaviour
 	//---------------------------------------------------------------------------
 	public void OnReleaseStory()
 	{
-		if( !_questWindow.SyvoraUIEvtMgr.IsUIEventAcceptable( isTab:true , isClose:false ) )
+		if( !_questWindow.SyvoraUIEvtMgr.IsUIEventAcceptable( true , false ) )
 		{
 			return;
 		}

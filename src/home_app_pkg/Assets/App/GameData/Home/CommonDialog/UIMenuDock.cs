@@ -70,7 +70,7 @@ public class UIMenuDock : MonoBehaviour {
 
          { // ミッションの達成ポチ
              bool isActive = false;
-             if (DataUserInfo.Data.Tutorial.progress >= ApiDef.tutorialStep.battle3)
+             if (DataUserInfo.Data.Tutorial.progress == Define.eTutorial.Clear || DataUserInfo.Data.Tutorial.progress >= Define.eTutorial.Battle3rd)
              {
                  isActive = DataMission.Data.MissionPoti[0];
              }

@@ -569,7 +569,7 @@ public class StoryBase : MonoBehaviour
 	/// </summary>
 	static private void RefreshUI(GameObject obj)
 	{
-		if(obj.GetActive()) {
+		if(NGUITools.GetActive(obj)) {
 			obj.SetActive(false);
 			obj.SetActive(true);
 		}
@@ -949,7 +949,7 @@ public class StoryBase : MonoBehaviour
 		}
 
 		// アニメーション終了待ち
-		if(_objWindow.GetActive()) {
+		if(NGUITools.GetActive(_objWindow)) {
 			while(!_finishWindowAnim) {
 				yield return null;
 			}
@@ -1180,7 +1180,7 @@ public class StoryBase : MonoBehaviour
 			return;
 		}
 
-		_charData[id].Face.gameObject.GetComponent<StoryChar>().StartDestroy();
+		_charData[id].Face.gameObject.GetComponent<StoryChar>().StartDestroy(1);	// 新しい表情が出るまで1フレーム残す
 		UITexture tex = MakeCharTexture(name, _charData[id].Face.depth - _charBaseDepth, false);
 		Vector3 pos = _charData[id].Face.transform.localPosition;
 		tex.transform.localPosition = pos;

@@ -359,7 +359,7 @@ public class UIChara_CommonUIs : MonoBehaviour
     public void OnPushInfo()
     {
         // UIイベント受付可能かどうか
-        if (!MetaSceneManager.SyvoraUIEvtMgr.IsUIEventAcceptable(log: true)) { return; }
+        if (!MetaSceneManager.SyvoraUIEvtMgr.IsUIEventAcceptable(true)) { return; }
         // UIイベント受付拒否を開始
         MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = true;
         CommonDialogManager.Instance.ShowCharaStatusWindow(_cMgr.CurrentMChar, _cMgr.CurrentTChar, _cMgr.RootObj,
@@ -515,14 +515,14 @@ public class UIChara_CommonUIs : MonoBehaviour
     public void OnCPushUp(UIScrollView sc)
     {
         // UIイベント受付可能かどうか
-        if (!MetaSceneManager.SyvoraUIEvtMgr.IsUIEventAcceptable(log: true)) { return; }
+        if (!MetaSceneManager.SyvoraUIEvtMgr.IsUIEventAcceptable(true)) { return; }
         sc.Scroll(this.scrollDelta);
     }
 
     public void OnCPushDown(UIScrollView sc)
     {
         // UIイベント受付可能かどうか
-        if (!MetaSceneManager.SyvoraUIEvtMgr.IsUIEventAcceptable(log: true)) { return; }
+        if (!MetaSceneManager.SyvoraUIEvtMgr.IsUIEventAcceptable(true)) { return; }
         sc.Scroll(this.scrollDelta*-1);
     }
     #endregion
