@@ -1,0 +1,134 @@
+// The start: loads the first scene, runs frames, and reads typed commands as the touch screen and display
+// (DESIGN.md): look, tap NAME, press COMPONENT.METHOD [ARGS], type NAME TEXT, wait N, quit.
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		string script = null, scene = null;
+		bool log = false;
+		for (int i = 0; i < args.Length; i++)
+		{
+			if (args[i] == "--scene") scene = args[++i];
+			else if (args[i] == "--server") InterfaceNetwork.ApiSvrAddr = args[++i];
+			else if (args[i] == "--log") log = true;
+			else script = args[i];
+		}
+		if (!log) Debug.unityLogger.filterLogType = LogType.Warning;
+		Start(scene);
+		TextReader input = script != null ? new StreamReader(script) : Console.In;
+		string line;
+		while (!Application.QuitRequested && (line = input.ReadLine()) != null)
+		{
+			if (script != null) Console.WriteLine("> " + line);
+			if (!Run(line, Console.Out)) break;
+		}
+		return 0;
+	}
+
+	/// <summary>Starts the player: the scenes, then the first frames of the boot.</summary>
+	public static void Start(string scene = null)
+	{
+		Scenes.Start();
+		if (scene != null) UnityEngine.SceneManagement.SceneManager.LoadScene(scene, UnityEngine.SceneManagement.LoadSceneMode.Additive);
+		Engine.Run(1);
+	}
+
+	/// <summary>Runs one command; false for quit.</summary>
+	public static bool Run(string line, TextWriter output)
+	{
+		string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0 || words[0].StartsWith("#")) return true;
+		string arg = words.Length > 1 ? line.Trim().Substring(words[0].Length).Trim() : "";
+		switch (words[0])
+		{
+			case "quit": return false;
+			case "wait": Engine.Run(words.Length > 1 ? int.Parse(words[1]) : 30); break;
+			case "look": output.Write(Look()); break;
+			case "tap":
+				GameObject go = FindObject(arg);
+				if (go == null) output.WriteLine("nothing named " + arg);
+				else UICamera.Tap(go);
+				Engine.Run(1);
+				break;
+			case "type":
+				GameObject field = FindObject(words[1]);
+				UIInput input = field?.GetComponentInChildren<UIInput>(true);
+				if (input == null) output.WriteLine("no input field named " + words[1]);
+				else input.value = words.Length > 2 ? words[2] : "";
+				Engine.Run(1);
+				break;
+			case "press": output.Write(Press(arg)); Engine.Run(1); break;
+			default: output.WriteLine("commands: look, tap NAME, press COMPONENT.METHOD [ARGS], type NAME TEXT, wait N, quit"); break;
+		}
+		return true;
+	}
+
+	/// <summary>An active object of a loaded scene, by path from a root or by name (the nearest match to the end of its path).</summary>
+	public static GameObject FindObject(string name)
+	{
+		GameObject go = GameObject.Find(name);
+		if (go != null) return go;
+		return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
+			.FirstOrDefault(g => Path(g) == name || Path(g).EndsWith("/" + name));
+	}
+	static string Path(GameObject g) { return g.transform.parent == null ? g.name : Path(g.transform.parent.gameObject) + "/" + g.name; }
+
+	static string Press(string arg)
+	{
+		string[] parts = arg.Split(new[] { ' ' }, 2);
+		int dot = parts[0].LastIndexOf('.');
+		if (dot < 0) return "press COMPONENT.METHOD [ARGS]\n";
+		string type = parts[0].Substring(0, dot), method = parts[0].Substring(dot + 1);
+		MonoBehaviour target = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(m => m.GetType().Name == type);
+		if (target == null) return "no active " + type + "\n";
+		string[] values = parts.Length > 1 ? parts[1].Split(' ') : new string[0];
+		MethodInfo m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+			.FirstOrDefault(x => x.Name == method && x.GetParameters().Length == values.Length);
+		if (m == null) return type + " has no public " + method + " taking " + values.Length + " arguments\n";
+		object[] a = m.GetParameters().Select((p, i) => Convert(values[i], p.ParameterType)).ToArray();
+		object r = m.Invoke(target, a);
+		if (r is IEnumerator e) target.StartCoroutine(e);
+		return "";
+	}
+	static object Convert(string v, Type t)
+	{
+		if (t.IsEnum) return Enum.Parse(t, v);
+		if (t == typeof(GameObject)) return FindObject(v);
+		return System.Convert.ChangeType(v, t, System.Globalization.CultureInfo.InvariantCulture);
+	}
+
+	/// <summary>What a player would see: the game state, the loaded scenes, and their active objects with label texts.</summary>
+	public static string Look()
+	{
+		var sb = new StringBuilder();
+		var sm = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
+		sb.Append("state ").Append(GameManager.Instance != null ? GameManager.Instance.GetNowState().ToString() : "-").Append("  scenes");
+		for (int i = 0; i < UnityEngine.SceneManagement.SceneManager.sceneCount; i++) sb.Append(' ').Append(UnityEngine.SceneManagement.SceneManager.GetSceneAt(i).name);
+		sb.AppendLine();
+		foreach (GameObject root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).Select(t => t.gameObject))
+			Describe(root, 0, sb);
+		return sb.ToString();
+	}
+	static bool Describe(GameObject go, int depth, StringBuilder sb)
+	{
+		var own = new StringBuilder();
+		UILabel label = go.GetComponents<UILabel>().FirstOrDefault();
+		if (label != null && label.enabled && !string.IsNullOrEmpty(label.printedText)) own.Append(": ").Append(label.printedText.Replace("\n", " / "));
+		if (go.GetComponents<Component>().Any(c => c is UIButton || c is UIEventTrigger || c is UIToggle || c is UIInput || c is Collider)) own.Append(" [tap]");
+		var children = new StringBuilder();
+		foreach (Transform ch in go.transform)
+			if (ch.gameObject.activeInHierarchy) Describe(ch.gameObject, depth + 1, children);
+		if (own.Length == 0 && children.Length == 0 && depth > 0) return false;
+		sb.Append(new string(' ', depth * 2)).Append(go.name).Append(own).AppendLine();
+		sb.Append(children);
+		return true;
+	}
+}

@@ -1,0 +1,135 @@
+// The editor's part of the game: the first scene's objects, GameManager's table of game states, and what each
+// scene holds (its root components and tags). The art and layout in those scenes are placeholders (DESIGN.md).
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Scenes
+{
+	public const string First = CommonScene.CommonSceneName;
+
+	/// <summary>Each scene: its name, then its root components ("Type" or "Type#Tag").</summary>
+	static readonly string[][] _table =
+	{
+		new[] { "BootLogo", "BootLogo" },
+		new[] { "Title", "Title" },
+		new[] { "EntryName", "EntryName" },
+		new[] { "Home", "UIHomeManager#UIManager", "HomeCharaStatus", "UILoginBonus", "UIMenuBar#MenuBar", "UIMenuDock#UIMenuDock", "UIUserInfo#UIUserInfo" },
+		new[] { "Menu", "UIMenuManager#UIManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
+		new[] { "Chara", "UICharaManager#UIManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
+		new[] { "Gacha", "UIGachaManager#UIManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
+		new[] { "Gacha_Direction", "GachaDirectionLot", "UIGachaCutIn", "UIGachaSpineUnit" },
+		new[] { "Friend", "UIFriendManager#UIManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
+		new[] { "Shop", "UIShopManager#UIManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
+		new[] { "Mission", "UIMissionManager#UIManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
+		new[] { "Campaign", "UICampaignManager#UIManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
+		new[] { "Quest", "UIQuestManager#UIManager", "UIMenuBar#MenuBar", "UIMenuDock#UIMenuDock", "UIUserInfo#UIUserInfo" },
+		new[] { "ExtraQuest", "UIExQuestManager#UIManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
+		new[] { "MultiMain", "UIMultiManager#UIManager", "PhotonManager#PhotonManager", "PhotonRoomManager#RoomManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
+		new[] { "StoryPart", "UIStoryManager#UIManager" },
+		new[] { "Battle", "BattleManager#BattleManager", "PlayerController#PlayerController", "CameraController", "HateController#HateController", "CombineManager#CombineController", "PhotonManager#PhotonManager", "PhotonRoomManager#RoomManager" },
+		new[] { "Result", "UIResultManager#UIManager" },
+		new[] { "Tut01_PreOp", "Tut01_PreOp" },
+		new[] { "Tut03_PostOp", "Tut03_PostOp" },
+		new[] { "Tut04_Opening", "Tut04_Opening" },
+		new[] { "Tut05_Story", "Tut05_Story" },
+		new[] { "SampleSceneSelect", "SampleSceneSelect" },
+		new[] { "StoryDebug", "StoryDebug" },
+	};
+
+	/// <summary>The first scene: the game's singletons, the UI root and its camera (CommonScene starts the boot).</summary>
+	static readonly string[] _firstScene =
+	{
+		"GameManager", "CommonScene", "LanritecSceneManager", "MetaSceneManager", "LanritecAppCfg", "LanritecAppData",
+		"LanritecErrorEvent", "LanritecDebug", "LanritecTimeScale", "LanritecSndChannel", "SnkpSndData",
+		"LanritecFadeAnimationScript", "CommonDialogManager", "LocalizeText", "CharaUVRects", "Api_LogManager",
+	};
+
+	static Type GameType(string name) { return typeof(GameManager).Assembly.GetType(name, true); }
+
+	/// <summary>A scene object the editor made: a placeholder holding the component (its serialized fields get placeholders).</summary>
+	public static GameObject SceneObject(string spec)
+	{
+		string[] p = spec.Split('#');
+		var go = new GameObject("@" + p[0]) { isPlaceholder = true };
+		if (p.Length > 1) go.tag = p[1];
+		Engine.AddSceneComponent(go, GameType(p[0]));
+		return go;
+	}
+
+	static void UIRoot()
+	{
+		var root = new GameObject("UI Root") { isPlaceholder = true, tag = "UIRoot" };
+		root.AddComponent<UIRoot>();
+		var cam = new GameObject("Camera") { tag = "MainCamera" };
+		cam.transform.SetParent(root.transform, false);
+		cam.AddComponent<Camera>();
+		cam.AddComponent<UICamera>();
+	}
+
+	/// <summary>Registers every scene and loads the first one.</summary>
+	public static void Start(string firstScene = First)
+	{
+		foreach (string[] s in _table)
+		{
+			string[] roots = s.Skip(1).ToArray();
+			SceneManager.RegisterScene(s[0], () => { foreach (string r in roots) SceneObject(r); });
+		}
+		SceneManager.RegisterScene(First, BuildFirstScene);
+		SceneManager.LoadScene(firstScene);
+	}
+
+	static void BuildFirstScene()
+	{
+		UIRoot();
+		foreach (string name in _firstScene) SceneObject(name);
+		GameObject common = GameObject.Find("@CommonScene");
+		common.AddComponent<InterfaceCommonScene>();
+		LanritecApiErrCode codes = ScriptableObject.CreateInstance<LanritecApiErrCode>();
+		JsonUtility.FromJsonOverwrite(ReadData("LanritecApiErrCode.json"), codes);
+		common.GetComponent<CommonScene>().LanritecApiErrCodeList = codes;
+
+		LanritecAppCfg cfg = GameObject.Find("@LanritecAppCfg").GetComponent<LanritecAppCfg>();
+		cfg.AppCfg.AppID = "game";
+		cfg.CommCfg.TimeoutApi = 30f;
+		cfg.CommCfg.TimeoutDlRes = 60f;
+
+		Serialized(GameObject.Find("@GameManager").GetComponent<GameManager>(), "_stateInfo", StateTable());
+	}
+
+	/// <summary>Sets a serialized field as the editor's scene data would (Unity's deserialization, before Awake).</summary>
+	static void Serialized(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+	}
+	public static string ReadData(string file) { return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", file)); }
+
+	/// <summary>
+	/// GameManager's table of game states. NextState was the editor's data: it follows the game's own order
+	/// (Boot, Title, Login, EntryName, the tutorial, Home) and is Home for the others. Boot and Login load no scene.
+	/// </summary>
+	static GameManager.StateInfo[] StateTable()
+	{
+		return Enum.GetValues(typeof(GameManager.eGameState)).Cast<GameManager.eGameState>().Select(s => new GameManager.StateInfo {
+			NowState = s,
+			NoScene = s == GameManager.eGameState.Boot || s == GameManager.eGameState.Login,
+			SwitchEffect = GameManager.eSwitchEffect.FadeInOut,
+			NextState = Next(s),
+		}).ToArray();
+	}
+	static GameManager.eGameState Next(GameManager.eGameState s)
+	{
+		switch (s)
+		{
+			case GameManager.eGameState.Boot: return GameManager.eGameState.Title;
+			case GameManager.eGameState.Title: return GameManager.eGameState.Login;
+			case GameManager.eGameState.EntryName: return GameManager.eGameState.Tut01_PreOp;
+			case GameManager.eGameState.Tut03_PostOp: return GameManager.eGameState.Tut04_Opening;
+			case GameManager.eGameState.Tut04_Opening: return GameManager.eGameState.Tut05_Story;
+			default: return GameManager.eGameState.Home;
+		}
+	}
+}
