@@ -14,7 +14,6 @@ public static class Scenes
 	/// <summary>Each scene: its name, then its root components ("Type" or "Type#Tag").</summary>
 	static readonly string[][] _table =
 	{
-		new[] { "BootLogo", "BootLogo" },
 		new[] { "Title", "Title" },
 		new[] { "EntryName", "EntryName" },
 		new[] { "Home", "UIHomeManager#UIManager", "HomeCharaStatus", "UILoginBonus", "UIMenuBar#MenuBar", "UIMenuDock#UIMenuDock", "UIUserInfo#UIUserInfo" },
@@ -40,11 +39,14 @@ public static class Scenes
 		new[] { "StoryDebug", "StoryDebug" },
 	};
 
+	/// <summary>Sub-scenes, loaded over their main scene (LanritecSceneManager's list).</summary>
+	static readonly string[][] _subScenes = { new[] { "Battle", "Result" }, new[] { "Gacha", "Gacha_Direction" } };
+
 	/// <summary>The first scene: the game's singletons, the UI root and its camera (CommonScene starts the boot).</summary>
 	static readonly string[] _firstScene =
 	{
 		"GameManager", "CommonScene", "LanritecSceneManager", "MetaSceneManager", "LanritecAppCfg", "LanritecAppData",
-		"LanritecErrorEvent", "LanritecDebug", "LanritecTimeScale", "LanritecSndChannel", "SnkpSndData",
+		"LanritecErrorEvent", "LanritecDebug", "LanritecDebugInfo", "LanritecTimeScale", "LanritecSndChannel", "SnkpSndData",
 		"LanritecFadeAnimationScript", "CommonDialogManager", "LocalizeText", "CharaUVRects", "Api_LogManager",
 	};
 
@@ -79,6 +81,10 @@ public static class Scenes
 			SceneManager.RegisterScene(s[0], () => { foreach (string r in roots) SceneObject(r); });
 		}
 		SceneManager.RegisterScene(First, BuildFirstScene);
+		SceneManager.RegisterScene("BootLogo", () => {
+			// the company logo shown at boot (its texture is art)
+			SceneObject("BootLogo").GetComponent<BootLogo>().LogoList.Add(new BootLogo.LogoParamClass { LogoFadeInOutTime = 0.5f, LogoDispTime = 1f });
+		});
 		SceneManager.LoadScene(firstScene);
 	}
 
@@ -92,11 +98,19 @@ public static class Scenes
 		JsonUtility.FromJsonOverwrite(ReadData("LanritecApiErrCode.json"), codes);
 		common.GetComponent<CommonScene>().LanritecApiErrCodeList = codes;
 
+		GameObject.Find("@SnkpSndData").GetComponent<SnkpSndData>().SoundInfoData = SoundTable();
+
 		LanritecAppCfg cfg = GameObject.Find("@LanritecAppCfg").GetComponent<LanritecAppCfg>();
 		cfg.AppCfg.AppID = "game";
 		cfg.CommCfg.TimeoutApi = 30f;
 		cfg.CommCfg.TimeoutDlRes = 60f;
 
+		GameObject.Find("@LanritecSceneManager").GetComponent<LanritecSceneManager>().AllSceneList = _table
+			.Where(t => !_subScenes.Any(sub => sub[1] == t[0])).Append(new[] { "BootLogo" })
+			.Select(t => new LanritecSceneManager.MainScene {
+				SceneName = t[0],
+				SubScene = _subScenes.Where(sub => sub[0] == t[0]).Select(sub => new LanritecSceneManager.SubScene { SceneName = sub[1] }).ToList(),
+			}).ToList();
 		Serialized(GameObject.Find("@GameManager").GetComponent<GameManager>(), "_stateInfo", StateTable());
 	}
 
@@ -106,6 +120,23 @@ public static class Scenes
 		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 	}
 	public static string ReadData(string file) { return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", file)); }
+
+	/// <summary>The sound table (RTA_SnkpSndInfo): one row per sound name, in LanritecSndEnum's order; the clips are art.</summary>
+	static LanritecSndInfo SoundTable()
+	{
+		LanritecSndInfo info = ScriptableObject.CreateInstance<LanritecSndInfo>();
+		foreach (LanritecSndEnum.eName n in Enum.GetValues(typeof(LanritecSndEnum.eName)).Cast<LanritecSndEnum.eName>().Where(n => n >= 0).OrderBy(n => (int)n))
+		{
+			string name = n.ToString();
+			info.param.Add(new LanritecSndInfo.Param {
+				Code = name, Name = n, SrcName = "Sound/" + name, Volume = 1f, PitchMin = 1f, PitchMax = 1f,
+				SubGroup = name.StartsWith("bgm") ? LanritecSndGroup.eSubGroup.BGM : name.StartsWith("se_ui_bt") ? LanritecSndGroup.eSubGroup.SE_ui_battle
+					: name.StartsWith("se_ui") ? LanritecSndGroup.eSubGroup.SE_ui : LanritecSndGroup.eSubGroup.SE_spn_common,
+				LoopNum = name.StartsWith("bgm") ? -1 : 1, LoopEndTime = 60f,
+			});
+		}
+		return info;
+	}
 
 	/// <summary>
 	/// GameManager's table of game states. NextState was the editor's data: it follows the game's own order

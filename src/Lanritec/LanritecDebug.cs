@@ -141,6 +141,11 @@ public class LanritecDebug : LanritecSingletonMonoBehaviour
             stackLog = string.Format("\n{0}\n\n", string.Join("\n", stackLines.ToArray()));
         }
 
+        if (console)
+        {
+            if (lv == "E") { Debug.LogError(log + stackLog); } else if (lv == "W") { Debug.LogWarning(log); } else { Debug.Log(log); }
+        }
+
         if (_apiLogEnable)
         {
             ApiLogAdd(log);

@@ -53,12 +53,25 @@ namespace UnityEngine
 		public static Component AddSceneComponent(GameObject go, Type type) { return AddComponent(go, type, true); }
 		public static T AddSceneComponent<T>(GameObject go) where T : Component { return (T)AddComponent(go, typeof(T), true); }
 
+		/// <summary>
+		/// A placeholder grows what is asked of it, but not a base class of the game's own (a caller asking for one is
+		/// looking for whichever kind is there, not for a blank part), and not past a few generations of grown parts.
+		/// </summary>
 		internal static Component Grow(GameObject go, Type type)
 		{
-			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.ContainsGenericParameters) return null;
+			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.ContainsGenericParameters || IsGameBase(type) || go.GrowLevel > 8) return null;
 			_growDepth++;
 			try { return AddComponent(go, type, _growDepth <= 3); }
 			finally { _growDepth--; }
+		}
+
+		static readonly Dictionary<Type, bool> _gameBases = new Dictionary<Type, bool>();
+		static bool IsGameBase(Type type)
+		{
+			if (!IsGameType(type)) return false;
+			if (!_gameBases.TryGetValue(type, out bool b))
+				_gameBases[type] = b = type.Assembly.GetTypes().Any(t => t.BaseType == type);
+			return b;
 		}
 		#endregion
 
@@ -366,7 +379,7 @@ namespace UnityEngine
 		}
 		static GameObject CopyObjects(GameObject src, Dictionary<Object, Object> map)
 		{
-			var go = new GameObject(src.name) { tag = src.tag, layer = src.layer, isPlaceholder = src.isPlaceholder };
+			var go = new GameObject(src.name) { tag = src.tag, layer = src.layer, isPlaceholder = src.isPlaceholder, GrowLevel = src.GrowLevel };
 			go._activeSelf = src._activeSelf;
 			map[src] = go;
 			map[src.transform] = go.transform;
@@ -460,7 +473,7 @@ namespace UnityEngine
 			MakingAssets = prefab || owner.isAsset;
 			try
 			{
-				var go = new GameObject(name) { isPlaceholder = true, layer = owner.layer };
+				var go = new GameObject(name) { isPlaceholder = true, layer = owner.layer, GrowLevel = owner.GrowLevel + 1 };
 				if (!prefab) go.transform.SetParent(owner.transform, false);
 				return go;
 			}

@@ -18,6 +18,8 @@ namespace UnityEngine
 		internal Scene _scene;
 		/// <summary>True for objects that stand for the editor's art and layout (see DESIGN.md: placeholders).</summary>
 		public bool isPlaceholder { get; set; }
+		/// <summary>How many placeholders grew this one from each other (0 for the scene's own).</summary>
+		internal int GrowLevel;
 		/// <summary>True for a prefab or asset that is not in any scene: its components do not run.</summary>
 		public bool isAsset { get; internal set; }
 
@@ -93,12 +95,13 @@ namespace UnityEngine
 			if (found == null && isPlaceholder && (includeInactive || activeInHierarchy)) found = Engine.Grow(this, type);
 			return found;
 		}
+		/// <summary>Depth first, the object itself first whatever its state (as Unity 5 does), then its active children.</summary>
 		Component FindInChildren(Type type, bool includeInactive)
 		{
-			if (!includeInactive && !activeInHierarchy) return null;
 			foreach (Component c in Components) if (type.IsInstanceOfType(c)) return c;
 			foreach (Transform ch in _transform.Children)
 			{
+				if (!includeInactive && !ch.gameObject.activeInHierarchy) continue;
 				Component c = ch.gameObject.FindInChildren(type, includeInactive);
 				if (c != null) return c;
 			}

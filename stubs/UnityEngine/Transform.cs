@@ -71,7 +71,7 @@ namespace UnityEngine
 		public Transform Find(string n)
 		{
 			Transform found = FindExisting(n);
-			if (found != null || !_gameObject.isPlaceholder) return found;
+			if (found != null || !_gameObject.isPlaceholder || _gameObject.GrowLevel > 8) return found;
 			Transform t = this;
 			foreach (string part in n.Split('/'))
 			{
@@ -79,7 +79,7 @@ namespace UnityEngine
 				Transform next = t.FindExisting(part);
 				if (next == null)
 				{
-					var go = new GameObject(part) { isPlaceholder = true, layer = _gameObject.layer };
+					var go = new GameObject(part) { isPlaceholder = true, layer = _gameObject.layer, GrowLevel = t._gameObject.GrowLevel + 1 };
 					go.transform.SetParent(t, false);
 					next = go.transform;
 				}

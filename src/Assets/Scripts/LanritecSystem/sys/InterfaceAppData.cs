@@ -17,6 +17,18 @@ public class InterfaceAppData : MonoBehaviour
 		// 端末固有ID（APIのlidで使う）が無ければここで作成して保存しておく
 		string guid = LanritecApi.Guid;
 		LanritecDebug.Log("アプリデータ初期化 guid=" + guid, GetType().Name);
+		// ゲームデータの保持クラス（各コンストラクタで自身を Data / Instance に登録する）
+		new DataUserInfo();
+		new DataCommon();
+		new DataQuest();
+		new DataOnline();
+		new DataStore();
+		new DataGacha();
+		new DataMission();
+		new DataCampaign();
+		new DataEvent();
+		new DataStudent();
+		new DataSpeech();
 		_initialized = true;
 	}
 }
