@@ -72,9 +72,35 @@ public static class Scenes
 		cam.AddComponent<UICamera>();
 	}
 
+	/// <summary>
+	/// The inspector's wiring of the pop-up windows (SnkpPopWindow's events), the same in every window prefab:
+	/// each event calls the window's own public handler of the matching name.
+	/// </summary>
+	static readonly string[][] _popWindowWiring =
+	{
+		new[] { "_popupEventOKButton", "PushOK", "PushRight", "PushRightt" },
+		new[] { "_popupEventCancelButton", "PushCancel", "PushLeft" },
+		new[] { "_popupEventCloseButton", "PushClose" },
+		new[] { "_popupEventBackMask", "PushBackMask" },
+		new[] { "_popupEventFinishedPopup", "OnFinishedPopup" },
+		new[] { "_popupEventFinishedPopdown", "OnFinishedPopdown" },
+	};
+	static void WireEvents(Component c)
+	{
+		if (!(c is SnkpPopWindow)) return;
+		foreach (string[] w in _popWindowWiring)
+		{
+			string handler = w.Skip(1).FirstOrDefault(m => c.GetType().GetMethod(m, BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null) != null);
+			var ev = (UnityEngine.Events.UnityEvent)typeof(SnkpPopWindow).GetField(w[0], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(c);
+			if (handler != null && ev != null) ev.AddPersistentListener(c, handler);
+		}
+	}
+
 	/// <summary>Registers every scene and loads the first one.</summary>
 	public static void Start(string firstScene = First)
 	{
+		Engine.SceneComponentCreated -= WireEvents;
+		Engine.SceneComponentCreated += WireEvents;
 		foreach (string[] s in _table)
 		{
 			string[] roots = s.Skip(1).ToArray();

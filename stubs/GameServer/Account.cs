@@ -80,7 +80,7 @@ namespace GameServerStandIn
 			}
 			d["session"] = O("session_id", u.sid, "expire", GameState.Now + 86400);
 			d["login_reward"] = LoginRewardJ(u);
-			d["entry_point"] = u.battle != null ? O("scene", "Battle", "param", "TRUE") : O("scene", "Home", "param", "");
+			d["entry_point"] = u.battle != null ? O("scene", "Battle", "param", "TRUE") : O("scene", "Home", "param", "0");
 		}
 
 		JsonArray LoginRewardJ(UserData u)

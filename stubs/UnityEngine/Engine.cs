@@ -44,10 +44,14 @@ namespace UnityEngine
 			var c = (Component)Activator.CreateInstance(type, true);
 			c._gameObject = go;
 			go.Components.Add(c);
-			if (fill) FillFields(c, go);
+			if (fill) { FillFields(c, go); SceneComponentCreated?.Invoke(c); }
 			if (DeferWake == 0 && go.activeInHierarchy && c is MonoBehaviour mb) WakeOne(mb);
 			return c;
 		}
+
+		/// <summary>Called for each component that a scene or a placeholder holds, once its fields are filled: the start adds
+		/// there the editor's data that the code does not hold (e.g. the inspector's event wiring).</summary>
+		public static event Action<Component> SceneComponentCreated;
 
 		/// <summary>Adds a component that a scene holds: its serialized fields that the editor would have wired get placeholders.</summary>
 		public static Component AddSceneComponent(GameObject go, Type type) { return AddComponent(go, type, true); }
