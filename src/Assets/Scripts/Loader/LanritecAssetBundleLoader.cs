@@ -9,7 +9,7 @@ using UnityEngine;
 /// アセットバンドルのロード
 /// アセットバンドルのデータは、アセットをファイルとして入れたzipアーカイブ:
 ///   .txt .csv .json .bytes .asset など → TextAsset、.png .jpg → Texture2D、.wav .ogg .mp3 → AudioClip（名前は拡張子付きのファイル名）
-/// 取得先はダウンロードリストのURL（キャッシュがあればキャッシュ）、リストに無ければ StreamingAssets/AssetBundles/名前
+/// 取得先はダウンロードリストのURL（キャッシュがあればキャッシュ）、リストに無ければ StreamingAssets/AssetBundles/名前、どこにも無ければ空
 /// ロードしたものはグループごとに保持し、ReleaseAssetBundle(グループ)でまとめて解放する
 /// </summary>
 public class LanritecAssetBundleLoader : MonoBehaviour
@@ -89,11 +89,8 @@ public class LanritecAssetBundleLoader : MonoBehaviour
 		}
 		_loading.Remove(abName);
 
-		if (data == null) {
-			LanritecDebug.LogErrorContinue("アセットバンドルのロード失敗: " + abName, _tagLog);
-			yield break;
-		}
-		Dictionary<string, Object> assets = Unpack(abName, data);
+		// 配信されていない（ダウンロードリストにもStreamingAssetsにも無い）アセットバンドルは、中身の無いものとして扱う
+		Dictionary<string, Object> assets = data == null ? new Dictionary<string, Object>() : Unpack(abName, data);
 		if (assets == null) {
 			yield break;
 		}
