@@ -36,6 +36,7 @@ public static class Program
 	/// <summary>Starts the player: the scenes, then the first frames of the boot.</summary>
 	public static void Start(string scene = null)
 	{
+		Application.streamingAssetsPath = System.IO.Path.Combine(AppContext.BaseDirectory, "data", "StreamingAssets");
 		Scenes.Start();
 		if (scene != null) UnityEngine.SceneManagement.SceneManager.LoadScene(scene, UnityEngine.SceneManagement.LoadSceneMode.Additive);
 		Engine.Run(1);

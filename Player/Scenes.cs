@@ -104,7 +104,12 @@ public static class Scenes
 		foreach (string[] s in _table)
 		{
 			string[] roots = s.Skip(1).ToArray();
-			SceneManager.RegisterScene(s[0], () => { foreach (string r in roots) SceneObject(r); });
+			string name = s[0];
+			SceneManager.RegisterScene(name, () => {
+				// the scene's objects sit under its root, as they did in the editor (code looks at transform.parent)
+				var root = new GameObject(name) { isPlaceholder = true };
+				foreach (string r in roots) SceneObject(r).transform.SetParent(root.transform, false);
+			});
 		}
 		SceneManager.RegisterScene(First, BuildFirstScene);
 		SceneManager.RegisterScene("BootLogo", () => {
@@ -125,6 +130,10 @@ public static class Scenes
 		common.GetComponent<CommonScene>().LanritecApiErrCodeList = codes;
 
 		GameObject.Find("@SnkpSndData").GetComponent<SnkpSndData>().SoundInfoData = SoundTable();
+
+		// the loading screen's layout (Loading looks for its parts by name)
+		var loading = (GameObject)typeof(GameManager).GetField("_loading", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameObject.Find("@GameManager").GetComponent<GameManager>());
+		loading.transform.Find("BBg");
 
 		LanritecAppCfg cfg = GameObject.Find("@LanritecAppCfg").GetComponent<LanritecAppCfg>();
 		cfg.AppCfg.AppID = "game";

@@ -42,7 +42,9 @@ namespace UnityEngine
 		public static bool runInBackground { get; set; }
 		public static string persistentDataPath => Dir("persistent");
 		public static string temporaryCachePath => Dir("cache");
-		public static string streamingAssetsPath => Dir("StreamingAssets");
+		static string _streamingAssetsPath;
+		/// <summary>The build's own read-only data (the start points it at the data it ships).</summary>
+		public static string streamingAssetsPath { get => _streamingAssetsPath ?? Dir("StreamingAssets"); set => _streamingAssetsPath = value; }
 		public static string dataPath => Dir("Data");
 		/// <summary>Sets the folder the data paths lie under (instead of UNITY_DATA_PATH).</summary>
 		public static void SetDataRoot(string path) { _dataRoot = path; }

@@ -54,7 +54,31 @@ namespace UnityEngine
 		public static event Action<Component> SceneComponentCreated;
 
 		/// <summary>Adds a component that a scene holds: its serialized fields that the editor would have wired get placeholders.</summary>
-		public static Component AddSceneComponent(GameObject go, Type type) { return AddComponent(go, type, true); }
+		public static Component AddSceneComponent(GameObject go, Type type)
+		{
+			Component c = AddComponent(go, type, true);
+			if (SceneManager.LoadingScene != null) _sceneParts.Add(c);
+			return c;
+		}
+		static readonly List<Component> _sceneParts = new List<Component>();
+		static readonly List<(object owner, FieldInfo field, Component blank)> _blankParts = new List<(object, FieldInfo, Component)>();
+
+		/// <summary>
+		/// After a scene is built: a field that got a blank part while the scene holds a part of that type was wired by the
+		/// editor to that part, so it points there and the blank goes.
+		/// </summary>
+		internal static void LinkScene()
+		{
+			foreach (var b in _blankParts)
+			{
+				Component part = _sceneParts.FirstOrDefault(c => c.GetType() == b.field.FieldType && c != b.blank);
+				if (part == null || b.field.GetValue(b.owner) != b.blank) continue;
+				b.field.SetValue(b.owner, part);
+				DestroyNow(b.blank.gameObject);
+			}
+			_blankParts.Clear();
+			_sceneParts.Clear();
+		}
 		public static T AddSceneComponent<T>(GameObject go) where T : Component { return (T)AddComponent(go, typeof(T), true); }
 
 		/// <summary>
@@ -329,7 +353,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in _objects.ToArray()) go._destroyed = true;
 			_objects.Clear(); _coroutines.Clear(); _endOfFrame.Clear(); _invokes.Clear(); _destroyQueue.Clear();
-			_startQueue.Clear(); _operations.Clear(); DeferWake = 0; MakingAssets = false;
+			_startQueue.Clear(); _operations.Clear(); DeferWake = 0; MakingAssets = false; _sceneParts.Clear(); _blankParts.Clear();
 			lock (_pending) _pending.Clear();
 			Time.Reset();
 			SceneManager.Reset();
@@ -438,6 +462,7 @@ namespace UnityEngine
 				if (f.GetValue(target) != null) continue;
 				object v = Blank(f.FieldType, f.Name, owner, 0);
 				if (v != null) f.SetValue(target, v);
+				if (v is Component part && SceneManager.LoadingScene != null) _blankParts.Add((target, f, part));
 			}
 		}
 		static object Blank(Type t, string name, GameObject owner, int depth)

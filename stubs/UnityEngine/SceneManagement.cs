@@ -92,7 +92,7 @@ namespace UnityEngine.SceneManagement
 			if (mode == LoadSceneMode.Single || !_active.isLoaded) _active = scene;
 			LoadingScene = scene;
 			Engine.DeferWake++;
-			try { build(); }
+			try { build(); Engine.LinkScene(); }
 			finally { Engine.DeferWake--; LoadingScene = null; }
 			Time.LevelLoadTime = Time.time;
 			foreach (GameObject go in scene.GetRootGameObjects()) Engine.Wake(go);

@@ -24,7 +24,12 @@ namespace UnityEngine
 		public Transform root { get { Transform t = this; while (t._parent != null) t = t._parent; return t; } }
 		public int childCount { get { return Children.Count; } }
 		public bool hasChanged { get; set; }
-		public Transform GetChild(int index) { return Children[index]; }
+		public Transform GetChild(int index)
+		{
+			while (index >= Children.Count && index >= 0 && _gameObject.isPlaceholder && _gameObject.GrowLevel <= 8)
+				Find("Child" + Children.Count);
+			return Children[index];
+		}
 		public IEnumerator GetEnumerator() { return Children.ToList().GetEnumerator(); }
 		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)

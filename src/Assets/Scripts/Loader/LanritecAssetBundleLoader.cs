@@ -8,7 +8,7 @@ using UnityEngine;
 /// <summary>
 /// アセットバンドルのロード
 /// アセットバンドルのデータは、アセットをファイルとして入れたzipアーカイブ:
-///   .txt .csv .json .bytes .asset など → TextAsset、.png .jpg → Texture2D、.wav .ogg .mp3 → AudioClip（名前は拡張子付きのファイル名）
+///   .prefab → 空のプレハブ、.mat → マテリアル、.asset → ScriptableObject（JSON、クラス名は m_Script）、.txt .csv .json .bytes など → TextAsset、.png .jpg → Texture2D、.wav .ogg .mp3 → AudioClip（名前は拡張子付きのファイル名）
 /// 取得先はダウンロードリストのURL（キャッシュがあればキャッシュ）、リストに無ければ StreamingAssets/AssetBundles/名前、どこにも無ければ空
 /// ロードしたものはグループごとに保持し、ReleaseAssetBundle(グループ)でまとめて解放する
 /// </summary>
@@ -90,7 +90,7 @@ public class LanritecAssetBundleLoader : MonoBehaviour
 		_loading.Remove(abName);
 
 		// 配信されていない（ダウンロードリストにもStreamingAssetsにも無い）アセットバンドルは、中身の無いものとして扱う
-		Dictionary<string, Object> assets = data == null ? new Dictionary<string, Object>() : Unpack(abName, data);
+		Dictionary<string, Object> assets = data != null ? Unpack(abName, data) : ReadFolder(Path.Combine(Application.streamingAssetsPath, "AssetBundles", abName));
 		if (assets == null) {
 			yield break;
 		}
@@ -139,6 +139,12 @@ public class LanritecAssetBundleLoader : MonoBehaviour
 		_loaded.Clear();
 	}
 
+	[System.Serializable]
+	private class ScriptAsset
+	{
+		public string m_Script;
+	}
+
 	private static Dictionary<string, Object> Unpack(string abName, byte[] data)
 	{
 		Dictionary<string, Object> assets = new Dictionary<string, Object>();
@@ -166,10 +172,37 @@ public class LanritecAssetBundleLoader : MonoBehaviour
 		return assets;
 	}
 
+	/// <summary>
+	/// StreamingAssets/AssetBundles/名前 のフォルダ（展開済みのアセットバンドル）。無ければ空
+	/// </summary>
+	private static Dictionary<string, Object> ReadFolder(string path)
+	{
+		Dictionary<string, Object> assets = new Dictionary<string, Object>();
+		if (Directory.Exists(path)) {
+			foreach (string file in Directory.GetFiles(path)) {
+				assets[Path.GetFileName(file)] = MakeAsset(Path.GetFileName(file), File.ReadAllBytes(file));
+			}
+		}
+		return assets;
+	}
+
 	private static Object MakeAsset(string fileName, byte[] bytes)
 	{
 		string ext = Path.GetExtension(fileName).ToLowerInvariant();
 		Object asset;
+		if (ext == ".prefab") {
+			// プレハブ: 絵やレイアウトは無く、求められた部品を持つ空の代用品（スタンドインのプレースホルダ）
+			return Engine.CreatePlaceholderAsset(Path.GetFileNameWithoutExtension(fileName));
+		}
+		if (ext == ".asset") {
+			// ScriptableObject: JSON、クラス名は m_Script
+			string json = Encoding.UTF8.GetString(bytes);
+			ScriptAsset script = JsonUtility.FromJson<ScriptAsset>(json);
+			asset = ScriptableObject.CreateInstance(script.m_Script);
+			JsonUtility.FromJsonOverwrite(json, asset);
+			asset.name = Path.GetFileNameWithoutExtension(fileName);
+			return asset;
+		}
 		if (ext == ".png" || ext == ".jpg" || ext == ".jpeg") {
 			Texture2D tex = new Texture2D(2, 2);
 			tex.LoadImage(bytes);
@@ -177,6 +210,9 @@ public class LanritecAssetBundleLoader : MonoBehaviour
 		}
 		else if (ext == ".wav" || ext == ".ogg" || ext == ".mp3") {
 			asset = AudioClip.Create(Path.GetFileNameWithoutExtension(fileName), 0, 1, 44100, false);
+		}
+		else if (ext == ".mat") {
+			asset = new Material(Shader.Find(Path.GetFileNameWithoutExtension(fileName)));
 		}
 		else if (ext == ".bytes") {
 			asset = new TextAsset(bytes);
