@@ -33,12 +33,12 @@ public static class Program
 		return 0;
 	}
 
-	/// <summary>Starts the player: the scenes, then the first frames of the boot.</summary>
+	/// <summary>Starts the player: the scenes, then the first frames of the boot; scene is the game state the boot goes to
+	/// instead of Title (e.g. SampleSceneSelect), as the editor's state table would be set to open it.</summary>
 	public static void Start(string scene = null)
 	{
 		Application.streamingAssetsPath = System.IO.Path.Combine(AppContext.BaseDirectory, "data", "StreamingAssets");
-		Scenes.Start();
-		if (scene != null) UnityEngine.SceneManagement.SceneManager.LoadScene(scene, UnityEngine.SceneManagement.LoadSceneMode.Additive);
+		Scenes.Start(scene);
 		Engine.Run(1);
 	}
 
@@ -103,6 +103,8 @@ public static class Program
 	{
 		if (t.IsEnum) return Enum.Parse(t, v);
 		if (t == typeof(GameObject)) return FindObject(v);
+		if (typeof(Component).IsAssignableFrom(t)) return FindObject(v)?.GetComponent(t);
+		if (typeof(Component).IsAssignableFrom(t)) return FindObject(v)?.GetComponent(t);
 		return System.Convert.ChangeType(v, t, System.Globalization.CultureInfo.InvariantCulture);
 	}
 

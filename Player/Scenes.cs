@@ -18,7 +18,9 @@ public static class Scenes
 		new[] { "EntryName", "EntryName" },
 		new[] { "Home", "UIHomeManager#UIManager", "HomeCharaStatus", "UILoginBonus", "UIMenuBar#MenuBar", "UIMenuDock#UIMenuDock", "UIUserInfo#UIUserInfo" },
 		new[] { "Menu", "UIMenuManager#UIManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
-		new[] { "Chara", "UICharaManager#UIManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
+		new[] { "Chara", "UICharaManager#UIManager", "UIChara_CharaListPanel", "UIChara_PowupPanel", "UIChara_CommonUIs", "UIChara_PowupUIs",
+			"UIChara_AwakeUIs", "UICharaContants_Level", "UICharaContants_PowUp", "UICharaContants_Skill", "UICharaContants_Ougi", "UICharaContants_Awake",
+			"UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
 		new[] { "Gacha", "UIGachaManager#UIManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
 		new[] { "Gacha_Direction", "GachaDirectionLot", "UIGachaCutIn", "UIGachaSpineUnit" },
 		new[] { "Friend", "UIFriendManager#UIManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
@@ -96,14 +98,172 @@ public static class Scenes
 		}
 	}
 
-	/// <summary>Registers every scene and loads the first one.</summary>
-	public static void Start(string firstScene = First)
+	/// <summary>
+	/// The window prefabs that scene fields point to and that the code opens without asking for their script
+	/// (NGUITools.AddChild): "Owner._field" and the script the prefab holds (a prefab asked for a script grows it).
+	/// </summary>
+	static readonly string[][] _prefabs =
 	{
+		new[] { "UIHomeManager._presentBoxWindowPref", "UIPresentBoxWindow" },
+		new[] { "UIHomeManager._newsWindowPrefab", "UINewsWindow" },
+		new[] { "UIHomeManager._profileWindowPref", "UIProfileWindow" },
+		new[] { "UIMenuDock._presentBoxWindowPref", "UIPresentBoxWindow" },
+		new[] { "UIMenuBar._messageLogWindowPref", "UIMessageLogWindow" },
+	};
+	static void HoldPrefabs(Component c)
+	{
+		foreach (string[] p in _prefabs.Where(p => p[0].StartsWith(c.GetType().Name + ".")))
+		{
+			FieldInfo f = c.GetType().GetField(p[0].Substring(p[0].IndexOf('.') + 1), BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+			if (f?.GetValue(c) is GameObject prefab) prefab.GetComponent(GameType(p[1]));
+		}
+	}
+
+	/// <summary>Scene objects whose name the code reads (the editor's names): "Owner._field" and the object's name.</summary>
+	static readonly string[][] _objectNames =
+	{
+		new[] { "UIMenuBar._btn_Home", "Home" }, new[] { "UIMenuBar._btn_Quest", "Quest" }, new[] { "UIMenuBar._btn_Event", "Event" },
+		new[] { "UIMenuBar._btn_Multi", "Multi" }, new[] { "UIMenuBar._btn_Chara", "Charactor" }, new[] { "UIMenuBar._btn_Gacha", "Gacha" },
+		new[] { "UIMenuBar._btn_Shop", "Shop" },
+	};
+	static void NameObjects(Component c)
+	{
+		foreach (string[] p in _objectNames.Where(p => p[0].StartsWith(c.GetType().Name + ".")))
+		{
+			FieldInfo f = c.GetType().GetField(p[0].Substring(p[0].IndexOf('.') + 1), BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+			if (f?.GetValue(c) is Component part) part.gameObject.name = p[1];
+		}
+	}
+
+	/// <summary>
+	/// Tab bars that only the editor's wiring reaches: the owner, then its handlers. One UIToggle a handler, named after it, in
+	/// one group (the first on at start), whose onChange calls the handler with the tab.
+	/// </summary>
+	static readonly string[][] _tabBars =
+	{
+		new[] { "UIFriendManager", "Tab_FriendList", "Tab_RequestReceive", "Tab_RequestSend", "Tab_Search", "Tab_Block" },
+	};
+	/// <summary>Input fields inside a scene part that handlers take as arguments: "Owner._field", the fields; the part starts hidden.</summary>
+	static readonly string[][] _inputs =
+	{
+		new[] { "UIFriendManager._searchViewObj", "NameInput", "IDInput" },
+	};
+	static void MakeTabsAndInputs(Component c)
+	{
+		foreach (string[] p in _tabBars.Where(p => p[0] == c.GetType().Name))
+			for (int i = 1; i < p.Length; i++)
+			{
+				var tab = new GameObject(p[i]) { isPlaceholder = true };
+				tab.transform.SetParent(c.transform, false);
+				UIToggle toggle = tab.AddComponent<UIToggle>();
+				toggle.group = Array.IndexOf(_tabBars, p) + 1;
+				toggle.startsActive = i == 1;
+				var call = new EventDelegate((MonoBehaviour)c, p[i]);
+				call.parameters[0].value = tab;
+				toggle.onChange.Add(call);
+			}
+		foreach (string[] p in _inputs.Where(p => p[0].StartsWith(c.GetType().Name + ".")))
+		{
+			FieldInfo f = c.GetType().GetField(p[0].Substring(p[0].IndexOf('.') + 1), BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+			if (!(f?.GetValue(c) is GameObject part)) continue;
+			foreach (string name in p.Skip(1)) new GameObject(name) { isPlaceholder = true }.AddComponent<UIInput>().transform.SetParent(part.transform, false);
+			part.SetActive(false);
+		}
+	}
+
+	/// <summary>Serialized arrays the editor filled with the scene's own parts: "Owner._field", then the parts' names.</summary>
+	static readonly string[][] _arrays =
+	{
+		new[] { "UIQuestManager._starTfs", "0", "1", "2" },
+		new[] { "UIQuestItem_Quest._stars", "Star1", "Star2", "Star3" },
+	};
+	static void FillArrays(Component c)
+	{
+		foreach (string[] p in _arrays.Where(p => p[0].StartsWith(c.GetType().Name + ".")))
+		{
+			FieldInfo f = c.GetType().GetField(p[0].Substring(p[0].IndexOf('.') + 1), BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+			Type t = f.FieldType.GetElementType();
+			var parts = Array.CreateInstance(t, p.Length - 1);
+			for (int i = 1; i < p.Length; i++)
+			{
+				var go = new GameObject(p[i]) { isPlaceholder = true };
+				go.transform.SetParent(c.transform, false);
+				parts.SetValue(t == typeof(GameObject) ? go : (object)go.GetComponent(t), i - 1);
+			}
+			f.SetValue(c, parts);
+		}
+	}
+
+	/// <summary>
+	/// The quest window prefab (UIQuestWindow): its four contents start hidden; a change of content is a fade of the
+	/// contents played by PopWindow's UIPlayTween, at whose end the old content closes and the new one opens; the first
+	/// content opens once the window has popped up.
+	/// </summary>
+	static void QuestWindowLayout(Component c)
+	{
+		if (!(c is UIQuestWindow w) || !w.gameObject.isPlaceholder) return;
+		Transform pop = w.transform.Find("PopWindow"), contents = pop.Find("Contents");
+		foreach (string n in new[] { "QuestSelect", "QuestInfo", "HelperSelect", "PartySelect" }) contents.Find(n).gameObject.SetActive(false);
+		TweenAlpha fade = contents.gameObject.AddComponent<TweenAlpha>();
+		fade.duration = 0.1f;
+		fade.enabled = false;
+		UIPlayTween play = pop.gameObject.AddComponent<UIPlayTween>();
+		play.tweenTarget = contents.gameObject;
+		EventDelegate.Add(play.onFinished, new EventDelegate(w, "OnFinishTween_Close"));
+		EventDelegate.Add(play.onFinished, new EventDelegate(w, "OnFinishTween_Open"));
+		((UnityEngine.Events.UnityEvent)typeof(SnkpPopWindow).GetField("_popupEventFinishedPopup", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(w))
+			.AddPersistentListener(w, "OnFinishTween_Open");
+	}
+
+	/// <summary>The prefabs the code loads from Resources and adds without asking for their script: path, script.</summary>
+	static readonly string[][] _resourcePrefabs =
+	{
+		new[] { "Prefabs/MetaGame/Story/StoryParts", "StoryBase" },
+	};
+
+	/// <summary>The editor's data of scene parts that the code does not hold (lists of parts, animation clip events).</summary>
+	static void EditorData(Component c)
+	{
+		if (c is UILoginBonus bonus)
+		{
+			// the calendar's seven days, and the clips that tell the calendar and each day when they end
+			var items = (System.Collections.Generic.List<LoginBonusItem>)Field(bonus, "_itemList");
+			for (int day = 1; items.Count < 7; day++)
+			{
+				var go = new GameObject("Day" + day) { isPlaceholder = true };
+				go.transform.SetParent(bonus.transform, false);
+				LoginBonusItem item = go.GetComponent<LoginBonusItem>();
+				items.Add(item);
+				ClipEvents.For((Animator)Field(item, "_anim"), go).On("Hanko", "PlaySE", "SetEndStamp", "AnimationEnd");
+			}
+			ClipEvents e = ClipEvents.For((Animator)Field(bonus, "_loginAnim"), bonus.gameObject);
+			foreach (string state in new[] { "FadeOut", "SlideIn", "Fukidashi", "Fukidashi2", "SlideOut", "FadeIn" }) e.On(state, "AnimationEnd");
+		}
+	}
+	static object Field(object target, string name) { return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target); }
+
+	/// <summary>Registers every scene and loads the first one.</summary>
+	public static void Start(string bootTo = null)
+	{
+		_bootTo = bootTo == null ? GameManager.eGameState.Title : (GameManager.eGameState)Enum.Parse(typeof(GameManager.eGameState), bootTo);
 		Engine.SceneComponentCreated -= WireEvents;
 		Engine.SceneComponentCreated += WireEvents;
+		Engine.SceneComponentCreated -= HoldPrefabs;
+		Engine.SceneComponentCreated += HoldPrefabs;
+		Engine.SceneComponentCreated -= EditorData;
+		Engine.SceneComponentCreated += EditorData;
+		Engine.SceneComponentCreated -= NameObjects;
+		Engine.SceneComponentCreated += NameObjects;
+		Engine.SceneComponentCreated -= FillArrays;
+		Engine.SceneComponentCreated += FillArrays;
+		Engine.SceneComponentCreated -= QuestWindowLayout;
+		Engine.SceneComponentCreated += QuestWindowLayout;
+		Engine.SceneComponentCreated -= MakeTabsAndInputs;
+		Engine.SceneComponentCreated += MakeTabsAndInputs;
 		foreach (string[] s in _table)
 		{
 			string[] roots = s.Skip(1).ToArray();
+			foreach (string r in roots) Engine.SceneScripts.Add(GameType(r.Split('#')[0]));
 			string name = s[0];
 			SceneManager.RegisterScene(name, () => {
 				// the scene's objects sit under its root, as they did in the editor (code looks at transform.parent)
@@ -111,18 +271,25 @@ public static class Scenes
 				foreach (string r in roots) SceneObject(r).transform.SetParent(root.transform, false);
 			});
 		}
+		foreach (string[] p in _resourcePrefabs)
+		{
+			GameObject prefab = Engine.CreatePlaceholderAsset(p[0].Split('/').Last());
+			prefab.GetComponent(GameType(p[1]));
+			Resources.Register(p[0], prefab);
+		}
 		SceneManager.RegisterScene(First, BuildFirstScene);
 		SceneManager.RegisterScene("BootLogo", () => {
 			// the company logo shown at boot (its texture is art)
 			SceneObject("BootLogo").GetComponent<BootLogo>().LogoList.Add(new BootLogo.LogoParamClass { LogoFadeInOutTime = 0.5f, LogoDispTime = 1f });
 		});
-		SceneManager.LoadScene(firstScene);
+		SceneManager.LoadScene(First);
 	}
 
 	static void BuildFirstScene()
 	{
 		UIRoot();
 		foreach (string name in _firstScene) SceneObject(name);
+		SceneObject("Fade").transform.SetParent(new GameObject("FadeCanvas") { isPlaceholder = true }.transform, false);
 		GameObject common = GameObject.Find("@CommonScene");
 		common.AddComponent<InterfaceCommonScene>();
 		LanritecApiErrCode codes = ScriptableObject.CreateInstance<LanritecApiErrCode>();
@@ -177,6 +344,7 @@ public static class Scenes
 	/// GameManager's table of game states. NextState was the editor's data: it follows the game's own order
 	/// (Boot, Title, Login, EntryName, the tutorial, Home) and is Home for the others. Boot and Login load no scene.
 	/// </summary>
+	static GameManager.eGameState _bootTo;
 	static GameManager.StateInfo[] StateTable()
 	{
 		return Enum.GetValues(typeof(GameManager.eGameState)).Cast<GameManager.eGameState>().Select(s => new GameManager.StateInfo {
@@ -190,7 +358,7 @@ public static class Scenes
 	{
 		switch (s)
 		{
-			case GameManager.eGameState.Boot: return GameManager.eGameState.Title;
+			case GameManager.eGameState.Boot: return _bootTo;
 			case GameManager.eGameState.Title: return GameManager.eGameState.Login;
 			case GameManager.eGameState.EntryName: return GameManager.eGameState.Tut01_PreOp;
 			case GameManager.eGameState.Tut03_PostOp: return GameManager.eGameState.Tut04_Opening;

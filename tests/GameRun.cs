@@ -15,13 +15,14 @@ public sealed class GameRun : IDisposable
 	public readonly GameServer Server = new GameServer();
 	public readonly StringWriter Output = new StringWriter();
 
-	public GameRun(string tid = "seed-player")
+	public GameRun(string tid = "seed-player", string bootTo = null, string prefsFile = null)
 	{
 		Engine.Reset();
-		PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
+		PlayerPrefs.FilePath = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
+		PlayerPrefs.Reload();
 		InterfaceNetwork.ApiSvrAddr = Server.Start(0);
 		LanritecApi.Tid = tid;
-		Program.Start();
+		Program.Start(bootTo);
 	}
 
 	public GameManager.eGameState State { get { return GameManager.Instance.GetNowState(); } }

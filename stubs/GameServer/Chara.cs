@@ -119,7 +119,7 @@ namespace GameServerStandIn
 			int type = r.Int("type", 1);
 			if (c == null) throw new ApiError(5005004);
 			if (type == 2 && c.max_awake != 0) throw new ApiError(5005007);
-			var aw = State.MasterRow("mCharAwake", x => GameState.I(x, "m_char_id") == c.m_char_id && GameState.I(x, "from_m_awake_id") == c.m_awake_id && GameState.I(x, "type") == type);
+			var aw = State.MasterRow("mCharAwake", x => GameState.I(x, "m_char_id") == c.m_char_id && GameState.I(x, "from_m_awake_id") == (type == 2 ? 0 : c.m_awake_id) && GameState.I(x, "type") == type);
 			if (aw == null) throw new ApiError(type == 2 ? 5005007 : 5005005);
 			var items = State.Master("mCharAwakeItem").Where(x => GameState.I(x, "m_char_awake_id") == GameState.I(aw, "id")).ToList();
 			if (items.Any(x => (u.items.Find(i => i.item_type_id == GameState.I(x, "m_item_type_id") && i.item_id == GameState.I(x, "m_item_id"))?.num ?? 0) < GameState.I(x, "value"))) throw new ApiError(5005001);

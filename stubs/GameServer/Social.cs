@@ -144,6 +144,7 @@ namespace GameServerStandIn
 			if (r.Has("comment"))
 			{
 				string c = r.Str("comment");
+				if (c.Trim().Length == 0) throw new ApiError(13002004);   // the client reads a profile comment as required
 				if (c.Contains("http://") || c.Contains("https://")) throw new ApiError(13002015);
 				if (c.Count(ch => ch == '\n') >= 8) throw new ApiError(13002016);
 			}

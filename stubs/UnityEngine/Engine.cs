@@ -88,10 +88,15 @@ namespace UnityEngine
 		internal static Component Grow(GameObject go, Type type)
 		{
 			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.ContainsGenericParameters || IsGameBase(type) || go.GrowLevel > 8) return null;
+			// a scene's own script stands where the scene put it: an object holding another script of the game is being checked for it
+			if (SceneScripts.Contains(type) && go.Components.Any(c => c is MonoBehaviour && IsGameType(c.GetType()))) return null;
 			_growDepth++;
 			try { return AddComponent(go, type, _growDepth <= 3); }
 			finally { _growDepth--; }
 		}
+
+		/// <summary>The scripts that the scenes hold at their roots (the start lists them).</summary>
+		public static readonly HashSet<Type> SceneScripts = new HashSet<Type>();
 
 		static readonly Dictionary<Type, bool> _gameBases = new Dictionary<Type, bool>();
 		static bool IsGameBase(Type type)
@@ -351,7 +356,7 @@ namespace UnityEngine
 		/// <summary>Forgets every object, scene, coroutine and clock, as a fresh start of the player.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in _objects.ToArray()) go._destroyed = true;
+			foreach (GameObject go in _objects.ToArray()) { go._destroyed = true; foreach (Component c in go.Components) c._destroyed = true; }
 			_objects.Clear(); _coroutines.Clear(); _endOfFrame.Clear(); _invokes.Clear(); _destroyQueue.Clear();
 			_startQueue.Clear(); _operations.Clear(); DeferWake = 0; MakingAssets = false; _sceneParts.Clear(); _blankParts.Clear();
 			lock (_pending) _pending.Clear();
@@ -459,7 +464,13 @@ namespace UnityEngine
 		{
 			foreach (FieldInfo f in Fields(target.GetType(), true))
 			{
+				// an array of parts sized by the code held the editor's parts in its slots
+				if (f.GetValue(target) is Array slots && (slots.GetType().GetElementType() == typeof(GameObject) || typeof(Component).IsAssignableFrom(slots.GetType().GetElementType())))
+					for (int i = 0; i < slots.Length; i++)
+						if (slots.GetValue(i) == null) slots.SetValue(Blank(slots.GetType().GetElementType(), f.Name + i, owner, 0), i);
 				if (f.GetValue(target) != null) continue;
+				// a part hidden from the inspector was not wired there: the code sets it
+				if (f.IsDefined(typeof(HideInInspector)) && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))) continue;
 				object v = Blank(f.FieldType, f.Name, owner, 0);
 				if (v != null) f.SetValue(target, v);
 				if (v is Component part && SceneManager.LoadingScene != null) _blankParts.Add((target, f, part));
@@ -473,6 +484,10 @@ namespace UnityEngine
 			if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
 			{
 				if (_growDepth > 3 || (t != typeof(GameObject) && t != typeof(Transform) && (t.IsAbstract || t.ContainsGenericParameters))) return null;
+				// a part of a prefab or scene was wired to the game's component on one of its parents (a window's contents to the window)
+				if (IsGameType(t))
+					for (Transform p = owner.transform.parent; p != null; p = p.parent)
+						foreach (Component c in p.gameObject.Components) if (t.IsInstanceOfType(c)) return c;
 				GameObject go = PlaceholderFor(name, owner);
 				if (t == typeof(GameObject)) return go;
 				if (t == typeof(Transform)) return go.transform;

@@ -168,14 +168,14 @@ namespace UnityEngine
 				if (el.ValueKind != JsonValueKind.Array) return Array.CreateInstance(et, 0);
 				var arr = Array.CreateInstance(et, el.GetArrayLength());
 				int i = 0;
-				foreach (var item in el.EnumerateArray()) arr.SetValue(Read(item, et, null, depth + 1), i++);
+				foreach (var item in el.EnumerateArray()) arr.SetValue(Read(item, et, null, depth), i++);
 				return arr;
 			}
 			if (IsList(t))
 			{
 				var et = t.GetGenericArguments()[0];
 				var list = (IList)Activator.CreateInstance(t);
-				if (el.ValueKind == JsonValueKind.Array) foreach (var item in el.EnumerateArray()) list.Add(Read(item, et, null, depth + 1));
+				if (el.ValueKind == JsonValueKind.Array) foreach (var item in el.EnumerateArray()) list.Add(Read(item, et, null, depth));
 				return list;
 			}
 			// [Serializable] class or struct
@@ -257,7 +257,7 @@ namespace UnityEngine
 			{
 				var et = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
 				w.WriteStartArray();
-				if (v != null) foreach (var item in (IEnumerable)v) WriteValue(w, item, et, depth + 1);
+				if (v != null) foreach (var item in (IEnumerable)v) WriteValue(w, item, et, depth);
 				w.WriteEndArray();
 				return;
 			}

@@ -8,7 +8,7 @@ using UnityEngine;
 /// <summary>
 /// アセットバンドルのロード
 /// アセットバンドルのデータは、アセットをファイルとして入れたzipアーカイブ:
-///   .prefab → 空のプレハブ、.mat → マテリアル、.asset → ScriptableObject（JSON、クラス名は m_Script）、.txt .csv .json .bytes など → TextAsset、.png .jpg → Texture2D、.wav .ogg .mp3 → AudioClip（名前は拡張子付きのファイル名）
+///   .prefab → 空のプレハブ、.mat → マテリアル、.asset → ScriptableObject（JSON、クラス名は m_Script、アセット参照は同じアセットバンドルのファイル名）、.txt .csv .json .bytes など → TextAsset、.png .jpg → Texture2D、.wav .ogg .mp3 → AudioClip（名前は拡張子付きのファイル名）
 /// 取得先はダウンロードリストのURL（キャッシュがあればキャッシュ）、リストに無ければ StreamingAssets/AssetBundles/名前、どこにも無ければ空
 /// ロードしたものはグループごとに保持し、ReleaseAssetBundle(グループ)でまとめて解放する
 /// </summary>
@@ -147,7 +147,7 @@ public class LanritecAssetBundleLoader : MonoBehaviour
 
 	private static Dictionary<string, Object> Unpack(string abName, byte[] data)
 	{
-		Dictionary<string, Object> assets = new Dictionary<string, Object>();
+		Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
 		try {
 			using (MemoryStream ms = new MemoryStream(data))
 			using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Read)) {
@@ -161,15 +161,15 @@ public class LanritecAssetBundleLoader : MonoBehaviour
 						s.CopyTo(buf);
 						bytes = buf.ToArray();
 					}
-					assets[entry.Name] = MakeAsset(entry.Name, bytes);
+					files[entry.Name] = bytes;
 				}
 			}
+			return MakeAssets(files);
 		}
 		catch (System.Exception e) {
 			LanritecDebug.LogErrorContinue("アセットバンドルの展開失敗: " + abName + " " + e.Message, _tagLog);
 			return null;
 		}
-		return assets;
 	}
 
 	/// <summary>
@@ -177,13 +177,48 @@ public class LanritecAssetBundleLoader : MonoBehaviour
 	/// </summary>
 	private static Dictionary<string, Object> ReadFolder(string path)
 	{
-		Dictionary<string, Object> assets = new Dictionary<string, Object>();
+		Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
 		if (Directory.Exists(path)) {
 			foreach (string file in Directory.GetFiles(path)) {
-				assets[Path.GetFileName(file)] = MakeAsset(Path.GetFileName(file), File.ReadAllBytes(file));
+				files[Path.GetFileName(file)] = File.ReadAllBytes(file);
+			}
+		}
+		return MakeAssets(files);
+	}
+
+	/// <summary>
+	/// アセットバンドルのファイル（キーは拡張子付きファイル名）からアセットを作る
+	/// ScriptableObject（.asset）が他のアセットを参照するフィールドは、JSONでは同じアセットバンドルのファイル名（文字列）
+	/// </summary>
+	private static Dictionary<string, Object> MakeAssets(Dictionary<string, byte[]> files)
+	{
+		Dictionary<string, Object> assets = new Dictionary<string, Object>();
+		foreach (KeyValuePair<string, byte[]> file in files) {
+			assets[file.Key] = MakeAsset(file.Key, file.Value);
+		}
+		foreach (KeyValuePair<string, byte[]> file in files) {
+			if (assets[file.Key] is ScriptableObject) {
+				LinkReferences(assets[file.Key], Encoding.UTF8.GetString(file.Value), assets);
 			}
 		}
 		return assets;
+	}
+
+	/// <summary>
+	/// ScriptableObjectのアセット参照（ファイル名）を、同じアセットバンドルのアセットにつなぐ
+	/// </summary>
+	private static void LinkReferences(Object asset, string json, Dictionary<string, Object> assets)
+	{
+		Dictionary<string, object> fields = MiniJSON.Json.Deserialize(json) as Dictionary<string, object>;
+		foreach (KeyValuePair<string, object> field in fields) {
+			string fileName = field.Value as string;
+			System.Reflection.FieldInfo info = asset.GetType().GetField(field.Key, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+			Object target;
+			if (fileName != null && info != null && typeof(Object).IsAssignableFrom(info.FieldType)
+				&& assets.TryGetValue(fileName, out target) && info.FieldType.IsInstanceOfType(target)) {
+				info.SetValue(asset, target);
+			}
+		}
 	}
 
 	private static Object MakeAsset(string fileName, byte[] bytes)

@@ -568,6 +568,14 @@ public partial class GameManager : LanritecSingletonMonoBehaviour
 	}
 	
 	/// <summary>
+	/// ゲームステーション切り替えを開始する(メニューバー等の大きいメニュー用: 戻り先は作らない)
+	/// </summary>
+	public static void FinishGameState(eDicideNextGameState nextType)
+	{
+		FinishGameState(nextType, null, true);
+	}
+
+	/// <summary>
 	/// ゲームステーション切り替えを開始する(ショートカットのみ用)
 	/// </summary>
 	/// <param name="pushData">SSBに乗せたいデータ</param>

@@ -1,0 +1,36 @@
+using System.Collections;
+using UnityEngine;
+using Xunit;
+
+// The debug launcher (SampleSceneSelect), the server's debug calls and the sound switches.
+public class DebugLauncherTests
+{
+	[Fact]
+	public void TheLauncherOpensAsTheEditorWouldAndGoesHome()
+	{
+		using var g = new GameRun("seed-player", "SampleSceneSelect");
+		Assert.True(g.Reach(GameManager.eGameState.SampleSceneSelect));
+		g.Do("press SampleSceneSelect.OnPushStart");
+		Assert.True(g.Reach(GameManager.eGameState.Home));
+	}
+
+	[Fact]
+	public void ADebugItemAddShowsInTheNextMyPageTop()
+	{
+		using var g = new GameRun();
+		Assert.True(g.Reach(GameManager.eGameState.Title));
+		g.Do("press Title.OnStart");
+		Assert.True(g.Reach(GameManager.eGameState.Home));
+		ApiDef.t_itemData item = DataUserInfo.Data.ItemList[0];
+		int before = item.Num;
+		Run(Api_99006_DebugItem_add.CrApiComm(5));
+		Run(Api_04001_MyPageTop.CrApiComm());
+		Assert.Equal(before + 5, DataUserInfo.Data.GetItemData(item.ItemType, item.ItemId).Num);
+	}
+
+	static void Run(IEnumerator api)
+	{
+		GameManager.Instance.StartCoroutine(api);
+		Assert.True(Engine.RunUntil(() => api.Current is LanritecApi.LanritecApiRes, 600));
+	}
+}
