@@ -104,7 +104,6 @@ public static class Program
 		if (t.IsEnum) return Enum.Parse(t, v);
 		if (t == typeof(GameObject)) return FindObject(v);
 		if (typeof(Component).IsAssignableFrom(t)) return FindObject(v)?.GetComponent(t);
-		if (typeof(Component).IsAssignableFrom(t)) return FindObject(v)?.GetComponent(t);
 		return System.Convert.ChangeType(v, t, System.Globalization.CultureInfo.InvariantCulture);
 	}
 

@@ -108,10 +108,21 @@ public static class Scenes
 		new[] { "UIHomeManager._newsWindowPrefab", "UINewsWindow" },
 		new[] { "UIHomeManager._profileWindowPref", "UIProfileWindow" },
 		new[] { "UIMenuDock._presentBoxWindowPref", "UIPresentBoxWindow" },
-		new[] { "UIMenuBar._messageLogWindowPref", "UIMessageLogWindow" },
+		new[] { "UIUserInfo._sutaminaWdwPrefab", "UIPurchaseWindow_Stamina" },
+		new[] { "UIUserInfo._coinWdwPrefab", "UIPurchaseWindow_Coin" },
+		new[] { "UIQuestWindow._sutaminaWdwPrefab", "UIPurchaseWindow_Stamina" },
 	};
+	/// <summary>Fields that point to a prefab though their name does not say so ("Owner._field").</summary>
+	static readonly string[] _prefabFields = { "UIQuestItem_Quest._questSweepWindow" };
 	static void HoldPrefabs(Component c)
 	{
+		foreach (string p in _prefabFields.Where(p => p.StartsWith(c.GetType().Name + ".")))
+		{
+			FieldInfo f = c.GetType().GetField(p.Substring(p.IndexOf('.') + 1), BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+			if (!(f.GetValue(c) is Component blank)) continue;
+			UnityEngine.Object.DestroyImmediate(blank.gameObject);
+			f.SetValue(c, Engine.CreatePlaceholderAsset(f.Name).GetComponent(f.FieldType));
+		}
 		foreach (string[] p in _prefabs.Where(p => p[0].StartsWith(c.GetType().Name + ".")))
 		{
 			FieldInfo f = c.GetType().GetField(p[0].Substring(p[0].IndexOf('.') + 1), BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
@@ -176,6 +187,8 @@ public static class Scenes
 	{
 		new[] { "UIQuestManager._starTfs", "0", "1", "2" },
 		new[] { "UIQuestItem_Quest._stars", "Star1", "Star2", "Star3" },
+		new[] { "UIQuest_Info._stars", "Star1", "Star2", "Star3" },
+		new[] { "UIQuest_Party._teamContainers", "Leader", "Member1", "Member2", "Member3" },
 	};
 	static void FillArrays(Component c)
 	{
@@ -238,6 +251,12 @@ public static class Scenes
 			}
 			ClipEvents e = ClipEvents.For((Animator)Field(bonus, "_loginAnim"), bonus.gameObject);
 			foreach (string state in new[] { "FadeOut", "SlideIn", "Fukidashi", "Fukidashi2", "SlideOut", "FadeIn" }) e.On(state, "AnimationEnd");
+		}
+		if (c is BattleManager bm)
+		{
+			// the unit prefabs hold five UnitAbility: Unit.Init takes attack, rush, special and two active skills by their order
+			foreach (GameObject prefab in new[] { bm.UnitPrefab, bm.EnemyPrefab })
+				for (int i = 0; i < 5; i++) prefab.AddComponent<UnitAbility>();
 		}
 	}
 	static object Field(object target, string name) { return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target); }

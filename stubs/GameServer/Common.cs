@@ -127,6 +127,7 @@ namespace GameServerStandIn
 
 		static int CurrencyOf(int itemType, int itemId)
 		{
+			if (itemType == 54) return 7;	// crystal coins are one currency whatever the item id (the crystal exchange names them 54/1)
 			if (itemId >= 1 && itemId <= 7) return itemId;
 			switch (itemType) { case 50: return 2; case 51: return 5; case 52: return 4; case 53: return 6; case 54: return 7; }
 			return 0;

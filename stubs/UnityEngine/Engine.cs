@@ -88,8 +88,9 @@ namespace UnityEngine
 		internal static Component Grow(GameObject go, Type type)
 		{
 			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.ContainsGenericParameters || IsGameBase(type) || go.GrowLevel > 8) return null;
-			// a scene's own script stands where the scene put it: an object holding another script of the game is being checked for it
-			if (SceneScripts.Contains(type) && go.Components.Any(c => c is MonoBehaviour && IsGameType(c.GetType()))) return null;
+			// a scene's own script stands where the scene put it, and an object holds one kind of a game base class (e.g. one
+			// window): an object holding another script of the game that is asked for these is being checked for them
+			if (go.Components.Any(c => c is MonoBehaviour && IsGameType(c.GetType()) && (SceneScripts.Contains(type) || SameGameBase(c.GetType(), type)))) return null;
 			_growDepth++;
 			try { return AddComponent(go, type, _growDepth <= 3); }
 			finally { _growDepth--; }
@@ -97,6 +98,12 @@ namespace UnityEngine
 
 		/// <summary>The scripts that the scenes hold at their roots (the start lists them).</summary>
 		public static readonly HashSet<Type> SceneScripts = new HashSet<Type>();
+
+		static bool SameGameBase(Type held, Type asked)
+		{
+			for (Type t = held.BaseType; t != null && IsGameType(t); t = t.BaseType) if (t.IsAssignableFrom(asked)) return true;
+			return false;
+		}
 
 		static readonly Dictionary<Type, bool> _gameBases = new Dictionary<Type, bool>();
 		static bool IsGameBase(Type type)
@@ -517,7 +524,8 @@ namespace UnityEngine
 			MakingAssets = prefab || owner.isAsset;
 			try
 			{
-				var go = new GameObject(name) { isPlaceholder = true, layer = owner.layer, GrowLevel = owner.GrowLevel + 1 };
+				// a prefab is an asset of its own: its generations count from it
+				var go = new GameObject(name) { isPlaceholder = true, layer = owner.layer, GrowLevel = prefab ? 0 : owner.GrowLevel + 1 };
 				if (!prefab) go.transform.SetParent(owner.transform, false);
 				return go;
 			}

@@ -18,6 +18,8 @@ public class HomePrePost : GameMgrPrePostMonoBehaviour
 	{
 		// マイページ情報（ユーザー、キャラ、デッキ、バナー、ログインボーナス...）
 		yield return StartCoroutine(ApiMyPageTop());
+		// チュートリアル経過（オープニングストーリー後はガチャへ進め、そのストーリーを読む）
+		yield return StartCoroutine(UIHomeManager.InitLoadTutorial());
 		// ミッション・キャンペーンの赤ポチ
 		yield return StartCoroutine(ApiRewardsGet());
 
@@ -68,10 +70,11 @@ public class HomePrePost : GameMgrPrePostMonoBehaviour
 	}
 
 	/// <summary>
-	/// 受け取れる報酬の状況取得（ミッション・キャンペーン：ホームとメニュードックの赤ポチ用）
+	/// 受け取れる報酬の状況取得（ミッション・キャンペーン：ホームとメニュードックの赤ポチ用）と、ヘッダー「＋」のスタミナ・コインショップ
 	/// </summary>
 	public static IEnumerator ApiRewardsGet()
 	{
+		yield return GameManager.Instance.StartCoroutine(ShopPrePost.ApiShopTop());
 		if (DataUserInfo.Data.UnlockFlag.mission)
 		{
 			yield return GameManager.Instance.StartCoroutine(MissionPrePost.ApiMissionTop());

@@ -1,0 +1,67 @@
+using Xunit;
+
+// Quests as the Player plays them: Home's menu bar opens the Quest map, a stage opens the quest window (quest list, quest
+// info, helper, party), and the party's start begins the battle; a cleared quest is swept from the quest list.
+public class QuestTests
+{
+	/// <summary>A returning player who cleared quest 1001 (stage 1, three stars) and read its story, on stage 1's quest list.</summary>
+	static GameRun OpenStageOne(int stamina = 60)
+	{
+		var g = new GameRun();
+		PlayerPrefsMgr.SetBool(PlayerPrefsMgr.eKey.HomeFirstLogin, false);
+		var u = g.Server.State.Users.Find(x => x.tid == "seed-player");
+		u.stars[1001] = 3;
+		u.read_stories.Add(110);
+		u.stamina = stamina;
+		Assert.True(g.Reach(GameManager.eGameState.Title));
+		g.Do("press Title.OnStart");
+		Assert.True(g.Reach(GameManager.eGameState.Home));
+		g.Do("wait 90", "press UILoginBonus.PushSkip", "wait 200", "press UIMenuBar.MoveScene Quest");
+		Assert.True(g.Reach(GameManager.eGameState.Quest));
+		// the map's move ends (the editor's tween event), its stage buttons are set, stage 1 opens the quest window
+		g.Do("wait 60", "press UIQuestManager.OnFinishJpnAnime", "wait 30", "press UIStageBtn.OnReleaseBtn", "wait 60");
+		Assert.Contains("_staminaValue: 5", g.Look());
+		return g;
+	}
+
+	[Fact]
+	public void AQuestStartsItsBattleWithTheChosenHelperAndTheParty()
+	{
+		using var g = OpenStageOne();
+		g.Do("press UIQuestItem_Quest.OnReleaseQuest", "wait 30", "press UIQuest_Info.OnReleaseQuest", "wait 60");
+		Assert.Contains("_nameLabel: Aria", g.Look());          // the helpers of quest/helpers
+		g.Do("press UIQuestItem_Helper.OnReleaseHelper", "wait 60");
+		string party = g.Look();
+		Assert.Contains("PartySelect", party);
+		Assert.Contains("Leader", party);
+		g.Do("press UIQuest_Party.OnReleaseStart");
+		Assert.True(g.Reach(GameManager.eGameState.Battle));
+		var u = g.Server.State.Users.Find(x => x.tid == "seed-player");
+		Assert.Equal(1001, u.battle.quest_id);
+		Assert.Equal(1, u.battle.deck_no);
+		Assert.Equal(2, u.battle.help_user_id);                  // Aria, the helper chosen
+		Assert.Equal(55, u.stamina);
+	}
+
+	[Fact]
+	public void ASweepOfAClearedQuestGivesItsDropsAndSpendsStamina()
+	{
+		using var g = OpenStageOne();
+		var u = g.Server.State.Users.Find(x => x.tid == "seed-player");
+		int before = u.items.Find(i => i.item_id == 101)?.num ?? 0;
+		g.Do("press UIQuestItem_Quest.OnReleaseSweepOne", "wait 120");
+		Assert.Equal(55, u.stamina);
+		Assert.Equal(before + 2, u.items.Find(i => i.item_id == 101).num);
+		Assert.Contains("_questSweepWindow(Clone)", g.Look());   // the sweep's rewards pop up
+	}
+
+	[Fact]
+	public void ASweepWithoutEnoughStaminaIsRefusedAndOffersStamina()
+	{
+		using var g = OpenStageOne(stamina: 3);
+		g.Do("press UIQuestItem_Quest.OnReleaseSweepOne", "wait 60");
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<UIPurchaseWindow_Stamina>());
+		var u = g.Server.State.Users.Find(x => x.tid == "seed-player");
+		Assert.Equal(3, u.stamina);                               // no sweep was asked of the server
+	}
+}
