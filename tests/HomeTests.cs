@@ -35,10 +35,10 @@ public class HomeTests
 		// profile: the comment, a name the code refuses (the same name), then a new one
 		g.Do("press UIHomeManager.OnReleaseProfile", "wait 60", "type _commentInput Back again", "press UIProfileWindow.ChangeComment _commentInput", "wait 60");
 		Assert.Equal("Back again", Label("_profCommentLbl"));
-		g.Do("press UIProfileWindow.OnPushChangeName", "wait 60", "type Input Hero", "press UINameChangeWindow.PushOK", "wait 30");
+		g.Do("press UIProfileWindow.OnPushChangeName", "wait 60", "type Contents/Input Hero", "press UINameChangeWindow.PushOK", "wait 30");
 		Assert.NotNull(Program.FindObject("_profNameInputWdwPref(Clone)"));
 		Assert.Equal("Hero", g.Server.State.FindByTid("seed-player").name);
-		g.Do("type Input Heroine", "press UINameChangeWindow.PushOK", "wait 60");
+		g.Do("type Contents/Input Heroine", "press UINameChangeWindow.PushOK", "wait 60");
 		Assert.Equal("Heroine", Label("@UIHomeManager/_userNameLbl"));
 		g.Do("press UIProfileWindow.PushClose", "wait 30");
 

@@ -471,13 +471,7 @@ namespace UnityEngine
 		{
 			foreach (FieldInfo f in Fields(target.GetType(), true))
 			{
-				// an array of parts sized by the code held the editor's parts in its slots
-				if (f.GetValue(target) is Array slots && (slots.GetType().GetElementType() == typeof(GameObject) || typeof(Component).IsAssignableFrom(slots.GetType().GetElementType())))
-					for (int i = 0; i < slots.Length; i++)
-						if (slots.GetValue(i) == null) slots.SetValue(Blank(slots.GetType().GetElementType(), f.Name + i, owner, 0), i);
 				if (f.GetValue(target) != null) continue;
-				// a part hidden from the inspector was not wired there: the code sets it
-				if (f.IsDefined(typeof(HideInInspector)) && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))) continue;
 				object v = Blank(f.FieldType, f.Name, owner, 0);
 				if (v != null) f.SetValue(target, v);
 				if (v is Component part && SceneManager.LoadingScene != null) _blankParts.Add((target, f, part));
