@@ -28,6 +28,27 @@ public class DebugLauncherTests
 		Assert.Equal(before + 5, DataUserInfo.Data.GetItemData(item.ItemType, item.ItemId).Num);
 	}
 
+	[Fact]
+	public void TurningBgmOffMutesItsGroupAndIsKeptAcrossARestart()
+	{
+		string prefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "prefs-" + System.Guid.NewGuid() + ".json");
+		float Bgm() { return LanritecSndGroup.MainGroupVolume[(int)LanritecSndGroup.eMainGroup.BGM]; }
+		using (var g = new GameRun("seed-player", null, prefs))
+		{
+			Assert.True(g.Reach(GameManager.eGameState.Title));
+			g.Do("press Title.OnStart");
+			Assert.True(g.Reach(GameManager.eGameState.Home));
+			g.Do("wait 60", "press UILoginBonus.PushSkip", "wait 120", "press UIHomeManager.OnReleaseProfile", "wait 60", "press UIProfileWindow.SetBgmOff", "wait 5");
+			Assert.Equal(0f, Bgm());
+		}
+		LanritecSndGroup.MainGroupVolume[(int)LanritecSndGroup.eMainGroup.BGM] = 1f;	// a new process starts at full volume
+		using (var g = new GameRun("seed-player", null, prefs))
+		{
+			Assert.True(g.Reach(GameManager.eGameState.Title));
+			Assert.Equal(0f, Bgm());
+		}
+	}
+
 	static void Run(IEnumerator api)
 	{
 		GameManager.Instance.StartCoroutine(api);

@@ -41,8 +41,10 @@ public sealed class GameRun : IDisposable
 
 	public string Look() { return Program.Look(); }
 
+	/// <summary>The player closes the app: PlayerPrefs are written, as Unity does on quit.</summary>
 	public void Dispose()
 	{
+		PlayerPrefs.Save();
 		Server.Stop();
 		Engine.Reset();
 	}
