@@ -31,7 +31,7 @@ public static class Scenes
 		new[] { "ExtraQuest", "UIExQuestManager#UIManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
 		new[] { "MultiMain", "UIMultiManager#UIManager", "PhotonManager#PhotonManager", "PhotonRoomManager#RoomManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
 		new[] { "StoryPart", "UIStoryManager#UIManager" },
-		new[] { "Battle", "BattleManager#BattleManager", "PlayerController#PlayerController", "CameraController", "HateController#HateController", "CombineManager#CombineController", "PhotonManager#PhotonManager", "PhotonRoomManager#RoomManager" },
+		new[] { "Battle", "BattleManager#BattleManager", "PlayerController#PlayerController", "CameraController#MainCamera", "HateController#HateController", "CombineManager#CombineController", "PhotonManager#PhotonManager", "PhotonRoomManager#RoomManager" },
 		new[] { "Result", "UIResultManager#UIManager" },
 		new[] { "Tut01_PreOp", "Tut01_PreOp" },
 		new[] { "Tut03_PostOp", "Tut03_PostOp" },
@@ -68,7 +68,8 @@ public static class Scenes
 	{
 		var root = new GameObject("UI Root") { isPlaceholder = true, tag = "UIRoot" };
 		root.AddComponent<UIRoot>();
-		var cam = new GameObject("Camera") { tag = "MainCamera" };
+		// NGUI's UI camera is untagged: a scene's own camera is the main one (the battle's holds CameraController)
+		var cam = new GameObject("Camera");
 		cam.transform.SetParent(root.transform, false);
 		cam.AddComponent<Camera>();
 		cam.AddComponent<UICamera>();
@@ -234,6 +235,16 @@ public static class Scenes
 		new[] { "Prefabs/MetaGame/Story/StoryParts", "StoryBase" },
 	};
 
+	/// <summary>Public parts that the code sets at run time and the editor left empty: the script, then its fields.</summary>
+	static readonly string[][] _leftEmpty =
+	{
+		new[] { "PlayerController", "UseSpUnit" },
+		new[] { "UISpButton", "_ctrlUnit" },
+		new[] { "Unit", "AtkAbility", "SAtkAbility", "SpAbility", "_baseCondition", "_bulletInstance", "_atkPosIconInstance", "AttackTargetObj" },
+		new[] { "UnitAbility", "b_Unit" },
+		new[] { "UnitCondition", "b_Unit" },
+	};
+
 	/// <summary>The editor's data of scene parts that the code does not hold (lists of parts, animation clip events).</summary>
 	static void EditorData(Component c)
 	{
@@ -258,6 +269,28 @@ public static class Scenes
 			foreach (GameObject prefab in new[] { bm.UnitPrefab, bm.EnemyPrefab })
 				for (int i = 0; i < 5; i++) prefab.AddComponent<UnitAbility>();
 		}
+		if (c is PlayerController hud && hud.ActiveSkillIcon.Length == 0)
+		{
+			// the HUD's two active-skill buttons (a unit holds two active skills), each with its icon, shade, light and collider
+			var buttons = Enumerable.Range(1, 2).Select(i => new GameObject("ActiveSkill" + i) { isPlaceholder = true }).ToArray();
+			foreach (GameObject b in buttons) b.transform.SetParent(hud.transform, false);
+			hud.ActiveSkillIcon = buttons.Select(b => b.transform.Find("Icon").GetComponent<UISprite>()).ToArray();
+			hud.ActiveSkillBlack = buttons.Select(b => b.transform.Find("Black").GetComponent<UISprite>()).ToArray();
+			hud.ActiveSkillLight = buttons.Select(b => b.transform.Find("Light").GetComponent<UISprite>()).ToArray();
+			hud.ActiveSkillCol = buttons.Select(b => b.GetComponent<BoxCollider>()).ToArray();
+		}
+		foreach (string[] p in _leftEmpty.Where(p => p[0] == c.GetType().Name))
+			foreach (string name in p.Skip(1))
+			{
+				// the editor left these empty: the code sets them (no blank part stands there)
+				GameObject part = Field(c, name) is Component pc ? pc.gameObject : Field(c, name) as GameObject;
+				if (part != null && part.isPlaceholder && part.transform.parent == c.transform) UnityEngine.Object.DestroyImmediate(part);
+				c.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(c, null);
+			}
+		if (c is UISpButton sp && ((System.Collections.Generic.List<GameObject>)Field(sp, "_AttrPrefab")).Count == 0)
+			// the attribute icon prefabs, one for each Unit_Base.eAttribute in its order (Start adds the unit's one)
+			foreach (object a in Enum.GetValues(typeof(Unit_Base.eAttribute)))
+				((System.Collections.Generic.List<GameObject>)Field(sp, "_AttrPrefab")).Add(Engine.CreatePlaceholderAsset("attr_" + a));
 	}
 	static object Field(object target, string name) { return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target); }
 

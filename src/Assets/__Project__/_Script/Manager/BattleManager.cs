@@ -177,6 +177,10 @@ public partial class BattleManager : MonoBehaviour
 				}
 				break;
 
+			case State.ProductionWaitBossPhaseSerch:
+				BossStageCutIn();	// 変身後: ボス演出か、バトル開始
+				break;
+
 			case State.BattlePhase:
 				// 1本ゲージをタッチで演出スキップ.
 				if(Input.GetMouseButtonUp(0))
