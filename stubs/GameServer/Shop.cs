@@ -67,10 +67,7 @@ namespace GameServerStandIn
 				drawn.Add(rw);
 			}
 			d["user"] = UserJ(u);
-			d["currencies"] = CurrenciesJ(u);
-			d["chars"] = CharsJ(u);
-			d["skills"] = SkillsJ(u);
-			d["items"] = ItemsJ(u);
+			PutCharChange(d, u);
 			d["rewards"] = A(drawn.Select(RewardJ));
 			d["present_rewards"] = new JsonArray();
 			d["steps"] = O("current", O("round", 0, "step", 0), "next", O("round", 0, "step", 0));
@@ -96,10 +93,7 @@ namespace GameServerStandIn
 			_payloads.Remove(payload);
 			Grant(u, Rewards(State.Seed["store_items"].AsArray().First(x => GameState.I(x, "id") == id)["reward"]));
 			d["user"] = UserJ(u);
-			d["currencies"] = CurrenciesJ(u);
-			d["chars"] = CharsJ(u);
-			d["skills"] = SkillsJ(u);
-			d["items"] = ItemsJ(u);
+			PutCharChange(d, u);
 		}
 
 		/// <summary>ApiDef.shop for the player: the current lineup (seed "lineup" lists item ids), items bought in group 1 sold out.</summary>
@@ -137,10 +131,7 @@ namespace GameServerStandIn
 			u.bought[itemId] = u.bought.TryGetValue(itemId, out int n) ? n + 1 : 1;
 			d["shop"] = ShopJ(u, shop);
 			d["user"] = UserJ(u);
-			d["currencies"] = CurrenciesJ(u);
-			d["chars"] = CharsJ(u);
-			d["skills"] = SkillsJ(u);
-			d["items"] = ItemsJ(u);
+			PutCharChange(d, u);
 		}
 
 		void ShopReset(Req r, JsonObject d)
