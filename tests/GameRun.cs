@@ -18,6 +18,7 @@ public sealed class GameRun : IDisposable
 	public GameRun(string tid = "seed-player", string bootTo = null, string prefsFile = null)
 	{
 		Engine.Reset();
+		BattlePrePost.ModeDetail = BattlePrePost.eMode.Normal;	// a new app run starts with the battle mode as declared (a resumed battle keeps it)
 		PlayerPrefs.FilePath = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
 		PlayerPrefs.Reload();
 		InterfaceNetwork.ApiSvrAddr = Server.Start(0);

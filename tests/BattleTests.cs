@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Issue 10: a BattleManager runs two sides of Units through the engine stand-in. The battle is entered the game's own way:
+// a returning player with an open battle accepts to resume it, BattlePrePost asks the server stand-in for battle/start
+// (DataBattle.SetValue_BattleStart), and the Battle scene's BattleManager builds the sides (Init, InitPlayerData, InitEnemyData).
+public class BattleTests
+{
+	static BattleManager ResumeBattle(GameRun g)
+	{
+		g.Server.State.FindByTid("seed-player").battle = new GameServerStandIn.BattleState { quest_id = 1001, deck_no = 1 };
+		Assert.True(g.Reach(GameManager.eGameState.Title));
+		g.Do("press Title.OnStart");
+		Assert.True(g.Until(() => Program.FindObject("Btn_Cancel") != null));
+		g.Do("wait 60", "tap Btn_Ok");
+		Assert.True(g.Until(() => UnityEngine.Object.FindObjectOfType<BattleManager>() != null));
+		BattleManager bm = UnityEngine.Object.FindObjectOfType<BattleManager>();
+		Assert.True(g.Until(() => bm.EnemysList.Count > 0 || bm.state == BattleManager.State.Error));
+		return bm;
+	}
+
+	static Unit U(GameObject go) { return go.GetComponent<Unit>(); }
+
+	[Fact]
+	public void ResumedBattleBuildsTheDeckAgainstTheFirstWave()
+	{
+		using var g = new GameRun();
+		BattleManager bm = ResumeBattle(g);
+		Assert.Equal(new[] { 1, 2, 3 }, bm.PlayersList.Select(p => U(p).Param.UnitMID));
+		Assert.Equal(new[] { 901, 902 }, bm.EnemysList.Select(e => U(e).Param.UnitMID).OrderBy(id => id));
+		Assert.All(bm.EnemysList, e => Assert.True(U(e).isEnemy));
+	}
+
+	[Fact]
+	public void AnAttackTakesTheDamageRulesHPFromItsTarget()
+	{
+		using var g = new GameRun();
+		BattleManager bm = ResumeBattle(g);
+		List<Unit> units = bm.PlayersList.Concat(bm.EnemysList).Select(U).ToList();
+		Assert.True(g.Until(() => bm.state == BattleManager.State.BattlePhase, 600));
+
+		// frame by frame until the first hit lands (the enemies' special attack, sphit, on its target and one beside it):
+		// the HP before it, the damage seed it uses, and the attacker (ReduceHP adds the damage to its SpAbility's TotalDamage)
+		Dictionary<Unit, int> hp = null, dealt = null;
+		int seed = 0;
+		Unit attacker = null;
+		for (int i = 0; i < 2700 && attacker == null; i++)
+		{
+			hp = units.ToDictionary(u => u, u => u.Param.HP);
+			dealt = units.ToDictionary(u => u, u => u.SpAbility.TotalDamage);
+			seed = bm.RundumDamageSeed;
+			Engine.Step();
+			attacker = units.FirstOrDefault(u => u.SpAbility.TotalDamage > dealt[u]);
+		}
+		Assert.NotNull(attacker);
+		List<Unit> targets = units.Where(u => u.Param.HP < hp[u]).ToList();
+		Assert.All(targets, t => Assert.NotEqual(attacker.isEnemy, t.isEnemy));
+		Assert.All(targets.Append(attacker), u => Assert.Empty(u.GetComponent<UnitCondition>().UnitConditionParams));
+
+		// each target in turn takes Unit.ReduceHP's damage and draws two damage seeds
+		Func<List<Unit>, bool> takes = order => order.Select((t, k) => hp[t] - Damage(bm, attacker, t, seed + 2 * k) == t.Param.HP).All(ok => ok);
+		Assert.True(takes(targets) || takes(Enumerable.Reverse(targets).ToList()));
+		Assert.Equal(dealt[attacker] + targets.Sum(t => hp[t] - t.Param.HP), attacker.SpAbility.TotalDamage);
+	}
+
+	// Unit.ReduceHP for sphit: base = AtkPower x the ability's w %; timing rate; buffs; critical; attribute rate; minus defence;
+	// then ±1..9 % from the damage seed (InitState(seed), Range(0,2) picks the sign, then InitState(seed + 1) the amount)
+	static int Damage(BattleManager bm, Unit attacker, Unit target, int seed)
+	{
+		int baseDamage = (int)(attacker.Param.AtkPower * (attacker.SpAbility.UnitAbilityParams.Single().w / 100.0f));
+		float rate = AttributeRate(attacker.Param.UnitAttribute, target.Param.UnitAttribute);
+		float crit = attacker.isCritical ? Define.CRITICAL_DAMAGE_RATE : 1f;
+		int damage = Mathf.CeilToInt(baseDamage * bm.GetTimingDamageRate(attacker.lastTiming) * attacker.GetAttackBuff() * crit * rate
+			- target.Param.Defense * target.GetDefenseBuff());
+		UnityEngine.Random.InitState(seed);
+		bool up = UnityEngine.Random.Range(0, 2) == 0;
+		UnityEngine.Random.InitState(seed + 1);
+		int spread = UnityEngine.Random.Range(Mathf.CeilToInt(damage * 0.01f), Mathf.CeilToInt(damage * 0.09f));
+		return Mathf.Clamp(up ? damage + spread : damage - spread, 1, 9999999);
+	}
+
+	// Unit_Base.ReturnAttributeRate with no attribute buffs: fire > wood > water > fire; light and darkness beat each other
+	static float AttributeRate(Unit_Base.eAttribute atk, Unit_Base.eAttribute def)
+	{
+		var beats = new Dictionary<Unit_Base.eAttribute, Unit_Base.eAttribute> {
+			{ Unit_Base.eAttribute.Fire, Unit_Base.eAttribute.Wood }, { Unit_Base.eAttribute.Wood, Unit_Base.eAttribute.Water },
+			{ Unit_Base.eAttribute.Water, Unit_Base.eAttribute.Fire }, { Unit_Base.eAttribute.Light, Unit_Base.eAttribute.Darkness } };
+		if ((beats.TryGetValue(atk, out var weak) && weak == def) || (atk == Unit_Base.eAttribute.Darkness && def == Unit_Base.eAttribute.Light)) return Define.ATTRIBUTE_UP_RATE;
+		if (def != Unit_Base.eAttribute.Darkness && beats.TryGetValue(def, out var weak2) && weak2 == atk) return Define.ATTRIBUTE_DOWN_RATE;
+		return Define.ATTRIBUTE_DEFAULT_RATE;
+	}
+}
