@@ -17,13 +17,27 @@ public sealed class GameRun : IDisposable
 
 	public GameRun(string tid = "seed-player", string bootTo = null, string prefsFile = null)
 	{
-		Engine.Reset();
-		BattlePrePost.ModeDetail = BattlePrePost.eMode.Normal;	// a new app run starts with the battle mode as declared (a resumed battle keeps it)
 		PlayerPrefs.FilePath = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
 		PlayerPrefs.Reload();
 		InterfaceNetwork.ApiSvrAddr = Server.Start(0);
 		LanritecApi.Tid = tid;
+		Launch(bootTo);
+	}
+
+	void Launch(string bootTo)
+	{
+		Engine.Reset();
+		BattlePrePost.ModeDetail = BattlePrePost.eMode.Normal;	// a new app run starts with the battle mode as declared (a resumed battle keeps it)
 		Program.Start(bootTo);
+	}
+
+	/// <summary>The player closes the app and opens it again (a new login): the same server and PlayerPrefs.</summary>
+	public GameRun Relaunch()
+	{
+		PlayerPrefs.Save();
+		PlayerPrefs.Reload();
+		Launch(null);
+		return this;
 	}
 
 	public GameManager.eGameState State { get { return GameManager.Instance.GetNowState(); } }

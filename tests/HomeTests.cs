@@ -50,6 +50,10 @@ public class HomeTests
 		var u = g.Server.State.FindByTid("seed-player");
 		Assert.Equal(("Heroine", "Back again", 8000, 450, 0), (u.name, u.comment, u.Cur(4), u.Cur(2), u.presents.Count));
 		Assert.Contains(g.Server.State.Soliloquy, m => m.user_id == u.id && m.comment == "Hello from Home");
+
+		// a new login shows them
+		LogIn(g.Relaunch());
+		Assert.Equal(("Heroine", "450", "8,000"), (Label("@UIHomeManager/_userNameLbl"), Label("@UIUserInfo/_diaLbl"), Label("@UIUserInfo/_coinLbl")));
 	}
 
 	[Fact]
