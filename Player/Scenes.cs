@@ -262,6 +262,7 @@ public static class Scenes
 			}
 			ClipEvents e = ClipEvents.For((Animator)Field(bonus, "_loginAnim"), bonus.gameObject);
 			foreach (string state in new[] { "FadeOut", "SlideIn", "Fukidashi", "Fukidashi2", "SlideOut", "FadeIn" }) e.On(state, "AnimationEnd");
+			bonus.gameObject.SetActive(false);	// hidden until Init shows it (its last step hides it again)
 		}
 		if (c is BattleManager bm)
 		{

@@ -39,11 +39,8 @@ public class ShopTests
 		var u = g.Server.State.FindByTid("seed-player");
 		Assert.Equal((4500, 15), (u.Cur(4), u.items.Find(i => i.item_type_id == 1 && i.item_id == 101).num));
 
-		// Home and the Shop again read back what the server kept (MyPageTop, ShopTop)
-		g.Do("press UIMenuBar.MoveScene Home");
-		Assert.True(g.Reach(GameManager.eGameState.Home));
-		g.Do("wait 200");
-		ToShop(g);
+		// after a new login, the Shop reads back what the server kept (MyPageTop, ShopTop)
+		ToShop(LogIn(g.Relaunch()));
 		Assert.Equal("4,500", Label("@UIUserInfo/_coinLbl"));
 		Assert.Equal(15, DataUserInfo.Data.GetItemData(1, 101).Num);
 		Assert.True(SoldOut(0));
