@@ -29,6 +29,17 @@ public class DebugLauncherTests
 	}
 
 	[Fact]
+	public void InMaintenanceTheLoginShowsTheServersMessage()
+	{
+		using var g = new GameRun();
+		g.Server.State.Maintenance = true;
+		g.Server.State.MaintenanceMessage = "Back at 15:00";
+		Assert.True(g.Reach(GameManager.eGameState.Title));
+		g.Do("press Title.OnStart");
+		Assert.True(g.Until(() => g.Look().Contains("ErrorDialog: ただいまメンテナンス中です。 / Back at 15:00")));
+	}
+
+	[Fact]
 	public void TurningBgmOffMutesItsGroupAndIsKeptAcrossARestart()
 	{
 		string prefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "prefs-" + System.Guid.NewGuid() + ".json");

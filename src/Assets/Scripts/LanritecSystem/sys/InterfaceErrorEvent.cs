@@ -67,7 +67,7 @@ public static class InterfaceErrorEvent
 		case LanritecErrorEvent.eDlgType.Communication:	return "通信エラーが発生しました。";
 		case LanritecErrorEvent.eDlgType.AppUpdate:		return "新しいバージョンのアプリがあります。\nアプリを更新してください。";
 		case LanritecErrorEvent.eDlgType.DataUpdate:		return "データが更新されました。\nタイトルに戻ります。";
-		case LanritecErrorEvent.eDlgType.Maintenance:		return "ただいまメンテナンス中です。";
+		case LanritecErrorEvent.eDlgType.Maintenance:		return "ただいまメンテナンス中です。\n" + DataUserInfo.Data.MaintenanceMsg;	// Api_88001 の案内
 		case LanritecErrorEvent.eDlgType.Restart:			return "再度ログインしてください。";
 		case LanritecErrorEvent.eDlgType.AppError:			return "エラーが発生しました。\nタイトルに戻ります。";
 		default:											return string.Empty;
