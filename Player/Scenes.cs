@@ -29,9 +29,9 @@ public static class Scenes
 		new[] { "Campaign", "UICampaignManager#UIManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
 		new[] { "Quest", "UIQuestManager#UIManager", "UIMenuBar#MenuBar", "UIMenuDock#UIMenuDock", "UIUserInfo#UIUserInfo" },
 		new[] { "ExtraQuest", "UIExQuestManager#UIManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
-		new[] { "MultiMain", "UIMultiManager#UIManager", "PhotonManager#PhotonManager", "PhotonRoomManager#RoomManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
+		new[] { "MultiMain", "UIMultiManager#UIManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
 		new[] { "StoryPart", "UIStoryManager#UIManager" },
-		new[] { "Battle", "BattleManager#BattleManager", "PlayerController#PlayerController", "CameraController#MainCamera", "HateController#HateController", "CombineManager#CombineController", "PhotonManager#PhotonManager", "PhotonRoomManager#RoomManager" },
+		new[] { "Battle", "BattleManager#BattleManager", "PlayerController#PlayerController", "CameraController#MainCamera", "HateController#HateController", "CombineManager#CombineController" },
 		new[] { "Result", "UIResultManager#UIManager" },
 		new[] { "Tut01_PreOp", "Tut01_PreOp" },
 		new[] { "Tut03_PostOp", "Tut03_PostOp" },
@@ -49,7 +49,7 @@ public static class Scenes
 	{
 		"GameManager", "CommonScene", "LanritecSceneManager", "MetaSceneManager", "LanritecAppCfg", "LanritecAppData",
 		"LanritecErrorEvent", "LanritecDebug", "LanritecDebugInfo", "LanritecTimeScale", "LanritecSndChannel", "SnkpSndData",
-		"LanritecFadeAnimationScript", "CommonDialogManager", "LocalizeText", "CharaUVRects", "Api_LogManager",
+		"LanritecFadeAnimationScript", "CommonDialogManager", "LocalizeText", "CharaUVRects", "Api_LogManager", "PhotonManager#PhotonManager",
 	};
 
 	static Type GameType(string name) { return typeof(GameManager).Assembly.GetType(name, true); }
@@ -100,8 +100,8 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// The window prefabs that scene fields point to and that the code opens without asking for their script
-	/// (NGUITools.AddChild): "Owner._field" and the script the prefab holds (a prefab asked for a script grows it).
+	/// The window prefabs and scene parts that scene fields point to and that the code opens without asking for their script
+	/// (NGUITools.AddChild, SetActive): "Owner._field" and the script the prefab holds (a prefab asked for a script grows it).
 	/// </summary>
 	static readonly string[][] _prefabs =
 	{
@@ -112,6 +112,7 @@ public static class Scenes
 		new[] { "UIUserInfo._sutaminaWdwPrefab", "UIPurchaseWindow_Stamina" },
 		new[] { "UIUserInfo._coinWdwPrefab", "UIPurchaseWindow_Coin" },
 		new[] { "UIQuestWindow._sutaminaWdwPrefab", "UIPurchaseWindow_Stamina" },
+		new[] { "UIMultiManager._multiMainObj", "UIMultiContent_Main" }, new[] { "UIMultiManager._hostObj", "UIMultiContent_Host" },
 	};
 	/// <summary>Fields that point to a prefab though their name does not say so ("Owner._field").</summary>
 	static readonly string[] _prefabFields = { "UIQuestItem_Quest._questSweepWindow" };
@@ -159,6 +160,7 @@ public static class Scenes
 	static readonly string[][] _inputs =
 	{
 		new[] { "UIFriendManager._searchViewObj", "NameInput", "IDInput" },
+		new[] { "UIMultiManager._hostObj", "WatchwordInput" },
 	};
 	static void MakeTabsAndInputs(Component c)
 	{
@@ -189,7 +191,11 @@ public static class Scenes
 		new[] { "UIQuestManager._starTfs", "0", "1", "2" },
 		new[] { "UIQuestItem_Quest._stars", "Star1", "Star2", "Star3" },
 		new[] { "UIQuest_Info._stars", "Star1", "Star2", "Star3" },
+		new[] { "UIMultiItem_Quest._stars", "Star1", "Star2", "Star3" },
 		new[] { "UIQuest_Party._teamContainers", "Leader", "Member1", "Member2", "Member3" },
+		new[] { "UIMultiContent_Main._charaIcon", "Chara1", "Chara2", "Chara3" }, new[] { "UIMultiContent_Main._noCharaObj", "NoChara1", "NoChara2", "NoChara3" },
+		new[] { "UIMulti_QuestSelect._difficultBtns", "Normal", "Hard", "Expert", "Master" },
+		new[] { "UIMulti_PartyWait._partySlot", "Host", "Guest1", "Guest2", "Guest3" },
 	};
 	static void FillArrays(Component c)
 	{
@@ -227,6 +233,23 @@ public static class Scenes
 		EventDelegate.Add(play.onFinished, new EventDelegate(w, "OnFinishTween_Open"));
 		((UnityEngine.Events.UnityEvent)typeof(SnkpPopWindow).GetField("_popupEventFinishedPopup", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(w))
 			.AddPersistentListener(w, "OnFinishTween_Open");
+	}
+
+	/// <summary>The multiplayer window prefab (UIMultiWindow): the script of each of its contents (PopWindow/Contents/NAME), hidden until shown.</summary>
+	static readonly string[][] _multiContents =
+	{
+		new[] { "QuestSelect", "UIMulti_QuestSelect" }, new[] { "RoomSelect", "UIMulti_RoomSelect" }, new[] { "AutoMatching", "UIMulti_AutoMatching" },
+		new[] { "NoMatch", "UIMulti_NoMatch" }, new[] { "Search", "UIMulti_Matching" }, new[] { "PartyWait", "UIMulti_PartyWait" },
+	};
+	static void MultiWindowLayout(Component c)
+	{
+		if (!(c is UIMultiWindow w) || !w.gameObject.isPlaceholder) return;
+		foreach (string[] p in _multiContents)
+		{
+			GameObject content = w.transform.Find("PopWindow/Contents/" + p[0]).gameObject;
+			content.SetActive(false);
+			content.GetComponent(GameType(p[1]));
+		}
 	}
 
 	/// <summary>The prefabs the code loads from Resources and adds without asking for their script: path, script.</summary>
@@ -279,6 +302,12 @@ public static class Scenes
 			hud.ActiveSkillLight = buttons.Select(b => b.transform.Find("Light").GetComponent<UISprite>()).ToArray();
 			hud.ActiveSkillCol = buttons.Select(b => b.GetComponent<BoxCollider>()).ToArray();
 		}
+		if (c is PhotonManager pm && Field(pm, "_roomManager") is PhotonRoomManager room)
+		{
+			// the room's sync object beside PhotonManager: tagged RoomManager, off until a room is joined
+			room.tag = "RoomManager";
+			room.gameObject.SetActive(false);
+		}
 		foreach (string[] p in _leftEmpty.Where(p => p[0] == c.GetType().Name))
 			foreach (string name in p.Skip(1))
 			{
@@ -310,6 +339,8 @@ public static class Scenes
 		Engine.SceneComponentCreated += FillArrays;
 		Engine.SceneComponentCreated -= QuestWindowLayout;
 		Engine.SceneComponentCreated += QuestWindowLayout;
+		Engine.SceneComponentCreated -= MultiWindowLayout;
+		Engine.SceneComponentCreated += MultiWindowLayout;
 		Engine.SceneComponentCreated -= MakeTabsAndInputs;
 		Engine.SceneComponentCreated += MakeTabsAndInputs;
 		foreach (string[] s in _table)

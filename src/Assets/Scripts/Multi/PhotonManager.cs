@@ -8,6 +8,7 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 /// マルチプレイのPhoton管理（シーンのタグ"PhotonManager"のオブジェクトに置く）
 /// PhotonNetworkの接続・ルーム作成/入室/退室/検索を行い、Photonのコールバックをイベントで通知する
 /// ルームのカスタムプロパティの名前は CustomPropertyEnum.CustomPropertyString
+/// ルームの同期（タグ"RoomManager"のPhotonRoomManager）はルームに入っている間だけ有効にする
 /// </summary>
 public class PhotonManager : MonoBehaviour
 {
@@ -53,6 +54,9 @@ public class PhotonManager : MonoBehaviour
 		Kick,				// ホストに退室させられた
 		DisconnectedLeave,	// 切断された
 	}
+
+	[SerializeField]
+	private PhotonRoomManager _roomManager;		// ルームの同期（入室でOnEnable、退室でOnDisable）
 
 	private const float _nearDistance = 0.05f;		// 近くのルームとみなす緯度経度の差
 
@@ -276,9 +280,7 @@ public class PhotonManager : MonoBehaviour
 	{
 		_isRandumSearchNow = false;
 		_joinRoomState = eJoinRoomState.None;
-		if (PhotonNetwork.isMasterClient) {
-			return;		// 作成した場合はOnCreatedRoomで通知済み
-		}
+		_roomManager.gameObject.SetActive(true);
 		DataOnline.Data.RoomID = PhotonNetwork.room.name;
 		if (EventJoinSuccessMyself != null) EventJoinSuccessMyself();
 	}
@@ -306,11 +308,13 @@ public class PhotonManager : MonoBehaviour
 			_leaveRoomState = eLeaveRoomState.Kick;
 		}
 		_leaveByMyself = false;
+		_roomManager.gameObject.SetActive(false);
 		if (EventLeaveMyself != null) EventLeaveMyself();
 	}
 
 	void OnDisconnectedFromPhoton()
 	{
+		_roomManager.gameObject.SetActive(false);
 		if (!_leaveByMyself) {
 			_leaveRoomState = eLeaveRoomState.DisconnectedLeave;
 			if (EventLeaveMyself != null) EventLeaveMyself();
