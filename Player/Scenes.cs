@@ -22,7 +22,7 @@ public static class Scenes
 			"UIChara_AwakeUIs", "UICharaContants_Level", "UICharaContants_PowUp", "UICharaContants_Skill", "UICharaContants_Ougi", "UICharaContants_Awake",
 			"UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
 		new[] { "Gacha", "UIGachaManager#UIManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
-		new[] { "Gacha_Direction", "GachaDirectionLot", "UIGachaCutIn", "UIGachaSpineUnit" },
+		new[] { "Gacha_Direction", "UIGachaDirection", "UIGachaCutIn" },
 		new[] { "Friend", "UIFriendManager#UIManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
 		new[] { "Shop", "UIShopManager#UIManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
 		new[] { "Mission", "UIMissionManager#UIManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },

@@ -36,7 +36,7 @@ namespace GameServerStandIn
 		// Not in the seed: kept as requests change them.
 		public string sid = "";
 		public long last_name_modified_time;
-		public int profile_t_char_id, helper_t_char_id, bbs_m_icon_item_id, age_verification, login_day;
+		public int profile_t_char_id, helper_t_char_id, bbs_m_icon_item_id, age_verification = 1, login_day;	// age_verification 1: store/top asks for it
 		public string last_login_date = "";
 		public List<PresentData> history = new List<PresentData>();
 		public List<int> read_stories = new List<int>();

@@ -1,0 +1,54 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Issue 17: a gacha pull and its direction; too few diamonds lead to the diamond purchase, which the billing stand-in refuses.</summary>
+public class GachaTests
+{
+	/// <summary>Logs in to Home, lets the login bonus calendar play out, then the menu bar's Gacha button.</summary>
+	static GameRun ToGacha(GameRun g)
+	{
+		Assert.True(g.Reach(GameManager.eGameState.Title));
+		g.Do("press Title.OnStart");
+		Assert.True(g.Reach(GameManager.eGameState.Home));
+		g.Do("wait 90", "press UILoginBonus.PushSkip", "wait 200", "press UIMenuBar.MoveScene Gacha");
+		Assert.True(g.Reach(GameManager.eGameState.Gacha));
+		g.Do("wait 60");
+		return g;
+	}
+
+	static string Label(string path) { return Program.FindObject(path)?.GetComponent<UILabel>()?.text; }
+
+	[Fact]
+	public void APullPaysDiamondsAndTheDirectionShowsTheDrawnCharacter()
+	{
+		using var g = ToGacha(new GameRun());
+		g.Do("press UIGachaManager.OnPushGacha_1", "wait 60", "press CommonConfirmDialog.PushOK", "wait 300");
+		// the stand-in drew from the rare gacha's pool: character 4, which the player now has; the direction shows its card
+		var u = g.Server.State.FindByTid("seed-player");
+		Assert.Equal((250, 4), (u.Cur(2), u.chars.Last().m_char_id));
+		Assert.Equal("chara_card_00004", Object.FindObjectOfType<UnitCard>().GetComponentInChildren<UITexture>().mainTexture.name);
+		Assert.Equal("250", Label("@UIUserInfo/_diaLbl"));
+		g.Do("press UIGachaDirection.OnPushScreen", "wait 30");
+		Assert.StartsWith("state Gacha  scenes CommonScene Gacha\n", g.Look().Replace("\r", ""));
+		Assert.True(MetaSceneManager.SyvoraUIEvtMgr.IsUIEventAcceptable());
+	}
+
+	[Fact]
+	public void APullWithTooFewDiamondsLeadsToThePurchaseWhichFailsUnpaid()
+	{
+		using var g = new GameRun();
+		var u = g.Server.State.FindByTid("seed-player");
+		u.SetCur(2, 10);
+		ToGacha(g);
+		g.Do("press UIGachaManager.OnPushGacha_1", "wait 60", "press UIDiaShortageDialog.PushRight", "wait 120");
+		// the store asks the player's age first (store/age_verification)
+		g.Do("press CommonDialog.PushLeft", "wait 90");
+		Assert.Equal(0, u.age_verification);
+		g.Do("press UIPurchaseItem_Jem.OnClick", "wait 120");
+		Assert.Equal("midashi_txt_error", Program.FindObject("_dialogPrefab(Clone)/PopWindow/Contents/Title").GetComponent<UISprite>().spriteName);
+		Assert.Equal("10", Label("_freeJemValueLbl"));
+		Assert.Equal("10", Label("@UIUserInfo/_diaLbl"));
+		Assert.Equal((10, 0), (u.Cur(2), u.Cur(1)));
+	}
+}
