@@ -245,9 +245,46 @@ public static class Scenes
 		new[] { "UnitCondition", "b_Unit" },
 	};
 
+	/// <summary>The story parts prefab's buttons (StoryBase): the part (the full-screen mask releases a message), then the handler its touch calls.</summary>
+	static readonly string[][] _storyButtons =
+	{
+		new[] { "_colliderMask", "OnMessageRelease" }, new[] { "_objSkip", "OnPushSkip" },
+		new[] { "_objBtnClose", "OnPushClose" }, new[] { "_objBtnMission", "OnPushMission" },
+	};
+
 	/// <summary>The editor's data of scene parts that the code does not hold (lists of parts, animation clip events).</summary>
 	static void EditorData(Component c)
 	{
+		if (c is StoryBase story)
+		{
+			// the message window opens (tween group 0) and closes (group 1) by its height; the end of either tells StoryBase
+			var window = (GameObject)Field(story, "_objWindow");
+			foreach (int group in new[] { 0, 1 })
+			{
+				TweenScale t = window.AddComponent<TweenScale>();
+				t.tweenGroup = group;
+				t.from = new Vector3(1f, group, 1f);
+				t.to = new Vector3(1f, 1 - group, 1f);
+				t.duration = 0.2f;
+				t.enabled = false;
+			}
+			var play = (UIPlayTween)Field(story, "_playTween");
+			play.tweenTarget = window;
+			play.onFinished.Add(new EventDelegate(story, "OnWindowAnimFinish"));
+			// the buttons start hidden: the script shows them
+			foreach (string[] b in _storyButtons)
+			{
+				var button = (GameObject)Field(story, b[0]);
+				button.AddComponent<UIButton>().onClick.Add(new EventDelegate(story, b[1]));
+				button.SetActive(false);
+			}
+		}
+		if (c is StoryDebug storyDebug)
+		{
+			// the story number is typed in an input field that shows it on this label
+			var number = (UILabel)Field(storyDebug, "_storyNumber");
+			number.gameObject.AddComponent<UIInput>().label = number;
+		}
 		if (c is UILoginBonus bonus)
 		{
 			// the calendar's seven days, and the clips that tell the calendar and each day when they end

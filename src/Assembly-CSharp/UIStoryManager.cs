@@ -30,7 +30,7 @@ public class UIStoryManager : MonoBehaviour
 			}
 			else
 			{
-				GameManager.FinishGameState(GameManager.eDicideNextGameState.ToBattle, default(GameMgrSceneStack.SceneData), false, null, true);
+				GameManager.FinishGameState(GameManager.eDicideNextGameState.ToBattle, new GameMgrSceneStack.SceneData(), false, null, true);
 			}
 		}
 		else
