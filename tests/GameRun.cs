@@ -19,6 +19,7 @@ public sealed class GameRun : IDisposable
 	{
 		Engine.Reset();
 		BattlePrePost.ModeDetail = BattlePrePost.eMode.Normal;	// a new app run starts with the battle mode as declared (a resumed battle keeps it)
+		SyvoraUIEventMgr.GlobalUIEventReject = false;	// as declared too (a story that starts as a test ends would leave it set)
 		PlayerPrefs.FilePath = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
 		PlayerPrefs.Reload();
 		InterfaceNetwork.ApiSvrAddr = Server.Start(0);

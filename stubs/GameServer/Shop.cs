@@ -210,14 +210,14 @@ namespace GameServerStandIn
 			return S(list);
 		}
 
-		/// <summary>Takes the reward of mission id (absent = every reached, untaken one) into the present box; answers the new presents.</summary>
+		/// <summary>Takes the reward of mission id (0 or absent = every reached, untaken one) into the present box; answers the new presents.</summary>
 		JsonArray TakeMissions(Req r, JsonNode seed, int code)
 		{
 			var u = r.User;
 			var all = MissionsJ(u, seed).AsArray();
-			int id = r.Int("id", -1);
-			var take = all.Where(m => (id < 0 || (string)m["id"] == id.ToString()) && (string)m["reached"] == "1" && (string)m["get_reward"] == "0").ToList();
-			if (id >= 0 && take.Count == 0)
+			int id = r.Int("id");
+			var take = all.Where(m => (id == 0 || (string)m["id"] == id.ToString()) && (string)m["reached"] == "1" && (string)m["get_reward"] == "0").ToList();
+			if (id != 0 && take.Count == 0)
 			{
 				var m = all.FirstOrDefault(x => (string)x["id"] == id.ToString());
 				throw new ApiError(m != null && (string)m["get_reward"] == "1" ? code + 2 : code + 1);
