@@ -29,6 +29,7 @@ public sealed class GameRun : IDisposable
 		Engine.Reset();
 		BattlePrePost.ModeDetail = BattlePrePost.eMode.Normal;	// a new app run starts with the battle mode as declared (a resumed battle keeps it)
 		PhotonNetwork.ResetStandIn();	// and with no Photon connection or rooms
+		SyvoraUIEventMgr.GlobalUIEventReject = false;	// as declared too (a story that starts as a test ends would leave it set)
 		Program.Start(bootTo);
 	}
 
