@@ -155,6 +155,11 @@ public static class Scenes
 	{
 		new[] { "UIFriendManager", "Tab_FriendList", "Tab_RequestReceive", "Tab_RequestSend", "Tab_Search", "Tab_Block" },
 	};
+	/// <summary>Tab bars made of scene parts: "Owner.Handler", then the tabs' fields; each tab's UIToggle (one group) calls the handler with the tab.</summary>
+	static readonly string[][] _tabFields =
+	{
+		new[] { "UIChara_PowupUIs.OnChangeTab", "_tabObj_Level", "_tabObj_PowUp", "_tabObj_Skill", "_tabObj_Ougi" },
+	};
 	/// <summary>Input fields inside a scene part that handlers take as arguments: "Owner._field", the fields; the part starts hidden.</summary>
 	static readonly string[][] _inputs =
 	{
@@ -174,6 +179,16 @@ public static class Scenes
 				call.parameters[0].value = tab;
 				toggle.onChange.Add(call);
 			}
+		foreach (string[] p in _tabFields.Where(p => p[0].StartsWith(c.GetType().Name + ".")))
+			foreach (string name in p.Skip(1))
+			{
+				var tab = (GameObject)Field(c, name);
+				UIToggle toggle = tab.GetComponent<UIToggle>();
+				toggle.group = 100 + Array.IndexOf(_tabFields, p);
+				var call = new EventDelegate((MonoBehaviour)c, p[0].Substring(p[0].IndexOf('.') + 1));
+				call.parameters[0].value = tab;
+				toggle.onChange.Add(call);
+			}
 		foreach (string[] p in _inputs.Where(p => p[0].StartsWith(c.GetType().Name + ".")))
 		{
 			FieldInfo f = c.GetType().GetField(p[0].Substring(p[0].IndexOf('.') + 1), BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
@@ -190,6 +205,9 @@ public static class Scenes
 		new[] { "UIQuestItem_Quest._stars", "Star1", "Star2", "Star3" },
 		new[] { "UIQuest_Info._stars", "Star1", "Star2", "Star3" },
 		new[] { "UIQuest_Party._teamContainers", "Leader", "Member1", "Member2", "Member3" },
+		new[] { "UICharaContants_Level._itemIconList", "Item1", "Item2", "Item3", "Item4", "Item5" },
+		new[] { "UICharaContants_Level._itemExpList", "Exp1", "Exp2", "Exp3", "Exp4", "Exp5" },
+		new[] { "UICharaContants_Skill._skills", "Main1", "Main2", "Sub1", "Sub2" },
 	};
 	static void FillArrays(Component c)
 	{
@@ -279,6 +297,11 @@ public static class Scenes
 			hud.ActiveSkillLight = buttons.Select(b => b.transform.Find("Light").GetComponent<UISprite>()).ToArray();
 			hud.ActiveSkillCol = buttons.Select(b => b.GetComponent<BoxCollider>()).ToArray();
 		}
+		if (c is UIChara_SkillItem skill)
+			// a skill's icon: a touch released on it opens the skill change (a long press shows the details)
+			skill.GetComponent<UIEventTrigger>().onRelease.Add(new EventDelegate(skill, "OnReleaseIcon"));
+		if (c is UIChara_SkillDamaItem || c is UIChara_SkillDamaRelease)
+			c.GetComponent<BoxCollider>();	// the skill change list's balls take a touch (OnClick)
 		foreach (string[] p in _leftEmpty.Where(p => p[0] == c.GetType().Name))
 			foreach (string name in p.Skip(1))
 			{

@@ -1,22 +1,90 @@
 using System;
+using System.Linq;
 using Xunit;
 
-// Chara (issue 16): the scene opens from Home and lists the player's characters through the game's own code.
+// Chara (issue 16): the scene opens from Home and lists the player's characters; level up with items (and its refusal),
+// a skill equipped, the team saved on leaving, through the game's own code.
 public class CharaTests
 {
-	[Fact]
-	public void CharaOpensFromHomeWithTheCharacterList()
+	static GameRun OpenChara(Action<GameServerStandIn.UserData> seed = null)
 	{
-		using var g = new GameRun();
+		var g = new GameRun();
+		seed?.Invoke(g.Server.State.FindByTid("seed-player"));
 		Assert.True(g.Reach(GameManager.eGameState.Title));
 		g.Do("press Title.OnStart");
 		Assert.True(g.Reach(GameManager.eGameState.Home));
-		GameManager.FinishGameState(GameManager.eDicideNextGameState.ToChar);
+		g.Do("wait 90", "press UILoginBonus.PushSkip", "wait 200", "press UIMenuBar.MoveScene Charactor");
 		Assert.True(g.Reach(GameManager.eGameState.Chara));
 		g.Do("wait 30");
-		string look = g.Look();
+		return g;
+	}
+
+	[Fact]
+	public void CharaOpensFromHomeWithTheCharacterList()
+	{
+		using var g = OpenChara();
+		string look = g.Look().Replace("\r", "");
 		// the seed player's characters 1-3 with their levels under the awake cap (mAwake 1: 20), sorted by battle point
-		Assert.Contains("_listGrid\n      1\n        _levelVal: 5\n        _levelLimit: /20", look.Replace("\r", ""));
-		Assert.Contains("      3\n        _levelVal: 1", look.Replace("\r", ""));
+		Assert.Contains("_listGrid\n      1\n        _levelVal: 5\n        _levelLimit: /20", look);
+		Assert.Contains("      3\n        _levelVal: 1", look);
+	}
+
+	[Fact]
+	public void AllItemsUsedAfterTheConfirmLevelTheCharacterUp()
+	{
+		using var g = OpenChara();
+		g.Do("press UICharaManager.ToPowupContent 3", "wait 30", "press UICharaContants_Level.OnPushAllUseBtn", "wait 60", "tap ButtonOK", "wait 60");
+		// exp items 1 (6 x 50), 2 (2 x 200) and 101 (10 x 100): 1700 exp takes level 1 to 6 (mLevel kind 2: 1250)
+		string look = g.Look().Replace("\r", "");
+		Assert.Contains("_lvLabel: 6\n", look);
+		Assert.Contains("Item1\n      _numLabel: 0\n    Item2\n      _numLabel: 0", look);
+		var u = g.Server.State.FindByTid("seed-player");
+		Assert.Equal((6, 0), (u.Char(3).level, u.items.Where(i => i.item_type_id == 1).Sum(i => i.num)));
+	}
+
+	[Fact]
+	public void LevelUpWithoutItemsIsRefusedByTheGame()
+	{
+		using var g = OpenChara(u => u.items.RemoveAll(i => i.item_type_id == 1));
+		g.Do("press UICharaManager.ToPowupContent 3", "wait 30", "press UICharaContants_Level.OnPushAllUseBtn", "wait 5");
+		// no confirm: the all-use button is dark and tells why in a balloon; nothing reaches the server
+		Assert.NotNull(Program.FindObject("_balloonPrefab(Clone)"));
+		g.Do("wait 60");
+		Assert.Null(Program.FindObject("ButtonOK"));
+		Assert.Equal(1, g.Server.State.FindByTid("seed-player").Char(3).level);
+	}
+
+	[Fact]
+	public void ASkillBallIsEquippedInASubSlot()
+	{
+		using var g = OpenChara();
+		// the skill tab opens at level 20: diamonds take character 1 from 5 to 20 (17250 exp, a diamond per 100 as the popup counts)
+		g.Do("press UICharaManager.ToPowupContent 1", "wait 30", "press UICharaContants_Level.OnPushDaiaLvUpBtn", "wait 60");
+		for (int i = 0; i < 14; i++) g.Do("press UIChara_DiaLvUpGuidePopup.OnPushDiaLvUpBtn");
+		g.Do("press UIChara_DiaLvUpGuidePopup.OnPushLvUpBtn", "wait 60", "tap _tabObj_Skill", "wait 30", "tap Sub1", "wait 60", "tap 7", "wait 60");
+		var u = g.Server.State.FindByTid("seed-player");
+		Assert.Equal((20, 300 - 173, 7), (u.Char(1).level, u.Cur(2), u.Char(1).skill_3));
+		Assert.Equal(7, DataUserInfo.Data.GetTCharaData(1).Skill[2]);
+	}
+
+	[Fact]
+	public void TheTeamIsSavedOnLeavingAndSeenAfterANewLogin()
+	{
+		using var g = OpenChara();
+		// the team screen (sub-scene Chara_Team) is not in the first commit: the team changes as it would, in the active deck
+		var changed = DataUserInfo.Data.GetActiveDeck();
+		changed.UserCharId[2] = 0;
+		g.Do("press UIMenuBar.MoveScene Home");
+		Assert.True(g.Reach(GameManager.eGameState.Home));
+		Assert.Equal(new[] { 1, 2, 0, 0 }, g.Server.State.FindByTid("seed-player").deck.Find(d => d.main == 1).chars);
+		// the back key at Home, once it takes a touch, goes to Title (UIHomeManager.Back); a new login reads the team from the server
+		g.Do("wait 90");
+		GameManager.FinishGameState(GameManager.eDicideNextGameState.ToTitle);
+		Assert.True(g.Reach(GameManager.eGameState.Title));
+		g.Do("press Title.OnStart");
+		Assert.True(g.Reach(GameManager.eGameState.Home));
+		Assert.NotSame(changed, DataUserInfo.Data.GetActiveDeck());
+		Assert.Equal(new[] { 1, 2, 0, 0 }, DataUserInfo.Data.GetActiveDeck().UserCharId);
+		Assert.Contains("_teamPowValue: 1,838", g.Look());	// characters 1 and 2 (977 + 861) without 3 (750)
 	}
 }

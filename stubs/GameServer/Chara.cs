@@ -10,7 +10,7 @@ namespace GameServerStandIn
 {
 	public partial class GameServer
 	{
-		const int DiaPerLevel = 10, DiaPerEvolution = 100;
+		const int DiaPerEvolution = 100;
 
 		void RegisterChara()
 		{
@@ -79,7 +79,7 @@ namespace GameServerStandIn
 			PutCharChange(d, u);
 		}
 
-		/// <summary>char/strengthen_by_dia: level = how many levels to add, DiaPerLevel diamonds each.</summary>
+		/// <summary>char/strengthen_by_dia: level = how many levels to add, a diamond per 100 exp they need (as the client counts).</summary>
 		void CharStrengthenByDia(Req r, JsonObject d)
 		{
 			var u = r.User;
@@ -87,7 +87,7 @@ namespace GameServerStandIn
 			int up = r.Int("level");
 			if (c == null || up <= 0) throw new ApiError(5007004);
 			if (c.level + up > State.CharLevelCap(c)) throw new ApiError(5007002);
-			if (!Pay(u, 50, 2, up * DiaPerLevel)) throw new ApiError(5007001);
+			if (!Pay(u, 50, 2, (int)Math.Ceiling((State.LevelExp(2, c.level + up) - c.exp) / 100.0))) throw new ApiError(5007001);
 			SetCharExp(c, State.LevelExp(2, c.level + up));
 			PutCharChange(d, u);
 		}
@@ -175,12 +175,12 @@ namespace GameServerStandIn
 		{
 			var u = r.User;
 			var c = u.Char(r.Int("char_id"));
-			int slot = r.Int("slot");
-			if (c == null || slot < 1 || slot > 4) throw new ApiError(6002004);
+			int slot = r.Int("slot") + 2;	// the sub slots: 1 (active) is skill_3, 2 (passive) skill_4
+			if (c == null || slot < 3 || slot > 4) throw new ApiError(6002004);
 			var s = u.skills.Find(x => x.id == r.Int("skill_id"));
-			if (s == null) throw new ApiError(6002005);
-			foreach (var other in u.chars) for (int i = 1; i <= 4; i++) if (SlotSkill(other, i) == s.id) SetSlotSkill(other, i, 0);
-			SetSlotSkill(c, slot, s.id);
+			if (s == null && r.Int("skill_id") != 0) throw new ApiError(6002005);	// 0 takes the skill off
+			foreach (var other in u.chars) for (int i = 1; i <= 4; i++) if (s != null && SlotSkill(other, i) == s.id) SetSlotSkill(other, i, 0);
+			SetSlotSkill(c, slot, s?.id ?? 0);
 			d["chars"] = CharsJ(u);
 			d["skills"] = SkillsJ(u);
 		}
