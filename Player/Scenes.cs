@@ -47,7 +47,7 @@ public static class Scenes
 	/// <summary>The first scene: the game's singletons, the UI root and its camera (CommonScene starts the boot).</summary>
 	static readonly string[] _firstScene =
 	{
-		"GameManager", "CommonScene", "LanritecSceneManager", "MetaSceneManager", "LanritecAppCfg", "LanritecAppData",
+		"GameManager", "CommonScene", "LanritecSceneManager", "LanritecAppCfg", "LanritecAppData",
 		"LanritecErrorEvent", "LanritecDebug", "LanritecDebugInfo", "LanritecTimeScale", "LanritecSndChannel", "SnkpSndData",
 		"LanritecFadeAnimationScript", "CommonDialogManager", "LocalizeText", "CharaUVRects", "Api_LogManager",
 	};
@@ -112,6 +112,7 @@ public static class Scenes
 		new[] { "UIUserInfo._sutaminaWdwPrefab", "UIPurchaseWindow_Stamina" },
 		new[] { "UIUserInfo._coinWdwPrefab", "UIPurchaseWindow_Coin" },
 		new[] { "UIQuestWindow._sutaminaWdwPrefab", "UIPurchaseWindow_Stamina" },
+		new[] { "UIMenuContent_Menu._currencyInfoWindowPref", "UICurrencyWindow" },
 	};
 	/// <summary>Fields that point to a prefab though their name does not say so ("Owner._field").</summary>
 	static readonly string[] _prefabFields = { "UIQuestItem_Quest._questSweepWindow" };
@@ -279,6 +280,21 @@ public static class Scenes
 			hud.ActiveSkillLight = buttons.Select(b => b.transform.Find("Light").GetComponent<UISprite>()).ToArray();
 			hud.ActiveSkillCol = buttons.Select(b => b.GetComponent<BoxCollider>()).ToArray();
 		}
+		if (c is UIMenuManager menu)
+		{
+			// the menu's three contents hold their scripts; the pass content is the one _pass_wnd points to
+			((GameObject)Field(menu, "_contentMenu")).GetComponent<UIMenuContent_Menu>();
+			((GameObject)Field(menu, "_contentTake")).GetComponent<UIMenuContent_TakeOver>();
+			UnityEngine.Object.DestroyImmediate((GameObject)Field(menu, "_contentPass"));
+			Serialized(menu, "_contentPass", ((Component)Field(menu, "_pass_wnd")).gameObject);
+		}
+		if (c is UIMenuContent_IssuePass pass)
+			// the two password fields show what is typed on their labels
+			foreach (string name in new[] { "_pass_input1", "_pass_input2" })
+			{
+				var input = (UIInput)Field(pass, name);
+				input.label = input.transform.Find("Label").GetComponent<UILabel>();
+			}
 		foreach (string[] p in _leftEmpty.Where(p => p[0] == c.GetType().Name))
 			foreach (string name in p.Skip(1))
 			{
@@ -320,6 +336,8 @@ public static class Scenes
 			SceneManager.RegisterScene(name, () => {
 				// the scene's objects sit under its root, as they did in the editor (code looks at transform.parent)
 				var root = new GameObject(name) { isPlaceholder = true };
+				// each main scene holds its own MetaSceneManager: its UI event manager starts afresh with the scene
+				if (!_subScenes.Any(sub => sub[1] == name)) SceneObject("MetaSceneManager").transform.SetParent(root.transform, false);
 				foreach (string r in roots) SceneObject(r).transform.SetParent(root.transform, false);
 			});
 		}

@@ -24,7 +24,7 @@ namespace GameServerStandIn
 			On("skill/equip", SkillEquip);
 			On("skill/generate", SkillGenerate);
 			On("deck/change", DeckChange);
-			On("book/get", (r, d) => d["enemy_book"] = A(State.Master("mChar").Select(m =>
+			On("book/get", (r, d) => d["enemy_book"] = A(State.Master("mChar").Where(m => GameState.I(m, "kind") != 1).Select(m =>
 				O("m_char_id", GameState.I(m, "id"), "is_enable", r.User.chars.Exists(c => c.m_char_id == GameState.I(m, "id"))))));
 		}
 

@@ -1,0 +1,61 @@
+using Xunit;
+
+/// <summary>Issue 15: the Menu from Home and the account transfer (Api_03001 issues a password, Api_03002 takes over).</summary>
+public class MenuTests
+{
+	static string Label(string path) { return Program.FindObject(path)?.GetComponent<UILabel>()?.text; }
+
+	/// <summary>A device with no account: Title's transfer prompt, then its transfer window.</summary>
+	static GameRun ToTransferWindow(GameRun g)
+	{
+		Assert.True(g.Reach(GameManager.eGameState.Title));
+		g.Do("wait 60", "tap ButtonOK", "wait 90");
+		return g;
+	}
+
+	[Fact]
+	public void APasswordIssuedInTheMenuTakesTheAccountOverOnAnotherDevice()
+	{
+		string id, pass;
+		using (var g = new GameRun())
+		{
+			Assert.True(g.Reach(GameManager.eGameState.Title));
+			g.Do("press Title.OnStart");
+			Assert.True(g.Reach(GameManager.eGameState.Home));
+			g.Do("wait 60", "press UILoginBonus.PushSkip", "wait 120", "press UIHomeManager.OnReleaseMenu");
+			Assert.True(g.Reach(GameManager.eGameState.Menu));
+			g.Do("wait 15", "press UIMenuContent_Menu.OnPushTakeOver", "wait 15", "press UIMenuContent_TakeOver.OnPushTo", "wait 15",
+				"type _pass_input1 secret123", "type _pass_input2 secret123", "press UIMenuContent_IssuePass.OnPushPass", "wait 30");
+			Assert.Equal("secret123", Label("_pass_ok_label"));
+			id = Label("_user_code");
+			pass = g.Server.State.FindByTid("seed-player").pass_word;
+		}
+		Assert.Equal("secret123", pass);
+
+		// another device, clean PlayerPrefs; its server holds what the first one kept
+		using var other = new GameRun("");
+		other.Server.State.FindByTid("seed-player").pass_word = pass;
+		ToTransferWindow(other).Do("type _codeInput " + id, "type _passInput " + pass, "press UITakeoverWindow.OnPushTakeover", "wait 60", "tap ButtonOK", "wait 60");
+		Assert.Equal("seed-player", PlayerPrefsMgr.GetString(PlayerPrefsMgr.eKey.ApiTid));
+		Assert.True(other.Reach(GameManager.eGameState.Title));
+		other.Do("wait 30", "press Title.OnStart");
+		Assert.True(other.Reach(GameManager.eGameState.Home));
+		Assert.Equal("Hero", Label("@UIHomeManager/_userNameLbl"));
+	}
+
+	[Fact]
+	public void AWrongPasswordGetsTheTransferErrorDialogAndStaysOnTitle()
+	{
+		using var g = ToTransferWindow(new GameRun(""));
+		g.Server.State.FindByTid("seed-player").pass_word = "secret123";
+		g.Do("type _codeInput 1", "type _passInput wrongpass", "press UITakeoverWindow.OnPushTakeover", "wait 60");
+
+		// the window's own dialog (the server's 3002002 is one the caller handles), not the communication error's
+		Assert.Equal("midashi_detahikitsugi", Program.FindObject("_dialogPrefab(Clone)/PopWindow/Contents/Title").GetComponent<UISprite>().spriteName);
+		g.Do("tap ButtonOK", "wait 60");
+		Assert.Equal(GameManager.eGameState.Title, g.State);
+		Assert.NotNull(Program.FindObject("_takeoverPrefab"));
+		Assert.Equal("", LanritecApi.Tid);
+		Assert.Equal("", g.Server.State.FindByTid("seed-player").sid);
+	}
+}
