@@ -56,8 +56,9 @@ public static class Program
 			case "tap":
 				GameObject go = FindObject(arg);
 				if (go == null) output.WriteLine("nothing named " + arg);
-				else UICamera.Tap(go);
+				else { UICamera.Tap(go); Input.SetMouseButton(0, true); Input.SetMouseButton(0, false); }	// the screen reports the touch too
 				Engine.Run(1);
+				Input.EndFrame();
 				break;
 			case "type":
 				GameObject field = FindObject(words[1]);

@@ -183,20 +183,23 @@ public static class Scenes
 		}
 	}
 
-	/// <summary>Serialized arrays the editor filled with the scene's own parts: "Owner._field", then the parts' names.</summary>
+	/// <summary>Serialized arrays and lists the editor filled with the scene's own parts: "Owner._field", then the parts' names.</summary>
 	static readonly string[][] _arrays =
 	{
 		new[] { "UIQuestManager._starTfs", "0", "1", "2" },
 		new[] { "UIQuestItem_Quest._stars", "Star1", "Star2", "Star3" },
 		new[] { "UIQuest_Info._stars", "Star1", "Star2", "Star3" },
 		new[] { "UIQuest_Party._teamContainers", "Leader", "Member1", "Member2", "Member3" },
+		new[] { "PlayerController._tresureValue", "TresureWh", "TresureBl", "TresureGd" },
+		new[] { "ResultStar._starObj", "Star1", "Star2", "Star3" },
+		new[] { "ResultStar._starLabel", "StarLabel1", "StarLabel2", "StarLabel3" },
 	};
 	static void FillArrays(Component c)
 	{
 		foreach (string[] p in _arrays.Where(p => p[0].StartsWith(c.GetType().Name + ".")))
 		{
 			FieldInfo f = c.GetType().GetField(p[0].Substring(p[0].IndexOf('.') + 1), BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-			Type t = f.FieldType.GetElementType();
+			Type t = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
 			var parts = Array.CreateInstance(t, p.Length - 1);
 			for (int i = 1; i < p.Length; i++)
 			{
@@ -204,7 +207,7 @@ public static class Scenes
 				go.transform.SetParent(c.transform, false);
 				parts.SetValue(t == typeof(GameObject) ? go : (object)go.GetComponent(t), i - 1);
 			}
-			f.SetValue(c, parts);
+			f.SetValue(c, f.FieldType.IsArray ? parts : Activator.CreateInstance(f.FieldType, parts));
 		}
 	}
 
@@ -239,6 +242,7 @@ public static class Scenes
 	static readonly string[][] _leftEmpty =
 	{
 		new[] { "PlayerController", "UseSpUnit" },
+		new[] { "BattleManager", "AttackTargetObjBT" },
 		new[] { "UISpButton", "_ctrlUnit" },
 		new[] { "Unit", "AtkAbility", "SAtkAbility", "SpAbility", "_baseCondition", "_bulletInstance", "_atkPosIconInstance", "AttackTargetObj" },
 		new[] { "UnitAbility", "b_Unit" },
@@ -269,6 +273,9 @@ public static class Scenes
 			foreach (GameObject prefab in new[] { bm.UnitPrefab, bm.EnemyPrefab })
 				for (int i = 0; i < 5; i++) prefab.AddComponent<UnitAbility>();
 		}
+		if (c is SnkpPopTween popTween && c.GetComponents<UIBattlePauseWindow>().Length > 0)
+			// the battle's pause window pops up while LanritecTimeScale holds the time still: its tweens ignore the time scale
+			popTween.IgnoreTimescale = true;
 		if (c is PlayerController hud && hud.ActiveSkillIcon.Length == 0)
 		{
 			// the HUD's two active-skill buttons (a unit holds two active skills), each with its icon, shade, light and collider
@@ -287,10 +294,10 @@ public static class Scenes
 				if (part != null && part.isPlaceholder && part.transform.parent == c.transform) UnityEngine.Object.DestroyImmediate(part);
 				c.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(c, null);
 			}
-		if (c is UISpButton sp && ((System.Collections.Generic.List<GameObject>)Field(sp, "_AttrPrefab")).Count == 0)
-			// the attribute icon prefabs, one for each Unit_Base.eAttribute in its order (Start adds the unit's one)
+		if ((c is UISpButton || c is UIUnitPanel) && ((System.Collections.Generic.List<GameObject>)Field(c, "_AttrPrefab")).Count == 0)
+			// the attribute icon prefabs, one for each Unit_Base.eAttribute in its order (the HUD's and the result's unit panels add the unit's one)
 			foreach (object a in Enum.GetValues(typeof(Unit_Base.eAttribute)))
-				((System.Collections.Generic.List<GameObject>)Field(sp, "_AttrPrefab")).Add(Engine.CreatePlaceholderAsset("attr_" + a));
+				((System.Collections.Generic.List<GameObject>)Field(c, "_AttrPrefab")).Add(Engine.CreatePlaceholderAsset("attr_" + a));
 	}
 	static object Field(object target, string name) { return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target); }
 

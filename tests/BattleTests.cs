@@ -92,4 +92,60 @@ public class BattleTests
 		if (def != Unit_Base.eAttribute.Darkness && beats.TryGetValue(def, out var weak2) && weak2 == atk) return Define.ATTRIBUTE_DOWN_RATE;
 		return Define.ATTRIBUTE_DEFAULT_RATE;
 	}
+
+	[Fact]
+	public void AWonBattleShowsTheExpAndRewardsTheServerAnsweredThenHomeShowsTheNewCoins()
+	{
+		using var g = new GameRun();
+		foreach (var m in g.Server.State.Master("mChar").Where(m => (int)m["id"] > 900)) { m["hp"] = 10; m["max_hp"] = 10; }	// the quest's enemies fall to one attack
+		BattleManager bm = ResumeBattle(g);
+		// the attack button on each of the party's turns, through both waves to the result
+		Assert.True(g.Until(() => { if (bm.state == BattleManager.State.PlayerAttackSelectPhase) g.Do("press PlayerController.PushAttack"); return bm.state == BattleManager.State.GameEnd; }, 4000));
+		g.Do("wait 150");
+		string exp = g.Look();
+		Assert.Contains("_expLabel: EXP+150", exp);							// battle/end's user_levelup.add_user_exp
+		Assert.Contains("_UnitIconPrefab(Clone): EXP+100", exp);			// add_char_exp, on each unit
+		g.Do("press UIResultManager.NextSceneSlide", "wait 60", "press UIResultManager.NextSceneSlide", "wait 60", "tap _resultTresure", "wait 60");
+		string rewards = g.Look();
+		Assert.Contains("_coinLabel: ×200", rewards);						// add_coin
+		Assert.Contains("Item: ×1", rewards);								// the clear reward's box, opened by the touch
+		g.Do("press UIResultManager.NextSceneSlide");
+		Assert.True(g.Reach(GameManager.eGameState.Home));
+		Assert.Contains("_coinLbl: 5,200", g.Look());
+		Assert.Null(g.Server.State.FindByTid("seed-player").battle);
+	}
+
+	[Fact]
+	public void ALossOffersContinueWhichTooFewDiamondsCannotPay()
+	{
+		using var g = new GameRun();
+		foreach (var m in g.Server.State.Master("mChar").Where(m => (int)m["id"] < 900)) { m["hp"] = 1; m["max_hp"] = 1; }	// the party falls to the enemies' first attacks
+		var u = g.Server.State.FindByTid("seed-player");
+		u.SetCur(2, 10);													// revival costs the seed's revival_dia_num (50)
+		BattleManager bm = ResumeBattle(g);
+		Assert.True(g.Until(() => UnityEngine.Object.FindObjectOfType<UIContinueWindow>() != null, 2000));
+		g.Do("wait 60", "press UIContinueWindow.OnPushContinue", "wait 60");
+		// battle/revival answers 9003001: BattlePrePost shows the error, then the app starts again; nobody revives
+		Assert.Contains("ErrorDialog", g.Look());
+		Assert.Equal(BattleManager.State.ContinueMode, bm.state);
+		g.Do("tap Btn_Ok");
+		Assert.True(g.Reach(GameManager.eGameState.Title));
+		Assert.Equal(10, u.Cur(2));
+		Assert.NotNull(u.battle);											// still open, offered again at the next login
+	}
+
+	[Fact]
+	public void RetireFromPauseEndsTheBattle()
+	{
+		using var g = new GameRun();
+		var u = g.Server.State.FindByTid("seed-player");
+		BattleManager bm = ResumeBattle(g);
+		Assert.True(g.Until(() => bm.state == BattleManager.State.BattlePhase, 600));
+		g.Do("press BattleManager.PauseGame", "wait 60");
+		Assert.Equal(BattleManager.State.Pause, bm.state);
+		g.Do("press UIBattlePauseWindow.OnPushWithdraw");
+		Assert.True(g.Reach(GameManager.eGameState.Home));
+		Assert.Null(u.battle);												// battle/end closed it, with no stars
+		Assert.False(u.stars.ContainsKey(1001));
+	}
 }

@@ -19,6 +19,8 @@ public sealed class GameRun : IDisposable
 	{
 		Engine.Reset();
 		BattlePrePost.ModeDetail = BattlePrePost.eMode.Normal;	// a new app run starts with the battle mode as declared (a resumed battle keeps it)
+		ParticleController.Clear();	// and with no effect prefabs cached from the last run's Resources
+		UnityEngine.Random.InitState(0);	// and the engine's random numbers from their start (a battle draws its damage and critical seeds from them)
 		PlayerPrefs.FilePath = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
 		PlayerPrefs.Reload();
 		InterfaceNetwork.ApiSvrAddr = Server.Start(0);
