@@ -30,6 +30,8 @@ public sealed class GameRun : IDisposable
 		BattlePrePost.ModeDetail = BattlePrePost.eMode.Normal;	// a new app run starts with the battle mode as declared (a resumed battle keeps it)
 		PhotonNetwork.ResetStandIn();	// and with no Photon connection or rooms
 		SyvoraUIEventMgr.GlobalUIEventReject = false;	// as declared too (a story that starts as a test ends would leave it set)
+		ParticleController.Clear();	// and with no effect prefabs cached from the last run's Resources
+		UnityEngine.Random.InitState(0);	// and the engine's random numbers from their start (a battle draws its damage and critical seeds from them)
 		Program.Start(bootTo);
 	}
 
