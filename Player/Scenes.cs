@@ -116,7 +116,7 @@ public static class Scenes
 		new[] { "UIMenuContent_Menu._currencyInfoWindowPref", "UICurrencyWindow" },
 	};
 	/// <summary>Fields that point to a prefab though their name does not say so ("Owner._field").</summary>
-	static readonly string[] _prefabFields = { "UIQuestItem_Quest._questSweepWindow" };
+	static readonly string[] _prefabFields = { "UIQuestItem_Quest._questSweepWindow", "UIExQuest_Difficult._questSweepWindow" };
 	static void HoldPrefabs(Component c)
 	{
 		foreach (string p in _prefabFields.Where(p => p.StartsWith(c.GetType().Name + ".")))
@@ -201,7 +201,7 @@ public static class Scenes
 		}
 	}
 
-	/// <summary>Serialized arrays the editor filled with the scene's own parts: "Owner._field", then the parts' names.</summary>
+	/// <summary>Serialized arrays the editor filled with the scene's own parts: "Owner._field", then the parts' names ("Group/Name": under a group).</summary>
 	static readonly string[][] _arrays =
 	{
 		new[] { "UIQuestManager._starTfs", "0", "1", "2" },
@@ -215,6 +215,9 @@ public static class Scenes
 		new[] { "UICharaContants_Level._itemIconList", "Item1", "Item2", "Item3", "Item4", "Item5" },
 		new[] { "UICharaContants_Level._itemExpList", "Exp1", "Exp2", "Exp3", "Exp4", "Exp5" },
 		new[] { "UICharaContants_Skill._skills", "Main1", "Main2", "Sub1", "Sub2" },
+		new[] { "UIExQuest_Difficult._diffBtns", "Difficult/Normal", "Difficult/Hard", "Difficult/Expert", "Difficult/Master" },
+		new[] { "UIExQuest_Difficult._sweepBtns", "Sweep/Normal", "Sweep/Hard", "Sweep/Expert", "Sweep/Master" },
+		new[] { "UIExQuest_Info._stars", "Star1", "Star2", "Star3" },
 	};
 	static void FillArrays(Component c)
 	{
@@ -225,8 +228,9 @@ public static class Scenes
 			var parts = Array.CreateInstance(t, p.Length - 1);
 			for (int i = 1; i < p.Length; i++)
 			{
-				var go = new GameObject(p[i]) { isPlaceholder = true };
-				go.transform.SetParent(c.transform, false);
+				int slash = p[i].LastIndexOf('/');
+				var go = new GameObject(p[i].Substring(slash + 1)) { isPlaceholder = true };
+				go.transform.SetParent(slash < 0 ? c.transform : c.transform.Find(p[i].Substring(0, slash)), false);
 				parts.SetValue(t == typeof(GameObject) ? go : (object)go.GetComponent(t), i - 1);
 			}
 			f.SetValue(c, parts);
@@ -378,6 +382,14 @@ public static class Scenes
 			UnityEngine.Object.DestroyImmediate((GameObject)Field(menu, "_contentPass"));
 			Serialized(menu, "_contentPass", ((Component)Field(menu, "_pass_wnd")).gameObject);
 		}
+		if (c is UIExQuestManager exQuest)
+			// the event list, difficulty and info contents hold their scripts, hidden until the manager shows one
+			foreach (string[] p in new[] { new[] { "_listContent", "UIExQuest_List" }, new[] { "_difficultContent", "UIExQuest_Difficult" }, new[] { "_infoContent", "UIExQuest_Info" } })
+			{
+				var content = (GameObject)Field(exQuest, p[0]);
+				content.SetActive(false);
+				content.GetComponent(GameType(p[1]));
+			}
 		if (c is UIMenuContent_IssuePass pass)
 			// the two password fields show what is typed on their labels
 			foreach (string name in new[] { "_pass_input1", "_pass_input2" })

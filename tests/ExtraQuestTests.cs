@@ -1,0 +1,27 @@
+using Xunit;
+
+// Event quests as the Player plays them: the menu bar's Event button opens ExtraQuest (the event list), its play button the
+// difficulties, a difficulty the quest's info, whose challenge opens the quest window on its helpers and party.
+public class ExtraQuestTests
+{
+	[Fact]
+	public void AnEventQuestStartsItsBattleThroughExtraQuest()
+	{
+		using var g = new GameRun();
+		PlayerPrefsMgr.SetBool(PlayerPrefsMgr.eKey.HomeFirstLogin, false);
+		Assert.True(g.Reach(GameManager.eGameState.Title));
+		g.Do("press Title.OnStart");
+		Assert.True(g.Reach(GameManager.eGameState.Home));
+		g.Do("wait 90", "press UILoginBonus.PushSkip", "wait 200", "press UIMenuBar.MoveScene Event");
+		Assert.True(g.Reach(GameManager.eGameState.ExtraQuest));
+		g.Do("wait 30", "press UIExQuestManager.ToDifficultSelectEx _playBtn", "wait 30",
+			"press UIExQuest_Difficult.OnPushDiffBtn Difficult/Normal", "wait 30");
+		Assert.Contains("_staminaValue: 10", g.Look());           // event 501's normal quest, 5001
+		g.Do("press UIExQuest_Info.OnPushBtn", "wait 90", "press UIQuestItem_Helper.OnReleaseHelper", "wait 60",
+			"press UIQuest_Party.OnReleaseStart");
+		Assert.True(g.Reach(GameManager.eGameState.Battle));
+		var u = g.Server.State.Users.Find(x => x.tid == "seed-player");
+		Assert.Equal(5001, u.battle.quest_id);
+		Assert.Equal(50, u.stamina);
+	}
+}
