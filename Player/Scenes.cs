@@ -48,7 +48,7 @@ public static class Scenes
 	static readonly string[] _firstScene =
 	{
 		"GameManager", "CommonScene", "LanritecSceneManager", "LanritecAppCfg", "LanritecAppData",
-		"LanritecErrorEvent", "LanritecDebug", "LanritecDebugInfo", "LanritecTimeScale", "LanritecSndChannel", "SnkpSndData",
+		"LanritecErrorEvent", "LanritecDebug", "LanritecDebugInfo", "LanritecDebugWindow", "LanritecTimeScale", "LanritecSndChannel", "SnkpSndData",
 		"LanritecFadeAnimationScript", "CommonDialogManager", "LocalizeText", "CharaUVRects", "Api_LogManager", "PhotonManager#PhotonManager",
 	};
 
