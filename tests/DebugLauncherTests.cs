@@ -46,10 +46,7 @@ public class DebugLauncherTests
 		float Bgm() { return LanritecSndGroup.MainGroupVolume[(int)LanritecSndGroup.eMainGroup.BGM]; }
 		using (var g = new GameRun("seed-player", null, prefs))
 		{
-			Assert.True(g.Reach(GameManager.eGameState.Title));
-			g.Do("press Title.OnStart");
-			Assert.True(g.Reach(GameManager.eGameState.Home));
-			g.Do("wait 60", "press UILoginBonus.PushSkip", "wait 120", "press UIHomeManager.OnReleaseProfile", "wait 60", "press UIProfileWindow.SetBgmOff", "wait 5");
+			g.LogIn().Do("press UIHomeManager.OnReleaseProfile", "wait 60", "press UIProfileWindow.SetBgmOff", "wait 5");
 			Assert.Equal(0f, Bgm());
 		}
 		LanritecSndGroup.MainGroupVolume[(int)LanritecSndGroup.eMainGroup.BGM] = 1f;	// a new process starts at full volume

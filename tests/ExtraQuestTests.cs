@@ -9,10 +9,7 @@ public class ExtraQuestTests
 	{
 		using var g = new GameRun();
 		PlayerPrefsMgr.SetBool(PlayerPrefsMgr.eKey.HomeFirstLogin, false);
-		Assert.True(g.Reach(GameManager.eGameState.Title));
-		g.Do("press Title.OnStart");
-		Assert.True(g.Reach(GameManager.eGameState.Home));
-		g.Do("wait 90", "press UILoginBonus.PushSkip", "wait 200", "press UIMenuBar.MoveScene Event");
+		g.LogIn().Do("press UIMenuBar.MoveScene Event");
 		Assert.True(g.Reach(GameManager.eGameState.ExtraQuest));
 		g.Do("wait 30", "press UIExQuestManager.ToDifficultSelectEx _playBtn", "wait 30",
 			"press UIExQuest_Difficult.OnPushDiffBtn Difficult/Normal", "wait 30");

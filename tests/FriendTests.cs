@@ -10,10 +10,7 @@ public class FriendTests
 	static GameRun ToFriend()
 	{
 		var g = new GameRun();
-		Assert.True(g.Reach(GameManager.eGameState.Title));
-		g.Do("press Title.OnStart");
-		Assert.True(g.Reach(GameManager.eGameState.Home));
-		g.Do("wait 60", "press UILoginBonus.PushSkip", "wait 120", "press UIHomeManager.OnReleaseFriend");
+		g.LogIn().Do("press UIHomeManager.OnReleaseFriend");
 		Assert.True(g.Reach(GameManager.eGameState.Friend));
 		g.Do("wait 30");
 		return g;

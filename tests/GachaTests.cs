@@ -1,3 +1,4 @@
+using static GameRun;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -8,16 +9,12 @@ public class GachaTests
 	/// <summary>Logs in to Home, lets the login bonus calendar play out, then the menu bar's Gacha button.</summary>
 	static GameRun ToGacha(GameRun g)
 	{
-		Assert.True(g.Reach(GameManager.eGameState.Title));
-		g.Do("press Title.OnStart");
-		Assert.True(g.Reach(GameManager.eGameState.Home));
-		g.Do("wait 90", "press UILoginBonus.PushSkip", "wait 200", "press UIMenuBar.MoveScene Gacha");
+		g.LogIn().Do("press UIMenuBar.MoveScene Gacha");
 		Assert.True(g.Reach(GameManager.eGameState.Gacha));
 		g.Do("wait 60");
 		return g;
 	}
 
-	static string Label(string path) { return Program.FindObject(path)?.GetComponent<UILabel>()?.text; }
 
 	[Fact]
 	public void APullPaysDiamondsAndTheDirectionShowsTheDrawnCharacter()

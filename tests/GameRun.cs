@@ -60,6 +60,18 @@ public sealed class GameRun : IDisposable
 
 	public string Look() { return Program.Look(); }
 
+	/// <summary>Logs in from Title to Home and lets the login bonus calendar play out (skipped as the player would).</summary>
+	public GameRun LogIn()
+	{
+		Assert.True(Reach(GameManager.eGameState.Title));
+		Do("press Title.OnStart");
+		Assert.True(Reach(GameManager.eGameState.Home));
+		return Do("wait 90", "press UILoginBonus.PushSkip", "wait 200");
+	}
+
+	/// <summary>The text of the label at that name or path.</summary>
+	public static string Label(string path) { return Program.FindObject(path)?.GetComponent<UILabel>()?.text; }
+
 	/// <summary>The player closes the app: PlayerPrefs are written, as Unity does on quit.</summary>
 	public void Dispose()
 	{

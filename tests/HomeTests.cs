@@ -1,3 +1,4 @@
+using static GameRun;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -5,22 +6,12 @@ using Xunit;
 /// <summary>Issue 14: a returning player's login and Home (login bonus, presents, profile, messages, the resume prompt).</summary>
 public class HomeTests
 {
-	/// <summary>Logs in from Title and lets the login bonus calendar play out (skipped as the player would).</summary>
-	static GameRun LogIn(GameRun g)
-	{
-		Assert.True(g.Reach(GameManager.eGameState.Title));
-		g.Do("press Title.OnStart");
-		Assert.True(g.Reach(GameManager.eGameState.Home));
-		g.Do("wait 60", "press UILoginBonus.PushSkip", "wait 120");
-		return g;
-	}
 
-	static string Label(string path) { return Program.FindObject(path)?.GetComponent<UILabel>()?.text; }
 
 	[Fact]
 	public void ReturningPlayerTakesPresentsRenamesAndWritesAMessage()
 	{
-		using var g = LogIn(new GameRun());
+		using var g = new GameRun().LogIn();
 		Assert.Equal("300", Label("@UIUserInfo/_diaLbl"));
 		Assert.Equal("5,000", Label("@UIUserInfo/_coinLbl"));
 
@@ -52,7 +43,7 @@ public class HomeTests
 		Assert.Contains(g.Server.State.Soliloquy, m => m.user_id == u.id && m.comment == "Hello from Home");
 
 		// a new login shows them
-		LogIn(g.Relaunch());
+		g.Relaunch().LogIn();
 		Assert.Equal(("Heroine", "450", "8,000"), (Label("@UIHomeManager/_userNameLbl"), Label("@UIUserInfo/_diaLbl"), Label("@UIUserInfo/_coinLbl")));
 	}
 

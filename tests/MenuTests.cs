@@ -1,9 +1,9 @@
+using static GameRun;
 using Xunit;
 
 /// <summary>Issue 15: the Menu from Home and the account transfer (Api_03001 issues a password, Api_03002 takes over).</summary>
 public class MenuTests
 {
-	static string Label(string path) { return Program.FindObject(path)?.GetComponent<UILabel>()?.text; }
 
 	/// <summary>A device with no account: Title's transfer prompt, then its transfer window.</summary>
 	static GameRun ToTransferWindow(GameRun g)
@@ -19,10 +19,7 @@ public class MenuTests
 		string id, pass;
 		using (var g = new GameRun())
 		{
-			Assert.True(g.Reach(GameManager.eGameState.Title));
-			g.Do("press Title.OnStart");
-			Assert.True(g.Reach(GameManager.eGameState.Home));
-			g.Do("wait 60", "press UILoginBonus.PushSkip", "wait 120", "press UIHomeManager.OnReleaseMenu");
+			g.LogIn().Do("press UIHomeManager.OnReleaseMenu");
 			Assert.True(g.Reach(GameManager.eGameState.Menu));
 			g.Do("wait 15", "press UIMenuContent_Menu.OnPushTakeOver", "wait 15", "press UIMenuContent_TakeOver.OnPushTo", "wait 15",
 				"type _pass_input1 secret123", "type _pass_input2 secret123", "press UIMenuContent_IssuePass.OnPushPass", "wait 30");

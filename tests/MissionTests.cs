@@ -5,17 +5,9 @@ using Xunit;
 /// <summary>Issue 20: missions (claim one, claim all, the challenge jump) and campaigns (list, take a reward).</summary>
 public class MissionTests
 {
-	static GameRun ToHome(GameRun g)
-	{
-		Assert.True(g.Reach(GameManager.eGameState.Title));
-		g.Do("press Title.OnStart");
-		Assert.True(g.Reach(GameManager.eGameState.Home));
-		g.Do("wait 90", "press UILoginBonus.PushSkip", "wait 200");
-		return g;
-	}
 	static GameRun ToMission(GameRun g)
 	{
-		ToHome(g).Do("press UIHomeManager.OnReleaseMission");
+		g.LogIn().Do("press UIHomeManager.OnReleaseMission");
 		Assert.True(g.Reach(GameManager.eGameState.Mission));
 		g.Do("wait 60");
 		return g;
@@ -64,7 +56,7 @@ public class MissionTests
 	[Fact]
 	public void CampaignListsTheSeedsCampaignAndTakesAReward()
 	{
-		using var g = ToHome(new GameRun());
+		using var g = new GameRun().LogIn();
 		g.Do("press UIHomeManager.OnReleaseCampaign");
 		Assert.True(g.Reach(GameManager.eGameState.Campaign));
 		g.Do("wait 60");

@@ -15,10 +15,7 @@ public class MultiTests
 	{
 		var g = new GameRun();
 		PlayerPrefsMgr.SetBool(PlayerPrefsMgr.eKey.HomeFirstLogin, false);
-		Assert.True(g.Reach(GameManager.eGameState.Title));
-		g.Do("press Title.OnStart");
-		Assert.True(g.Reach(GameManager.eGameState.Home));
-		g.Do("wait 90", "press UILoginBonus.PushSkip", "wait 200", "press UIMenuBar.MoveScene Multi");
+		g.LogIn().Do("press UIMenuBar.MoveScene Multi");
 		Assert.True(g.Reach(GameManager.eGameState.MultiMain));
 		g.Do("wait 30");
 		return g;

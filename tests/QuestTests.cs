@@ -13,10 +13,7 @@ public class QuestTests
 		u.stars[1001] = 3;
 		u.read_stories.Add(110);
 		u.stamina = stamina;
-		Assert.True(g.Reach(GameManager.eGameState.Title));
-		g.Do("press Title.OnStart");
-		Assert.True(g.Reach(GameManager.eGameState.Home));
-		g.Do("wait 90", "press UILoginBonus.PushSkip", "wait 200", "press UIMenuBar.MoveScene Quest");
+		g.LogIn().Do("press UIMenuBar.MoveScene Quest");
 		Assert.True(g.Reach(GameManager.eGameState.Quest));
 		// the map's move ends (the editor's tween event), its stage buttons are set, stage 1 opens the quest window
 		g.Do("wait 60", "press UIQuestManager.OnFinishJpnAnime", "wait 30", "press UIStageBtn.OnReleaseBtn", "wait 60");

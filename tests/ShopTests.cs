@@ -1,3 +1,4 @@
+using static GameRun;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -5,15 +6,6 @@ using Xunit;
 /// <summary>Issue 19: the exchange shops (buy, refused buy, reset, crystallize) and the header's stamina purchase.</summary>
 public class ShopTests
 {
-	/// <summary>Logs in from Title to Home and lets the login bonus calendar play out.</summary>
-	static GameRun LogIn(GameRun g)
-	{
-		Assert.True(g.Reach(GameManager.eGameState.Title));
-		g.Do("press Title.OnStart");
-		Assert.True(g.Reach(GameManager.eGameState.Home));
-		g.Do("wait 90", "press UILoginBonus.PushSkip", "wait 200");
-		return g;
-	}
 
 	/// <summary>From Home, the menu bar's Shop button.</summary>
 	static GameRun ToShop(GameRun g)
@@ -24,14 +16,13 @@ public class ShopTests
 		return g;
 	}
 
-	static string Label(string path) { return Program.FindObject(path)?.GetComponent<UILabel>()?.text; }
 	static string[] Prices() { return Program.FindObject("_shopItemGrid").GetComponentsInChildren<UIShopItem>().Select(i => i.transform.Find("_useValue").GetComponent<UILabel>().text).ToArray(); }
 	static bool SoldOut(int index) { return Program.FindObject("_shopItemGrid").transform.GetChild(index).Find("_soldoutObj").gameObject.activeSelf; }
 
 	[Fact]
 	public void BuyingAnItemPaysCoinsAndTheServerKeepsIt()
 	{
-		using var g = ToShop(LogIn(new GameRun()));
+		using var g = ToShop(new GameRun().LogIn());
 		Assert.Equal(new[] { "500", "1,000", "2,000" }, Prices());
 		g.Do("press UIShopItem.OnPushItem", "wait 60", "press UIShopBuyDialog.onPushBuy", "wait 90");
 		Assert.Equal("4,500", Label("@UIUserInfo/_coinLbl"));
@@ -40,7 +31,7 @@ public class ShopTests
 		Assert.Equal((4500, 15), (u.Cur(4), u.items.Find(i => i.item_type_id == 1 && i.item_id == 101).num));
 
 		// after a new login, the Shop reads back what the server kept (MyPageTop, ShopTop)
-		ToShop(LogIn(g.Relaunch()));
+		ToShop(g.Relaunch().LogIn());
 		Assert.Equal("4,500", Label("@UIUserInfo/_coinLbl"));
 		Assert.Equal(15, DataUserInfo.Data.GetItemData(1, 101).Num);
 		Assert.True(SoldOut(0));
@@ -52,7 +43,7 @@ public class ShopTests
 		using var g = new GameRun();
 		var u = g.Server.State.FindByTid("seed-player");
 		u.SetCur(4, 100);
-		ToShop(LogIn(g));
+		ToShop(g.LogIn());
 		g.Do("press UIShopItem.OnPushItem", "wait 60", "press UIShopBuyDialog.onPushBuy", "wait 60");
 		Assert.NotEmpty(Object.FindObjectsOfType<UIShopShortageDialog>());
 		Assert.Equal("100", Label("@UIUserInfo/_coinLbl"));
@@ -62,7 +53,7 @@ public class ShopTests
 	[Fact]
 	public void ResettingTheLineupPaysDiamondsAndShowsTheNextLineup()
 	{
-		using var g = ToShop(LogIn(new GameRun()));
+		using var g = ToShop(new GameRun().LogIn());
 		g.Do("press UIShopManager.OnPushUpdate", "wait 60", "press CommonConfirmDialog.PushOK", "wait 90");
 		Assert.Equal(new[] { "1,000", "2,000", "30" }, Prices());
 		Assert.Equal("290", Label("@UIUserInfo/_diaLbl"));
@@ -77,7 +68,7 @@ public class ShopTests
 		var u = g.Server.State.FindByTid("seed-player");
 		u.Char(1).m_awake_id = 6;   // the crystal shop opens with a fully awakened character, whose medals crystallize
 		u.items.Add(new GameServerStandIn.ItemData { id = 900, item_type_id = 100, item_id = 1, num = 3 });
-		ToShop(LogIn(g));
+		ToShop(g.LogIn());
 		Program.FindObject("_tabGrid/8").GetComponent<UIShopTab>().OnPushTab();
 		g.Do("wait 30", "press UIShopManager.OnPushCrystallize", "wait 60");
 		Assert.Equal("0/3", Label("_itemPref(Clone)/_numLabel"));
@@ -92,7 +83,7 @@ public class ShopTests
 	[Fact]
 	public void StaminaAndCoinsBoughtFromTheHeaderShowInIt()
 	{
-		using var g = LogIn(new GameRun());
+		using var g = new GameRun().LogIn();
 		g.Do("press UIUserInfo.OnPurchaseStamina", "wait 60", "press UIPurchaseItem_Stamina.OnClick", "wait 60", "press UIPurchaseConfirmWindow.PushOK", "wait 90");
 		Assert.Equal("110", Label("@UIUserInfo/_staminaLbl"));
 		Assert.Equal("270", Label("@UIUserInfo/_diaLbl"));

@@ -10,10 +10,7 @@ public class StoryTests
 	{
 		var g = new GameRun();
 		PlayerPrefsMgr.SetBool(PlayerPrefsMgr.eKey.HomeFirstLogin, false);
-		Assert.True(g.Reach(GameManager.eGameState.Title));
-		g.Do("press Title.OnStart");
-		Assert.True(g.Reach(GameManager.eGameState.Home));
-		g.Do("wait 90", "press UILoginBonus.PushSkip", "wait 200", "press UIMenuBar.MoveScene Quest");
+		g.LogIn().Do("press UIMenuBar.MoveScene Quest");
 		Assert.True(g.Reach(GameManager.eGameState.Quest));
 		g.Do("wait 60", "press UIQuestManager.OnFinishJpnAnime", "wait 30", "press UIStageBtn.OnReleaseBtn", "wait 60",
 			"press UIQuestItem_Quest.OnReleaseQuest", "wait 30");
