@@ -56,8 +56,15 @@ public static class Program
 			case "tap":
 				GameObject go = FindObject(arg);
 				if (go == null) output.WriteLine("nothing named " + arg);
-				else UICamera.Tap(go);
+				else
+				{
+					// a touch is also the mouse's press and release for one frame (Unity simulates the mouse with touches)
+					Input.SetMouseButton(0, true);
+					UICamera.Tap(go);
+					Input.SetMouseButton(0, false);
+				}
 				Engine.Run(1);
+				Input.EndFrame();
 				break;
 			case "type":
 				GameObject field = FindObject(words[1]);

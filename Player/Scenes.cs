@@ -243,6 +243,7 @@ public static class Scenes
 		new[] { "Unit", "AtkAbility", "SAtkAbility", "SpAbility", "_baseCondition", "_bulletInstance", "_atkPosIconInstance", "AttackTargetObj" },
 		new[] { "UnitAbility", "b_Unit" },
 		new[] { "UnitCondition", "b_Unit" },
+		new[] { "BattleManager", "AttackTargetObjBT" },
 	};
 
 	/// <summary>The editor's data of scene parts that the code does not hold (lists of parts, animation clip events).</summary>
@@ -268,6 +269,13 @@ public static class Scenes
 			// the unit prefabs hold five UnitAbility: Unit.Init takes attack, rush, special and two active skills by their order
 			foreach (GameObject prefab in new[] { bm.UnitPrefab, bm.EnemyPrefab })
 				for (int i = 0; i < 5; i++) prefab.AddComponent<UnitAbility>();
+			// the first tutorial battle's two waves, one enemy each (InitTutorialUnitData sets their stats; the seed's enemies and stage)
+			bm.TutorialBattleData.AllBattleData = new[] { 901, 903 }.Select(id => new DataBattle.BattleData.WaveData {
+				WaveEnemyData = { new Unit_Base.StageEnemyData { UnitMID = id, Lv = 1 } }, StageBGname = "stage_bg_01", StageBGM = "bgm_005",
+			}).ToList();
+			// the tutorial's click guides (timeline, attack button, transform gauge, enemy, skill tap, skill) and applause prefabs
+			for (int i = 0; i < 6; i++) ((System.Collections.Generic.List<GameObject>)Field(bm, "attentionObj")).Add(Engine.CreatePlaceholderAsset("Attention" + i));
+			for (int i = 0; i < 2; i++) ((System.Collections.Generic.List<GameObject>)Field(bm, "applauseObj")).Add(Engine.CreatePlaceholderAsset("Applause" + i));
 		}
 		if (c is PlayerController hud && hud.ActiveSkillIcon.Length == 0)
 		{
@@ -278,6 +286,9 @@ public static class Scenes
 			hud.ActiveSkillBlack = buttons.Select(b => b.transform.Find("Black").GetComponent<UISprite>()).ToArray();
 			hud.ActiveSkillLight = buttons.Select(b => b.transform.Find("Light").GetComponent<UISprite>()).ToArray();
 			hud.ActiveSkillCol = buttons.Select(b => b.GetComponent<BoxCollider>()).ToArray();
+			// the attack button on its back plate, in the HUD's bottom bar (the tutorial lifts the plate's bar over its talk)
+			hud.AttackButtonBack.transform.SetParent(hud.BottomUI.transform, false);
+			hud.AttackButton.transform.SetParent(hud.AttackButtonBack.transform, false);
 		}
 		foreach (string[] p in _leftEmpty.Where(p => p[0] == c.GetType().Name))
 			foreach (string name in p.Skip(1))

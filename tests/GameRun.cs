@@ -19,6 +19,7 @@ public sealed class GameRun : IDisposable
 	{
 		Engine.Reset();
 		BattlePrePost.ModeDetail = BattlePrePost.eMode.Normal;	// a new app run starts with the battle mode as declared (a resumed battle keeps it)
+		ParticleController.Clear();	// and with no particle prefab loaded (the last run's are gone)
 		PlayerPrefs.FilePath = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
 		PlayerPrefs.Reload();
 		InterfaceNetwork.ApiSvrAddr = Server.Start(0);

@@ -2,8 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// A new player's first run: Title, the terms, EntryName (Api_02001_UserRegist), the prologue story and the first
-// tutorial battle, through the game's own code as the Player runs it.
+// A new player's first run: Title, the terms, EntryName (Api_02001_UserRegist), the prologue story, the first tutorial
+// battle, the stories after it and Home, through the game's own code as the Player runs it.
 public class NewPlayerTests
 {
 	/// <summary>A new player (no tid) from Title to EntryName: the transfer prompt closed, start, the terms agreed.</summary>
@@ -17,8 +17,21 @@ public class NewPlayerTests
 		return g;
 	}
 
+	/// <summary>
+	/// What the player touches when the tutorial battle waits for it: the attack button (its talk waiting for it, the
+	/// player's turn, an attack's timing; a touch is also the screen's, which the talk over the first rush waits for), or nothing.
+	/// </summary>
+	static bool WaitsForTheAttackButton(BattleManager bm)
+	{
+		Unit u = bm.PlayersList.Count > 0 ? bm.PlayersList[0].GetComponent<Unit>() : null;
+		return bm.state == BattleManager.State.MessageWait && StoryBase.IsRunStory && StoryBase.IsWaitTrigger
+			|| bm.state == BattleManager.State.PlayerAttackSelectPhase
+			|| u != null && (u.IsRushOK() && !u.isRushInputNowFlg && u.RushInputTime < 0.6f
+				|| u.IsRushSpecialOK() && !u.isRushSpecialInputNowFlg && u.RushSpecialInputTime < 0.6f);
+	}
+
 	[Fact]
-	public void ANewPlayerTypesANameGetsAnAccountAndTheTutorialStartsWithTheFirstBattle()
+	public void ANewPlayerTypesANameGetsAnAccountPlaysTheTutorialAndReachesHome()
 	{
 		using var g = ToEntryName();
 		// a touch is taken, then the screen waits ten frames before the next (SyvoraUIEventMgr)
@@ -35,6 +48,21 @@ public class NewPlayerTests
 		Assert.Equal("Aoi", user.name);
 		// the first battle's own step: its progress is told to the server before the battle loads
 		Assert.True(g.Until(() => user.tutorial == (int)Define.eTutorial.Battle1st, 300));
+
+		// the tutorial battle runs its steps to their end, the player touching the attack button whenever they wait for it
+		BattleManager bm = null;
+		Assert.True(g.Until(() => (bm = UnityEngine.Object.FindObjectOfType<BattleManager>()) != null));
+		Assert.True(g.Until(() => {
+			if (WaitsForTheAttackButton(bm)) g.Do("tap AttackButton", "press PlayerController.PushAttack", "wait 10");
+			return g.State == GameManager.eGameState.Tut03_PostOp;
+		}, 6000));
+		Assert.Equal(BattleManager.eTutoState.Tutorial27_2, bm.tuto_state);
+
+		// then the post-battle story, the opening movie and story, and Home with the typed name; the server keeps the
+		// progress each step told it (Home moves a finished opening story on to the gacha step)
+		Assert.True(g.Reach(GameManager.eGameState.Home));
+		Assert.Contains("_userNameLbl: Aoi", g.Do("wait 60").Look());
+		Assert.Equal((int)Define.eTutorial.Gacha, user.tutorial);
 	}
 
 	[Fact]

@@ -86,6 +86,7 @@ public class LanritecAssetBundleLoader : MonoBehaviour
 			if (LanritecStorage.ReadBinary(InterfaceFileIO.eUse.StreamAsset, "AssetBundles/" + abName, out local) == null) {
 				data = local;
 			}
+			yield return null;	// Unityのロードと同じく、終わるのは次のフレーム以降
 		}
 		_loading.Remove(abName);
 

@@ -194,7 +194,7 @@ public partial class BattleManager : MonoBehaviour
 				// 戦闘開始時の更新処理
 				if (isBattlePhaseinit == false)
 				{
-					StartAttackCountDownAll();
+					StartAttackCountDownAll(false, false);
 					isBattlePhaseinit = true;
 				}
 				break;
