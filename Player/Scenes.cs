@@ -41,6 +41,30 @@ public static class Scenes
 		new[] { "StoryDebug", "StoryDebug" },
 	};
 
+	/// <summary>
+	/// Scene parts that the editor put inside another part (the code shows and hides them with it): the part (or the scene), then
+	/// those inside it; "-" marks one that starts hidden. The Chara scene opens on its list: the power-up panel shows when a
+	/// character is picked, with its common part and either its tabs' contents (SetContent shows one, hides the one before) or awakening.
+	/// </summary>
+	static readonly string[][] _inside =
+	{
+		new[] { "Chara", "-UIChara_PowupPanel" },
+		new[] { "UIChara_PowupPanel", "UIChara_CommonUIs", "UIChara_PowupUIs", "UIChara_AwakeUIs" },
+		new[] { "UIChara_PowupUIs", "-UICharaContants_Level", "-UICharaContants_PowUp", "-UICharaContants_Skill", "-UICharaContants_Ougi" },
+		new[] { "UIChara_AwakeUIs", "UICharaContants_Awake" },
+	};
+	static void Nest(GameObject root)
+	{
+		var parts = root.transform.Cast<Transform>().Append(root.transform).ToLookup(t => t.name.TrimStart('@'));
+		foreach (string[] p in _inside.Where(p => parts.Contains(p[0])))
+			foreach (string name in p.Skip(1))
+			{
+				Transform part = parts[name.TrimStart('-')].First();
+				part.SetParent(parts[p[0]].First(), false);
+				part.gameObject.SetActive(name[0] != '-');
+			}
+	}
+
 	/// <summary>Sub-scenes, loaded over their main scene (LanritecSceneManager's list).</summary>
 	static readonly string[][] _subScenes = { new[] { "Battle", "Result" }, new[] { "Gacha", "Gacha_Direction" } };
 
@@ -214,7 +238,7 @@ public static class Scenes
 		new[] { "UIMulti_PartyWait._partySlot", "Host", "Guest1", "Guest2", "Guest3" },
 		new[] { "UICharaContants_Level._itemIconList", "Item1", "Item2", "Item3", "Item4", "Item5" },
 		new[] { "UICharaContants_Level._itemExpList", "Exp1", "Exp2", "Exp3", "Exp4", "Exp5" },
-		new[] { "UICharaContants_Skill._skills", "Main1", "Main2", "Sub1", "Sub2" },
+		new[] { "UICharaContants_Skill._skills", "Main1", "Main2", "Sub1", "Sub2" }, new[] { "UICharaContants_Skill._slot", "Slot1", "Slot2", "Slot3", "Slot4" },
 	};
 	static void FillArrays(Component c)
 	{
@@ -370,6 +394,16 @@ public static class Scenes
 			skill.GetComponent<UIEventTrigger>().onRelease.Add(new EventDelegate(skill, "OnReleaseIcon"));
 		if (c is UIChara_SkillDamaItem || c is UIChara_SkillDamaRelease)
 			c.GetComponent<BoxCollider>();	// the skill change list's balls take a touch (OnClick)
+		if (c is UICharaContants_Ougi ougi)
+		{
+			// the release's coin cost sits in its frame, which UpdateParam hides once the ultimate is released
+			var frame = new GameObject("_maxAwakeCoin") { isPlaceholder = true };
+			frame.transform.SetParent(ougi.transform, false);
+			((UILabel)Field(ougi, "_maxAwakeCoinLabel")).transform.SetParent(frame.transform, false);
+		}
+		if (c is UIChara_SkillUpPopup skillUp)
+			// the exp gauge's flash: two alpha tweens that the first item added plays
+			for (int i = 0; i < 2; i++) ((GameObject)Field(skillUp, "_gaugeFlashObj")).AddComponent<TweenAlpha>().enabled = false;
 		if (c is UIMenuManager menu)
 		{
 			// the menu's three contents hold their scripts; the pass content is the one _pass_wnd points to
@@ -431,6 +465,7 @@ public static class Scenes
 				// each main scene holds its own MetaSceneManager: its UI event manager starts afresh with the scene
 				if (!_subScenes.Any(sub => sub[1] == name)) SceneObject("MetaSceneManager").transform.SetParent(root.transform, false);
 				foreach (string r in roots) SceneObject(r).transform.SetParent(root.transform, false);
+				Nest(root);
 			});
 		}
 		foreach (string[] p in _resourcePrefabs)

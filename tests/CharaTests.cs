@@ -37,7 +37,7 @@ public class CharaTests
 		// exp items 1 (6 x 50), 2 (2 x 200) and 101 (10 x 100): 1700 exp takes level 1 to 6 (mLevel kind 2: 1250)
 		string look = g.Look().Replace("\r", "");
 		Assert.Contains("_lvLabel: 6\n", look);
-		Assert.Contains("Item1\n      _numLabel: 0\n    Item2\n      _numLabel: 0", look);
+		Assert.Contains("Item1\n          _numLabel: 0\n        Item2\n          _numLabel: 0", look);
 		var u = g.Server.State.FindByTid("seed-player");
 		Assert.Equal((6, 0), (u.Char(3).level, u.items.Where(i => i.item_type_id == 1).Sum(i => i.num)));
 	}
@@ -86,5 +86,36 @@ public class CharaTests
 		Assert.NotSame(changed, DataUserInfo.Data.GetActiveDeck());
 		Assert.Equal(new[] { 1, 2, 0, 0 }, DataUserInfo.Data.GetActiveDeck().UserCharId);
 		Assert.Contains("_teamPowValue: 1,838", g.Look());	// characters 1 and 2 (977 + 861) without 3 (750)
+	}
+
+	[Fact]
+	public void AwakeningFromTheListRaisesTheLevelCap()
+	{
+		using var g = OpenChara(u => u.items.Add(new GameServerStandIn.ItemData { id = 200, item_type_id = 4, item_id = 401, num = 2 }));
+		// the list's awake button opens the awake page alone; its guide popup (materials, power after) awakens for 2 medals and 2 coins
+		g.Do("press UIChara_ListItem.OnPushAwake", "wait 30");
+		Assert.DoesNotContain("@UIChara_PowupUIs", g.Look());
+		g.Do("press UICharaContants_Awake.OnPushAwakeBtn", "wait 60", "press UIChara_KakuseiGuidePopup.OnPushAwakeBtn", "wait 60");
+		string look = g.Look();
+		Assert.Contains("_awakeLabel: 2", look);
+		Assert.Contains("_lvLimitLabel: /30", look);
+		Assert.Contains("_powLabel: 1,019", look);
+		var u = g.Server.State.FindByTid("seed-player");
+		Assert.Equal((2, 0, 4998), (u.Char(1).m_awake_id, u.items.Find(i => i.id == 200).num, u.Cur(4)));
+	}
+
+	[Fact]
+	public void ASkillLevelledToItsTopMakesASkillBall()
+	{
+		using var g = OpenChara(u => { u.Char(1).level = 20; u.Char(1).exp = 18050; u.skills[0].level = 9; u.skills[0].exp = 800; });
+		g.Do("press UICharaManager.ToPowupContent 1", "wait 30", "tap _tabObj_Skill", "wait 30", "press UIChara_SkillItem.OnPushBtn", "wait 60",
+			"press UIChara_SpecalUpParts.OnPushBtn", "wait 15", "press UIChara_SkillUpPopup.OnPushBtn", "wait 120");
+		// a skill item (100 exp) takes main skill 1 to its top, level 10, for 10 coins a point of exp (mSkillLevel 10's require_value)
+		var u = g.Server.State.FindByTid("seed-player");
+		Assert.Equal((10, 4, 4000), (u.skills[0].level, u.items.Find(i => i.item_id == 201).num, u.Cur(4)));
+		// at its top the main skill's button makes a ball of it (skill/generate on slot 1): a new skill of its kind at level 1
+		g.Do("press UIChara_SkillResult.PushOK", "wait 60", "press UIChara_SkillUpPopup.PushOK", "wait 60", "press UIChara_SkillItem.OnPushBtn", "wait 60", "tap ButtonOK", "wait 120");
+		Assert.Equal((8, 1, 1, 1), (u.skills.Count, u.skills[7].m_skill_id, u.skills[7].type, u.skills[7].level));
+		Assert.Contains("tamakaPref(Clone)", g.Look());	// the ball flew to the sub slot and shows its details
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for the game's API server: characters (get, strengthen, evolution, awake), skills, the deck and the hero book.
 // Rules come from the master tables: mItem.value is the exp an item gives, mLevel kind 2 the cumulative exp of a level,
-// mAwake.max_level the level cap, mCharEvolution(Item)/mCharAwake(Item) the materials, mSkillLevelItem/mSkillLevel skill exp.
+// mAwake.max_level the level cap, mCharEvolution(Item)/mCharAwake(Item) the materials (require_value in coins), mSkillLevelItem/mSkillLevel
+// skill exp (require_value coins a point of exp).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -105,13 +106,14 @@ namespace GameServerStandIn
 			{
 				var items = State.Master("mCharEvolutionItem").Where(x => GameState.I(x, "m_char_evolution_id") == GameState.I(evo, "id")).ToList();
 				if (items.Any(x => (u.items.Find(i => i.item_type_id == GameState.I(x, "m_item_type_id") && i.item_id == GameState.I(x, "m_item_id"))?.num ?? 0) < GameState.I(x, "value"))) throw new ApiError(code + 3);
+				if (!Pay(u, 52, 4, GameState.I(evo, "require_value"))) throw new ApiError(code + 4);	// coins, as the client checks them (require_value)
 				foreach (var x in items) TakeItem(u, GameState.I(x, "m_item_type_id"), GameState.I(x, "m_item_id"), GameState.I(x, "value"));
 			}
 			c.m_evolution_id = GameState.I(evo, "to_m_evolution_id");
 			PutCharChange(d, u);
 		}
 
-		/// <summary>char/awake: type 1 = next awake stage, 2 = limit break (max_awake); materials from mCharAwakeItem.</summary>
+		/// <summary>char/awake: type 1 = next awake stage, 2 = limit break (max_awake); materials from mCharAwakeItem, coins require_value.</summary>
 		void CharAwake(Req r, JsonObject d)
 		{
 			var u = r.User;
@@ -123,6 +125,7 @@ namespace GameServerStandIn
 			if (aw == null) throw new ApiError(type == 2 ? 5005007 : 5005005);
 			var items = State.Master("mCharAwakeItem").Where(x => GameState.I(x, "m_char_awake_id") == GameState.I(aw, "id")).ToList();
 			if (items.Any(x => (u.items.Find(i => i.item_type_id == GameState.I(x, "m_item_type_id") && i.item_id == GameState.I(x, "m_item_id"))?.num ?? 0) < GameState.I(x, "value"))) throw new ApiError(5005001);
+			if (!Pay(u, 52, 4, GameState.I(aw, "require_value"))) throw new ApiError(5005002);	// coins: the ultimate page shows require_value as its coin cost
 			foreach (var x in items) TakeItem(u, GameState.I(x, "m_item_type_id"), GameState.I(x, "m_item_id"), GameState.I(x, "value"));
 			if (type == 2) c.max_awake = 1;
 			else c.m_awake_id = GameState.I(aw, "m_awake_id");
@@ -160,14 +163,14 @@ namespace GameServerStandIn
 				exp += GameState.I(m, "value") * num;
 				use.Add((it, num));
 			}
+			int total = s.exp + exp, level = s.level;
+			JsonObject Row(int lv) => State.MasterRow("mSkillLevel", x => GameState.I(x, "type") == s.type && GameState.I(x, "level") == lv);
+			while (level < max && Row(level + 1) != null && GameState.I(Row(level + 1), "exp") <= total) level++;
+			// coins as the popup counts them: the next level's require_value a point of exp (at the top level, of the exp it took)
+			var price = Row(level < max ? level + 1 : level);
+			if (price != null && !Pay(u, 52, 4, GameState.I(price, "require_value") * (level < max ? exp : exp - (total - GameState.I(price, "exp"))))) throw new ApiError(6001002);
 			foreach (var x in use) x.item.num -= x.num;
-			s.exp += exp;
-			while (s.level < max)
-			{
-				var next = State.MasterRow("mSkillLevel", x => GameState.I(x, "type") == s.type && GameState.I(x, "level") == s.level + 1);
-				if (next == null || GameState.I(next, "exp") > s.exp) break;
-				s.level++;
-			}
+			(s.exp, s.level) = (total, level);
 			PutCharChange(d, u);
 		}
 
@@ -185,21 +188,15 @@ namespace GameServerStandIn
 			d["skills"] = SkillsJ(u);
 		}
 
-		/// <summary>skill/generate: fills an empty slot with a new skill of the character's own (mChar.skill; slot 1 active, others passive).</summary>
+		/// <summary>skill/generate: the main skill in slot 1 or 2 makes a skill ball, a new skill of its kind at level 1 (the player equips it in a sub slot).</summary>
 		void SkillGenerate(Req r, JsonObject d)
 		{
 			var u = r.User;
 			var c = u.Char(r.Int("char_id"));
 			int slot = r.Int("slot");
-			if (c == null || slot < 1 || slot > 4) throw new ApiError(6003005);
-			if (SlotSkill(c, slot) != 0) throw new ApiError(6003004);
-			var skill = State.MChar(c.m_char_id)?["skill"]?.AsArray();
-			int type = slot == 1 ? 1 : 2;
-			int mid = skill != null && skill.Count >= type ? (int)skill[type - 1].GetValue<double>() : 0;
-			if (mid == 0) mid = 1;
-			var s = new SkillData { id = NextSkillId(u), type = type, m_skill_id = mid };
-			u.skills.Add(s);
-			SetSlotSkill(c, slot, s.id);
+			var main = c == null || slot < 1 || slot > 2 ? null : u.skills.Find(x => x.id == SlotSkill(c, slot));
+			if (main == null) throw new ApiError(6003005);
+			u.skills.Add(new SkillData { id = NextSkillId(u), type = main.type, m_skill_id = main.m_skill_id });
 			d["chars"] = CharsJ(u);
 			d["skills"] = SkillsJ(u);
 		}

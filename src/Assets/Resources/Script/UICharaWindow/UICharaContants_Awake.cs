@@ -11,6 +11,7 @@ public class UICharaContants_Awake : UICharaContants
 	[SerializeField] private UILabel _awakeLabel;		// 現在の覚醒段階
 	[SerializeField] private GameObject _execButton;	// 覚醒ボタン
 	[SerializeField] private UIToggle _universalToggle;	// 汎用素材を使う
+	[SerializeField] private GameObject _guidePopupPref;	// 覚醒ガイドポップアップ（UIChara_KakuseiGuidePopup）
 	private const int AWAKE_TYPE = 1;	// 覚醒（2は奥義：UICharaContants_Ougi）
 	private bool _isConnecting = false;
 	#endregion
@@ -32,7 +33,19 @@ public class UICharaContants_Awake : UICharaContants
 	}
 
 	/// <summary>
-	/// [覚醒]ボタン（覚醒ガイドポップアップからも呼ばれる）
+	/// [覚醒]ボタン：覚醒ガイドポップアップ（素材の所持数と使用数、覚醒後の戦闘力）を開く
+	/// </summary>
+	public void OnPushAwakeBtn()
+	{
+		if (_isConnecting || _cMgr == null || _cMgr.CurrentTChar == null)
+			return;
+		if (!MetaSceneManager.SyvoraUIEvtMgr.IsUIEventAcceptable(true))
+			return;
+		NGUITools.AddChild(GameObject.FindGameObjectWithTag("UIRoot"), _guidePopupPref).GetComponent<UIChara_KakuseiGuidePopup>().Init();
+	}
+
+	/// <summary>
+	/// 覚醒開始（覚醒ガイドポップアップの覚醒ボタンから呼ばれる）
 	/// </summary>
 	public void StartAwakeBtn()
 	{
