@@ -464,6 +464,9 @@ public static class Scenes
 				var root = new GameObject(name) { isPlaceholder = true };
 				// each main scene holds its own MetaSceneManager: its UI event manager starts afresh with the scene
 				if (!_subScenes.Any(sub => sub[1] == name)) SceneObject("MetaSceneManager").transform.SetParent(root.transform, false);
+				// the windows that a main scene opened on the UI root were its own (each scene held its UI root): they go with it
+				if (!_subScenes.Any(sub => sub[1] == name))
+					foreach (Transform w in GameObject.FindGameObjectWithTag("UIRoot").transform.Cast<Transform>().Where(t => t.name != "Camera").ToArray()) UnityEngine.Object.Destroy(w.gameObject);
 				foreach (string r in roots) SceneObject(r).transform.SetParent(root.transform, false);
 				Nest(root);
 			});
