@@ -9,9 +9,9 @@ using Xunit;
 // (DataBattle.SetValue_BattleStart), and the Battle scene's BattleManager builds the sides (Init, InitPlayerData, InitEnemyData).
 public class BattleTests
 {
-	static BattleManager ResumeBattle(GameRun g)
+	static BattleManager ResumeBattle(GameRun g, int helper = 0)
 	{
-		g.Server.State.FindByTid("seed-player").battle = new GameServerStandIn.BattleState { quest_id = 1001, deck_no = 1 };
+		g.Server.State.FindByTid("seed-player").battle = new GameServerStandIn.BattleState { quest_id = 1001, deck_no = 1, help_user_id = helper };
 		Assert.True(g.Reach(GameManager.eGameState.Title));
 		g.Do("press Title.OnStart");
 		Assert.True(g.Until(() => Program.FindObject("Btn_Cancel") != null));
@@ -113,6 +113,22 @@ public class BattleTests
 		Assert.True(g.Reach(GameManager.eGameState.Home));
 		Assert.Contains("_coinLbl: 5,200", g.Look());
 		Assert.Null(g.Server.State.FindByTid("seed-player").battle);
+	}
+
+	[Fact]
+	public void AfterAWinTheResultSendsAFriendRequestToAHelperWhoIsNoFriend()
+	{
+		using var g = new GameRun();
+		foreach (var m in g.Server.State.Master("mChar").Where(m => (int)m["id"] > 900)) { m["hp"] = 10; m["max_hp"] = 10; }
+		BattleManager bm = ResumeBattle(g, 4);												// Cela helps: no friend of the seed's player
+		Assert.True(g.Until(() => { if (bm.state == BattleManager.State.PlayerAttackSelectPhase) g.Do("press PlayerController.PushAttack"); return bm.state == BattleManager.State.GameEnd; }, 4000));
+		g.Do("wait 150", "press UIResultManager.NextSceneSlide", "wait 60", "press UIResultManager.NextSceneSlide", "wait 60", "press UIResultManager.NextSceneSlide", "wait 60");
+		Assert.Contains("_friendParts(Clone): Cela", g.Look());								// ResultFriend, after the treasures
+		g.Do("tap FriendButton", "wait 60", "tap ButtonOK", "wait 120");					// friend/request, then its confirmation
+		Assert.Equal(new[] { 4 }, g.Server.State.FindByTid("seed-player").my_requests);
+		Assert.Contains(1, g.Server.State.FindById(4).others_requests);
+		g.Do("tap ButtonOK", "wait 60", "press UIResultManager.NextSceneSlide");
+		Assert.True(g.Reach(GameManager.eGameState.Home));
 	}
 
 	[Fact]
