@@ -117,5 +117,8 @@ public class CharaTests
 		g.Do("press UIChara_SkillResult.PushOK", "wait 60", "press UIChara_SkillUpPopup.PushOK", "wait 60", "press UIChara_SkillItem.OnPushBtn", "wait 60", "tap ButtonOK", "wait 120");
 		Assert.Equal((8, 1, 1, 1), (u.skills.Count, u.skills[7].m_skill_id, u.skills[7].type, u.skills[7].level));
 		Assert.Contains("tamakaPref(Clone)", g.Look());	// the ball flew to the sub slot and shows its details
+		// a touch closes the ball's box and the scene takes touches again: the ball is equipped in the sub slot
+		g.Do("tap tamakaPref(Clone)", "wait 30", "tap Sub1", "wait 60", "tap " + u.skills[7].id, "wait 60");
+		Assert.Equal(u.skills[7].id, u.Char(1).skill_3);
 	}
 }

@@ -10,6 +10,7 @@ public class SkillBox : MonoBehaviour
 	[SerializeField] private UILabel _lvLabel;
 	[SerializeField] private UILabel _descLabel;
 	[SerializeField] private UILabel _countLabel;	// 使用回数
+	private bool _isTamaka;	// 玉化の結果表示中：タッチで閉じ、操作を戻す
 
 	#region 詳細表示
 	/// <summary>
@@ -29,6 +30,7 @@ public class SkillBox : MonoBehaviour
 		SetDesc(GetActiveSkillDesc(mSkill, level));
 		SetCount("使用回数" + skillCount.ToString());
 
+		_isTamaka = isTamaka;
 		if (isTamaka)
 			gameObject.SetActive(true);
 	}
@@ -50,6 +52,7 @@ public class SkillBox : MonoBehaviour
 		SetDesc(LocalizeText.GetSkillDesc(mSkill.id, ApiDef.eSkillMaster.Passive, skillPow));
 		SetCount(string.Empty);
 
+		_isTamaka = isTamaka;
 		if (isTamaka)
 			gameObject.SetActive(true);
 	}
@@ -93,6 +96,17 @@ public class SkillBox : MonoBehaviour
 	#endregion
 
 	#region 内部処理
+	void Update()
+	{
+		// 玉化の結果：StartTamakaが止めたタッチを、BOXを閉じるタッチで戻す
+		if (_isTamaka && Input.GetMouseButtonDown(0))
+		{
+			_isTamaka = false;
+			gameObject.SetActive(false);
+			MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = false;
+		}
+	}
+
 	private UnitSkill.ActiveSkillParam GetActiveSkill(Unit unit, int idx)
 	{
 		if (unit == null || unit.BaseSkill == null || idx < 0 || idx >= unit.BaseSkill.ActiveSkillList.Count)
