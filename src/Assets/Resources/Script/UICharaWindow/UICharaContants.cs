@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
 /// キャラ強化パネル（UIChara_PowupPanel）の各コンテンツ（レベル・進化・スキル・奥義・覚醒）の元になるクラス
@@ -8,6 +9,7 @@ public abstract class UICharaContants : MonoBehaviour
 {
 	#region 変数
 	[SerializeField] private UIChara_PowupPanel _powupPanel;	// 未設定なら親から探す
+	protected bool _isConnecting = false;	// 強化API通信中
 	#endregion
 
 	#region プロパティ
@@ -55,5 +57,44 @@ public abstract class UICharaContants : MonoBehaviour
 	/// 表示更新（キャラデータ更新後）
 	/// </summary>
 	public abstract void UpdateParam();
+
+	/// <summary>
+	/// 強化APIを送れるか（通信中でなく、キャラを選んでいる）
+	/// </summary>
+	protected bool CanExec()
+	{
+		return !_isConnecting && _cMgr != null && _cMgr.CurrentTChar != null;
+	}
+
+	/// <summary>
+	/// 強化API通信：成功ならキャラデータとパネルを更新、失敗ならエラーダイアログ
+	/// </summary>
+	protected IEnumerator CrApiExec(IEnumerator cr)
+	{
+		_isConnecting = true;
+		Loading.StartConnecting(false);
+		MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = true;
+		yield return GameManager.Instance.StartCoroutine(cr);
+		LanritecApi.LanritecApiRes res = (LanritecApi.LanritecApiRes)cr.Current;
+		Loading.FinishConnecting();
+		MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = false;
+		_isConnecting = false;
+
+		if (res.HandlingCode == 0)
+		{
+			// 正常
+			LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_007, LanritecSndGroup.eSubGroup.Non);
+			_cMgr.UpdateTCharaData();
+			_pwPanel.UpdateParam();
+			yield break;
+		}
+
+		yield return GameManager.Instance.StartCoroutine(CommonDialogManager.Instance.CrMessageDialog_OK(
+			_rootObj,
+			CommonDialogManager.eTitleKind.Error,
+			LocalizeText.GetLocalizeTextFormat(eLocTextNum.CommonErr1),
+			true));
+		UpdateParam();
+	}
 	#endregion
 }

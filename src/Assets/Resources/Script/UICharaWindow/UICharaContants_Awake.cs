@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections;
 
 /// <summary>
 /// キャラ強化：覚醒コンテンツ
@@ -13,7 +12,6 @@ public class UICharaContants_Awake : UICharaContants
 	[SerializeField] private UIToggle _universalToggle;	// 汎用素材を使う
 	[SerializeField] private GameObject _guidePopupPref;	// 覚醒ガイドポップアップ（UIChara_KakuseiGuidePopup）
 	private const int AWAKE_TYPE = 1;	// 覚醒（2は奥義：UICharaContants_Ougi）
-	private bool _isConnecting = false;
 	#endregion
 
 	#region メソッド
@@ -37,7 +35,7 @@ public class UICharaContants_Awake : UICharaContants
 	/// </summary>
 	public void OnPushAwakeBtn()
 	{
-		if (_isConnecting || _cMgr == null || _cMgr.CurrentTChar == null)
+		if (!CanExec())
 			return;
 		if (!MetaSceneManager.SyvoraUIEvtMgr.IsUIEventAcceptable(true))
 			return;
@@ -49,44 +47,12 @@ public class UICharaContants_Awake : UICharaContants
 	/// </summary>
 	public void StartAwakeBtn()
 	{
-		if (_isConnecting || _cMgr == null || _cMgr.CurrentTChar == null)
+		if (!CanExec())
 			return;
 		if (!MetaSceneManager.SyvoraUIEvtMgr.IsUIEventAcceptable(true))
 			return;
-		StartCoroutine(ApiExec(_cMgr.CurrentTChar.Id));
-	}
-
-	/// <summary>
-	/// API通信 覚醒
-	/// </summary>
-	private IEnumerator ApiExec(int tid)
-	{
-		_isConnecting = true;
-		Loading.StartConnecting(false);
-		MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = true;
 		int universal = (_universalToggle != null && _universalToggle.value) ? 1 : 0;
-		IEnumerator cr = Api_05005_CharAwake.CrApiComm(tid, AWAKE_TYPE, universal);
-		yield return GameManager.Instance.StartCoroutine(cr);
-		LanritecApi.LanritecApiRes res = (LanritecApi.LanritecApiRes)cr.Current;
-		Loading.FinishConnecting();
-		MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = false;
-		_isConnecting = false;
-
-		if (res.HandlingCode == 0)
-		{
-			// 正常
-			LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_007, LanritecSndGroup.eSubGroup.Non);
-			_cMgr.UpdateTCharaData();
-			_pwPanel.UpdateParam();
-			yield break;
-		}
-
-		yield return GameManager.Instance.StartCoroutine(CommonDialogManager.Instance.CrMessageDialog_OK(
-			_rootObj,
-			CommonDialogManager.eTitleKind.Error,
-			LocalizeText.GetLocalizeTextFormat(eLocTextNum.CommonErr1),
-			true));
-		UpdateParam();
+		StartCoroutine(CrApiExec(Api_05005_CharAwake.CrApiComm(_cMgr.CurrentTChar.Id, AWAKE_TYPE, universal)));
 	}
 	#endregion
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections;
 
 /// <summary>
 /// キャラ強化：進化コンテンツ
@@ -10,7 +9,6 @@ public class UICharaContants_PowUp : UICharaContants
 	#region 変数
 	[SerializeField] private UILabel _evolutionLabel;		// 現在の進化段階
 	[SerializeField] private GameObject _execButton;	// 進化ボタン
-	private bool _isConnecting = false;
 	#endregion
 
 	#region メソッド
@@ -34,11 +32,11 @@ public class UICharaContants_PowUp : UICharaContants
 	/// </summary>
 	public void OnPushExec()
 	{
-		if (_isConnecting || _cMgr == null || _cMgr.CurrentTChar == null)
+		if (!CanExec())
 			return;
 		if (!MetaSceneManager.SyvoraUIEvtMgr.IsUIEventAcceptable(true))
 			return;
-		StartCoroutine(ApiExec(_cMgr.CurrentTChar.Id, false));
+		StartCoroutine(CrApiExec(Api_05003_CharEvolution.CrApiComm(_cMgr.CurrentTChar.Id)));
 	}
 
 	/// <summary>
@@ -46,41 +44,9 @@ public class UICharaContants_PowUp : UICharaContants
 	/// </summary>
 	public void StartCharPowUpByDia()
 	{
-		if (_isConnecting || _cMgr == null || _cMgr.CurrentTChar == null)
+		if (!CanExec())
 			return;
-		StartCoroutine(ApiExec(_cMgr.CurrentTChar.Id, true));
-	}
-
-	/// <summary>
-	/// API通信 進化
-	/// </summary>
-	private IEnumerator ApiExec(int tid, bool byDia)
-	{
-		_isConnecting = true;
-		Loading.StartConnecting(false);
-		MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = true;
-		IEnumerator cr = byDia ? Api_05008_CharEvolution_by_dia.CrApiComm(tid) : Api_05003_CharEvolution.CrApiComm(tid);
-		yield return GameManager.Instance.StartCoroutine(cr);
-		LanritecApi.LanritecApiRes res = (LanritecApi.LanritecApiRes)cr.Current;
-		Loading.FinishConnecting();
-		MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = false;
-		_isConnecting = false;
-
-		if (res.HandlingCode == 0)
-		{
-			// 正常
-			LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_007, LanritecSndGroup.eSubGroup.Non);
-			_cMgr.UpdateTCharaData();
-			_pwPanel.UpdateParam();
-			yield break;
-		}
-
-		yield return GameManager.Instance.StartCoroutine(CommonDialogManager.Instance.CrMessageDialog_OK(
-			_rootObj,
-			CommonDialogManager.eTitleKind.Error,
-			LocalizeText.GetLocalizeTextFormat(eLocTextNum.CommonErr1),
-			true));
-		UpdateParam();
+		StartCoroutine(CrApiExec(Api_05008_CharEvolution_by_dia.CrApiComm(_cMgr.CurrentTChar.Id)));
 	}
 	#endregion
 }
