@@ -467,22 +467,11 @@ public static class Scenes
 	public static void Start(string bootTo = null)
 	{
 		_bootTo = bootTo == null ? GameManager.eGameState.Title : (GameManager.eGameState)Enum.Parse(typeof(GameManager.eGameState), bootTo);
-		Engine.SceneComponentCreated -= WireEvents;
-		Engine.SceneComponentCreated += WireEvents;
-		Engine.SceneComponentCreated -= HoldPrefabs;
-		Engine.SceneComponentCreated += HoldPrefabs;
-		Engine.SceneComponentCreated -= EditorData;
-		Engine.SceneComponentCreated += EditorData;
-		Engine.SceneComponentCreated -= NameObjects;
-		Engine.SceneComponentCreated += NameObjects;
-		Engine.SceneComponentCreated -= FillArrays;
-		Engine.SceneComponentCreated += FillArrays;
-		Engine.SceneComponentCreated -= QuestWindowLayout;
-		Engine.SceneComponentCreated += QuestWindowLayout;
-		Engine.SceneComponentCreated -= MultiWindowLayout;
-		Engine.SceneComponentCreated += MultiWindowLayout;
-		Engine.SceneComponentCreated -= MakeTabsAndInputs;
-		Engine.SceneComponentCreated += MakeTabsAndInputs;
+		foreach (Action<Component> set in new Action<Component>[] { WireEvents, HoldPrefabs, EditorData, NameObjects, FillArrays, QuestWindowLayout, MultiWindowLayout, MakeTabsAndInputs })
+		{
+			Engine.SceneComponentCreated -= set;
+			Engine.SceneComponentCreated += set;
+		}
 		foreach (string[] s in _table)
 		{
 			string[] roots = s.Skip(1).ToArray();
@@ -491,11 +480,13 @@ public static class Scenes
 			SceneManager.RegisterScene(name, () => {
 				// the scene's objects sit under its root, as they did in the editor (code looks at transform.parent)
 				var root = new GameObject(name) { isPlaceholder = true };
-				// each main scene holds its own MetaSceneManager: its UI event manager starts afresh with the scene
-				if (!_subScenes.Any(sub => sub[1] == name)) SceneObject("MetaSceneManager").transform.SetParent(root.transform, false);
-				// the windows that a main scene opened on the UI root were its own (each scene held its UI root): they go with it
 				if (!_subScenes.Any(sub => sub[1] == name))
+				{
+					// each main scene holds its own MetaSceneManager: its UI event manager starts afresh with the scene
+					SceneObject("MetaSceneManager").transform.SetParent(root.transform, false);
+					// the windows that a main scene opened on the UI root were its own (each scene held its UI root): they go with it
 					foreach (Transform w in GameObject.FindGameObjectWithTag("UIRoot").transform.Cast<Transform>().Where(t => t.name != "Camera").ToArray()) UnityEngine.Object.Destroy(w.gameObject);
+				}
 				foreach (string r in roots) SceneObject(r).transform.SetParent(root.transform, false);
 				Nest(root);
 			});
