@@ -32,10 +32,12 @@ public class UIGrid : MonoBehaviour
 	protected virtual void Update() { if (_reposition) Reposition(); }
 
 	/// <summary>The children that take a cell, in the grid's order.</summary>
-	public List<Transform> GetChildList()
+	public List<Transform> GetChildList() { return ChildList(transform, hideInactive, onCustomSort, sorting); }
+	/// <summary>A layout's children that take a place, sorted (UITable's Sorting has the same values).</summary>
+	internal static List<Transform> ChildList(Transform parent, bool hideInactive, Comparison<Transform> onCustomSort, Sorting sorting)
 	{
 		var list = new List<Transform>();
-		foreach (Transform t in transform) if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
+		foreach (Transform t in parent) if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
 		if (onCustomSort != null) list.Sort(onCustomSort);
 		else if (sorting == Sorting.Alphabetic) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
 		else if (sorting == Sorting.Horizontal) list.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
@@ -110,16 +112,7 @@ public class UITable : MonoBehaviour
 	protected virtual void Start() { Reposition(); }
 	protected virtual void LateUpdate() { if (_reposition) Reposition(); }
 
-	public List<Transform> GetChildList()
-	{
-		var list = new List<Transform>();
-		foreach (Transform t in transform) if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-		if (onCustomSort != null) list.Sort(onCustomSort);
-		else if (sorting == Sorting.Alphabetic) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-		else if (sorting == Sorting.Horizontal) list.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
-		else if (sorting == Sorting.Vertical) list.Sort((a, b) => b.localPosition.y.CompareTo(a.localPosition.y));
-		return list;
-	}
+	public List<Transform> GetChildList() { return UIGrid.ChildList(transform, hideInactive, onCustomSort, (UIGrid.Sorting)sorting); }
 
 	/// <summary>Places the children in rows of 'columns' (one row when 0), each column as wide and each row as tall
 	/// as its biggest child widget, padding around each.</summary>
