@@ -138,6 +138,8 @@ public static class Scenes
 		new[] { "UIQuestWindow._sutaminaWdwPrefab", "UIPurchaseWindow_Stamina" },
 		new[] { "UIMultiManager._multiMainObj", "UIMultiContent_Main" }, new[] { "UIMultiManager._hostObj", "UIMultiContent_Host" },
 		new[] { "UIMenuContent_Menu._currencyInfoWindowPref", "UICurrencyWindow" },
+		new[] { "UIMenuContent_TakeOver._takeoverWindowPref", "UITakeoverWindow" },
+		new[] { "UIMenuBar._messageLogWindowPref", "UIMessageLogWindow" }, new[] { "UIProfileWindow._messageLogWdwPref", "UIMessageLogWindow" },
 	};
 	/// <summary>Fields that point to a prefab though their name does not say so ("Owner._field").</summary>
 	static readonly string[] _prefabFields = { "UIQuestItem_Quest._questSweepWindow", "UIExQuest_Difficult._questSweepWindow" };
@@ -163,6 +165,7 @@ public static class Scenes
 		new[] { "UIMenuBar._btn_Home", "Home" }, new[] { "UIMenuBar._btn_Quest", "Quest" }, new[] { "UIMenuBar._btn_Event", "Event" },
 		new[] { "UIMenuBar._btn_Multi", "Multi" }, new[] { "UIMenuBar._btn_Chara", "Charactor" }, new[] { "UIMenuBar._btn_Gacha", "Gacha" },
 		new[] { "UIMenuBar._btn_Shop", "Shop" },
+		new[] { "UIMessageLogWindow._worldTab", "World Tab" }, new[] { "UIMessageLogWindow._privateTab", "Private Tab" },
 	};
 	static void NameObjects(Component c)
 	{
@@ -185,6 +188,14 @@ public static class Scenes
 	static readonly string[][] _tabFields =
 	{
 		new[] { "UIChara_PowupUIs.OnChangeTab", "_tabObj_Level", "_tabObj_PowUp", "_tabObj_Skill", "_tabObj_Ougi" },
+		new[] { "UIMessageLogWindow.OnChangeTab", "_worldTab", "_privateTab" },
+		new[] { "UIChara_CommonUIs.OnChangeChara", "_charaIconPrefab" }, new[] { "CharaSelectWindow.OnChangeChara", "_charaIconPrefab" },
+	};
+	/// <summary>Buttons and input fields that the editor wired to their owner's handler: "Owner._field", the handler (a button's onClick, an input's onChange).</summary>
+	static readonly string[][] _controls =
+	{
+		new[] { "UITakeoverWindow._btn", "OnPushTakeover" }, new[] { "UITakeoverWindow._codeInput", "OnChangeInput" }, new[] { "UITakeoverWindow._passInput", "OnChangeInput" },
+		new[] { "StoryDebug._btnStart", "OnPushStart" },
 	};
 	/// <summary>Input fields inside a scene part that handlers take as arguments: "Owner._field", the fields; the part starts hidden.</summary>
 	static readonly string[][] _inputs =
@@ -209,13 +220,18 @@ public static class Scenes
 		foreach (string[] p in _tabFields.Where(p => p[0].StartsWith(c.GetType().Name + ".")))
 			foreach (string name in p.Skip(1))
 			{
-				var tab = (GameObject)Field(c, name);
+				GameObject tab = Field(c, name) is Component tc ? tc.gameObject : (GameObject)Field(c, name);
 				UIToggle toggle = tab.GetComponent<UIToggle>();
 				toggle.group = 100 + Array.IndexOf(_tabFields, p);
 				var call = new EventDelegate((MonoBehaviour)c, p[0].Substring(p[0].IndexOf('.') + 1));
 				call.parameters[0].value = tab;
 				toggle.onChange.Add(call);
 			}
+		foreach (string[] p in _controls.Where(p => p[0].StartsWith(c.GetType().Name + ".")))
+		{
+			object part = Field(c, p[0].Substring(p[0].IndexOf('.') + 1));
+			(part is UIInput input ? input.onChange : ((UIButton)part).onClick).Add(new EventDelegate((MonoBehaviour)c, p[1]));
+		}
 		foreach (string[] p in _inputs.Where(p => p[0].StartsWith(c.GetType().Name + ".")))
 		{
 			FieldInfo f = c.GetType().GetField(p[0].Substring(p[0].IndexOf('.') + 1), BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);

@@ -57,13 +57,15 @@ public class UIToggle : MonoBehaviour
 	public bool optionCanBeNone;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	[SerializeField] bool mIsActive;
-	bool _set;
+	bool _started;
 
-	public bool value { get { return mIsActive; } set { _set = true; Set(value); } }
+	/// <summary>The state; set before the toggle's Start, it is the state the toggle starts in (Start sets it and runs onChange).</summary>
+	public bool value { get { return _started ? mIsActive : startsActive; } set { if (_started) Set(value); else startsActive = value; } }
 
+	void Awake() { _started = false; }	// a copy of a started toggle starts afresh
 	void OnEnable() { if (!list.Contains(this)) list.Add(this); }
 	void OnDisable() { list.Remove(this); }
-	void Start() { if (!_set && startsActive && !mIsActive) Set(true); }
+	void Start() { _started = true; if (startsActive && !mIsActive) Set(true); }
 	void OnClick() { if (enabled) value = !value; }
 
 	/// <summary>Changes the state: others of the group turn off, and onChange runs.</summary>
