@@ -16,7 +16,7 @@ public static class Scenes
 	{
 		new[] { "Title", "Title" },
 		new[] { "EntryName", "EntryName" },
-		new[] { "Home", "UIHomeManager#UIManager", "HomeCharaStatus", "UILoginBonus", "UIMenuBar#MenuBar", "UIMenuDock#UIMenuDock", "UIUserInfo#UIUserInfo" },
+		new[] { "Home", "UIHomeManager#UIManager", "HomeCharaStatus", "UILoginBonus", "UIBannerManager", "UIMenuBar#MenuBar", "UIMenuDock#UIMenuDock", "UIUserInfo#UIUserInfo" },
 		new[] { "Menu", "UIMenuManager#UIManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
 		new[] { "Chara", "UICharaManager#UIManager", "UIChara_CharaListPanel", "UIChara_PowupPanel", "UIChara_CommonUIs", "UIChara_PowupUIs",
 			"UIChara_AwakeUIs", "UICharaContants_Level", "UICharaContants_PowUp", "UICharaContants_Skill", "UICharaContants_Ougi", "UICharaContants_Awake",
@@ -142,15 +142,17 @@ public static class Scenes
 		new[] { "UIMenuBar._messageLogWindowPref", "UIMessageLogWindow" }, new[] { "UIProfileWindow._messageLogWdwPref", "UIMessageLogWindow" },
 	};
 	/// <summary>Fields that point to a prefab though their name does not say so ("Owner._field").</summary>
-	static readonly string[] _prefabFields = { "UIQuestItem_Quest._questSweepWindow", "UIExQuest_Difficult._questSweepWindow" };
+	static readonly string[] _prefabFields = { "UIQuestItem_Quest._questSweepWindow", "UIExQuest_Difficult._questSweepWindow", "UIBannerManager._bannerItem", "UIBannerManager._bannerBtnItem" };
 	static void HoldPrefabs(Component c)
 	{
 		foreach (string p in _prefabFields.Where(p => p.StartsWith(c.GetType().Name + ".")))
 		{
 			FieldInfo f = c.GetType().GetField(p.Substring(p.IndexOf('.') + 1), BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-			if (!(f.GetValue(c) is Component blank)) continue;
-			UnityEngine.Object.DestroyImmediate(blank.gameObject);
-			f.SetValue(c, Engine.CreatePlaceholderAsset(f.Name).GetComponent(f.FieldType));
+			GameObject blank = Part(c, f.Name);
+			if (blank == null) continue;
+			UnityEngine.Object.DestroyImmediate(blank);
+			GameObject prefab = Engine.CreatePlaceholderAsset(f.Name);
+			f.SetValue(c, f.FieldType == typeof(GameObject) ? prefab : (object)prefab.GetComponent(f.FieldType));
 		}
 		foreach (string[] p in _prefabs.Where(p => p[0].StartsWith(c.GetType().Name + ".")))
 		{
@@ -220,7 +222,7 @@ public static class Scenes
 		foreach (string[] p in _tabFields.Where(p => p[0].StartsWith(c.GetType().Name + ".")))
 			foreach (string name in p.Skip(1))
 			{
-				GameObject tab = Field(c, name) is Component tc ? tc.gameObject : (GameObject)Field(c, name);
+				GameObject tab = Part(c, name);
 				UIToggle toggle = tab.GetComponent<UIToggle>();
 				toggle.group = 100 + Array.IndexOf(_tabFields, p);
 				var call = new EventDelegate((MonoBehaviour)c, p[0].Substring(p[0].IndexOf('.') + 1));
@@ -457,6 +459,13 @@ public static class Scenes
 				content.SetActive(false);
 				content.GetComponent(GameType(p[1]));
 			}
+		if (c is UIBannerManager banners)
+		{
+			// a banner (a copy of the banner prefab) takes a touch: its press holds the scrolling, its release opens the banner's news
+			UIEventTrigger touch = ((GameObject)Field(banners, "_bannerItem")).GetComponent<UIEventTrigger>();
+			touch.onPress.Add(new EventDelegate(banners, "OnPushBanner"));
+			touch.onRelease.Add(new EventDelegate(banners, "OnReleaseBanner"));
+		}
 		if (c is UIMenuContent_IssuePass pass)
 			// the two password fields show what is typed on their labels
 			foreach (string name in new[] { "_pass_input1", "_pass_input2" })
@@ -478,6 +487,8 @@ public static class Scenes
 				((System.Collections.Generic.List<GameObject>)Field(c, "_AttrPrefab")).Add(Engine.CreatePlaceholderAsset("attr_" + a));
 	}
 	static object Field(object target, string name) { return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target); }
+	/// <summary>The object that a field points to (the field holds it or one of its components).</summary>
+	static GameObject Part(object target, string name) { return Field(target, name) is Component pc ? pc.gameObject : Field(target, name) as GameObject; }
 
 	/// <summary>Registers every scene and loads the first one.</summary>
 	public static void Start(string bootTo = null)

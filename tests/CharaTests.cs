@@ -10,10 +10,7 @@ public class CharaTests
 	{
 		var g = new GameRun();
 		seed?.Invoke(g.Server.State.FindByTid("seed-player"));
-		Assert.True(g.Reach(GameManager.eGameState.Title));
-		g.Do("press Title.OnStart");
-		Assert.True(g.Reach(GameManager.eGameState.Home));
-		g.Do("wait 90", "press UILoginBonus.PushSkip", "wait 200", "press UIMenuBar.MoveScene Charactor");
+		g.LogIn().Do("press UIMenuBar.MoveScene Charactor");
 		Assert.True(g.Reach(GameManager.eGameState.Chara));
 		g.Do("wait 30");
 		return g;

@@ -60,13 +60,17 @@ public sealed class GameRun : IDisposable
 
 	public string Look() { return Program.Look(); }
 
-	/// <summary>Logs in from Title to Home and lets the login bonus calendar play out (skipped as the player would).</summary>
+	/// <summary>Logs in from Title to Home and lets the login bonus calendar play out (skipped as the player would), then
+	/// closes what follows it: the notice of each mission cleared (story 7000), then the news.</summary>
 	public GameRun LogIn()
 	{
 		Assert.True(Reach(GameManager.eGameState.Title));
 		Do("press Title.OnStart");
 		Assert.True(Reach(GameManager.eGameState.Home));
-		return Do("wait 90", "press UILoginBonus.PushSkip", "wait 200");
+		Do("wait 90", "press UILoginBonus.PushSkip", "wait 200");
+		while (Until(() => Program.FindObject("_objBtnClose") != null || Program.FindObject("_newsWindowPrefab") != null, 120))
+			Do(Program.FindObject("_objBtnClose") != null ? "tap _objBtnClose" : "press UINewsWindow.PushClose", "wait 60");
+		return this;
 	}
 
 	/// <summary>The text of the label at that name or path.</summary>

@@ -35,6 +35,8 @@ public class HomePrePost : GameMgrPrePostMonoBehaviour
 		// プロフィールキャラの立ち絵と背景
 		yield return StartCoroutine(ABLoaderCharaHome.CrLoadAssetBundle(DataUserInfo.Data.User.Profile_t_char_id));
 		yield return StartCoroutine(ABLoaderHome.CrLoadAssetBundle(_loadhomeBG));
+		// イベントバナー
+		yield return StartCoroutine(ABLoaderEventNews.CrLoadEventNewsArray(DataUserInfo.Data.Banners));
 
 		yield return StartCoroutine(SoundUtil.CrBgmDownload(LanritecSndEnum.eName.bgm_002));
 		LanritecSndChannel.Instance.PlayBGM(LanritecSndEnum.eName.bgm_002, LanritecSndChannel.eSwicthBgm.Stop, LanritecSndGroup.eSubGroup.Non);
@@ -45,6 +47,7 @@ public class HomePrePost : GameMgrPrePostMonoBehaviour
 		ABLoaderHome.ReleaseDic();
 		ABLoaderCharaHome.ReleaseDic();
 		ABLoaderSpineChar.ReleaseAssetBundle();
+		ABLoaderEventNews.ReleaseAssetBundle();
 		LanritecAssetBundleLoader.ReleaseAssetBundle(InterfaceABCache.eGroup.Bgm);
 		Resources.UnloadUnusedAssets();
 		yield break;
