@@ -45,6 +45,8 @@ public static class Scenes
 	/// Scene parts that the editor put inside another part (the code shows and hides them with it): the part (or the scene), then
 	/// those inside it; "-" marks one that starts hidden. The Chara scene opens on its list: the power-up panel shows when a
 	/// character is picked, with its common part and either its tabs' contents (SetContent shows one, hides the one before) or awakening.
+	/// A script's own part ("Owner._field") holds others of its fields: another player's profile hides the player's own controls,
+	/// the Menu's password page its inputs once issued.
 	/// </summary>
 	static readonly string[][] _inside =
 	{
@@ -52,6 +54,9 @@ public static class Scenes
 		new[] { "UIChara_PowupPanel", "UIChara_CommonUIs", "UIChara_PowupUIs", "UIChara_AwakeUIs" },
 		new[] { "UIChara_PowupUIs", "-UICharaContants_Level", "-UICharaContants_PowUp", "-UICharaContants_Skill", "-UICharaContants_Ougi" },
 		new[] { "UIChara_AwakeUIs", "UICharaContants_Awake" },
+		new[] { "UIProfileWindow._playerProfObj", "_commentInput" },
+		new[] { "UIProfileWindow._configTab", "_confBgmOnBtn", "_confBgmOffBtn", "_confSeOnBtn", "_confSeOffBtn", "_confBbsIcon", "_confBbsFrame", "_confBbsKira", "_confSolOnBtn", "_confSolOffBtn" },
+		new[] { "UIMenuContent_IssuePass.pass1_object", "_pass_input1" }, new[] { "UIMenuContent_IssuePass.pass2_object", "_pass_input2" },
 	};
 	static void Nest(GameObject root)
 	{
@@ -63,6 +68,11 @@ public static class Scenes
 				part.SetParent(parts[p[0]].First(), false);
 				part.gameObject.SetActive(name[0] != '-');
 			}
+	}
+	static void NestParts(Component c)
+	{
+		foreach (string[] p in _inside.Where(p => p[0].StartsWith(c.GetType().Name + ".")))
+			foreach (string name in p.Skip(1)) Part(c, name).transform.SetParent(Part(c, p[0].Substring(p[0].IndexOf('.') + 1)).transform, false);
 	}
 
 	/// <summary>Sub-scenes, loaded over their main scene (LanritecSceneManager's list).</summary>
@@ -494,7 +504,7 @@ public static class Scenes
 	public static void Start(string bootTo = null)
 	{
 		_bootTo = bootTo == null ? GameManager.eGameState.Title : (GameManager.eGameState)Enum.Parse(typeof(GameManager.eGameState), bootTo);
-		foreach (Action<Component> set in new Action<Component>[] { WireEvents, HoldPrefabs, EditorData, NameObjects, FillArrays, QuestWindowLayout, MultiWindowLayout, MakeTabsAndInputs })
+		foreach (Action<Component> set in new Action<Component>[] { WireEvents, HoldPrefabs, EditorData, NameObjects, FillArrays, QuestWindowLayout, MultiWindowLayout, MakeTabsAndInputs, NestParts })
 		{
 			Engine.SceneComponentCreated -= set;
 			Engine.SceneComponentCreated += set;
