@@ -41,6 +41,18 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void ATooShortPasswordKeepsTheTransferButtonOffAGoodOneSends()
+	{
+		using var g = ToTransferWindow(new GameRun(""));
+		// the inputs' onChange runs the window's check (8 to 12 characters): the button stays off, nothing is sent
+		g.Do("type _codeInput 1", "type _passInput short", "tap _btn", "wait 60");
+		Assert.False(Program.FindObject("_btn").GetComponent<UIButton>().isEnabled);
+		Assert.Null(Program.FindObject("_dialogPrefab(Clone)"));
+		g.Do("type _passInput secret123", "tap _btn", "wait 60");
+		Assert.NotNull(Program.FindObject("_dialogPrefab(Clone)"));
+	}
+
+	[Fact]
 	public void AWrongPasswordGetsTheTransferErrorDialogAndStaysOnTitle()
 	{
 		using var g = ToTransferWindow(new GameRun(""));
