@@ -2,6 +2,7 @@
 // (DESIGN.md): look, tap NAME, press COMPONENT.METHOD [ARGS], type NAME TEXT, wait N, quit.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -30,6 +31,7 @@ public static class Program
 			if (script != null) Console.WriteLine("> " + line);
 			if (!Run(line, Console.Out)) break;
 		}
+		Engine.Quit();	// the app closes (quit, or the end of the commands)
 		return 0;
 	}
 
@@ -82,27 +84,45 @@ public static class Program
 	/// <summary>An active object of a loaded scene, by path from a root or by name (the nearest match to the end of its path).</summary>
 	public static GameObject FindObject(string name)
 	{
+		int n = Index(ref name);
+		if (n > 0) return Shown().Where(g => Path(g) == name || Path(g).EndsWith("/" + name)).ElementAtOrDefault(n - 1);
 		GameObject go = GameObject.Find(name);
 		if (go != null) return go;
 		return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
 			.FirstOrDefault(g => Path(g) == name || Path(g).EndsWith("/" + name));
 	}
 	static string Path(GameObject g) { return g.transform.parent == null ? g.name : Path(g.transform.parent.gameObject) + "/" + g.name; }
+	/// <summary>NAME#N (N from 1): the name, and N; 0 without an index.</summary>
+	static int Index(ref string name)
+	{
+		int hash = name.LastIndexOf('#');
+		if (hash <= 0 || !int.TryParse(name.Substring(hash + 1), out int n)) return 0;
+		name = name.Substring(0, hash);
+		return n;
+	}
+	/// <summary>The active objects of the loaded scenes in look's order: each root, then its children depth first.</summary>
+	static IEnumerable<GameObject> Shown() { return Roots().SelectMany(Shown); }
+	static IEnumerable<GameObject> Shown(GameObject go) { return new[] { go }.Concat(go.transform.Cast<Transform>().Where(t => t.gameObject.activeInHierarchy).SelectMany(t => Shown(t.gameObject))); }
+	static IEnumerable<GameObject> Roots() { return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).Select(t => t.gameObject); }
 
 	static string Press(string arg)
 	{
 		string[] parts = arg.Split(new[] { ' ' }, 2);
 		int dot = parts[0].LastIndexOf('.');
 		if (dot < 0) return "press COMPONENT.METHOD [ARGS]\n";
-		string type = parts[0].Substring(0, dot), method = parts[0].Substring(dot + 1);
-		MonoBehaviour target = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(m => m.GetType().Name == type);
+		string type = parts[0].Substring(0, dot), method = parts[0].Substring(dot + 1), name = type;
+		int n = Index(ref name);
+		MonoBehaviour target = n > 0 ? Shown().SelectMany(g => g.GetComponents<MonoBehaviour>()).Where(m => m.GetType().Name == name && m.enabled).ElementAtOrDefault(n - 1)
+			: UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(m => m.GetType().Name == type);
 		if (target == null) return "no active " + type + "\n";
 		string[] values = parts.Length > 1 ? parts[1].Split(' ') : new string[0];
 		MethodInfo m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
 			.FirstOrDefault(x => x.Name == method && x.GetParameters().Length == values.Length);
 		if (m == null) return type + " has no public " + method + " taking " + values.Length + " arguments\n";
 		object[] a = m.GetParameters().Select((p, i) => Convert(values[i], p.ParameterType)).ToArray();
-		object r = m.Invoke(target, a);
+		object r;
+		try { r = m.Invoke(target, a); }
+		catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException, target); return ""; }	// as Unity logs a script's exception and goes on
 		if (r is IEnumerator e) target.StartCoroutine(e);
 		return "";
 	}
@@ -122,16 +142,22 @@ public static class Program
 		sb.Append("state ").Append(GameManager.Instance != null ? GameManager.Instance.GetNowState().ToString() : "-").Append("  scenes");
 		for (int i = 0; i < UnityEngine.SceneManagement.SceneManager.sceneCount; i++) sb.Append(' ').Append(UnityEngine.SceneManagement.SceneManager.GetSceneAt(i).name);
 		sb.AppendLine();
-		foreach (GameObject root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).Select(t => t.gameObject))
+		lock (Application.OpenedUrls)	// the browser that a link opened since the last look
+		{
+			foreach (string url in Application.OpenedUrls.Skip(_urlsSeen)) sb.Append("browser ").AppendLine(url);
+			_urlsSeen = Application.OpenedUrls.Count;
+		}
+		foreach (GameObject root in Roots())
 			Describe(root, 0, sb);
 		return sb.ToString();
 	}
+	static int _urlsSeen;
 	static bool Describe(GameObject go, int depth, StringBuilder sb)
 	{
 		var own = new StringBuilder();
 		UILabel label = go.GetComponents<UILabel>().FirstOrDefault();
 		if (label != null && label.enabled && !string.IsNullOrEmpty(label.printedText)) own.Append(": ").Append(label.printedText.Replace("\n", " / "));
-		if (go.GetComponents<Component>().Any(c => c is UIButton || c is UIEventTrigger || c is UIToggle || c is UIInput || c is Collider)) own.Append(" [tap]");
+		if (go.GetComponents<Component>().Any(c => c is UIButton || c is UIEventTrigger || c is UIEventListener || c is UIToggle || c is UIInput || c is Collider)) own.Append(" [tap]");
 		var children = new StringBuilder();
 		foreach (Transform ch in go.transform)
 			if (ch.gameObject.activeInHierarchy) Describe(ch.gameObject, depth + 1, children);

@@ -38,7 +38,7 @@ public sealed class GameRun : IDisposable
 	/// <summary>The player closes the app and opens it again (a new login): the same server and PlayerPrefs.</summary>
 	public GameRun Relaunch()
 	{
-		PlayerPrefs.Save();
+		Engine.Quit();
 		PlayerPrefs.Reload();
 		Launch(null);
 		return this;
@@ -72,10 +72,10 @@ public sealed class GameRun : IDisposable
 	/// <summary>The text of the label at that name or path.</summary>
 	public static string Label(string path) { return Program.FindObject(path)?.GetComponent<UILabel>()?.text; }
 
-	/// <summary>The player closes the app: PlayerPrefs are written, as Unity does on quit.</summary>
+	/// <summary>The player closes the app as the Player's quit does (GameManager.OnApplicationQuit writes PlayerPrefs).</summary>
 	public void Dispose()
 	{
-		PlayerPrefs.Save();
+		Engine.Quit();
 		Server.Stop();
 		Engine.Reset();
 	}

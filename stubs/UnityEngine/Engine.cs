@@ -354,6 +354,8 @@ namespace UnityEngine
 			}
 		}
 		public static void Run(int frames) { for (int i = 0; i < frames; i++) Step(); }
+		/// <summary>Closes the app as Unity does: OnApplicationQuit to every active script, then Application.quitting.</summary>
+		public static void Quit() { ForEachRunning("OnApplicationQuit"); Application.RaiseQuitting(); }
 		/// <summary>Runs frames until the condition holds; false if it did not within maxFrames.</summary>
 		public static bool RunUntil(Func<bool> done, int maxFrames)
 		{
@@ -459,8 +461,9 @@ namespace UnityEngine
 			if (t.IsClass && t.IsSerializable && depth < 8 && !(v is Delegate) && t.GetConstructor(Type.EmptyTypes) != null)
 			{
 				object n = Activator.CreateInstance(t);
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-					if (!f.IsInitOnly) f.SetValue(n, CopyValue(f.GetValue(v), map, depth + 1));
+				for (Type b = t; b != null; b = b.BaseType)	// with the private fields of its base types (a UnityEvent's persistent calls)
+					foreach (FieldInfo f in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (!f.IsInitOnly) f.SetValue(n, CopyValue(f.GetValue(v), map, depth + 1));
 				return n;
 			}
 			return v;

@@ -16,6 +16,7 @@ public static class InterfaceErrorEvent
 			? (GameObject)Object.Instantiate(prefabDialog)
 			: new GameObject("ErrorDialog");
 		dialog.name = "ErrorDialog";
+		Object.DontDestroyOnLoad(dialog);	// 選択されるまでシーンをまたいで残す
 
 		// 本文
 		string text = GetTitle(dlgType);
