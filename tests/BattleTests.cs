@@ -143,6 +143,7 @@ public class BattleTests
 		g.Do("wait 60", "press UIContinueWindow.OnPushContinue", "wait 60");
 		// battle/revival answers 9003001: BattlePrePost shows the error, then the app starts again; nobody revives
 		Assert.Contains("ErrorDialog", g.Look());
+		Assert.Contains("Btn_Ok [tap]", g.Look());
 		Assert.Equal(BattleManager.State.ContinueMode, bm.state);
 		g.Do("tap Btn_Ok");
 		Assert.True(g.Reach(GameManager.eGameState.Title));

@@ -48,7 +48,7 @@ public class DebugLauncherTests
 		{
 			g.LogIn().Do("press UIHomeManager.OnReleaseProfile", "wait 60", "press UIProfileWindow.SetBgmOff", "wait 5");
 			Assert.Equal(0f, Bgm());
-		}
+		}	// the app closes as the Player's quit closes it: GameManager.OnApplicationQuit writes the setting to the file
 		LanritecSndGroup.MainGroupVolume[(int)LanritecSndGroup.eMainGroup.BGM] = 1f;	// a new process starts at full volume
 		using (var g = new GameRun("seed-player", null, prefs))
 		{

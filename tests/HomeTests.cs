@@ -21,7 +21,10 @@ public class HomeTests
 		g.Do("press UIPresentConfirmWindow.PushOK", "wait 30", "press UIPresentBoxWindow.OnPushAllReceive", "wait 60");
 		Assert.Equal("8,000", Label("@UIUserInfo/_coinLbl"));
 		Assert.Equal("450", Label("@UIUserInfo/_diaLbl"));
-		g.Do("press UIPresentConfirmWindow.PushOK", "wait 30", "press UIPresentBoxWindow.PushClose", "wait 30");
+		// the history's Close goes back to the list (the box's prefab keeps its wiring), the list's closes the box
+		g.Do("press UIPresentConfirmWindow.PushOK", "wait 30", "press UIPresentBoxWindow.OnPushHistory", "wait 30", "tap Close", "wait 30");
+		Assert.NotNull(Program.FindObject("_presentBoxWindowPref(Clone)"));
+		g.Do("press UIPresentBoxWindow.PushClose", "wait 30");
 
 		// profile: the comment, a name the code refuses (the same name), then a new one
 		g.Do("press UIHomeManager.OnReleaseProfile", "wait 60", "type _commentInput Back again", "press UIProfileWindow.ChangeComment _commentInput", "wait 60");

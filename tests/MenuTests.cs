@@ -41,6 +41,20 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void AnExceptionInAHandlerIsLoggedAndTheGameGoesOn()
+	{
+		using var g = new GameRun();
+		g.LogIn().Do("press UIHomeManager.OnReleaseMenu");
+		Assert.True(g.Reach(GameManager.eGameState.Menu));
+		// the help window lists no button (its texts are blank): a press of button 1 throws in the handler
+		g.Do("wait 15", "press UIMenuContent_Menu.OnPushHelp", "wait 60", "press UIMenuWindow.OnPushBtn 1", "wait 15", "press UIMenuWindow.PushOK", "wait 60");
+		Assert.Null(UnityEngine.Object.FindObjectOfType<UIMenuWindow>());
+		// the next button works: the inquiry link opens the phone's browser
+		g.Do("press UIMenuContent_Menu.OnPushQA");
+		Assert.Contains("browser https://www.support.example/inquiry/", g.Look());
+	}
+
+	[Fact]
 	public void AWrongPasswordGetsTheTransferErrorDialogAndStaysOnTitle()
 	{
 		using var g = ToTransferWindow(new GameRun(""));

@@ -35,6 +35,12 @@ public class ShopTests
 		Assert.Equal("4,500", Label("@UIUserInfo/_coinLbl"));
 		Assert.Equal(15, DataUserInfo.Data.GetItemData(1, 101).Num);
 		Assert.True(SoldOut(0));
+
+		// the second good, chosen by its place in look's order
+		Assert.Equal("1,000", Label("_useValue#2"));
+		g.Do("press UIShopItem#2.OnPushItem", "wait 60", "press UIShopBuyDialog.onPushBuy", "wait 90");
+		Assert.Equal("3,500", Label("@UIUserInfo/_coinLbl"));
+		Assert.True(SoldOut(1));
 	}
 
 	[Fact]
