@@ -311,7 +311,7 @@ public static class Scenes
 	/// <summary>Public parts that the code sets at run time and the editor left empty: the script, then its fields.</summary>
 	static readonly string[][] _leftEmpty =
 	{
-		new[] { "PlayerController", "UseSpUnit" },
+		new[] { "PlayerController", "UseSpUnit", "_activePlayerUnit" },
 		new[] { "BattleManager", "AttackTargetObjBT" },
 		new[] { "UISpButton", "_ctrlUnit" },
 		new[] { "Unit", "AtkAbility", "SAtkAbility", "SpAbility", "_baseCondition", "_bulletInstance", "_atkPosIconInstance", "AttackTargetObj" },

@@ -124,10 +124,10 @@ public partial class BattleManager : MonoBehaviour {
 
 		HostSubUnit,	// サブユニットのオート攻撃挙動
 
-		HostOnly,						// マルチ: ステートなし(null扱い、送らない)
 		ProductionWaitBossPhaseSerch,	// 変身後、ボス演出前のウエイト
 		Init,							// ストーリー後に遷移しない
 		InvalidState,					// 無効なステート
+		HostOnly = None,				// マルチ: ステートなし(null扱い、送らない): 空きスロットに書かれる None の別名
 	}
 
 	/// 戦闘終了条件
