@@ -388,8 +388,8 @@ public static class Scenes
 			for (int i = 0; i < 6; i++) ((System.Collections.Generic.List<GameObject>)Field(bm, "attentionObj")).Add(Engine.CreatePlaceholderAsset("Attention" + i));
 			for (int i = 0; i < 2; i++) ((System.Collections.Generic.List<GameObject>)Field(bm, "applauseObj")).Add(Engine.CreatePlaceholderAsset("Applause" + i));
 		}
-		if (c is SnkpPopTween popTween && c.GetComponents<UIBattlePauseWindow>().Length > 0)
-			// the battle's pause window pops up while LanritecTimeScale holds the time still: its tweens ignore the time scale
+		if (c is SnkpPopTween popTween && (c.GetComponents<UIBattlePauseWindow>().Length > 0 || c.GetComponents<UIBattleErrorWindow>().Length > 0))
+			// the battle's pause and error windows pop up while LanritecTimeScale holds the time still: their tweens ignore the time scale
 			popTween.IgnoreTimescale = true;
 		if (c is PlayerController hud && hud.ActiveSkillIcon.Length == 0)
 		{
