@@ -441,6 +441,9 @@ public static class Scenes
 				content.SetActive(false);
 				content.GetComponent(GameType(p[1]));
 			}
+		if (c is EnemySweeper || c is UIQuestSweepPopup)
+			// a sweep's runs lay their reward boxes out five to a row: each run reckons its height by its rows, the popup the sweep mark's place
+			((UIGrid)Field(c, "_grid")).maxPerLine = 5;
 		if (c is UIMenuContent_IssuePass pass)
 			// the two password fields show what is typed on their labels
 			foreach (string name in new[] { "_pass_input1", "_pass_input2" })

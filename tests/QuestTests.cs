@@ -49,7 +49,9 @@ public class QuestTests
 		g.Do("press UIQuestItem_Quest.OnReleaseSweepOne", "wait 120");
 		Assert.Equal(55, u.stamina);
 		Assert.Equal(before + 2, u.items.Find(i => i.item_id == 101).num);
-		Assert.Contains("_questSweepWindow(Clone)", g.Look());   // the sweep's rewards pop up
+		string popup = g.Look();
+		Assert.Contains("_questSweepWindow(Clone)", popup);      // the sweep's rewards pop up
+		Assert.Contains("Item: ×2", popup);                      // with the run's row of drops (EnemySweeper.SetUp)
 	}
 
 	[Fact]
