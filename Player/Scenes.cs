@@ -375,6 +375,13 @@ public static class Scenes
 			foreach (string state in new[] { "FadeOut", "SlideIn", "Fukidashi", "Fukidashi2", "SlideOut", "FadeIn" }) e.On(state, "AnimationEnd");
 			bonus.gameObject.SetActive(false);	// hidden until Init shows it (its last step hides it again)
 		}
+		if (c is UIQuestManager questMap)
+		{
+			// the map's title animation, played as the scene opens: its clip's event tells the manager that the map has moved
+			Animator title = ((UILabel)Field(questMap, "_mapName")).gameObject.AddComponent<Animator>();
+			title.Play("MapTitle");
+			ClipEvents.For(title, questMap.gameObject).On("MapTitle", "OnFinishJpnAnime");
+		}
 		if (c is BattleManager bm)
 		{
 			// the unit prefabs hold five UnitAbility: Unit.Init takes attack, rush, special and two active skills by their order

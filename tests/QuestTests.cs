@@ -15,8 +15,8 @@ public class QuestTests
 		u.stamina = stamina;
 		g.LogIn().Do("press UIMenuBar.MoveScene Quest");
 		Assert.True(g.Reach(GameManager.eGameState.Quest));
-		// the map's move ends (the editor's tween event), its stage buttons are set, stage 1 opens the quest window
-		g.Do("wait 60", "press UIQuestManager.OnFinishJpnAnime", "wait 30", "press UIStageBtn.OnReleaseBtn", "wait 60");
+		// the map's title animation ends (its clip event): its stage buttons are set and take a touch, stage 1 opens the quest window
+		g.Do("wait 60", "press UIStageBtn.OnReleaseBtn", "wait 60");
 		Assert.Contains("_staminaValue: 5", g.Look());
 		return g;
 	}

@@ -12,7 +12,7 @@ public class StoryTests
 		PlayerPrefsMgr.SetBool(PlayerPrefsMgr.eKey.HomeFirstLogin, false);
 		g.LogIn().Do("press UIMenuBar.MoveScene Quest");
 		Assert.True(g.Reach(GameManager.eGameState.Quest));
-		g.Do("wait 60", "press UIQuestManager.OnFinishJpnAnime", "wait 30", "press UIStageBtn.OnReleaseBtn", "wait 60",
+		g.Do("wait 60", "press UIStageBtn.OnReleaseBtn", "wait 60",
 			"press UIQuestItem_Quest.OnReleaseQuest", "wait 30");
 		return g;
 	}
@@ -44,5 +44,7 @@ public class StoryTests
 		Assert.True(g.Reach(GameManager.eGameState.StoryPart));
 		g.Do("wait 30", "tap _objSkip");
 		Assert.True(g.Reach(GameManager.eGameState.Quest));
+		g.Do("wait 60", "press UIMenuBar.MoveScene Home");      // the map takes touches again once its title animation ends
+		Assert.True(g.Reach(GameManager.eGameState.Home));
 	}
 }
