@@ -97,10 +97,9 @@ public class BattleTests
 	public void AWonBattleShowsTheExpAndRewardsTheServerAnsweredThenHomeShowsTheNewCoins()
 	{
 		using var g = new GameRun();
-		foreach (var m in g.Server.State.Master("mChar").Where(m => (int)m["id"] > 900)) { m["hp"] = 10; m["max_hp"] = 10; }	// the quest's enemies fall to one attack
 		BattleManager bm = ResumeBattle(g);
 		// the attack button on each of the party's turns, through both waves to the result
-		Assert.True(g.Until(() => { if (bm.state == BattleManager.State.PlayerAttackSelectPhase) g.Do("press PlayerController.PushAttack"); return bm.state == BattleManager.State.GameEnd; }, 4000));
+		Assert.True(g.Until(() => { if (bm.state == BattleManager.State.PlayerAttackSelectPhase) g.Do("press PlayerController.PushAttack"); return bm.state == BattleManager.State.GameEnd; }, 6000));
 		g.Do("wait 150");
 		string exp = g.Look();
 		Assert.Contains("_expLabel: EXP+150", exp);							// battle/end's user_levelup.add_user_exp
@@ -119,9 +118,8 @@ public class BattleTests
 	public void AfterAWinTheResultSendsAFriendRequestToAHelperWhoIsNoFriend()
 	{
 		using var g = new GameRun();
-		foreach (var m in g.Server.State.Master("mChar").Where(m => (int)m["id"] > 900)) { m["hp"] = 10; m["max_hp"] = 10; }
 		BattleManager bm = ResumeBattle(g, 4);												// Cela helps: no friend of the seed's player
-		Assert.True(g.Until(() => { if (bm.state == BattleManager.State.PlayerAttackSelectPhase) g.Do("press PlayerController.PushAttack"); return bm.state == BattleManager.State.GameEnd; }, 4000));
+		Assert.True(g.Until(() => { if (bm.state == BattleManager.State.PlayerAttackSelectPhase) g.Do("press PlayerController.PushAttack"); return bm.state == BattleManager.State.GameEnd; }, 6000));
 		g.Do("wait 150", "press UIResultManager.NextSceneSlide", "wait 60", "press UIResultManager.NextSceneSlide", "wait 60", "press UIResultManager.NextSceneSlide", "wait 60");
 		Assert.Contains("_friendParts(Clone): Cela", g.Look());								// ResultFriend, after the treasures
 		g.Do("tap FriendButton", "wait 60", "tap ButtonOK", "wait 120");					// friend/request, then its confirmation
