@@ -54,6 +54,13 @@ public class MultiTests
 		Assert.True(g.Reach(GameManager.eGameState.Battle));
 		Assert.Equal(BattlePrePost.eMode.Multi, BattlePrePost.ModeDetail);
 		Assert.Equal((1004, roomId), (u.battle.quest_id, u.battle.room_id));
+
+		// the attack button on each of the party's turns, through both waves to the result
+		BattleManager bm = Object.FindObjectOfType<BattleManager>();
+		Assert.True(g.Until(() => { if (bm.state == BattleManager.State.PlayerAttackSelectPhase) g.Do("press PlayerController.PushAttack"); return bm.state == BattleManager.State.GameEnd; }, 6000));
+		g.Do("wait 150");
+		Assert.Contains("_expLabel: EXP+", g.Look());
+		Assert.Null(u.battle);                                      // battle/end closed it
 	}
 
 	[Fact]
