@@ -311,7 +311,7 @@ public static class Scenes
 	/// <summary>Public parts that the code sets at run time and the editor left empty: the script, then its fields.</summary>
 	static readonly string[][] _leftEmpty =
 	{
-		new[] { "PlayerController", "UseSpUnit" },
+		new[] { "PlayerController", "UseSpUnit", "_activePlayerUnit" },
 		new[] { "BattleManager", "AttackTargetObjBT" },
 		new[] { "UISpButton", "_ctrlUnit" },
 		new[] { "Unit", "AtkAbility", "SAtkAbility", "SpAbility", "_baseCondition", "_bulletInstance", "_atkPosIconInstance", "AttackTargetObj" },
@@ -375,6 +375,13 @@ public static class Scenes
 			foreach (string state in new[] { "FadeOut", "SlideIn", "Fukidashi", "Fukidashi2", "SlideOut", "FadeIn" }) e.On(state, "AnimationEnd");
 			bonus.gameObject.SetActive(false);	// hidden until Init shows it (its last step hides it again)
 		}
+		if (c is UIQuestManager questMap)
+		{
+			// the map's title animation, played as the scene opens: its clip's event tells the manager that the map has moved
+			Animator title = ((UILabel)Field(questMap, "_mapName")).gameObject.AddComponent<Animator>();
+			title.Play("MapTitle");
+			ClipEvents.For(title, questMap.gameObject).On("MapTitle", "OnFinishJpnAnime");
+		}
 		if (c is BattleManager bm)
 		{
 			// the unit prefabs hold five UnitAbility: Unit.Init takes attack, rush, special and two active skills by their order
@@ -388,8 +395,8 @@ public static class Scenes
 			for (int i = 0; i < 6; i++) ((System.Collections.Generic.List<GameObject>)Field(bm, "attentionObj")).Add(Engine.CreatePlaceholderAsset("Attention" + i));
 			for (int i = 0; i < 2; i++) ((System.Collections.Generic.List<GameObject>)Field(bm, "applauseObj")).Add(Engine.CreatePlaceholderAsset("Applause" + i));
 		}
-		if (c is SnkpPopTween popTween && c.GetComponents<UIBattlePauseWindow>().Length > 0)
-			// the battle's pause window pops up while LanritecTimeScale holds the time still: its tweens ignore the time scale
+		if (c is SnkpPopTween popTween && (c.GetComponents<UIBattlePauseWindow>().Length > 0 || c.GetComponents<UIBattleErrorWindow>().Length > 0))
+			// the battle's pause and error windows pop up while LanritecTimeScale holds the time still: their tweens ignore the time scale
 			popTween.IgnoreTimescale = true;
 		if (c is PlayerController hud && hud.ActiveSkillIcon.Length == 0)
 		{
@@ -441,6 +448,9 @@ public static class Scenes
 				content.SetActive(false);
 				content.GetComponent(GameType(p[1]));
 			}
+		if (c is EnemySweeper || c is UIQuestSweepPopup)
+			// a sweep's runs lay their reward boxes out five to a row: each run reckons its height by its rows, the popup the sweep mark's place
+			((UIGrid)Field(c, "_grid")).maxPerLine = 5;
 		if (c is UIMenuContent_IssuePass pass)
 			// the two password fields show what is typed on their labels
 			foreach (string name in new[] { "_pass_input1", "_pass_input2" })

@@ -15,8 +15,8 @@ public class QuestTests
 		u.stamina = stamina;
 		g.LogIn().Do("press UIMenuBar.MoveScene Quest");
 		Assert.True(g.Reach(GameManager.eGameState.Quest));
-		// the map's move ends (the editor's tween event), its stage buttons are set, stage 1 opens the quest window
-		g.Do("wait 60", "press UIQuestManager.OnFinishJpnAnime", "wait 30", "press UIStageBtn.OnReleaseBtn", "wait 60");
+		// the map's title animation ends (its clip event): its stage buttons are set and take a touch, stage 1 opens the quest window
+		g.Do("wait 60", "press UIStageBtn.OnReleaseBtn", "wait 60");
 		Assert.Contains("_staminaValue: 5", g.Look());
 		return g;
 	}
@@ -49,7 +49,9 @@ public class QuestTests
 		g.Do("press UIQuestItem_Quest.OnReleaseSweepOne", "wait 120");
 		Assert.Equal(55, u.stamina);
 		Assert.Equal(before + 2, u.items.Find(i => i.item_id == 101).num);
-		Assert.Contains("_questSweepWindow(Clone)", g.Look());   // the sweep's rewards pop up
+		string popup = g.Look();
+		Assert.Contains("_questSweepWindow(Clone)", popup);      // the sweep's rewards pop up
+		Assert.Contains("Item: ×2", popup);                      // with the run's row of drops (EnemySweeper.SetUp)
 	}
 
 	[Fact]
