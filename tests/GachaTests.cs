@@ -29,6 +29,10 @@ public class GachaTests
 		g.Do("press UIGachaDirection.OnPushScreen", "wait 30");
 		Assert.StartsWith("state Gacha  scenes CommonScene Gacha\n", g.Look().Replace("\r", ""));
 		Assert.True(MetaSceneManager.SyvoraUIEvtMgr.IsUIEventAcceptable());
+		// the friend gacha's banner, then a pull: it pays friend points (currency 6), and the screen shows what the server kept
+		g.Do("press UIGachaManager.UpdateTopContent 1", "wait 30", "press UIGachaManager.OnPushGacha_1", "wait 60", "press CommonConfirmDialog.PushOK", "wait 300");
+		Assert.Equal(400, u.Cur(6));
+		Assert.Equal("400", Label("_friendpointValue"));
 	}
 
 	[Fact]

@@ -107,8 +107,8 @@ public static class Define
 		Dia			= 2,	// 無償ダイヤ
 		PCoin		= 3,	// 有償コイン
 		Coin		= 4,	// 無償コイン
-		FriendPoint	= 5,	// フレンドポイント
-		MultiCoin	= 6,	// マルチコイン
+		FriendPoint	= 6,	// フレンドポイント
+		MultiCoin	= 5,	// マルチコイン
 		CrystalCoin	= 7,	// クリスタルコイン
 	}
 
