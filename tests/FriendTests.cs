@@ -87,7 +87,8 @@ public class FriendTests
 		Assert.Contains("_profNameLbl: Dorn", g.Look());
 		Confirm(g, "press UIProfileWindow.OnPushBlackList");
 		Assert.Equal(new[] { 5 }, User(g, 1).blocks);
-		g.Do("tap Close", "wait 60", "tap Tab_Block", "wait 10");
+		Assert.Contains("申請しました", g.Look());				// block/add's confirmation
+		g.Do("tap ButtonOK", "wait 60", "tap Close", "wait 60", "tap Tab_Block", "wait 10");
 		Assert.Equal(new[] { "Dorn" }, Listed(g));
 		Confirm(g, "press UIFriendItem.OnPushCenterBtn");
 		Assert.Empty(Listed(g));

@@ -828,8 +828,8 @@ public class UIProfileWindow : SnkpPopWindow
 		switch( ret.HandlingCode )
 		{
 		case 0:// ブロック完了
-			CommonDialogManager.Instance.CrMessageDialog_OK( _uiroot, CommonDialogManager.eTitleKind.Confirm,
-						"申請しました", false );
+			StartCoroutine( CommonDialogManager.Instance.CrMessageDialog_OK( _uiroot, CommonDialogManager.eTitleKind.Confirm,
+						"申請しました", false ) );
 			yield break;
 		case 12001001:// ブロック不可アカウント（申請可能アカウント不足）
 			textNum = eLocTextNum.BlockErr1;
