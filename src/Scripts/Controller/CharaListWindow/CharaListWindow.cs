@@ -255,11 +255,6 @@ public class CharaListWindow : SnkpPopWindow
                 CommonDialogManager.Instance.ShowBalloonPopup( gameObject, _remarkBtn.transform.localPosition, "未登録キャラをはずすことはできません", 1.5f, NGUIText.Alignment.Center);
 
                 break;
-
-            case eRemarkReason.Searched:
-                CommonDialogManager.Instance.ShowBalloonPopup( gameObject, _remarkBtn.transform.localPosition, "検索用キャラをはずすことはできません", 1.5f, NGUIText.Alignment.Center);
-
-                break;
             default:
                 StartCoroutine(this.CrCharaSelect(-1, null));
                 break;
