@@ -1,3 +1,4 @@
+using static GameRun;
 using System;
 using System.Linq;
 using Xunit;
@@ -91,11 +92,14 @@ public class CharaTests
 	[Fact]
 	public void AwakeningFromTheListRaisesTheLevelCap()
 	{
-		using var g = OpenChara(u => u.items.Add(new GameServerStandIn.ItemData { id = 200, item_type_id = 4, item_id = 401, num = 2 }));
+		using var g = OpenChara(u => u.items.Add(new GameServerStandIn.ItemData { id = 200, item_type_id = 2, item_id = 1, num = 2 }));
 		// the list's awake button opens the awake page alone; its guide popup (materials, power after) awakens for 2 medals and 2 coins
 		g.Do("press UIChara_ListItem.OnPushAwake", "wait 30");
 		Assert.DoesNotContain("@UIChara_PowupUIs", g.Look());
-		g.Do("press UICharaContants_Awake.OnPushAwakeBtn", "wait 60", "press UIChara_KakuseiGuidePopup.OnPushAwakeBtn", "wait 60");
+		g.Do("press UICharaContants_Awake.OnPushAwakeBtn", "wait 60");
+		// the medals the player owns and the awakening uses: one item, the character's rarity (1) of the awakening medals (type 2)
+		Assert.Equal(("2", "2"), (Label("_NowSelectKakuseiItemNum"), Label("_UseSelectKakuseiItemNum")));
+		g.Do("press UIChara_KakuseiGuidePopup.OnPushAwakeBtn", "wait 60");
 		string look = g.Look();
 		Assert.Contains("_awakeLabel: 2", look);
 		Assert.Contains("_lvLimitLabel: /30", look);
