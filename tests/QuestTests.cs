@@ -61,4 +61,15 @@ public class QuestTests
 		var u = g.Server.State.Users.Find(x => x.tid == "seed-player");
 		Assert.Equal(3, u.stamina);                               // no sweep was asked of the server
 	}
+
+	[Fact]
+	public void ASweepOfTenWithStaminaForFewerIsRefusedByTheServerAsAStaminaShortage()
+	{
+		using var g = OpenStageOne(stamina: 20);
+		g.Do("press UIQuestItem_Quest.OnReleaseSweepTen", "wait 90");
+		// battle/raid answers 80000001, which the sweep handles as too little stamina: its error dialog, on the quest screen
+		Assert.Equal("midashi_txt_error", Program.FindObject("_dialogPrefab(Clone)/PopWindow/Contents/Title").GetComponent<UISprite>().spriteName);
+		Assert.Equal(GameManager.eGameState.Quest, g.State);
+		Assert.Equal(20, g.Server.State.Users.Find(x => x.tid == "seed-player").stamina);
+	}
 }

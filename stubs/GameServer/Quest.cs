@@ -36,15 +36,16 @@ namespace GameServerStandIn
 			return (clear == 0 || u.stars.ContainsKey(clear)) && u.level >= GameState.I(pre, "user_level");
 		}
 
-		/// <summary>Writes the player's progress into a copy of a quest list (is_open, is_new).</summary>
+		/// <summary>Writes the player's progress into a copy of a quest list (is_open, is_new, max_star: the stars the player earned).</summary>
 		void PatchQuests(UserData u, JsonNode infos)
 		{
 			foreach (var info in infos.AsArray())
 				foreach (var q in info["quest_list"].AsArray())
 				{
-					bool open = IsOpen(u, q), cleared = u.stars.ContainsKey(GameState.I(q, "quest_id"));
+					bool open = IsOpen(u, q), cleared = u.stars.TryGetValue(GameState.I(q, "quest_id"), out int stars);
 					q["precondition"]["is_open"] = open ? 1 : 0;
 					q["is_new"] = open && !cleared ? 1 : 0;
+					q["max_star"] = stars;
 				}
 		}
 
@@ -86,8 +87,19 @@ namespace GameServerStandIn
 		JsonNode ExtraJ(UserData u)
 		{
 			var extra = State.Seed["extra"].DeepClone().AsArray();
-			foreach (var ex in extra) PatchQuests(u, ex["quest"]);
+			foreach (var ex in extra)
+			{
+				PatchQuests(u, ex["quest"]);
+				u.extra_plays.TryGetValue(GameState.I(ex, "group_id"), out int taken);
+				ex["today_play_count"] = Math.Max(0, GameState.I(ex, "today_play_count") - taken);
+			}
 			return S(extra);
+		}
+
+		/// <summary>A battle start or sweep of an event quest takes plays from its event's plays left.</summary>
+		static void TakeExtraPlays(UserData u, QuestRef q, int count)
+		{
+			if (q.Extra) u.extra_plays[q.GroupId] = u.extra_plays.GetValueOrDefault(q.GroupId) + count;
 		}
 
 		static JsonArray ReadJ(UserData u) => A(u.read_stories.Select(id => O("story_id", id)));
@@ -178,6 +190,7 @@ namespace GameServerStandIn
 				int stamina = GameState.I(q.Quest, "stamina");
 				if (u.stamina < stamina) throw new ApiError(9001003);
 				u.stamina -= stamina;
+				TakeExtraPlays(u, q, 1);
 				u.battle = new BattleState { quest_id = q.QuestId, deck_no = Math.Max(1, r.Int("deck_no", 1)), help_user_id = r.Int("help_user_id"), room_id = r.Str("room_id") };
 			}
 			var b = u.battle;
@@ -259,8 +272,9 @@ namespace GameServerStandIn
 			if (count <= 0) throw new ApiError(9004005);
 			if (!u.stars.ContainsKey(q.QuestId)) throw new ApiError(9004002);
 			int stamina = GameState.I(q.Quest, "stamina") * count;
-			if (u.stamina < stamina) throw new ApiError(9004001);
+			if (u.stamina < stamina) throw new ApiError(80000001);	// the sweeps' callers handle it as a stamina shortage (ApiDef.eResultCode.E_STAMINA)
 			u.stamina -= stamina;
+			TakeExtraPlays(u, q, count);
 			var bs = BattleSeed(q.QuestId);
 			var drops = Rewards(q.Quest["drop_reward"]);
 			var raid = new JsonArray();

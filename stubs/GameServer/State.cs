@@ -46,6 +46,7 @@ namespace GameServerStandIn
 		public Dictionary<int, int> mission_progress = new Dictionary<int, int>();
 		public Dictionary<int, int> shop_lineup = new Dictionary<int, int>();         // shop id -> lineup index
 		public Dictionary<int, int> bought = new Dictionary<int, int>();              // shop item id -> count
+		public Dictionary<int, int> extra_plays = new Dictionary<int, int>();         // event group id -> plays taken (battle starts and sweeps)
 		public int[] multi_deck = new int[3];
 		public BattleState battle;
 
