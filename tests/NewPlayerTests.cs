@@ -51,12 +51,15 @@ public class NewPlayerTests
 
 		// the tutorial battle runs its steps to their end, the player touching the attack button whenever they wait for it
 		BattleManager bm = null;
+		bool error = false;
 		Assert.True(g.Until(() => (bm = UnityEngine.Object.FindObjectOfType<BattleManager>()) != null));
 		Assert.True(g.Until(() => {
 			if (WaitsForTheAttackButton(bm)) g.Do("tap AttackButton", "press PlayerController.PushAttack", "wait 10");
+			error |= Program.FindObject("ErrorDialog") != null;
 			return g.State == GameManager.eGameState.Tut03_PostOp;
 		}, 6000));
 		Assert.Equal(BattleManager.eTutoState.Tutorial27_2, bm.tuto_state);
+		Assert.False(error);	// no error dialog on the way (the transformed hero's icon, mChar 13, is in the master data)
 
 		// then the post-battle story, the opening movie and story, and Home with the typed name; the server keeps the
 		// progress each step told it (Home moves a finished opening story on to the gacha step)
