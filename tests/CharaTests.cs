@@ -34,13 +34,15 @@ public class CharaTests
 	public void AllItemsUsedAfterTheConfirmLevelTheCharacterUp()
 	{
 		using var g = OpenChara();
-		g.Do("press UICharaManager.ToPowupContent 3", "wait 30", "press UICharaContants_Level.OnPushAllUseBtn", "wait 60", "tap ButtonOK", "wait 60");
-		// exp items 1 (6 x 50), 2 (2 x 200) and 101 (10 x 100): 1700 exp takes level 1 to 6 (mLevel kind 2: 1250)
+		g.Do("press UICharaManager.ToPowupContent 3", "wait 30");
+		Assert.Contains("Item1\n          _numLabel: 16\n        Item2\n          _numLabel: 2", g.Look().Replace("\r", ""));	// the page lists the seed's exp items
+		g.Do("press UICharaContants_Level.OnPushAllUseBtn", "wait 60", "tap ButtonOK", "wait 60");
+		// exp items 1 (16 x 50) and 2 (2 x 200): 1200 exp takes level 1 to 5 (mLevel kind 2: 800)
 		string look = g.Look().Replace("\r", "");
-		Assert.Contains("_lvLabel: 6\n", look);
+		Assert.Contains("_lvLabel: 5\n", look);
 		Assert.Contains("Item1\n          _numLabel: 0\n        Item2\n          _numLabel: 0", look);
 		var u = g.Server.State.FindByTid("seed-player");
-		Assert.Equal((6, 0), (u.Char(3).level, u.items.Where(i => i.item_type_id == 1).Sum(i => i.num)));
+		Assert.Equal((5, 0), (u.Char(3).level, u.items.Where(i => i.item_type_id == 1).Sum(i => i.num)));
 	}
 
 	[Fact]

@@ -41,7 +41,7 @@ public class MissionTests
 		g.Do("press UIMissionManager.OnPushTab_Main", "wait 15");
 		Assert.Equal(new[] { 4 }, Listed());
 		Assert.Equal(new[] { 1, 3, 5, 6 }, g.Server.State.FindByTid("seed-player").missions_taken.OrderBy(i => i));
-		Assert.Contains((1, 101, 3), Box(g));
+		Assert.Contains((1, 1, 3), Box(g));
 		Assert.Contains((50, 2, 20), Box(g));
 	}
 

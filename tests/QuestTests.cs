@@ -45,10 +45,10 @@ public class QuestTests
 	{
 		using var g = OpenStageOne();
 		var u = g.Server.State.Users.Find(x => x.tid == "seed-player");
-		int before = u.items.Find(i => i.item_id == 101)?.num ?? 0;
+		int before = u.items.Find(i => i.item_type_id == 1 && i.item_id == 1)?.num ?? 0;
 		g.Do("press UIQuestItem_Quest.OnReleaseSweepOne", "wait 120");
 		Assert.Equal(55, u.stamina);
-		Assert.Equal(before + 2, u.items.Find(i => i.item_id == 101).num);
+		Assert.Equal(before + 2, u.items.Find(i => i.item_type_id == 1 && i.item_id == 1).num);
 		Assert.Contains("_questSweepWindow(Clone)", g.Look());   // the sweep's rewards pop up
 	}
 

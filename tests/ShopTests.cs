@@ -28,12 +28,12 @@ public class ShopTests
 		Assert.Equal("4,500", Label("@UIUserInfo/_coinLbl"));
 		Assert.True(SoldOut(0));
 		var u = g.Server.State.FindByTid("seed-player");
-		Assert.Equal((4500, 15), (u.Cur(4), u.items.Find(i => i.item_type_id == 1 && i.item_id == 101).num));
+		Assert.Equal((4500, 21), (u.Cur(4), u.items.Find(i => i.item_type_id == 1 && i.item_id == 1).num));
 
 		// after a new login, the Shop reads back what the server kept (MyPageTop, ShopTop)
 		ToShop(g.Relaunch().LogIn());
 		Assert.Equal("4,500", Label("@UIUserInfo/_coinLbl"));
-		Assert.Equal(15, DataUserInfo.Data.GetItemData(1, 101).Num);
+		Assert.Equal(21, DataUserInfo.Data.GetItemData(1, 1).Num);
 		Assert.True(SoldOut(0));
 	}
 
