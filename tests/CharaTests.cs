@@ -94,7 +94,7 @@ public class CharaTests
 	[Fact]
 	public void AwakeningFromTheListRaisesTheLevelCap()
 	{
-		using var g = OpenChara(u => u.items.Add(new GameServerStandIn.ItemData { id = 200, item_type_id = 2, item_id = 1, num = 2 }));
+		using var g = OpenChara();
 		// the list's awake button opens the awake page alone; its guide popup (materials, power after) awakens for 2 medals and 2 coins
 		g.Do("press UIChara_ListItem.OnPushAwake", "wait 30");
 		Assert.DoesNotContain("@UIChara_PowupUIs", g.Look());
@@ -107,7 +107,20 @@ public class CharaTests
 		Assert.Contains("_lvLimitLabel: /30", look);
 		Assert.Contains("_powLabel: 1,019", look);
 		var u = g.Server.State.FindByTid("seed-player");
-		Assert.Equal((2, 0, 4998), (u.Char(1).m_awake_id, u.items.Find(i => i.id == 200).num, u.Cur(4)));
+		Assert.Equal((2, 0, 4998), (u.Char(1).m_awake_id, u.items.Find(i => i.id == 107).num, u.Cur(4)));	// the seed's 2 medals
+	}
+
+	[Fact]
+	public void ACharacterIsUnlockedWithItsParts()
+	{
+		using var g = OpenChara();
+		// character 4 is listed locked with the seed's 100 parts (3/304), what its button asks for: the button unlocks it (char/get)
+		Program.FindObject("_listGrid/4").GetComponent<UIChara_ListItem>().OnPushPowup();
+		g.Do("wait 120");
+		var u = g.Server.State.FindByTid("seed-player");
+		Assert.Equal((4, 0), (u.chars.Last().m_char_id, u.items.Find(i => i.id == 103).num));
+		Assert.NotNull(DataUserInfo.Data.GetTCharaData(4));
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<UnitCard>());	// its card shows
 	}
 
 	[Fact]
