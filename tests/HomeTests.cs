@@ -30,7 +30,7 @@ public class HomeTests
 		Assert.NotNull(Program.FindObject("_profNameInputWdwPref(Clone)"));
 		Assert.Equal("Hero", g.Server.State.FindByTid("seed-player").name);
 		g.Do("type Contents/Input Heroine", "press UINameChangeWindow.PushOK", "wait 60");
-		Assert.Equal("Heroine", Label("@UIHomeManager/_userNameLbl"));
+		Assert.Equal(("Heroine", "150"), (Label("@UIHomeManager/_userNameLbl"), Label("@UIUserInfo/_diaLbl")));	// the name change's 300 diamonds
 		g.Do("press UIProfileWindow.PushClose", "wait 30");
 
 		// the world log: a message written shows in the log
@@ -39,12 +39,12 @@ public class HomeTests
 
 		// the server kept it all for the next login
 		var u = g.Server.State.FindByTid("seed-player");
-		Assert.Equal(("Heroine", "Back again", 8000, 450, 0), (u.name, u.comment, u.Cur(4), u.Cur(2), u.presents.Count));
+		Assert.Equal(("Heroine", "Back again", 8000, 150, 0), (u.name, u.comment, u.Cur(4), u.Cur(2), u.presents.Count));
 		Assert.Contains(g.Server.State.Soliloquy, m => m.user_id == u.id && m.comment == "Hello from Home");
 
 		// a new login shows them
 		g.Relaunch().LogIn();
-		Assert.Equal(("Heroine", "450", "8,000"), (Label("@UIHomeManager/_userNameLbl"), Label("@UIUserInfo/_diaLbl"), Label("@UIUserInfo/_coinLbl")));
+		Assert.Equal(("Heroine", "150", "8,000"), (Label("@UIHomeManager/_userNameLbl"), Label("@UIUserInfo/_diaLbl"), Label("@UIUserInfo/_coinLbl")));
 	}
 
 	[Fact]

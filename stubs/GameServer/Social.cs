@@ -9,6 +9,8 @@ namespace GameServerStandIn
 {
 	public partial class GameServer
 	{
+		const int DiaPerNameChange = 300;	// what UINameChangeWindow asks for and shows
+
 		void RegisterSocial()
 		{
 			On("friend/top", (r, d) =>
@@ -150,6 +152,7 @@ namespace GameServerStandIn
 			}
 			if (r.Has("profile_t_char_id") && u.Char(r.Int("profile_t_char_id")) == null) throw new ApiError(13002009);
 			if (r.Has("bbs_t_char_id") && u.Char(r.Int("bbs_t_char_id")) == null) throw new ApiError(13002009);
+			if (r.Has("name") && !Pay(u, 50, 2, DiaPerNameChange)) throw new ApiError(13002014);	// the caller's case for diamonds it cannot take
 			if (r.Has("name")) { u.name = r.Str("name"); u.last_name_modified_time = GameState.Now; }
 			if (r.Has("comment")) u.comment = r.Str("comment");
 			if (r.Has("profile_t_char_id")) u.profile_t_char_id = r.Int("profile_t_char_id");
