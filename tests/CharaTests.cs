@@ -1,3 +1,4 @@
+using static GameRun;
 using System;
 using System.Linq;
 using Xunit;
@@ -33,13 +34,15 @@ public class CharaTests
 	public void AllItemsUsedAfterTheConfirmLevelTheCharacterUp()
 	{
 		using var g = OpenChara();
-		g.Do("press UICharaManager.ToPowupContent 3", "wait 30", "press UICharaContants_Level.OnPushAllUseBtn", "wait 60", "tap ButtonOK", "wait 60");
-		// exp items 1 (6 x 50), 2 (2 x 200) and 101 (10 x 100): 1700 exp takes level 1 to 6 (mLevel kind 2: 1250)
+		g.Do("press UICharaManager.ToPowupContent 3", "wait 30");
+		Assert.Contains("Item1\n          _numLabel: 16\n        Item2\n          _numLabel: 2", g.Look().Replace("\r", ""));	// the page lists the seed's exp items
+		g.Do("press UICharaContants_Level.OnPushAllUseBtn", "wait 60", "tap ButtonOK", "wait 60");
+		// exp items 1 (16 x 50) and 2 (2 x 200): 1200 exp takes level 1 to 5 (mLevel kind 2: 800)
 		string look = g.Look().Replace("\r", "");
-		Assert.Contains("_lvLabel: 6\n", look);
+		Assert.Contains("_lvLabel: 5\n", look);
 		Assert.Contains("Item1\n          _numLabel: 0\n        Item2\n          _numLabel: 0", look);
 		var u = g.Server.State.FindByTid("seed-player");
-		Assert.Equal((6, 0), (u.Char(3).level, u.items.Where(i => i.item_type_id == 1).Sum(i => i.num)));
+		Assert.Equal((5, 0), (u.Char(3).level, u.items.Where(i => i.item_type_id == 1).Sum(i => i.num)));
 	}
 
 	[Fact]
@@ -91,17 +94,33 @@ public class CharaTests
 	[Fact]
 	public void AwakeningFromTheListRaisesTheLevelCap()
 	{
-		using var g = OpenChara(u => u.items.Add(new GameServerStandIn.ItemData { id = 200, item_type_id = 4, item_id = 401, num = 2 }));
+		using var g = OpenChara();
 		// the list's awake button opens the awake page alone; its guide popup (materials, power after) awakens for 2 medals and 2 coins
 		g.Do("press UIChara_ListItem.OnPushAwake", "wait 30");
 		Assert.DoesNotContain("@UIChara_PowupUIs", g.Look());
-		g.Do("press UICharaContants_Awake.OnPushAwakeBtn", "wait 60", "press UIChara_KakuseiGuidePopup.OnPushAwakeBtn", "wait 60");
+		g.Do("press UICharaContants_Awake.OnPushAwakeBtn", "wait 60");
+		// the medals the player owns and the awakening uses: one item, the character's rarity (1) of the awakening medals (type 2)
+		Assert.Equal(("2", "2"), (Label("_NowSelectKakuseiItemNum"), Label("_UseSelectKakuseiItemNum")));
+		g.Do("press UIChara_KakuseiGuidePopup.OnPushAwakeBtn", "wait 60");
 		string look = g.Look();
 		Assert.Contains("_awakeLabel: 2", look);
 		Assert.Contains("_lvLimitLabel: /30", look);
 		Assert.Contains("_powLabel: 1,019", look);
 		var u = g.Server.State.FindByTid("seed-player");
-		Assert.Equal((2, 0, 4998), (u.Char(1).m_awake_id, u.items.Find(i => i.id == 200).num, u.Cur(4)));
+		Assert.Equal((2, 0, 4998), (u.Char(1).m_awake_id, u.items.Find(i => i.id == 107).num, u.Cur(4)));	// the seed's 2 medals
+	}
+
+	[Fact]
+	public void ACharacterIsUnlockedWithItsParts()
+	{
+		using var g = OpenChara();
+		// character 4 is listed locked with the seed's 100 parts (3/304), what its button asks for: the button unlocks it (char/get)
+		Program.FindObject("_listGrid/4").GetComponent<UIChara_ListItem>().OnPushPowup();
+		g.Do("wait 120");
+		var u = g.Server.State.FindByTid("seed-player");
+		Assert.Equal((4, 0), (u.chars.Last().m_char_id, u.items.Find(i => i.id == 103).num));
+		Assert.NotNull(DataUserInfo.Data.GetTCharaData(4));
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<UnitCard>());	// its card shows
 	}
 
 	[Fact]

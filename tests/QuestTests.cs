@@ -45,10 +45,10 @@ public class QuestTests
 	{
 		using var g = OpenStageOne();
 		var u = g.Server.State.Users.Find(x => x.tid == "seed-player");
-		int before = u.items.Find(i => i.item_id == 101)?.num ?? 0;
+		int before = u.items.Find(i => i.item_type_id == 1 && i.item_id == 1)?.num ?? 0;
 		g.Do("press UIQuestItem_Quest.OnReleaseSweepOne", "wait 120");
 		Assert.Equal(55, u.stamina);
-		Assert.Equal(before + 2, u.items.Find(i => i.item_id == 101).num);
+		Assert.Equal(before + 2, u.items.Find(i => i.item_type_id == 1 && i.item_id == 1).num);
 		string popup = g.Look();
 		Assert.Contains("_questSweepWindow(Clone)", popup);      // the sweep's rewards pop up
 		Assert.Contains("Item: ×2", popup);                      // with the run's row of drops (EnemySweeper.SetUp)
@@ -62,5 +62,16 @@ public class QuestTests
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<UIPurchaseWindow_Stamina>());
 		var u = g.Server.State.Users.Find(x => x.tid == "seed-player");
 		Assert.Equal(3, u.stamina);                               // no sweep was asked of the server
+	}
+
+	[Fact]
+	public void ASweepOfTenWithStaminaForFewerIsRefusedByTheServerAsAStaminaShortage()
+	{
+		using var g = OpenStageOne(stamina: 20);
+		g.Do("press UIQuestItem_Quest.OnReleaseSweepTen", "wait 90");
+		// battle/raid answers 80000001, which the sweep handles as too little stamina: its error dialog, on the quest screen
+		Assert.Equal("midashi_txt_error", Program.FindObject("_dialogPrefab(Clone)/PopWindow/Contents/Title").GetComponent<UISprite>().spriteName);
+		Assert.Equal(GameManager.eGameState.Quest, g.State);
+		Assert.Equal(20, g.Server.State.Users.Find(x => x.tid == "seed-player").stamina);
 	}
 }
