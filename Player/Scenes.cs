@@ -339,7 +339,7 @@ public static class Scenes
 	/// <summary>Public parts that the code sets at run time and the editor left empty: the script, then its fields.</summary>
 	static readonly string[][] _leftEmpty =
 	{
-		new[] { "PlayerController", "UseSpUnit" },
+		new[] { "PlayerController", "UseSpUnit", "_activePlayerUnit" },
 		new[] { "BattleManager", "AttackTargetObjBT" },
 		new[] { "UISpButton", "_ctrlUnit" },
 		new[] { "Unit", "AtkAbility", "SAtkAbility", "SpAbility", "_baseCondition", "_bulletInstance", "_atkPosIconInstance", "AttackTargetObj" },
@@ -403,6 +403,13 @@ public static class Scenes
 			foreach (string state in new[] { "FadeOut", "SlideIn", "Fukidashi", "Fukidashi2", "SlideOut", "FadeIn" }) e.On(state, "AnimationEnd");
 			bonus.gameObject.SetActive(false);	// hidden until Init shows it (its last step hides it again)
 		}
+		if (c is UIQuestManager questMap)
+		{
+			// the map's title animation, played as the scene opens: its clip's event tells the manager that the map has moved
+			Animator title = ((UILabel)Field(questMap, "_mapName")).gameObject.AddComponent<Animator>();
+			title.Play("MapTitle");
+			ClipEvents.For(title, questMap.gameObject).On("MapTitle", "OnFinishJpnAnime");
+		}
 		if (c is BattleManager bm)
 		{
 			// the unit prefabs hold five UnitAbility: Unit.Init takes attack, rush, special and two active skills by their order
@@ -416,8 +423,8 @@ public static class Scenes
 			for (int i = 0; i < 6; i++) ((System.Collections.Generic.List<GameObject>)Field(bm, "attentionObj")).Add(Engine.CreatePlaceholderAsset("Attention" + i));
 			for (int i = 0; i < 2; i++) ((System.Collections.Generic.List<GameObject>)Field(bm, "applauseObj")).Add(Engine.CreatePlaceholderAsset("Applause" + i));
 		}
-		if (c is SnkpPopTween popTween && c.GetComponents<UIBattlePauseWindow>().Length > 0)
-			// the battle's pause window pops up while LanritecTimeScale holds the time still: its tweens ignore the time scale
+		if (c is SnkpPopTween popTween && (c.GetComponents<UIBattlePauseWindow>().Length > 0 || c.GetComponents<UIBattleErrorWindow>().Length > 0))
+			// the battle's pause and error windows pop up while LanritecTimeScale holds the time still: their tweens ignore the time scale
 			popTween.IgnoreTimescale = true;
 		if (c is PlayerController hud && hud.ActiveSkillIcon.Length == 0)
 		{
@@ -469,6 +476,9 @@ public static class Scenes
 				content.SetActive(false);
 				content.GetComponent(GameType(p[1]));
 			}
+		if (c is EnemySweeper || c is UIQuestSweepPopup)
+			// a sweep's runs lay their reward boxes out five to a row: each run reckons its height by its rows, the popup the sweep mark's place
+			((UIGrid)Field(c, "_grid")).maxPerLine = 5;
 		if (c is UIBannerManager banners)
 		{
 			// a banner (a copy of the banner prefab) takes a touch: its press holds the scrolling, its release opens the banner's news

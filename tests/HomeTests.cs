@@ -21,7 +21,10 @@ public class HomeTests
 		g.Do("press UIPresentConfirmWindow.PushOK", "wait 30", "press UIPresentBoxWindow.OnPushAllReceive", "wait 60");
 		Assert.Equal("8,000", Label("@UIUserInfo/_coinLbl"));
 		Assert.Equal("450", Label("@UIUserInfo/_diaLbl"));
-		g.Do("press UIPresentConfirmWindow.PushOK", "wait 30", "press UIPresentBoxWindow.PushClose", "wait 30");
+		// the history's Close goes back to the list (the box's prefab keeps its wiring), the list's closes the box
+		g.Do("press UIPresentConfirmWindow.PushOK", "wait 30", "press UIPresentBoxWindow.OnPushHistory", "wait 30", "tap Close", "wait 30");
+		Assert.NotNull(Program.FindObject("_presentBoxWindowPref(Clone)"));
+		g.Do("press UIPresentBoxWindow.PushClose", "wait 30");
 
 		// profile: the comment, a name the code refuses (the same name), then a new one
 		g.Do("press UIHomeManager.OnReleaseProfile", "wait 60", "type _commentInput Back again", "press UIProfileWindow.ChangeComment _commentInput", "wait 60");
@@ -30,7 +33,7 @@ public class HomeTests
 		Assert.NotNull(Program.FindObject("_profNameInputWdwPref(Clone)"));
 		Assert.Equal("Hero", g.Server.State.FindByTid("seed-player").name);
 		g.Do("type Contents/Input Heroine", "press UINameChangeWindow.PushOK", "wait 60");
-		Assert.Equal("Heroine", Label("@UIHomeManager/_userNameLbl"));
+		Assert.Equal(("Heroine", "150"), (Label("@UIHomeManager/_userNameLbl"), Label("@UIUserInfo/_diaLbl")));	// the name change's 300 diamonds
 		g.Do("press UIProfileWindow.PushClose", "wait 30");
 
 		// the world log: a message written shows in the log
@@ -39,12 +42,12 @@ public class HomeTests
 
 		// the server kept it all for the next login
 		var u = g.Server.State.FindByTid("seed-player");
-		Assert.Equal(("Heroine", "Back again", 8000, 450, 0), (u.name, u.comment, u.Cur(4), u.Cur(2), u.presents.Count));
+		Assert.Equal(("Heroine", "Back again", 8000, 150, 0), (u.name, u.comment, u.Cur(4), u.Cur(2), u.presents.Count));
 		Assert.Contains(g.Server.State.Soliloquy, m => m.user_id == u.id && m.comment == "Hello from Home");
 
 		// a new login shows them
 		g.Relaunch().LogIn();
-		Assert.Equal(("Heroine", "450", "8,000"), (Label("@UIHomeManager/_userNameLbl"), Label("@UIUserInfo/_diaLbl"), Label("@UIUserInfo/_coinLbl")));
+		Assert.Equal(("Heroine", "150", "8,000"), (Label("@UIHomeManager/_userNameLbl"), Label("@UIUserInfo/_diaLbl"), Label("@UIUserInfo/_coinLbl")));
 	}
 
 	[Fact]
