@@ -196,7 +196,8 @@ public static class Scenes
 	{
 		new[] { "UIFriendManager", "Tab_FriendList", "Tab_RequestReceive", "Tab_RequestSend", "Tab_Search", "Tab_Block" },
 	};
-	/// <summary>Tab bars made of scene parts: "Owner.Handler", then the tabs' fields; each tab's UIToggle (one group) calls the handler with the tab.</summary>
+	/// <summary>Tab bars made of scene parts: "Owner.Handler", then the tabs' fields; each tab's UIToggle (one group) calls the handler with the tab.
+	/// A prefab's toggle (the character icons) puts each copy in its group (the code sets the copy's call).</summary>
 	static readonly string[][] _tabFields =
 	{
 		new[] { "UIChara_PowupUIs.OnChangeTab", "_tabObj_Level", "_tabObj_PowUp", "_tabObj_Skill", "_tabObj_Ougi" },
