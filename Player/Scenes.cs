@@ -16,7 +16,7 @@ public static class Scenes
 	{
 		new[] { "Title", "Title" },
 		new[] { "EntryName", "EntryName" },
-		new[] { "Home", "UIHomeManager#UIManager", "HomeCharaStatus", "UILoginBonus", "UIMenuBar#MenuBar", "UIMenuDock#UIMenuDock", "UIUserInfo#UIUserInfo" },
+		new[] { "Home", "UIHomeManager#UIManager", "HomeCharaStatus", "UILoginBonus", "UIBannerManager", "UIMenuBar#MenuBar", "UIMenuDock#UIMenuDock", "UIUserInfo#UIUserInfo" },
 		new[] { "Menu", "UIMenuManager#UIManager", "UIMenuBar#MenuBar", "UIUserInfo#UIUserInfo" },
 		new[] { "Chara", "UICharaManager#UIManager", "UIChara_CharaListPanel", "UIChara_PowupPanel", "UIChara_CommonUIs", "UIChara_PowupUIs",
 			"UIChara_AwakeUIs", "UICharaContants_Level", "UICharaContants_PowUp", "UICharaContants_Skill", "UICharaContants_Ougi", "UICharaContants_Awake",
@@ -45,6 +45,8 @@ public static class Scenes
 	/// Scene parts that the editor put inside another part (the code shows and hides them with it): the part (or the scene), then
 	/// those inside it; "-" marks one that starts hidden. The Chara scene opens on its list: the power-up panel shows when a
 	/// character is picked, with its common part and either its tabs' contents (SetContent shows one, hides the one before) or awakening.
+	/// A script's own part ("Owner._field") holds others of its fields: another player's profile hides the player's own controls,
+	/// the Menu's password page its inputs once issued.
 	/// </summary>
 	static readonly string[][] _inside =
 	{
@@ -52,6 +54,9 @@ public static class Scenes
 		new[] { "UIChara_PowupPanel", "UIChara_CommonUIs", "UIChara_PowupUIs", "UIChara_AwakeUIs" },
 		new[] { "UIChara_PowupUIs", "-UICharaContants_Level", "-UICharaContants_PowUp", "-UICharaContants_Skill", "-UICharaContants_Ougi" },
 		new[] { "UIChara_AwakeUIs", "UICharaContants_Awake" },
+		new[] { "UIProfileWindow._playerProfObj", "_commentInput" },
+		new[] { "UIProfileWindow._configTab", "_confBgmOnBtn", "_confBgmOffBtn", "_confSeOnBtn", "_confSeOffBtn", "_confBbsIcon", "_confBbsFrame", "_confBbsKira", "_confSolOnBtn", "_confSolOffBtn" },
+		new[] { "UIMenuContent_IssuePass.pass1_object", "_pass_input1" }, new[] { "UIMenuContent_IssuePass.pass2_object", "_pass_input2" },
 	};
 	static void Nest(GameObject root)
 	{
@@ -63,6 +68,11 @@ public static class Scenes
 				part.SetParent(parts[p[0]].First(), false);
 				part.gameObject.SetActive(name[0] != '-');
 			}
+	}
+	static void NestParts(Component c)
+	{
+		foreach (string[] p in _inside.Where(p => p[0].StartsWith(c.GetType().Name + ".")))
+			foreach (string name in p.Skip(1)) Part(c, name).transform.SetParent(Part(c, p[0].Substring(p[0].IndexOf('.') + 1)).transform, false);
 	}
 
 	/// <summary>Sub-scenes, loaded over their main scene (LanritecSceneManager's list).</summary>
@@ -138,17 +148,21 @@ public static class Scenes
 		new[] { "UIQuestWindow._sutaminaWdwPrefab", "UIPurchaseWindow_Stamina" },
 		new[] { "UIMultiManager._multiMainObj", "UIMultiContent_Main" }, new[] { "UIMultiManager._hostObj", "UIMultiContent_Host" },
 		new[] { "UIMenuContent_Menu._currencyInfoWindowPref", "UICurrencyWindow" },
+		new[] { "UIMenuContent_TakeOver._takeoverWindowPref", "UITakeoverWindow" },
+		new[] { "UIMenuBar._messageLogWindowPref", "UIMessageLogWindow" }, new[] { "UIProfileWindow._messageLogWdwPref", "UIMessageLogWindow" },
 	};
 	/// <summary>Fields that point to a prefab though their name does not say so ("Owner._field").</summary>
-	static readonly string[] _prefabFields = { "UIQuestItem_Quest._questSweepWindow", "UIExQuest_Difficult._questSweepWindow" };
+	static readonly string[] _prefabFields = { "UIQuestItem_Quest._questSweepWindow", "UIExQuest_Difficult._questSweepWindow", "UIBannerManager._bannerItem", "UIBannerManager._bannerBtnItem" };
 	static void HoldPrefabs(Component c)
 	{
 		foreach (string p in _prefabFields.Where(p => p.StartsWith(c.GetType().Name + ".")))
 		{
 			FieldInfo f = c.GetType().GetField(p.Substring(p.IndexOf('.') + 1), BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-			if (!(f.GetValue(c) is Component blank)) continue;
-			UnityEngine.Object.DestroyImmediate(blank.gameObject);
-			f.SetValue(c, Engine.CreatePlaceholderAsset(f.Name).GetComponent(f.FieldType));
+			GameObject blank = Part(c, f.Name);
+			if (blank == null) continue;
+			UnityEngine.Object.DestroyImmediate(blank);
+			GameObject prefab = Engine.CreatePlaceholderAsset(f.Name);
+			f.SetValue(c, f.FieldType == typeof(GameObject) ? prefab : (object)prefab.GetComponent(f.FieldType));
 		}
 		foreach (string[] p in _prefabs.Where(p => p[0].StartsWith(c.GetType().Name + ".")))
 		{
@@ -163,6 +177,7 @@ public static class Scenes
 		new[] { "UIMenuBar._btn_Home", "Home" }, new[] { "UIMenuBar._btn_Quest", "Quest" }, new[] { "UIMenuBar._btn_Event", "Event" },
 		new[] { "UIMenuBar._btn_Multi", "Multi" }, new[] { "UIMenuBar._btn_Chara", "Charactor" }, new[] { "UIMenuBar._btn_Gacha", "Gacha" },
 		new[] { "UIMenuBar._btn_Shop", "Shop" },
+		new[] { "UIMessageLogWindow._worldTab", "World Tab" }, new[] { "UIMessageLogWindow._privateTab", "Private Tab" },
 	};
 	static void NameObjects(Component c)
 	{
@@ -181,10 +196,19 @@ public static class Scenes
 	{
 		new[] { "UIFriendManager", "Tab_FriendList", "Tab_RequestReceive", "Tab_RequestSend", "Tab_Search", "Tab_Block" },
 	};
-	/// <summary>Tab bars made of scene parts: "Owner.Handler", then the tabs' fields; each tab's UIToggle (one group) calls the handler with the tab.</summary>
+	/// <summary>Tab bars made of scene parts: "Owner.Handler", then the tabs' fields; each tab's UIToggle (one group) calls the handler with the tab.
+	/// A prefab's toggle (the character icons) puts each copy in its group (the code sets the copy's call).</summary>
 	static readonly string[][] _tabFields =
 	{
 		new[] { "UIChara_PowupUIs.OnChangeTab", "_tabObj_Level", "_tabObj_PowUp", "_tabObj_Skill", "_tabObj_Ougi" },
+		new[] { "UIMessageLogWindow.OnChangeTab", "_worldTab", "_privateTab" },
+		new[] { "UIChara_CommonUIs.OnChangeChara", "_charaIconPrefab" }, new[] { "CharaSelectWindow.OnChangeChara", "_charaIconPrefab" },
+	};
+	/// <summary>Buttons and input fields that the editor wired to their owner's handler: "Owner._field", the handler (a button's onClick, an input's onChange).</summary>
+	static readonly string[][] _controls =
+	{
+		new[] { "UITakeoverWindow._btn", "OnPushTakeover" }, new[] { "UITakeoverWindow._codeInput", "OnChangeInput" }, new[] { "UITakeoverWindow._passInput", "OnChangeInput" },
+		new[] { "StoryDebug._btnStart", "OnPushStart" },
 	};
 	/// <summary>Input fields inside a scene part that handlers take as arguments: "Owner._field", the fields; the part starts hidden.</summary>
 	static readonly string[][] _inputs =
@@ -209,13 +233,18 @@ public static class Scenes
 		foreach (string[] p in _tabFields.Where(p => p[0].StartsWith(c.GetType().Name + ".")))
 			foreach (string name in p.Skip(1))
 			{
-				var tab = (GameObject)Field(c, name);
+				GameObject tab = Part(c, name);
 				UIToggle toggle = tab.GetComponent<UIToggle>();
 				toggle.group = 100 + Array.IndexOf(_tabFields, p);
 				var call = new EventDelegate((MonoBehaviour)c, p[0].Substring(p[0].IndexOf('.') + 1));
 				call.parameters[0].value = tab;
 				toggle.onChange.Add(call);
 			}
+		foreach (string[] p in _controls.Where(p => p[0].StartsWith(c.GetType().Name + ".")))
+		{
+			object part = Field(c, p[0].Substring(p[0].IndexOf('.') + 1));
+			(part is UIInput input ? input.onChange : ((UIButton)part).onClick).Add(new EventDelegate((MonoBehaviour)c, p[1]));
+		}
 		foreach (string[] p in _inputs.Where(p => p[0].StartsWith(c.GetType().Name + ".")))
 		{
 			FieldInfo f = c.GetType().GetField(p[0].Substring(p[0].IndexOf('.') + 1), BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
@@ -451,6 +480,13 @@ public static class Scenes
 		if (c is EnemySweeper || c is UIQuestSweepPopup)
 			// a sweep's runs lay their reward boxes out five to a row: each run reckons its height by its rows, the popup the sweep mark's place
 			((UIGrid)Field(c, "_grid")).maxPerLine = 5;
+		if (c is UIBannerManager banners)
+		{
+			// a banner (a copy of the banner prefab) takes a touch: its press holds the scrolling, its release opens the banner's news
+			UIEventTrigger touch = ((GameObject)Field(banners, "_bannerItem")).GetComponent<UIEventTrigger>();
+			touch.onPress.Add(new EventDelegate(banners, "OnPushBanner"));
+			touch.onRelease.Add(new EventDelegate(banners, "OnReleaseBanner"));
+		}
 		if (c is UIMenuContent_IssuePass pass)
 			// the two password fields show what is typed on their labels
 			foreach (string name in new[] { "_pass_input1", "_pass_input2" })
@@ -472,12 +508,14 @@ public static class Scenes
 				((System.Collections.Generic.List<GameObject>)Field(c, "_AttrPrefab")).Add(Engine.CreatePlaceholderAsset("attr_" + a));
 	}
 	static object Field(object target, string name) { return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target); }
+	/// <summary>The object that a field points to (the field holds it or one of its components).</summary>
+	static GameObject Part(object target, string name) { return Field(target, name) is Component pc ? pc.gameObject : Field(target, name) as GameObject; }
 
 	/// <summary>Registers every scene and loads the first one.</summary>
 	public static void Start(string bootTo = null)
 	{
 		_bootTo = bootTo == null ? GameManager.eGameState.Title : (GameManager.eGameState)Enum.Parse(typeof(GameManager.eGameState), bootTo);
-		foreach (Action<Component> set in new Action<Component>[] { WireEvents, HoldPrefabs, EditorData, NameObjects, FillArrays, QuestWindowLayout, MultiWindowLayout, MakeTabsAndInputs })
+		foreach (Action<Component> set in new Action<Component>[] { WireEvents, HoldPrefabs, EditorData, NameObjects, FillArrays, QuestWindowLayout, MultiWindowLayout, MakeTabsAndInputs, NestParts })
 		{
 			Engine.SceneComponentCreated -= set;
 			Engine.SceneComponentCreated += set;
