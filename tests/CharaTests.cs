@@ -11,9 +11,7 @@ public class CharaTests
 	{
 		var g = new GameRun();
 		seed?.Invoke(g.Server.State.FindByTid("seed-player"));
-		g.LogIn().Do("press UIMenuBar.MoveScene Charactor");
-		Assert.True(g.Reach(GameManager.eGameState.Chara));
-		g.Do("wait 30");
+		g.LogIn().Open("press UIMenuBar.MoveScene Charactor", GameManager.eGameState.Chara, 30);
 		return g;
 	}
 

@@ -9,9 +9,7 @@ public class ExtraQuestTests
 	{
 		using var g = new GameRun();
 		PlayerPrefsMgr.SetBool(PlayerPrefsMgr.eKey.HomeFirstLogin, false);
-		g.LogIn().Do("press UIMenuBar.MoveScene Event");
-		Assert.True(g.Reach(GameManager.eGameState.ExtraQuest));
-		g.Do("wait 30", "press UIExQuestManager.ToDifficultSelectEx _playBtn", "wait 30",
+		g.LogIn().Open("press UIMenuBar.MoveScene Event", GameManager.eGameState.ExtraQuest, 30).Do("press UIExQuestManager.ToDifficultSelectEx _playBtn", "wait 30",
 			"press UIExQuest_Difficult.OnPushDiffBtn Difficult/Normal", "wait 30");
 		Assert.Contains("_staminaValue: 10", g.Look());           // event 501's normal quest, 5001
 		Assert.Null(Program.FindObject("Sweep/Normal"));          // not cleared yet: no sweep
@@ -31,9 +29,7 @@ public class ExtraQuestTests
 		var u = g.Server.State.Users.Find(x => x.tid == "seed-player");
 		u.stars[5001] = 3;                                          // cleared with three stars: its sweep is offered
 		u.extra_plays[501] = 2;                                     // one of the event's three plays left
-		g.LogIn().Do("press UIMenuBar.MoveScene Event");
-		Assert.True(g.Reach(GameManager.eGameState.ExtraQuest));
-		g.Do("wait 30", "press UIExQuestManager.ToDifficultSelectEx _playBtn", "wait 30", "press UIExQuest_Difficult.OnPushSweep Sweep/Normal", "wait 120");
+		g.LogIn().Open("press UIMenuBar.MoveScene Event", GameManager.eGameState.ExtraQuest, 30).Do("press UIExQuestManager.ToDifficultSelectEx _playBtn", "wait 30", "press UIExQuest_Difficult.OnPushSweep Sweep/Normal", "wait 120");
 		Assert.Equal((50, 3), (u.stamina, u.extra_plays[501]));
 		// the next run of the app: the event shows no plays left, and its play button refuses with a balloon
 		g.Relaunch().LogIn().Do("press UIMenuBar.MoveScene Event");

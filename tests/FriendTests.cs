@@ -10,9 +10,7 @@ public class FriendTests
 	static GameRun ToFriend()
 	{
 		var g = new GameRun();
-		g.LogIn().Do("press UIHomeManager.OnReleaseFriend");
-		Assert.True(g.Reach(GameManager.eGameState.Friend));
-		g.Do("wait 30");
+		g.LogIn().Open("press UIHomeManager.OnReleaseFriend", GameManager.eGameState.Friend, 30);
 		return g;
 	}
 

@@ -9,9 +9,7 @@ public class GachaTests
 	/// <summary>Logs in to Home, lets the login bonus calendar play out, then the menu bar's Gacha button.</summary>
 	static GameRun ToGacha(GameRun g)
 	{
-		g.LogIn().Do("press UIMenuBar.MoveScene Gacha");
-		Assert.True(g.Reach(GameManager.eGameState.Gacha));
-		g.Do("wait 60");
+		g.LogIn().Open("press UIMenuBar.MoveScene Gacha", GameManager.eGameState.Gacha);
 		return g;
 	}
 

@@ -65,12 +65,18 @@ public sealed class GameRun : IDisposable
 	public GameRun LogIn()
 	{
 		Assert.True(Reach(GameManager.eGameState.Title));
-		Do("press Title.OnStart");
-		Assert.True(Reach(GameManager.eGameState.Home));
-		Do("wait 90", "press UILoginBonus.PushSkip", "wait 200");
+		Open("press Title.OnStart", GameManager.eGameState.Home, 90).Do("press UILoginBonus.PushSkip", "wait 200");
 		while (Until(() => Program.FindObject("_objBtnClose") != null || Program.FindObject("_newsWindowPrefab") != null, 120))
 			Do(Program.FindObject("_objBtnClose") != null ? "tap _objBtnClose" : "press UINewsWindow.PushClose", "wait 60");
 		return this;
+	}
+
+	/// <summary>Runs a command that leaves for another game state, waits until the game is there, then runs the frames given.</summary>
+	public GameRun Open(string command, GameManager.eGameState state, int frames = 60)
+	{
+		Do(command);
+		Assert.True(Reach(state));
+		return Do("wait " + frames);
 	}
 
 	/// <summary>The text of the label at that name or path.</summary>

@@ -19,9 +19,7 @@ public class MenuTests
 		string id, pass;
 		using (var g = new GameRun())
 		{
-			g.LogIn().Do("press UIHomeManager.OnReleaseMenu");
-			Assert.True(g.Reach(GameManager.eGameState.Menu));
-			g.Do("wait 15", "press UIMenuContent_Menu.OnPushTakeOver", "wait 15", "press UIMenuContent_TakeOver.OnPushTo", "wait 15",
+			g.LogIn().Open("press UIHomeManager.OnReleaseMenu", GameManager.eGameState.Menu, 15).Do("press UIMenuContent_Menu.OnPushTakeOver", "wait 15", "press UIMenuContent_TakeOver.OnPushTo", "wait 15",
 				"type _pass_input1 secret123", "type _pass_input2 secret123", "press UIMenuContent_IssuePass.OnPushPass", "wait 30");
 			Assert.Equal("secret123", Label("_pass_ok_label"));
 			id = Label("_user_code");

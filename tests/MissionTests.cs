@@ -7,9 +7,7 @@ public class MissionTests
 {
 	static GameRun ToMission(GameRun g)
 	{
-		g.LogIn().Do("press UIHomeManager.OnReleaseMission");
-		Assert.True(g.Reach(GameManager.eGameState.Mission));
-		g.Do("wait 60");
+		g.LogIn().Open("press UIHomeManager.OnReleaseMission", GameManager.eGameState.Mission);
 		return g;
 	}
 	static UIMissionItem Item(int id) { return Object.FindObjectsOfType<UIMissionItem>().FirstOrDefault(i => i.MissionID == id); }
@@ -57,9 +55,7 @@ public class MissionTests
 	public void CampaignListsTheSeedsCampaignAndTakesAReward()
 	{
 		using var g = new GameRun().LogIn();
-		g.Do("press UIHomeManager.OnReleaseCampaign");
-		Assert.True(g.Reach(GameManager.eGameState.Campaign));
-		g.Do("wait 60");
+		g.Open("press UIHomeManager.OnReleaseCampaign", GameManager.eGameState.Campaign);
 		Assert.Equal(1, Object.FindObjectsOfType<UICampaign_RwOn>().Single().CampaignID);
 		UICampaignItem[] rows() => Object.FindObjectsOfType<UICampaignItem>();
 		Assert.Equal(new[] { 101, 50102 }, rows().Select(r => r.SortNum).OrderBy(n => n));

@@ -15,9 +15,7 @@ public class MultiTests
 	{
 		var g = new GameRun();
 		PlayerPrefsMgr.SetBool(PlayerPrefsMgr.eKey.HomeFirstLogin, false);
-		g.LogIn().Do("press UIMenuBar.MoveScene Multi");
-		Assert.True(g.Reach(GameManager.eGameState.MultiMain));
-		g.Do("wait 30");
+		g.LogIn().Open("press UIMenuBar.MoveScene Multi", GameManager.eGameState.MultiMain, 30);
 		return g;
 	}
 

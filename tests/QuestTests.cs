@@ -13,10 +13,8 @@ public class QuestTests
 		u.stars[1001] = 3;
 		u.read_stories.Add(110);
 		u.stamina = stamina;
-		g.LogIn().Do("press UIMenuBar.MoveScene Quest");
-		Assert.True(g.Reach(GameManager.eGameState.Quest));
 		// the map's title animation ends (its clip event): its stage buttons are set and take a touch, stage 1 opens the quest window
-		g.Do("wait 60", "press UIStageBtn.OnReleaseBtn", "wait 60");
+		g.LogIn().Open("press UIMenuBar.MoveScene Quest", GameManager.eGameState.Quest).Do("press UIStageBtn.OnReleaseBtn", "wait 60");
 		Assert.Contains("_staminaValue: 5", g.Look());
 		return g;
 	}

@@ -10,9 +10,7 @@ public class ShopTests
 	/// <summary>From Home, the menu bar's Shop button.</summary>
 	static GameRun ToShop(GameRun g)
 	{
-		g.Do("press UIMenuBar.MoveScene Shop");
-		Assert.True(g.Reach(GameManager.eGameState.Shop));
-		g.Do("wait 60");
+		g.Open("press UIMenuBar.MoveScene Shop", GameManager.eGameState.Shop);
 		return g;
 	}
 

@@ -9,9 +9,7 @@ public class StartTests
 	{
 		using var g = new GameRun("seed-player");
 		Assert.True(g.Reach(GameManager.eGameState.Title));
-		g.Do("press Title.OnStart");
-		Assert.True(g.Reach(GameManager.eGameState.Home));
-		g.Do("wait 30");
+		g.Open("press Title.OnStart", GameManager.eGameState.Home, 30);
 
 		var user = g.Server.State.Users.Find(u => u.tid == "seed-player");
 		string look = g.Look();

@@ -10,9 +10,7 @@ public class StoryTests
 	{
 		var g = new GameRun();
 		PlayerPrefsMgr.SetBool(PlayerPrefsMgr.eKey.HomeFirstLogin, false);
-		g.LogIn().Do("press UIMenuBar.MoveScene Quest");
-		Assert.True(g.Reach(GameManager.eGameState.Quest));
-		g.Do("wait 60", "press UIStageBtn.OnReleaseBtn", "wait 60",
+		g.LogIn().Open("press UIMenuBar.MoveScene Quest", GameManager.eGameState.Quest).Do("press UIStageBtn.OnReleaseBtn", "wait 60",
 			"press UIQuestItem_Quest.OnReleaseQuest", "wait 30");
 		return g;
 	}
@@ -40,9 +38,7 @@ public class StoryTests
 	public void AStoryOpenedFromTheQuestInfoIsSkippedBackToTheQuestMap()
 	{
 		using var g = OpenStageOne();
-		g.Do("press UIQuest_Info.OnReleaseStory");
-		Assert.True(g.Reach(GameManager.eGameState.StoryPart));
-		g.Do("wait 30", "tap _objSkip");
+		g.Open("press UIQuest_Info.OnReleaseStory", GameManager.eGameState.StoryPart, 30).Do("tap _objSkip");
 		Assert.True(g.Reach(GameManager.eGameState.Quest));
 		g.Do("wait 60", "press UIMenuBar.MoveScene Home");      // the map takes touches again once its title animation ends
 		Assert.True(g.Reach(GameManager.eGameState.Home));
