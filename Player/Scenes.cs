@@ -458,6 +458,12 @@ public static class Scenes
 			frame.transform.SetParent(ougi.transform, false);
 			((UILabel)Field(ougi, "_maxAwakeCoinLabel")).transform.SetParent(frame.transform, false);
 		}
+		if (c is UICharaContants_Skill || c is UICharaContants_Ougi)
+		{
+			// their first-visit guides' story parts go on the UI root, which stays on when another tab hides this content
+			UnityEngine.Object.DestroyImmediate(Part(c, "_objUIRoot"));
+			Serialized(c, "_objUIRoot", GameObject.FindGameObjectWithTag("UIRoot"));
+		}
 		if (c is UIChara_SkillUpPopup skillUp)
 			// the exp gauge's flash: two alpha tweens that the first item added plays
 			for (int i = 0; i < 2; i++) ((GameObject)Field(skillUp, "_gaugeFlashObj")).AddComponent<TweenAlpha>().enabled = false;
@@ -532,8 +538,8 @@ public static class Scenes
 				{
 					// each main scene holds its own MetaSceneManager: its UI event manager starts afresh with the scene
 					SceneObject("MetaSceneManager").transform.SetParent(root.transform, false);
-					// the windows that a main scene opened on the UI root were its own (each scene held its UI root): they go with it
-					foreach (Transform w in GameObject.FindGameObjectWithTag("UIRoot").transform.Cast<Transform>().Where(t => t.name != "Camera").ToArray()) UnityEngine.Object.Destroy(w.gameObject);
+					// the windows that a main scene opened on the UI root were its own (each scene held its UI root): they go with it, at once
+					foreach (Transform w in GameObject.FindGameObjectWithTag("UIRoot").transform.Cast<Transform>().Where(t => t.name != "Camera").ToArray()) UnityEngine.Object.DestroyImmediate(w.gameObject);
 				}
 				foreach (string r in roots) SceneObject(r).transform.SetParent(root.transform, false);
 				Nest(root);
