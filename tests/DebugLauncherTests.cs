@@ -46,7 +46,9 @@ public class DebugLauncherTests
 		float Bgm() { return LanritecSndGroup.MainGroupVolume[(int)LanritecSndGroup.eMainGroup.BGM]; }
 		using (var g = new GameRun("seed-player", null, prefs))
 		{
-			g.LogIn().Do("press UIHomeManager.OnReleaseProfile", "wait 60", "press UIProfileWindow.SetBgmOff", "wait 5");
+			g.LogIn().Do("press UIHomeManager.OnReleaseProfile", "wait 60");
+			Assert.True(Program.FindObject("_confBgmOffBtn").GetComponent<UIButton>().isEnabled);	// never set: on, as Title plays it
+			g.Do("press UIProfileWindow.SetBgmOff", "wait 5");
 			Assert.Equal(0f, Bgm());
 		}	// the app closes as the Player's quit closes it: GameManager.OnApplicationQuit writes the setting to the file
 		LanritecSndGroup.MainGroupVolume[(int)LanritecSndGroup.eMainGroup.BGM] = 1f;	// a new process starts at full volume

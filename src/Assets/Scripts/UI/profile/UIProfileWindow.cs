@@ -199,15 +199,15 @@ public class UIProfileWindow : SnkpPopWindow
 			// サウンドメニュー初期化
 			bool soundOn;
 			// BGM設定
-			soundOn = PlayerPrefsMgr.GetBool( PlayerPrefsMgr.eKey.Config_BGM );
+			soundOn = PlayerPrefsMgr.GetBool( PlayerPrefsMgr.eKey.Config_BGM, true );
 			_confBgmOnBtn.isEnabled = !soundOn;
 			_confBgmOffBtn.isEnabled = soundOn;
 			// SE設定
-			soundOn = PlayerPrefsMgr.GetBool( PlayerPrefsMgr.eKey.Config_SE );
+			soundOn = PlayerPrefsMgr.GetBool( PlayerPrefsMgr.eKey.Config_SE, true );
 			_confSeOnBtn.isEnabled = !soundOn;
 			_confSeOffBtn.isEnabled = soundOn;
 			// 独り言設定
-			soundOn = PlayerPrefsMgr.GetBool( PlayerPrefsMgr.eKey.Config_Soliloquy );
+			soundOn = PlayerPrefsMgr.GetBool( PlayerPrefsMgr.eKey.Config_Soliloquy, true );
 			_confSolOnBtn.isEnabled = !soundOn;
 			_confSolOffBtn.isEnabled = soundOn;
 			// 掲示板用アイコン設定
