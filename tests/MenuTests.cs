@@ -50,6 +50,9 @@ public class MenuTests
 		// the next button works: the inquiry link opens the phone's browser
 		g.Do("press UIMenuContent_Menu.OnPushQA");
 		Assert.Contains("browser https://www.support.example/inquiry/", g.Look());
+		// the hero dictionary opens on the first hero held
+		g.Do("wait 15", "press UIMenuContent_Menu.OnPushHeloDex", "wait 60");
+		Assert.Equal("chara_card_00001", Program.FindObject("_card/_image").GetComponent<UITexture>().mainTexture.name);
 	}
 
 	[Fact]

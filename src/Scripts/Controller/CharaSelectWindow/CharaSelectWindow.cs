@@ -58,6 +58,7 @@ public class CharaSelectWindow : SnkpPopWindow
     bool _questionShowFlg;	// 未取得のキャラも表示する
 
     private int _firstCharaMid;   // 最初に表示するキャラMID
+    private Transform _firstObj;   // 表示中の最初の一人
 
     readonly string[] SPRNAME_TTLTXT = { "midashi_henkou",
                                          "midashi_hzukan",
@@ -120,6 +121,7 @@ public class CharaSelectWindow : SnkpPopWindow
     private void InitCharaView(sTitleType type )
     {
         DataMaster.Char charInfo = null;
+        _firstObj = null;
         if( type == sTitleType.ChangeHero || type == sTitleType.HeroDex )
         {
             for (int i = 0; i < DataMaster.mChar.Count; i++)
@@ -183,7 +185,6 @@ public class CharaSelectWindow : SnkpPopWindow
     private void SetCharaView(DataMaster.Char mChar, ApiDef.t_charData tChar)
     {
         GameObject obj;
-        Transform firstObj = null;
         
         // キャラアイテム
         obj = NGUITools.AddChild(_charaIconGrid.gameObject, _charaIconPrefab);
@@ -207,14 +208,14 @@ public class CharaSelectWindow : SnkpPopWindow
         {
             if (_firstCharaMid == mChar.id)
             {
-                firstObj = obj.transform;
+                _firstObj = obj.transform;
                 obj.GetComponent<UIToggle>().value = true;
             }
         }
-        else if(firstObj == null)
+        else if(_firstObj == null)
         {
             // 最初の一人を表示
-            firstObj = obj.transform;
+            _firstObj = obj.transform;
             obj.GetComponent<UIToggle>().value = true;
         }
     }
