@@ -139,14 +139,10 @@ public class BattleTests
 		BattleManager bm = ResumeBattle(g);
 		Assert.True(g.Until(() => UnityEngine.Object.FindObjectOfType<UIContinueWindow>() != null, 2000));
 		g.Do("wait 60", "press UIContinueWindow.OnPushContinue", "wait 60");
-		// battle/revival answers 9003001: BattlePrePost shows the error, then the app starts again; nobody revives
-		Assert.Contains("ErrorDialog", g.Look());
-		Assert.Contains("Btn_Ok [tap]", g.Look());
+		// the diamond shortage dialog; no battle/revival (its refusal, 9003001, would show the error and restart the app)
+		Assert.Contains("_shortDialogPref(Clone)", g.Look());
+		Assert.DoesNotContain("ErrorDialog", g.Look());
 		Assert.Equal(BattleManager.State.ContinueMode, bm.state);
-		g.Do("tap Btn_Ok");
-		Assert.True(g.Reach(GameManager.eGameState.Title));
-		Assert.Equal(10, u.Cur(2));
-		Assert.NotNull(u.battle);											// still open, offered again at the next login
 	}
 
 	[Fact]

@@ -33,6 +33,12 @@ public class UIContinueWindow : SnkpPopWindow
 			return;
 		if (_syvoraUIEventMgr != null && !_syvoraUIEventMgr.IsUIEventAcceptable(true))
 			return;
+		// ダイヤ不足：不足ダイアログを出す（撤退はプレイヤーが選ぶ）
+		if (DataUserInfo.Data.GetDiaNum() < DataBattle.BattleStart.RevivalDiaNum)
+		{
+			CommonDialogManager.Instance.ShowShortageDialog(transform.parent.gameObject, DataBattle.BattleStart.RevivalDiaNum);
+			return;
+		}
 
 		GameObject bmObj = GameObject.FindWithTag("BattleManager");
 		BattleManager b_Mgr = (bmObj != null) ? bmObj.GetComponent<BattleManager>() : null;
