@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 // Quests as the Player plays them: Home's menu bar opens the Quest map, a stage opens the quest window (quest list, quest
@@ -63,13 +64,12 @@ public class QuestTests
 	}
 
 	[Fact]
-	public void ASweepOfTenWithStaminaForFewerIsRefusedByTheServerAsAStaminaShortage()
+	public void ASweepOfTenWithStaminaForFewerRunsAsManyAsTheStaminaPays()
 	{
 		using var g = OpenStageOne(stamina: 20);
 		g.Do("press UIQuestItem_Quest.OnReleaseSweepTen", "wait 90");
-		// battle/raid answers 80000001, which the sweep handles as too little stamina: its error dialog, on the quest screen
-		Assert.Equal("midashi_txt_error", Program.FindObject("_dialogPrefab(Clone)/PopWindow/Contents/Title").GetComponent<UISprite>().spriteName);
-		Assert.Equal(GameManager.eGameState.Quest, g.State);
-		Assert.Equal(20, g.Server.State.Users.Find(x => x.tid == "seed-player").stamina);
+		// battle/raid runs the four that 20 stamina pays (5 each): the popup counts them on its cut-short label (QuestText10), a row each
+		Assert.Equal(4, Program.FindObject("_questSweepWindow(Clone)/_grid").GetComponentsInChildren<EnemySweeper>().Count(e => e.name == "_sweepPref(Clone)"));
+		Assert.Equal(0, g.Server.State.Users.Find(x => x.tid == "seed-player").stamina);
 	}
 }

@@ -263,7 +263,7 @@ namespace GameServerStandIn
 			d["currencies"] = CurrenciesJ(u);
 		}
 
-		/// <summary>battle/raid (sweep): a cleared quest, count times, its stamina each time; the drops and coins of a win.</summary>
+		/// <summary>battle/raid (sweep): a cleared quest, count times or as many as the stamina pays, its stamina each time; the drops and coins of a win.</summary>
 		void BattleRaid(Req r, JsonObject d)
 		{
 			var u = r.User;
@@ -271,9 +271,10 @@ namespace GameServerStandIn
 			int count = r.Int("count", 1);
 			if (count <= 0) throw new ApiError(9004005);
 			if (!u.stars.ContainsKey(q.QuestId)) throw new ApiError(9004002);
-			int stamina = GameState.I(q.Quest, "stamina") * count;
-			if (u.stamina < stamina) throw new ApiError(80000001);	// the sweeps' callers handle it as a stamina shortage (ApiDef.eResultCode.E_STAMINA)
-			u.stamina -= stamina;
+			int stamina = GameState.I(q.Quest, "stamina");
+			count = Math.Min(count, u.stamina / stamina);	// as many runs as the stamina pays (the popup shows a sweep cut short)
+			if (count == 0) throw new ApiError(80000001);	// the sweeps' callers handle it as a stamina shortage (ApiDef.eResultCode.E_STAMINA)
+			u.stamina -= stamina * count;
 			TakeExtraPlays(u, q, count);
 			var bs = BattleSeed(q.QuestId);
 			var drops = Rewards(q.Quest["drop_reward"]);
