@@ -127,7 +127,8 @@ namespace GameServerStandIn
 			if ((string)item["soldout"] == "1") throw new ApiError(17002005);
 			var price = item["price"];
 			if (!Pay(u, int.Parse((string)price["item_type_id"]), int.Parse((string)price["item_id"]), int.Parse((string)price["num"]))) throw new ApiError(17002004);
-			Grant(u, Rewards(State.Seed["shops"].AsArray().SelectMany(s => s["items"].AsArray()).First(x => GameState.I(x, "id") == itemId)["rewards"]));
+			var good = State.Seed["shops"].AsArray().SelectMany(s => s["items"].AsArray()).First(x => GameState.I(x, "id") == itemId);
+			Grant(u, Rewards(new JsonArray(good.DeepClone())).Concat(Rewards(good["rewards"])));	// the good (item_type_id, item_id, num), then its bonus
 			u.bought[itemId] = u.bought.TryGetValue(itemId, out int n) ? n + 1 : 1;
 			d["shop"] = ShopJ(u, shop);
 			d["user"] = UserJ(u);
