@@ -92,7 +92,7 @@ namespace UnityEngine
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			Component found = FindInChildren(type, includeInactive);
-			if (found == null && isPlaceholder && (includeInactive || activeInHierarchy)) found = Engine.Grow(this, type);
+			if (found == null && isPlaceholder) found = Engine.Grow(this, type);	// grown on the object itself, which Unity searches whatever its state
 			return found;
 		}
 		/// <summary>Depth first, the object itself first whatever its state (as Unity 5 does), then its active children.</summary>
