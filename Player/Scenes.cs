@@ -416,6 +416,9 @@ public static class Scenes
 			// the unit prefabs hold five UnitAbility: Unit.Init takes attack, rush, special and two active skills by their order
 			foreach (GameObject prefab in new[] { bm.UnitPrefab, bm.EnemyPrefab })
 				for (int i = 0; i < 5; i++) prefab.AddComponent<UnitAbility>();
+			// the prefabs' tags tell a party member from an enemy (AddDestrouCnt, HateController, a touch on an enemy)
+			bm.UnitPrefab.tag = "PlayerUnit";
+			bm.EnemyPrefab.tag = "EnemyUnit";
 			// the first tutorial battle's two waves, one enemy each (InitTutorialUnitData sets their stats; the seed's enemies and stage)
 			bm.TutorialBattleData.AllBattleData = new[] { 901, 903 }.Select(id => new DataBattle.BattleData.WaveData {
 				WaveEnemyData = { new Unit_Base.StageEnemyData { UnitMID = id, Lv = 1 } }, StageBGname = "stage_bg_01", StageBGM = "bgm_005",

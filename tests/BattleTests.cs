@@ -150,12 +150,20 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void RetireFromPauseEndsTheBattle()
+	public void AFallenMembersCountdownStopsAndRetireFromPauseEndsTheBattle()
 	{
 		using var g = new GameRun();
 		var u = g.Server.State.FindByTid("seed-player");
 		BattleManager bm = ResumeBattle(g);
 		Assert.True(g.Until(() => bm.state == BattleManager.State.BattlePhase, 600));
+		g.Do("wait 5");
+		// a party member falls (Unit.DownStart, what the battle calls at HP 0): its turn countdown stops, the others' runs on
+		BattleManager.UnitATKData fallen = bm.UnitAttackDatas.Single(d => d.UnitObj == bm.PlayersList[2]), other = bm.UnitAttackDatas.Single(d => d.UnitObj == bm.PlayersList[0]);
+		fallen.Unit.DownStart();
+		(float fallenCount, float otherCount) = (fallen.CountDownNum, other.CountDownNum);
+		g.Do("wait 5");
+		Assert.Equal(fallenCount, fallen.CountDownNum);
+		Assert.True(other.CountDownNum < otherCount);
 		g.Do("press BattleManager.PauseGame", "wait 60");
 		Assert.Equal(BattleManager.State.Pause, bm.state);
 		g.Do("press UIBattlePauseWindow.OnPushWithdraw");
