@@ -117,7 +117,7 @@ public static class Scenes
 	{
 		new[] { "_popupEventOKButton", "PushOK", "PushRight", "PushRightt" },
 		new[] { "_popupEventCancelButton", "PushCancel", "PushLeft" },
-		new[] { "_popupEventCloseButton", "PushClose" },
+		new[] { "_popupEventCloseButton", "PushClose", "OnPushCloseBtn" },
 		new[] { "_popupEventBackMask", "PushBackMask" },
 		new[] { "_popupEventFinishedPopup", "OnFinishedPopup" },
 		new[] { "_popupEventFinishedPopdown", "OnFinishedPopdown" },

@@ -217,7 +217,7 @@ public static class PhotonNetwork
 	public static bool CloseConnection(PhotonPlayer kickPlayer)
 	{
 		if (!isMasterClient || kickPlayer == null) return false;
-		if (kickPlayer.isLocal) { Disconnect(); return true; }
+		if (kickPlayer.isLocal) { LeaveRoom(); return true; }	// the kicked client leaves the room, as PUN has it do on the master's request
 		if (!_room.Players.Contains(kickPlayer)) return false;
 		RemoveRemotePlayer(kickPlayer);
 		return true;
