@@ -157,7 +157,7 @@ public static class Program
 		var own = new StringBuilder();
 		UILabel label = go.GetComponents<UILabel>().FirstOrDefault();
 		if (label != null && label.enabled && !string.IsNullOrEmpty(label.printedText)) own.Append(": ").Append(label.printedText.Replace("\n", " / "));
-		if (go.GetComponents<Component>().Any(c => c is UIButton || c is UIEventTrigger || c is UIEventListener || c is UIToggle || c is UIInput || c is Collider)) own.Append(" [tap]");
+		if (go.GetComponents<Component>().Any(c => c is UIButton || c is UIEventTrigger || c is UIEventListener || c is UIToggle || c is UIInput || c is Collider) && UICamera.Hit(go) == go) own.Append(" [tap]");	// what a touch reaches
 		var children = new StringBuilder();
 		foreach (Transform ch in go.transform)
 			if (ch.gameObject.activeInHierarchy) Describe(ch.gameObject, depth + 1, children);

@@ -14,15 +14,16 @@ public class UIButton : MonoBehaviour
 	public string hoverSprite, pressedSprite, disabledSprite;
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 	[SerializeField] protected string mNormalSprite;
-	[SerializeField] protected bool mDisabled;
 
-	/// <summary>Whether a touch runs onClick (the behaviour is enabled and the button not switched off).</summary>
+	/// <summary>Whether a touch runs onClick: the behaviour is enabled and its collider on (a button without one is the behaviour).
+	/// Switching it sets the collider (the UI camera passes over an object whose collider is off), else the behaviour.</summary>
 	public virtual bool isEnabled
 	{
-		get { return enabled && !mDisabled; }
+		get { Collider col = GetComponent<Collider>(); return enabled && (col == null || col.enabled); }
 		set
 		{
-			mDisabled = !value;
+			Collider col = GetComponent<Collider>();
+			if (col != null) col.enabled = value; else enabled = value;
 			UISprite sp = Target;
 			if (sp != null && !string.IsNullOrEmpty(value ? mNormalSprite : disabledSprite)) sp.spriteName = value ? mNormalSprite : disabledSprite;
 		}
@@ -31,7 +32,7 @@ public class UIButton : MonoBehaviour
 	public string normalSprite
 	{
 		get { if (mNormalSprite == null) { UISprite sp = Target; if (sp != null) mNormalSprite = sp.spriteName; } return mNormalSprite; }
-		set { mNormalSprite = value; UISprite sp = Target; if (sp != null && !mDisabled) sp.spriteName = value; }
+		set { mNormalSprite = value; UISprite sp = Target; if (sp != null && isEnabled) sp.spriteName = value; }
 	}
 	UISprite Target { get { return NGUITools.Find<UISprite>(tweenTarget != null ? tweenTarget : gameObject); } }
 

@@ -2,6 +2,7 @@
 // names the touched object, and UICamera sends it OnPress/OnClick/OnDrag... by SendMessage as NGUI does, keeping
 // the current touch, the hovered and the selected object. fallThrough receives the touches that hit nothing.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -66,8 +67,13 @@ public class UICamera : MonoBehaviour
 			genericEventHandler.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
 	}
 
-	/// <summary>The object a touch on go reaches: go itself, or fallThrough when go is null or hidden.</summary>
-	static GameObject Hit(GameObject go) { return go != null && go.activeInHierarchy ? go : fallThrough != null && fallThrough.activeInHierarchy ? fallThrough : null; }
+	/// <summary>The object a touch on go reaches: go itself, or fallThrough when go is null or hidden, or its collider is off
+	/// (the ray passes over it).</summary>
+	public static GameObject Hit(GameObject go)
+	{
+		bool reached = go != null && go.activeInHierarchy && (go.GetComponents<Collider>().Length == 0 || go.GetComponents<Collider>().Any(c => c.enabled));
+		return reached ? go : fallThrough != null && fallThrough.activeInHierarchy ? fallThrough : null;
+	}
 
 	static void Begin(GameObject go, Vector2 pos)
 	{
