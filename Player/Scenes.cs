@@ -209,6 +209,8 @@ public static class Scenes
 	{
 		new[] { "UITakeoverWindow._btn", "OnPushTakeover" }, new[] { "UITakeoverWindow._codeInput", "OnChangeInput" }, new[] { "UITakeoverWindow._passInput", "OnChangeInput" },
 		new[] { "StoryDebug._btnStart", "OnPushStart" },
+		new[] { "UIProfileWindow._confBgmOnBtn", "SetBgmOn" }, new[] { "UIProfileWindow._confBgmOffBtn", "SetBgmOff" }, new[] { "UIProfileWindow._confSeOnBtn", "SetSeOn" },
+		new[] { "UIProfileWindow._confSeOffBtn", "SetSeOff" }, new[] { "UIProfileWindow._confSolOnBtn", "SetSolOn" }, new[] { "UIProfileWindow._confSolOffBtn", "SetSolOff" },
 	};
 	/// <summary>Input fields inside a scene part that handlers take as arguments: "Owner._field", the fields; the part starts hidden.</summary>
 	static readonly string[][] _inputs =
