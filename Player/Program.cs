@@ -147,6 +147,10 @@ public static class Program
 			foreach (string url in Application.OpenedUrls.Skip(_urlsSeen)) sb.Append("browser ").AppendLine(url);
 			_urlsSeen = Application.OpenedUrls.Count;
 		}
+		// the page that an open in-app web view shows (LanritecWebView, a device feature that a window's script holds)
+		foreach (MonoBehaviour m in Shown().SelectMany(g => g.GetComponents<MonoBehaviour>()))
+			foreach (FieldInfo f in m.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(LanritecWebView)))
+				if (f.GetValue(m) is LanritecWebView web && web.IsVisible) sb.Append("webview ").AppendLine(web.CurrentUrl);
 		foreach (GameObject root in Roots())
 			Describe(root, 0, sb);
 		return sb.ToString();
