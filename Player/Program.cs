@@ -147,6 +147,10 @@ public static class Program
 			foreach (string url in Application.OpenedUrls.Skip(_urlsSeen)) sb.Append("browser ").AppendLine(url);
 			_urlsSeen = Application.OpenedUrls.Count;
 		}
+		// the page that an open in-app web view shows (LanritecWebView, a device feature that a window's script holds)
+		foreach (MonoBehaviour m in Shown().SelectMany(g => g.GetComponents<MonoBehaviour>()))
+			foreach (FieldInfo f in m.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(LanritecWebView)))
+				if (f.GetValue(m) is LanritecWebView web && web.IsVisible) sb.Append("webview ").AppendLine(web.CurrentUrl);
 		foreach (GameObject root in Roots())
 			Describe(root, 0, sb);
 		return sb.ToString();
@@ -157,7 +161,7 @@ public static class Program
 		var own = new StringBuilder();
 		UILabel label = go.GetComponents<UILabel>().FirstOrDefault();
 		if (label != null && label.enabled && !string.IsNullOrEmpty(label.printedText)) own.Append(": ").Append(label.printedText.Replace("\n", " / "));
-		if (go.GetComponents<Component>().Any(c => c is UIButton || c is UIEventTrigger || c is UIEventListener || c is UIToggle || c is UIInput || c is Collider)) own.Append(" [tap]");
+		if (go.GetComponents<Component>().Any(c => c is UIButton || c is UIEventTrigger || c is UIEventListener || c is UIToggle || c is UIInput || c is Collider) && UICamera.Hit(go) == go) own.Append(" [tap]");	// what a touch reaches
 		var children = new StringBuilder();
 		foreach (Transform ch in go.transform)
 			if (ch.gameObject.activeInHierarchy) Describe(ch.gameObject, depth + 1, children);

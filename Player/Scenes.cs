@@ -117,7 +117,7 @@ public static class Scenes
 	{
 		new[] { "_popupEventOKButton", "PushOK", "PushRight", "PushRightt" },
 		new[] { "_popupEventCancelButton", "PushCancel", "PushLeft" },
-		new[] { "_popupEventCloseButton", "PushClose" },
+		new[] { "_popupEventCloseButton", "PushClose", "OnPushCloseBtn" },
 		new[] { "_popupEventBackMask", "PushBackMask" },
 		new[] { "_popupEventFinishedPopup", "OnFinishedPopup" },
 		new[] { "_popupEventFinishedPopdown", "OnFinishedPopdown" },
@@ -209,6 +209,8 @@ public static class Scenes
 	{
 		new[] { "UITakeoverWindow._btn", "OnPushTakeover" }, new[] { "UITakeoverWindow._codeInput", "OnChangeInput" }, new[] { "UITakeoverWindow._passInput", "OnChangeInput" },
 		new[] { "StoryDebug._btnStart", "OnPushStart" },
+		new[] { "UIProfileWindow._confBgmOnBtn", "SetBgmOn" }, new[] { "UIProfileWindow._confBgmOffBtn", "SetBgmOff" }, new[] { "UIProfileWindow._confSeOnBtn", "SetSeOn" },
+		new[] { "UIProfileWindow._confSeOffBtn", "SetSeOff" }, new[] { "UIProfileWindow._confSolOnBtn", "SetSolOn" }, new[] { "UIProfileWindow._confSolOffBtn", "SetSolOff" },
 	};
 	/// <summary>Input fields inside a scene part that handlers take as arguments: "Owner._field", the fields; the part starts hidden.</summary>
 	static readonly string[][] _inputs =
@@ -416,6 +418,9 @@ public static class Scenes
 			// the unit prefabs hold five UnitAbility: Unit.Init takes attack, rush, special and two active skills by their order
 			foreach (GameObject prefab in new[] { bm.UnitPrefab, bm.EnemyPrefab })
 				for (int i = 0; i < 5; i++) prefab.AddComponent<UnitAbility>();
+			// the prefabs' tags tell a party member from an enemy (AddDestrouCnt, HateController, a touch on an enemy)
+			bm.UnitPrefab.tag = "PlayerUnit";
+			bm.EnemyPrefab.tag = "EnemyUnit";
 			// the first tutorial battle's two waves, one enemy each (InitTutorialUnitData sets their stats; the seed's enemies and stage)
 			bm.TutorialBattleData.AllBattleData = new[] { 901, 903 }.Select(id => new DataBattle.BattleData.WaveData {
 				WaveEnemyData = { new Unit_Base.StageEnemyData { UnitMID = id, Lv = 1 } }, StageBGname = "stage_bg_01", StageBGM = "bgm_005",
