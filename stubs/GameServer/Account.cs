@@ -37,6 +37,9 @@ namespace GameServerStandIn
 			On("debug/char_max", DebugCharMax);
 		}
 
+		/// <summary>The tutorial's step (Define.eTutorial) moves on at the action that ends it, from that step only: the client reads it back after.</summary>
+		static void TutorialStep(UserData u, int at, int next) { if (u.tutorial == at) u.tutorial = next; }
+
 		static string Hash(string s) => Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(s))).ToLowerInvariant();
 
 		static readonly string[] _masterTables = { "mCurrency", "mLevel", "mLoginBonus", "mLoginBonusReward", "mLoginBonusRewardItems", "mChar",

@@ -77,6 +77,7 @@ namespace GameServerStandIn
 			long exp = c.exp;
 			foreach (var x in use) { x.item.num -= x.num; exp += (long)x.exp * x.num; }
 			SetCharExp(c, exp);
+			TutorialStep(u, 9, 11);	// LevelUp -> StoryQuest2
 			PutCharChange(d, u);
 		}
 
@@ -110,6 +111,7 @@ namespace GameServerStandIn
 				foreach (var x in items) TakeItem(u, GameState.I(x, "m_item_type_id"), GameState.I(x, "m_item_id"), GameState.I(x, "value"));
 			}
 			c.m_evolution_id = GameState.I(evo, "to_m_evolution_id");
+			TutorialStep(u, 10, 0);	// Evolution -> Clear
 			PutCharChange(d, u);
 		}
 

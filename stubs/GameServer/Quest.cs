@@ -192,6 +192,7 @@ namespace GameServerStandIn
 				u.stamina -= stamina;
 				TakeExtraPlays(u, q, 1);
 				u.battle = new BattleState { quest_id = q.QuestId, deck_no = Math.Max(1, r.Int("deck_no", 1)), help_user_id = r.Int("help_user_id"), room_id = r.Str("room_id") };
+				TutorialStep(u, 11, 13);	// StoryQuest2 -> Battle3rd
 			}
 			var b = u.battle;
 			var qr = FindQuest(b.quest_id);
@@ -237,6 +238,7 @@ namespace GameServerStandIn
 			}
 			var helper = b.help_user_id == 0 ? null : State.FindById(b.help_user_id);
 			u.battle = null;
+			TutorialStep(u, 13, 10);	// Battle3rd -> Evolution
 			d["user_levelup"] = levelup;
 			d["add_char_exp"] = V(addCharExp);
 			d["star3_reward"] = star3;

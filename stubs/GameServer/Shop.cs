@@ -66,6 +66,7 @@ namespace GameServerStandIn
 				Grant(u, rw.item_type_id, rw.item_id, rw.num);
 				drawn.Add(rw);
 			}
+			TutorialStep(u, 8, 9);	// Gacha -> LevelUp
 			d["user"] = UserJ(u);
 			PutCharChange(d, u);
 			d["rewards"] = A(drawn.Select(RewardJ));
