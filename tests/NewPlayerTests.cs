@@ -3,7 +3,8 @@ using UnityEngine;
 using Xunit;
 
 // A new player's first run: Title, the terms, EntryName (Api_02001_UserRegist), the prologue story, the first tutorial
-// battle, the stories after it and Home, through the game's own code as the Player runs it.
+// battle, the stories after it and Home, then the tutorial's steps after Home to its end, through the game's own code as
+// the Player runs it.
 public class NewPlayerTests
 {
 	/// <summary>A new player (no tid) from Title to EntryName: the transfer prompt closed, start, the terms agreed.</summary>
@@ -31,7 +32,7 @@ public class NewPlayerTests
 	}
 
 	[Fact]
-	public void ANewPlayerTypesANameGetsAnAccountPlaysTheTutorialAndReachesHome()
+	public void ANewPlayerTypesANameGetsAnAccountAndPlaysTheTutorialToItsEnd()
 	{
 		using var g = ToEntryName();
 		// a touch is taken, then the screen waits ten frames before the next (SyvoraUIEventMgr)
@@ -66,6 +67,38 @@ public class NewPlayerTests
 		Assert.True(g.Reach(GameManager.eGameState.Home));
 		Assert.Contains("_userNameLbl: Aoi", g.Do("wait 60").Look());
 		Assert.Equal((int)Define.eTutorial.Gacha, user.tutorial);
+
+		// the tutorial after Home: each step's guide, and the step the server moves on to at the step's action, which the
+		// game reads back where its callers do. The gacha's guide waits for its button; the pull moves on to the level up
+		g.Open("press UIMenuBar.MoveScene Gacha", GameManager.eGameState.Gacha);
+		Assert.True(StoryBase.StoryId == 9811 && StoryBase.IsWaitTrigger);
+		g.Do("press UIGachaManager.OnPushGacha_1", "wait 60", "press CommonConfirmDialog.PushOK", "wait 300", "press UIGachaDirection.OnPushScreen", "wait 60");
+		g.Open("press UIMenuBar.MoveScene Quest", GameManager.eGameState.Quest, 150);
+		Assert.Equal(Define.eTutorial.LevelUp, DataUserInfo.Data.Tutorial.progress);
+		// a level up with the guided item: on to the story quest
+		g.Open("press UIMenuBar.MoveScene Charactor", GameManager.eGameState.Chara).Do("press UIChara_ListItem.OnPushPowup", "wait 60",
+			"press UICharaContants_Level.OnPressBtn Item1", "wait 30", "press UICharaContants_Level.OnReleaseBtn", "wait 120");
+		Assert.Equal(Define.eTutorial.StoryQuest2, DataUserInfo.Data.Tutorial.progress);
+		// the story quest's story, then the third tutorial battle (quest 4), won with the attack button on the party's turns
+		g.Open("press UIMenuBar.MoveScene Quest", GameManager.eGameState.Quest, 150).Do("press UIStageBtn.OnReleaseBtn", "wait 60",
+			"press UIQuestItem_Quest.OnReleaseQuest", "wait 30", "press UIQuest_Info.OnReleaseQuest", "wait 60", "press UIQuestItem_Helper.OnReleaseHelper", "wait 60");
+		g.Open("press UIQuest_Party.OnReleaseStart", GameManager.eGameState.StoryPart, 30).Do("tap _objSkip");
+		Assert.True(g.Reach(GameManager.eGameState.Battle));
+		Assert.Equal((BattlePrePost.eMode.Tutorial3, 4), (BattlePrePost.ModeDetail, user.battle.quest_id));
+		bm = UnityEngine.Object.FindObjectOfType<BattleManager>();
+		Assert.True(g.Until(() => { if (bm.state == BattleManager.State.PlayerAttackSelectPhase) g.Do("press PlayerController.PushAttack"); return bm.state == BattleManager.State.GameEnd; }, 6000));
+		g.Do("wait 150", "press UIResultManager.NextSceneSlide", "wait 60", "press UIResultManager.NextSceneSlide", "wait 60", "press UIResultManager.NextSceneSlide");
+		Assert.True(g.Reach(GameManager.eGameState.Quest));
+		g.Do("wait 150");	// the map takes touches once its title animation ends
+		Assert.Equal(Define.eTutorial.Evolution, DataUserInfo.Data.Tutorial.progress);
+		// the evolution (with the battle's drop), then Home with the tutorial over and its locked buttons open
+		g.Open("press UIMenuBar.MoveScene Charactor", GameManager.eGameState.Chara).Do("press UIChara_ListItem.OnPushPowup", "wait 60",
+			"tap _tabObj_PowUp", "wait 30", "press UICharaContants_PowUp.OnPushExec", "wait 60");
+		Assert.Equal(1, user.chars[0].m_evolution_id);
+		g.Open("press UIMenuBar.MoveScene Home", GameManager.eGameState.Home);
+		Assert.Equal((int)Define.eTutorial.Clear, user.tutorial);
+		Assert.False(DataUserInfo.Data.IsTutorial);
+		Assert.True(DataUserInfo.Data.UnlockFlag.mission && DataUserInfo.Data.UnlockFlag.friend);
 	}
 
 	[Fact]
