@@ -35,6 +35,9 @@ public class UICampaignManager : MonoBehaviour
 		MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = true;
 		Loading.StartConnecting();
 		yield return GameManager.Instance.StartCoroutine(ApiCampaignTop());
+		// キャンペーンの初回訪問を保存（ホームの誘導 9780 は次から出ない）
+		if (DataUserInfo.Data.StartTutorialFlag.campaign)
+			yield return GameManager.Instance.StartCoroutine(Api_23002_TutorialSave.CrApiComm_GeneralPurpose(8));
 		Loading.FinishConnecting();
 		MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = false;
 

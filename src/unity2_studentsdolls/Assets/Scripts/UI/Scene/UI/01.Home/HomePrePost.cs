@@ -82,9 +82,7 @@ public class HomePrePost : GameMgrPrePostMonoBehaviour
 		{
 			yield return GameManager.Instance.StartCoroutine(MissionPrePost.ApiMissionTop());
 		}
-		if (DataUserInfo.Data.UnlockFlag.campaign)
-		{
-			yield return GameManager.Instance.StartCoroutine(UICampaignManager.ApiCampaignTop());
-		}
+		// キャンペーンの解放（UnlockFlag.campaign）は開催中キャンペーンの一覧から決まるので、先に取得する
+		yield return GameManager.Instance.StartCoroutine(UICampaignManager.ApiCampaignTop());
 	}
 }
