@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -17,7 +18,17 @@ public class UICharaContants_Awake : UICharaContants
 	#region メソッド
 	public override void SetParam()
 	{
+		// 覚醒のチュートリアル（9710はCharaPrePostが読み込み済み）
+		if (DataUserInfo.Data.StartTutorialFlag.awake)
+			GameManager.Instance.StartCoroutine(CrTutorial9710());
 		UpdateParam();
+	}
+
+	private IEnumerator CrTutorial9710()
+	{
+		yield return GameManager.Instance.StartCoroutine(Api_23002_TutorialSave.CrApiComm_GeneralPurpose(1));
+		StoryBase.SetUIObjectParent(GameObject.FindGameObjectWithTag("UIRoot"));
+		GameManager.Instance.StartCoroutine(StoryBase.CrStartStory(9710));
 	}
 
 	public override void UpdateParam()
