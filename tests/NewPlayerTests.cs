@@ -95,6 +95,10 @@ public class NewPlayerTests
 		g.Open("press UIMenuBar.MoveScene Charactor", GameManager.eGameState.Chara).Do("press UIChara_ListItem.OnPushPowup", "wait 60",
 			"tap _tabObj_PowUp", "wait 30", "press UICharaContants_PowUp.OnPushExec", "wait 60");
 		Assert.Equal(1, user.chars[0].m_evolution_id);
+		// the quest map plays the end message (9990), which ends the tutorial on the client too
+		Assert.True(DataUserInfo.Data.FinishTutorial);
+		g.Open("press UIMenuBar.MoveScene Quest", GameManager.eGameState.Quest, 150);
+		Assert.False(DataUserInfo.Data.FinishTutorial);
 		g.Open("press UIMenuBar.MoveScene Home", GameManager.eGameState.Home);
 		Assert.Equal((int)Define.eTutorial.Clear, user.tutorial);
 		Assert.False(DataUserInfo.Data.IsTutorial);

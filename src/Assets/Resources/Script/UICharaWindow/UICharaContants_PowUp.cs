@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -36,7 +37,21 @@ public class UICharaContants_PowUp : UICharaContants
 			return;
 		if (!MetaSceneManager.SyvoraUIEvtMgr.IsUIEventAcceptable(true))
 			return;
-		StartCoroutine(CrApiExec(Api_05003_CharEvolution.CrApiComm(_cMgr.CurrentTChar.Id)));
+		StartCoroutine(CrApiExec(CrEvolution(Api_05003_CharEvolution.CrApiComm(_cMgr.CurrentTChar.Id))));
+	}
+
+	/// <summary>
+	/// 進化API：チュートリアルの進化なら進捗を取り直し、完全終了フラグを立てる（クエスト画面が終了メッセージ9990を出す）
+	/// </summary>
+	private IEnumerator CrEvolution(IEnumerator cr)
+	{
+		yield return GameManager.Instance.StartCoroutine(cr);
+		if (((LanritecApi.LanritecApiRes)cr.Current).HandlingCode == 0 && DataUserInfo.Data.Tutorial.progress == Define.eTutorial.Evolution)
+		{
+			yield return GameManager.Instance.StartCoroutine(Api_23001_TutorialProgress.CrApiComm_GeneralPurpose(Define.eTutorial.GetProgress));
+			DataUserInfo.Data.FinishTutorial = true;
+		}
+		yield return cr.Current;
 	}
 
 	/// <summary>
