@@ -18,6 +18,7 @@ public class GachaTests
 	public void APullPaysDiamondsAndTheDirectionShowsTheDrawnCharacter()
 	{
 		using var g = ToGacha(new GameRun());
+		Assert.DoesNotContain(DataGacha.Data.GachaList, x => x.type == ApiDef.eGachaType.Tutorial);	// listed only at the tutorial's Gacha step
 		g.Do("press UIGachaManager.OnPushGacha_1", "wait 60", "press CommonConfirmDialog.PushOK", "wait 300");
 		// the stand-in drew from the rare gacha's pool: character 4, which the player now has; the direction shows its card
 		var u = g.Server.State.FindByTid("seed-player");

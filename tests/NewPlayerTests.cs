@@ -69,10 +69,13 @@ public class NewPlayerTests
 		Assert.Equal((int)Define.eTutorial.Gacha, user.tutorial);
 
 		// the tutorial after Home: each step's guide, and the step the server moves on to at the step's action, which the
-		// game reads back where its callers do. The gacha's guide waits for its button; the pull moves on to the level up
+		// game reads back where its callers do. The gacha's guide waits for its button, on the tutorial gacha listed alone;
+		// its pull draws a character and moves on to the level up
 		g.Open("press UIMenuBar.MoveScene Gacha", GameManager.eGameState.Gacha);
 		Assert.True(StoryBase.StoryId == 9811 && StoryBase.IsWaitTrigger);
+		Assert.Equal(ApiDef.eGachaType.Tutorial, DataGacha.Data.GachaList.Single().type);
 		g.Do("press UIGachaManager.OnPushGacha_1", "wait 60", "press CommonConfirmDialog.PushOK", "wait 300", "press UIGachaDirection.OnPushScreen", "wait 60");
+		Assert.Equal(2, DataUserInfo.Data.CharList.Count);
 		g.Open("press UIMenuBar.MoveScene Quest", GameManager.eGameState.Quest, 150);
 		Assert.Equal(Define.eTutorial.LevelUp, DataUserInfo.Data.Tutorial.progress);
 		// a level up with the guided item: on to the story quest

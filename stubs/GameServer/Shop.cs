@@ -14,7 +14,13 @@ namespace GameServerStandIn
 
 		void RegisterShop()
 		{
-			On("gacha/top", (r, d) => { foreach (string k in new[] { "friend", "rare", "step_up" }) d[k] = S(State.Seed["gachas"][k]); d["is_friend_multi"] = V(0); });
+			On("gacha/top", (r, d) =>
+			{
+				// at the tutorial's Gacha step (8) the seed's tutorial gacha alone, in the rare list; else the others
+				bool tutorial = r.User.tutorial == 8;
+				foreach (string k in new[] { "friend", "rare", "step_up" }) d[k] = S(tutorial ? (k == "rare" ? State.Seed["gachas"]["tutorial"] : new JsonArray()) : State.Seed["gachas"][k]);
+				d["is_friend_multi"] = V(0);
+			});
 			On("gacha/play", GachaPlay);
 			On("store/top", (r, d) => { d["age_verification"] = V(r.User.age_verification); d["store_items"] = S(State.Seed["store_items"]); });
 			On("store/prepare", StorePrepare);
@@ -47,7 +53,7 @@ namespace GameServerStandIn
 		{
 			var u = r.User;
 			JsonNode step = null;
-			foreach (string k in new[] { "friend", "rare", "step_up" })
+			foreach (string k in new[] { "friend", "rare", "step_up", "tutorial" })
 				foreach (var g in State.Seed["gachas"][k].AsArray())
 					foreach (var s in g["steps"].AsArray())
 						if (GameState.I(s["details"], "id") == r.Int("id")) step = s;
