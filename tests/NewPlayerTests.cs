@@ -94,10 +94,13 @@ public class NewPlayerTests
 		Assert.True(g.Reach(GameManager.eGameState.Quest));
 		g.Do("wait 150");	// the map takes touches once its title animation ends
 		Assert.Equal(Define.eTutorial.Evolution, DataUserInfo.Data.Tutorial.progress);
-		// the evolution (with the battle's drop), then Home with the tutorial over and its locked buttons open
-		g.Open("press UIMenuBar.MoveScene Charactor", GameManager.eGameState.Chara).Do("press UIChara_ListItem.OnPushPowup", "wait 60",
-			"tap _tabObj_PowUp", "wait 30", "press UICharaContants_PowUp.OnPushExec", "wait 60");
+		// the evolution (with the battle's drop; its button's guide 9843, then 9844 on the menu bar's Quest button), then Home
+		// with the tutorial over and its locked buttons open
+		g.Open("press UIMenuBar.MoveScene Charactor", GameManager.eGameState.Chara).Do("press UIChara_ListItem.OnPushPowup", "wait 60", "tap _tabObj_PowUp", "wait 30");
+		Assert.Equal(9843, StoryBase.StoryId);
+		g.Do("press UICharaContants_PowUp.OnPushExec", "wait 60");
 		Assert.Equal(1, user.chars[0].m_evolution_id);
+		Assert.Equal((9844, "_objStoryStdUI"), (StoryBase.StoryId, Program.FindObject("Quest").transform.parent.name));
 		// the quest map plays the end message (9990), which ends the tutorial on the client too
 		Assert.True(DataUserInfo.Data.FinishTutorial);
 		g.Open("press UIMenuBar.MoveScene Quest", GameManager.eGameState.Quest, 150);

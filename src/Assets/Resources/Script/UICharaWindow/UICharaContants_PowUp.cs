@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -10,12 +11,38 @@ public class UICharaContants_PowUp : UICharaContants
 	#region 変数
 	[SerializeField] private UILabel _evolutionLabel;		// 現在の進化段階
 	[SerializeField] private GameObject _execButton;	// 進化ボタン
+
+	[Header("=========== チュートリアル ===========")]
+	[SerializeField] private GameObject _objUIRoot;
+	[SerializeField] private GameObject _pref9843;		// 進化ボタンへの誘導
+	[SerializeField] private GameObject _pref9844;		// クエストへの誘導
+	private bool _bootStory;
 	#endregion
 
 	#region メソッド
 	public override void SetParam()
 	{
 		UpdateParam();
+		if (DataUserInfo.Data.Tutorial.progress == Define.eTutorial.Evolution)
+			StartCoroutine(CrTutorial(9843, _execButton, _pref9843));
+	}
+
+	/// <summary>
+	/// チュートリアル：実行中のストーリーが終わるのを待ち、objを指すストーリーを始める
+	/// </summary>
+	private IEnumerator CrTutorial(int storyId, GameObject obj, GameObject pref)
+	{
+		if (_bootStory || StoryBase.StoryId == storyId)
+			yield break;
+		_bootStory = true;
+		MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = true;
+		while (StoryBase.IsRunStory) { yield return null; }
+		StoryBase.SetUIObjectParent(_objUIRoot);
+		List<GameObject> enable = new List<GameObject>();
+		enable.Add(obj);
+		GameManager.Instance.StartCoroutine(StoryBase.CrStartStory(storyId, enable, obj, pref, null, false));
+		MetaSceneManager.SyvoraUIEvtMgr.UIEventReject = false;
+		_bootStory = false;
 	}
 
 	public override void UpdateParam()
@@ -37,11 +64,13 @@ public class UICharaContants_PowUp : UICharaContants
 			return;
 		if (!MetaSceneManager.SyvoraUIEvtMgr.IsUIEventAcceptable(true))
 			return;
+		StoryBase.Skip();
 		StartCoroutine(CrApiExec(CrEvolution(Api_05003_CharEvolution.CrApiComm(_cMgr.CurrentTChar.Id))));
 	}
 
 	/// <summary>
 	/// 進化API：チュートリアルの進化なら進捗を取り直し、完全終了フラグを立てる（クエスト画面が終了メッセージ9990を出す）
+	/// メニューバーのクエストボタンへ誘導する（9844。MoveSceneはボタン名で遷移先を選ぶ）
 	/// </summary>
 	private IEnumerator CrEvolution(IEnumerator cr)
 	{
@@ -50,6 +79,8 @@ public class UICharaContants_PowUp : UICharaContants
 		{
 			yield return GameManager.Instance.StartCoroutine(Api_23001_TutorialProgress.CrApiComm_GeneralPurpose(Define.eTutorial.GetProgress));
 			DataUserInfo.Data.FinishTutorial = true;
+			GameObject questBtn = System.Array.Find(GameObject.FindGameObjectWithTag("MenuBar").GetComponentsInChildren<UIButton>(true), b => b.name == "Quest").gameObject;
+			yield return StartCoroutine(CrTutorial(9844, questBtn, _pref9844));
 		}
 		yield return cr.Current;
 	}
