@@ -69,10 +69,13 @@ public class NewPlayerTests
 		Assert.Equal((int)Define.eTutorial.Gacha, user.tutorial);
 
 		// the tutorial after Home: each step's guide, and the step the server moves on to at the step's action, which the
-		// game reads back where its callers do. The gacha's guide waits for its button; the pull moves on to the level up
+		// game reads back where its callers do. The gacha's guide waits for its button, on the tutorial gacha listed alone;
+		// its pull draws a character and moves on to the level up
 		g.Open("press UIMenuBar.MoveScene Gacha", GameManager.eGameState.Gacha);
 		Assert.True(StoryBase.StoryId == 9811 && StoryBase.IsWaitTrigger);
+		Assert.Equal(ApiDef.eGachaType.Tutorial, DataGacha.Data.GachaList.Single().type);
 		g.Do("press UIGachaManager.OnPushGacha_1", "wait 60", "press CommonConfirmDialog.PushOK", "wait 300", "press UIGachaDirection.OnPushScreen", "wait 60");
+		Assert.Equal(2, DataUserInfo.Data.CharList.Count);
 		g.Open("press UIMenuBar.MoveScene Quest", GameManager.eGameState.Quest, 150);
 		Assert.Equal(Define.eTutorial.LevelUp, DataUserInfo.Data.Tutorial.progress);
 		// a level up with the guided item: on to the story quest
@@ -91,10 +94,13 @@ public class NewPlayerTests
 		Assert.True(g.Reach(GameManager.eGameState.Quest));
 		g.Do("wait 150");	// the map takes touches once its title animation ends
 		Assert.Equal(Define.eTutorial.Evolution, DataUserInfo.Data.Tutorial.progress);
-		// the evolution (with the battle's drop), then Home with the tutorial over and its locked buttons open
-		g.Open("press UIMenuBar.MoveScene Charactor", GameManager.eGameState.Chara).Do("press UIChara_ListItem.OnPushPowup", "wait 60",
-			"tap _tabObj_PowUp", "wait 30", "press UICharaContants_PowUp.OnPushExec", "wait 60");
+		// the evolution (with the battle's drop; its button's guide 9843, then 9844 on the menu bar's Quest button), then Home
+		// with the tutorial over and its locked buttons open
+		g.Open("press UIMenuBar.MoveScene Charactor", GameManager.eGameState.Chara).Do("press UIChara_ListItem.OnPushPowup", "wait 60", "tap _tabObj_PowUp", "wait 30");
+		Assert.Equal(9843, StoryBase.StoryId);
+		g.Do("press UICharaContants_PowUp.OnPushExec", "wait 60");
 		Assert.Equal(1, user.chars[0].m_evolution_id);
+		Assert.Equal((9844, "_objStoryStdUI"), (StoryBase.StoryId, Program.FindObject("Quest").transform.parent.name));
 		// the quest map plays the end message (9990), which ends the tutorial on the client too
 		Assert.True(DataUserInfo.Data.FinishTutorial);
 		g.Open("press UIMenuBar.MoveScene Quest", GameManager.eGameState.Quest, 150);
