@@ -67,9 +67,15 @@ public class QuestTests
 	public void ASweepOfTenWithStaminaForFewerRunsAsManyAsTheStaminaPays()
 	{
 		using var g = OpenStageOne(stamina: 20);
+		var u = g.Server.State.Users.Find(x => x.tid == "seed-player");
+		u.stamina_time -= 2 * GameServerStandIn.UserData.StaminaSeconds;	// two points came back since: the server sweeps from 22
 		g.Do("press UIQuestItem_Quest.OnReleaseSweepTen", "wait 90");
-		// battle/raid runs the four that 20 stamina pays (5 each): the popup counts them on its cut-short label (QuestText10), a row each
+		// battle/raid runs the four that 22 stamina pays (5 each): the popup counts them on its cut-short label (QuestText10), a row each
 		Assert.Equal(4, Program.FindObject("_questSweepWindow(Clone)/_grid").GetComponentsInChildren<EnemySweeper>().Count(e => e.name == "_sweepPref(Clone)"));
-		Assert.Equal(0, g.Server.State.Users.Find(x => x.tid == "seed-player").stamina);
+		Assert.Equal(2, u.stamina);
+		// the stamina window counts down to the next point and to full (58 points of 300 s), from the server's stamina_recovery_time
+		g.Do("press UIQuestSweepPopup.OnPushClose", "wait 60", "press UIUserInfo.OnPurchaseStamina", "wait 60");
+		Assert.NotEqual("00:00:00", GameRun.Label("_leftTime"));
+		Assert.InRange(DataUserInfo.Data.User.StaminaFullRecovRemainTime, 58 * 300 - 60, 58 * 300);
 	}
 }

@@ -67,7 +67,7 @@ namespace GameServerStandIn
 		static JsonObject UserJ(UserData u) => O("id", u.id, "level", u.level, "exp", u.exp, "name", u.name,
 			"last_name_modified_time", u.last_name_modified_time, "comment", u.comment, "time_difference", 0, "m_rank_id", u.rank,
 			"m_region_id", u.region, "stamina", u.stamina, "over_stamina", Math.Max(0, u.stamina - u.MaxStamina), "max_stamina", u.MaxStamina,
-			"stamina_recovery_time", 0, "t_guild_id", 0, "m_language_id", 1, "unique_id", u.id.ToString(), "open_id", u.open_id,
+			"stamina_recovery_time", u.StaminaFullTime, "t_guild_id", 0, "m_language_id", 1, "unique_id", u.id.ToString(), "open_id", u.open_id,
 			"shop_agree", u.shop_agree, "profile_t_char_id", u.profile_t_char_id, "bbs_m_char_id", u.Char(u.profile_t_char_id)?.m_char_id ?? 0,
 			"helper_t_char_id", u.helper_t_char_id, "bbs_m_icon_item_id", u.bbs_m_icon_item_id);
 

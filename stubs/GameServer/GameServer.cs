@@ -171,6 +171,7 @@ namespace GameServerStandIn
 					{
 						req.User = State.FindByTid(req.Tid);
 						if (req.User == null) throw new ApiError(90000003);
+						req.User.RecoverStamina();	// every answer from the stamina that came back with time
 					}
 					handler(req, data);
 				}

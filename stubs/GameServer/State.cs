@@ -49,11 +49,24 @@ namespace GameServerStandIn
 		public Dictionary<int, int> extra_plays = new Dictionary<int, int>();         // event group id -> plays taken (battle starts and sweeps)
 		public int[] multi_deck = new int[3];
 		public BattleState battle;
+		public long stamina_time = GameState.Now;	// the server-clock second from which stamina comes back (one point per StaminaSeconds)
 
 		public int Cur(int id) => currencies.TryGetValue(id.ToString(), out int v) ? v : 0;
 		public void SetCur(int id, int v) => currencies[id.ToString()] = v;
 		public CharData Char(int id) => chars.Find(c => c.id == id);
 		public int MaxStamina => 50 + level * 2;
+		public const int StaminaSeconds = 300;	// ApiDef.UpdateStamina's base_stamina_time
+		/// <summary>The server-clock second at which stamina is full (0 when full).</summary>
+		public long StaminaFullTime => stamina >= MaxStamina ? 0 : stamina_time + (long)(MaxStamina - stamina) * StaminaSeconds;
+
+		/// <summary>Adds the points that came back since stamina_time, up to MaxStamina (over the max it stays as it is).</summary>
+		public void RecoverStamina()
+		{
+			long now = GameState.Now;
+			int add = stamina >= MaxStamina ? 0 : (int)Math.Min(MaxStamina - stamina, (now - stamina_time) / StaminaSeconds);
+			stamina += add;
+			stamina_time = stamina >= MaxStamina ? now : stamina_time + add * StaminaSeconds;
+		}
 	}
 
 	public class GameState
