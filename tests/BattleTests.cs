@@ -112,6 +112,10 @@ public class BattleTests
 		Assert.True(g.Reach(GameManager.eGameState.Home));
 		Assert.Contains("_coinLbl: 5,200", g.Look());
 		Assert.Null(g.Server.State.FindByTid("seed-player").battle);
+		// the villain dictionary (Menu, the hero dictionary's switch) holds the enemies beaten: 901 shown first, 13 still locked
+		g.Do("wait 90").CloseLoginNotices().Open("press UIHomeManager.OnReleaseMenu", GameManager.eGameState.Menu, 15).Do("press UIMenuContent_Menu.OnPushHeloDex", "wait 60", "press CharaSelectWindow.OnCPushChange", "wait 60");
+		Assert.Equal("chara_card_00901", Program.FindObject("_card/_image").GetComponent<UITexture>().mainTexture.name);
+		Assert.Equal(0, Program.FindObject("_charaIconGrid/13").GetComponent<UIChara_Icon>().MCharaID);
 	}
 
 	[Fact]

@@ -65,7 +65,13 @@ public sealed class GameRun : IDisposable
 	public GameRun LogIn()
 	{
 		Assert.True(Reach(GameManager.eGameState.Title));
-		Open("press Title.OnStart", GameManager.eGameState.Home, 90).Do("press UILoginBonus.PushSkip", "wait 200");
+		return Open("press Title.OnStart", GameManager.eGameState.Home, 90).CloseLoginNotices();
+	}
+
+	/// <summary>On Home after a login: skips the login bonus calendar, then closes each mission notice and the news.</summary>
+	public GameRun CloseLoginNotices()
+	{
+		Do("press UILoginBonus.PushSkip", "wait 200");
 		while (Until(() => Program.FindObject("_objBtnClose") != null || Program.FindObject("_newsWindowPrefab") != null, 120))
 			Do(Program.FindObject("_objBtnClose") != null ? "tap _objBtnClose" : "press UINewsWindow.PushClose", "wait 60");
 		return this;

@@ -26,7 +26,7 @@ namespace GameServerStandIn
 			On("skill/generate", SkillGenerate);
 			On("deck/change", DeckChange);
 			On("book/get", (r, d) => d["enemy_book"] = A(State.Master("mChar").Where(m => GameState.I(m, "kind") != 1).Select(m =>
-				O("m_char_id", GameState.I(m, "id"), "is_enable", r.User.chars.Exists(c => c.m_char_id == GameState.I(m, "id"))))));
+				O("m_char_id", GameState.I(m, "id"), "is_enable", r.User.chars.Exists(c => c.m_char_id == GameState.I(m, "id")) || r.User.defeated.Contains(GameState.I(m, "id"))))));
 		}
 
 		static void PutCharChange(JsonObject d, UserData u)

@@ -235,6 +235,7 @@ namespace GameServerStandIn
 				u.stars.TryGetValue(b.quest_id, out int best);
 				if (star == 3 && best < 3 && bs["star3_reward"] != null) { var rw = Rewards(new JsonArray(bs["star3_reward"].DeepClone()))[0]; Grant(u, rw.item_type_id, rw.item_id, rw.num); star3 = RewardJ(rw); }
 				u.stars[b.quest_id] = Math.Max(best, Math.Max(star, 1));
+				foreach (var w in bs["waves"].AsArray()) foreach (var e in w["wave_enemy_data"].AsArray()) u.defeated.Add(GameState.I(e, "char_id"));
 			}
 			var helper = b.help_user_id == 0 ? null : State.FindById(b.help_user_id);
 			u.battle = null;

@@ -50,6 +50,7 @@ namespace GameServerStandIn
 		public int[] multi_deck = new int[3];
 		public BattleState battle;
 		public long stamina_time = GameState.Now;	// the server-clock second from which stamina comes back (one point per StaminaSeconds)
+		public HashSet<int> defeated = new HashSet<int>();	// char_id of the enemies in the battles won (book/get enables them)
 
 		public int Cur(int id) => currencies.TryGetValue(id.ToString(), out int v) ? v : 0;
 		public void SetCur(int id, int v) => currencies[id.ToString()] = v;
