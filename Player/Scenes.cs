@@ -498,6 +498,12 @@ public static class Scenes
 			touch.onPress.Add(new EventDelegate(banners, "OnPushBanner"));
 			touch.onRelease.Add(new EventDelegate(banners, "OnReleaseBanner"));
 		}
+		if (c is CommonDialogManager dialogs)
+		{
+			// a balloon's alpha tween runs the duration that Init sets; its end calls OnFinishedBalloon, which destroys the balloon
+			GameObject balloon = Part(dialogs, "_balloonPrefab");
+			balloon.GetComponent<TweenAlpha>().onFinished.Add(new EventDelegate(balloon.GetComponent<CommonBalloonPopup>(), "OnFinishedBalloon"));
+		}
 		if (c is UIMenuContent_IssuePass pass)
 			// the two password fields show what is typed on their labels
 			foreach (string name in new[] { "_pass_input1", "_pass_input2" })
