@@ -40,6 +40,9 @@ public class HomePrePost : GameMgrPrePostMonoBehaviour
 
 		yield return StartCoroutine(SoundUtil.CrBgmDownload(LanritecSndEnum.eName.bgm_002));
 		LanritecSndChannel.Instance.PlayBGM(LanritecSndEnum.eName.bgm_002, LanritecSndChannel.eSwicthBgm.Stop, LanritecSndGroup.eSubGroup.Non);
+
+		// 独り言のログ取得（タイトルで止めたポーリングを、設定に従って再開する）
+		Api_LogManager.EnableGetLog(PlayerPrefsMgr.GetBool(PlayerPrefsMgr.eKey.Config_Soliloquy, true));
 	}
 
 	public override IEnumerator PostProcess()
