@@ -13,6 +13,12 @@ public class HomeTests
 	{
 		using var g = new GameRun().LogIn();
 		Assert.Equal("300", Label("@UIUserInfo/_diaLbl"));
+		// the menu bar shows the monologue (the seed's latest line) after login; the locked Multi button's balloon goes after its 1.5 s
+		Assert.Equal("Good morning", Label("Soliloquy Lines/WrapContent/Child0"));
+		g.Do("press UIMenuBar.OnReleaseLock Multi", "wait 20");
+		Assert.NotNull(Program.FindObject("_balloonPrefab(Clone)"));
+		g.Do("wait 40");
+		Assert.Null(Program.FindObject("_balloonPrefab(Clone)"));
 		Assert.Equal("5,000", Label("@UIUserInfo/_coinLbl"));
 
 		// one present (100 diamonds), then all the others (3000 coins, 50 diamonds)
