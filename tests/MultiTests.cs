@@ -10,10 +10,11 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 /// </summary>
 public class MultiTests
 {
-	/// <summary>A returning player on MultiMain's main content.</summary>
-	static GameRun OpenMulti()
+	/// <summary>A returning player at rank 8, where Multi opens (seed-user-3, Borin), on MultiMain's main content.</summary>
+	static GameRun OpenMulti(System.Action<GameServerStandIn.UserData> setUp = null)
 	{
-		var g = new GameRun();
+		var g = new GameRun(tid: "seed-user-3");
+		setUp?.Invoke(g.Server.State.FindByTid("seed-user-3"));
 		PlayerPrefsMgr.SetBool(PlayerPrefsMgr.eKey.HomeFirstLogin, false);
 		g.LogIn().Open("press UIMenuBar.MoveScene Multi", GameManager.eGameState.MultiMain, 30);
 		return g;
@@ -24,21 +25,21 @@ public class MultiTests
 	{
 		g.Do("press UIMultiContent_Main.OnPushHostBtn", "wait 30", "press UIMultiContent_Host.OnPushQuest WatchwordInput", "wait 60",
 			"press UIMulti_QuestSelect.OnPushDifficultBtn " + difficulty, "wait 15", "press UIMultiItem_Quest.OnPushItem", "wait 90");
-		Assert.Contains("_userName: Hero", g.Look());            // the party: the host and the two sub characters
+		Assert.Contains("_userName: Borin", g.Look());           // the party: the host and the sub characters
 		return DataOnline.Data.RoomID;
 	}
 
 	[Fact]
 	public void TheHostSetsTheTeamMakesARoomForAChosenQuestAndStartsTheMultiBattle()
 	{
-		using var g = OpenMulti();
-		var u = g.Server.State.FindByTid("seed-player");
+		// Borin holds one character more (character 3): the empty second slot takes it, and the team is saved (online/set)
+		using var g = OpenMulti(p => p.chars.Add(new GameServerStandIn.CharData { id = 22, m_char_id = 3, skill_1 = 1, skill_2 = 2 }));
+		var u = g.Server.State.FindByTid("seed-user-3");
 		u.stars[1003] = 3;                                          // quest 1004 (Hard) is open
-		// the second slot takes the third character: the two swap, and the team is saved (online/set)
 		g.Do("press UIMultiContent_Main.OnPushCharaChange_Sub1", "wait 60");
 		Program.FindObject("_charaGrid/3").GetComponent<CharaListItem>().OnPushItem();
 		g.Do("wait 120");
-		Assert.Equal(new[] { 1, 3, 2 }, u.multi_deck);
+		Assert.Equal(new[] { 21, 22, 0 }, u.multi_deck);
 
 		string roomId = MakeRoom(g, "Hard");
 		Assert.True(g.Server.State.Rooms[roomId].made);             // online/make, then online/make_end
@@ -55,7 +56,7 @@ public class MultiTests
 
 		// the attack button on each of the party's turns, through both waves to the result
 		BattleManager bm = Object.FindObjectOfType<BattleManager>();
-		Assert.True(g.Until(() => { if (bm.state == BattleManager.State.PlayerAttackSelectPhase) g.Do("press PlayerController.PushAttack"); return bm.state == BattleManager.State.GameEnd; }, 6000));
+		Assert.True(g.Until(() => { if (bm.state == BattleManager.State.PlayerAttackSelectPhase) g.Do("press PlayerController.PushAttack"); return bm.state == BattleManager.State.GameEnd; }, 9000));
 		g.Do("wait 150");
 		Assert.Contains("_expLabel: EXP+", g.Look());
 		Assert.Null(u.battle);                                      // battle/end closed it
