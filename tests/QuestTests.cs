@@ -77,5 +77,18 @@ public class QuestTests
 		g.Do("press UIQuestSweepPopup.OnPushClose", "wait 60", "press UIUserInfo.OnPurchaseStamina", "wait 60");
 		Assert.NotEqual("00:00:00", GameRun.Label("_leftTime"));
 		Assert.InRange(DataUserInfo.Data.User.StaminaFullRecovRemainTime, 58 * 300 - 60, 58 * 300);
+		// a pack bought with seven points come back (2 + 7 + 50 = 59) and the last one 3 s away: the open window shows it come back
+		u.stamina_time = GameServerStandIn.GameState.Now - 8 * GameServerStandIn.UserData.StaminaSeconds + 3;
+		string[] buy = { "press UIPurchaseItem_Stamina.OnClick", "wait 60", "press UIPurchaseConfirmWindow.PushOK", "wait 90", "press UIPurchaseConfirmWindow.PushClose", "wait 30" };
+		g.Do(buy);
+		Assert.Equal("59", GameRun.Label("_sutaminaWdwPrefab(Clone)/_staminaLbl"));
+		System.Threading.Thread.Sleep((DataUserInfo.Data.User.StaminaFullRecovRemainTime + 1) * 1000);
+		g.Do("wait 60");
+		Assert.Equal(("60", "00:00:00"), (GameRun.Label("_sutaminaWdwPrefab(Clone)/_staminaLbl"), GameRun.Label("_leftAllTime")));
+		// spent again (a sweep, 55), then a pack over the max: the window's countdown ends at 00:00:00 and shows 105
+		g.Do("press UIPurchaseWindow_Stamina.OnPushClose", "wait 60", "press UIQuestItem_Quest.OnReleaseSweepOne", "wait 120", "press UIQuestSweepPopup.OnPushClose", "wait 60", "press UIUserInfo.OnPurchaseStamina", "wait 60");
+		Assert.NotEqual("00:00:00", GameRun.Label("_leftAllTime"));
+		g.Do(buy);
+		Assert.Equal(("105", "00:00:00", "00:00:00"), (GameRun.Label("_sutaminaWdwPrefab(Clone)/_staminaLbl"), GameRun.Label("_leftTime"), GameRun.Label("_leftAllTime")));
 	}
 }

@@ -57,8 +57,8 @@ namespace GameServerStandIn
 		public CharData Char(int id) => chars.Find(c => c.id == id);
 		public int MaxStamina => 50 + level * 2;
 		public const int StaminaSeconds = 300;	// ApiDef.UpdateStamina's base_stamina_time
-		/// <summary>The server-clock second at which stamina is full (0 when full).</summary>
-		public long StaminaFullTime => stamina >= MaxStamina ? 0 : stamina_time + (long)(MaxStamina - stamina) * StaminaSeconds;
+		/// <summary>The server-clock second at which stamina is full (when full or over the max, the second from which it counts full, never later than the clock).</summary>
+		public long StaminaFullTime => stamina_time + (long)Math.Max(0, MaxStamina - stamina) * StaminaSeconds;
 
 		/// <summary>Adds the points that came back since stamina_time, up to MaxStamina (over the max it stays as it is).</summary>
 		public void RecoverStamina()

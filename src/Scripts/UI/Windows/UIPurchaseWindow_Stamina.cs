@@ -124,6 +124,7 @@ public class UIPurchaseWindow_Stamina : SnkpPopWindow {
 			yield return wait;
 		}while(DataUserInfo.Data.User.StaminaFullRecovRemainTime > 0);
 
+		OnChangeStamina();
 		_leftTime.text = TimeSpan.FromSeconds(0).ToString(); 
 		_leftAllTime.text = TimeSpan.FromSeconds(0).ToString();
 		_crLeftTimer = null;
