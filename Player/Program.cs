@@ -53,7 +53,10 @@ public static class Program
 		switch (words[0])
 		{
 			case "quit": return false;
-			case "wait": Engine.Run(words.Length > 1 ? int.Parse(words[1]) : 30); break;
+			case "wait":
+				int frames = 30;
+				if (words.Length > 1 && !int.TryParse(words[1], out frames)) { output.WriteLine("wait N"); break; }
+				Engine.Run(frames); break;
 			case "look": output.Write(Look()); break;
 			case "tap":
 				GameObject go = FindObject(arg);
@@ -69,6 +72,7 @@ public static class Program
 				Input.EndFrame();
 				break;
 			case "type":
+				if (words.Length < 2) { output.WriteLine("type NAME TEXT"); break; }
 				GameObject field = FindObject(words[1]);
 				UIInput input = field?.GetComponentInChildren<UIInput>(true);
 				if (input == null) output.WriteLine("no input field named " + words[1]);
@@ -119,7 +123,10 @@ public static class Program
 		MethodInfo m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
 			.FirstOrDefault(x => x.Name == method && x.GetParameters().Length == values.Length);
 		if (m == null) return type + " has no public " + method + " taking " + values.Length + " arguments\n";
-		object[] a = m.GetParameters().Select((p, i) => Convert(values[i], p.ParameterType)).ToArray();
+		object[] a;
+		try { a = m.GetParameters().Select((p, i) => Convert(values[i], p.ParameterType)).ToArray(); }
+		catch (Exception ex) when (ex is FormatException || ex is ArgumentException || ex is InvalidCastException || ex is OverflowException)
+		{ return type + "." + method + " cannot take " + (parts.Length > 1 ? parts[1] : "") + "\n"; }
 		object r;
 		try { r = m.Invoke(target, a); }
 		catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException, target); return ""; }	// as Unity logs a script's exception and goes on
