@@ -189,7 +189,7 @@ public class UIGachaDetailWindow : SnkpPopWindow
 						{
 							DataMaster.Item targetitem = DataMaster.GetItemData(mg.item_type_id, mg.item_id);
 							if (targetitem == null)
-								return;
+								break;
 
 							target.transform.GetChild(0).GetComponent<UISprite>().spriteName = DataCommon.Data.GetFrameName(targetitem.m_item_type_id, targetitem.m_rare_id);
 							target.transform.GetChild(1).GetComponent<UISprite>().spriteName = DataCommon.Data.GetKiraName(targetitem.m_item_type_id, targetitem.m_rare_id);
