@@ -111,7 +111,7 @@ public class UIChara_ListItem : MonoBehaviour
 			_combatVal.text = _mChar.CombatPoint.ToString();
 			_charaNameLbl.text = LocalizeText.GetLocalizeTextFormat(eLocalizeText.LocCharName_jp, _mChar.id);
 			_awakeBtn.SetActive(false);
-			if (partsNum >= 100)
+			if (partsNum >= _mChar.required_value)
 			{
 				_powupBtnLbl.text = LocalizeText.GetLocalizeTextFormat(eLocTextNum.HeroText3);
 				_topBtnState = eTopBtnState.Get;
