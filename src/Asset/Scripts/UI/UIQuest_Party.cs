@@ -242,6 +242,7 @@ public class UIQuest_Party : MonoBehaviour
 
 	private IEnumerator CrQuestStart()
 	{
+		_isDeckSaved = true;
 		if (CheckDeckChanged())
 		{
 			yield return GameManager.Instance.StartCoroutine(ApiDeckChange(null));
