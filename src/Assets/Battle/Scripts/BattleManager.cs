@@ -410,6 +410,8 @@ public partial class BattleManager : MonoBehaviour {
 
         foreach (var unitAttackData in UnitAttackDatas)
         {
+            if (unitAttackData.Unit == null)
+                continue;
             if (unitAttackData.Unit.isEnemy)
             {
                 if (unitAttackData.Unit.isDead)
