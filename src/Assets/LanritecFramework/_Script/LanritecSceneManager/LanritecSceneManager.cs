@@ -473,13 +473,15 @@ public class LanritecSceneManager : LanritecSingletonMonoBehaviour
     {
         IsLoading = true;
 
-        yield return LoadOperation = SceneManager.LoadSceneAsync(scenename, LoadSceneMode.Additive);
+        LoadOperation = SceneManager.LoadSceneAsync(scenename, LoadSceneMode.Additive);
 
         LoadOperation.allowSceneActivation = false;
 
         SceneBuffer[scenename] = LoadOperation;
 
         if (isActivation) LoadOperation.allowSceneActivation = true;
+
+        while (!LoadOperation.isDone && (isActivation || LoadOperation.progress < 0.9f)) yield return null;
 
         LoadOperation = null;
 
@@ -488,7 +490,7 @@ public class LanritecSceneManager : LanritecSingletonMonoBehaviour
         
         LanritecDebug.Log(scenename + " Load is Complete");
 
-        if (isSetActive) this.SetActiveLoadAsyncScene(scenename);
+        if (isSetActive && isActivation) this.SetActiveLoadAsyncScene(scenename);
 
         if (endaction != null) endaction();
     }
