@@ -136,7 +136,10 @@ public partial class Unit : MonoBehaviour
 					}
 
 					float getValue = b_Mgr.AddTransformGauge(Define.ADD_TRANSFORM_GAUGE);
-					clone_energy.GetComponent<EnergyBallScript>().AddTransformValue = getValue;
+					if (clone_energy != null)
+					{
+						clone_energy.GetComponent<EnergyBallScript>().AddTransformValue = getValue;
+					}
 				}
 				
 				//コイン

@@ -976,7 +976,10 @@ public partial class Unit : MonoBehaviour
                         }
                         
                         float transform_gauge = b_Mgr.AddTransformGauge( Define.ADD_TRANSFORM_GAUGE );
-                        particleObj.GetComponent<EnergyBallScript>().AddTransformValue = transform_gauge;
+                        if( particleObj != null )
+                        {
+                            particleObj.GetComponent<EnergyBallScript>().AddTransformValue = transform_gauge;
+                        }
                     }
                     else
                     {
@@ -990,7 +993,10 @@ public partial class Unit : MonoBehaviour
                             particleObj.GetComponent<EnergyBallScript>().SetUp( EnergyBallScript.Type.TRANSFORM , this.gameObject , p_Con.TransformGaugeObj , 5 );
                         }
                         float transform_gauge = b_Mgr.AddTransformGauge( Define.ADD_TRANSFORM_GAUGE );
-                        particleObj.GetComponent<EnergyBallScript>().AddTransformValue = transform_gauge;
+                        if( particleObj != null )
+                        {
+                            particleObj.GetComponent<EnergyBallScript>().AddTransformValue = transform_gauge;
+                        }
                     }
                 }
             }
