@@ -497,9 +497,9 @@ public class SpineManager : MonoBehaviour
 				AnimationDamageEndEvent ();
 			}
 		} else if (state.ToString () == ("0" + 4).ToString () + "_" + eUnitMotion.move.ToString ()) {
-			if(AnimationDamageEndEvent != null)
+			if(AnimationMoveEndEvent != null)
 			{
-				AnimationDamageEndEvent ();
+				AnimationMoveEndEvent ();
 			}
 		} else if (state.ToString () == ("0" + 5).ToString () + "_" + eUnitMotion.down.ToString ()) {
 			if(AnimationDownEndEvent != null)
@@ -655,12 +655,12 @@ public class SpineManager : MonoBehaviour
 			{	
 				if (isUp) {
 					objAnim.skeleton.a += ChangeTime * Time.deltaTime;
-					if (objAnim.skeleton.a >= 1.0f) {
+					if (objAnim.skeleton.a >= value) {
 						objAnim.skeleton.a = value;
 					}
 				} else {
 					objAnim.skeleton.a -= ChangeTime * Time.deltaTime;
-					if (objAnim.skeleton.a <= 0.0f) {
+					if (objAnim.skeleton.a <= value) {
 						objAnim.skeleton.a = value;
 					}
 				}
