@@ -15,7 +15,7 @@ public static class ABLoaderIcons {
     /// <returns>The icon asset bundle.</returns>
     public static IEnumerator CrLoadIconAssetBundle () {
 
-        if (DataCommon.Data.IconAtlaArray_Item.Length == 0) {
+        if (DataCommon.Data.IconAtlaArray_Item == null || DataCommon.Data.IconAtlaArray_Item.Length == 0) {
             yield return LanritecAssetBundleLoader.Instance.StartCoroutine (LanritecAssetBundleLoader.CrLoadAssetBundle (Define.CMN_ICON_ITEM_AB_NAME, InterfaceABCache.eGroup.IconItem, 0));
 			Dictionary<string, Object> dic = LanritecAssetBundleLoader.GetAssetDic (Define.CMN_ICON_ITEM_AB_NAME, true);
             DataCommon.Data.IconAtlaArray_Item = new UIAtlas[dic.Count/3+1];
@@ -34,7 +34,7 @@ public static class ABLoaderIcons {
             LanritecAssetBundleLoader.ReleaseAssetBundle (InterfaceABCache.eGroup.IconItem);
         }
 
-        if (DataCommon.Data.IconAtlaArray_Chara.Length == 0) {
+        if (DataCommon.Data.IconAtlaArray_Chara == null || DataCommon.Data.IconAtlaArray_Chara.Length == 0) {
             yield return LanritecAssetBundleLoader.Instance.StartCoroutine (LanritecAssetBundleLoader.CrLoadAssetBundle (Define.CMN_ICON_CHARA_AB_NAME, InterfaceABCache.eGroup.IconChara, 0));
 			Dictionary<string, Object> dic = LanritecAssetBundleLoader.GetAssetDic (Define.CMN_ICON_CHARA_AB_NAME, true);
             DataCommon.Data.IconAtlaArray_Chara = new UIAtlas[dic.Count/3+1];
@@ -53,7 +53,7 @@ public static class ABLoaderIcons {
             LanritecAssetBundleLoader.ReleaseAssetBundle (InterfaceABCache.eGroup.IconChara);
         }
 
-        if (DataCommon.Data.IconAtlaArray_PSkill.Length == 0) {
+        if (DataCommon.Data.IconAtlaArray_PSkill == null || DataCommon.Data.IconAtlaArray_PSkill.Length == 0) {
             yield return LanritecAssetBundleLoader.Instance.StartCoroutine (LanritecAssetBundleLoader.CrLoadAssetBundle (Define.CMN_ICON_PSKILL_AB_NAME, InterfaceABCache.eGroup.IconPSkill, 0));
 			Dictionary<string, Object> dic = LanritecAssetBundleLoader.GetAssetDic (Define.CMN_ICON_PSKILL_AB_NAME, true);
             DataCommon.Data.IconAtlaArray_PSkill = new UIAtlas[dic.Count/3+1];
@@ -72,7 +72,7 @@ public static class ABLoaderIcons {
             LanritecAssetBundleLoader.ReleaseAssetBundle (InterfaceABCache.eGroup.IconPSkill);
         }
 
-        if (DataCommon.Data.IconAtlaArray_ASkill.Length == 0) {
+        if (DataCommon.Data.IconAtlaArray_ASkill == null || DataCommon.Data.IconAtlaArray_ASkill.Length == 0) {
             yield return LanritecAssetBundleLoader.Instance.StartCoroutine (LanritecAssetBundleLoader.CrLoadAssetBundle (Define.CMN_ICON_ASKILL_AB_NAME, InterfaceABCache.eGroup.IconASkill, 0));
 			Dictionary<string, Object> dic = LanritecAssetBundleLoader.GetAssetDic (Define.CMN_ICON_ASKILL_AB_NAME, true);
             DataCommon.Data.IconAtlaArray_ASkill = new UIAtlas[dic.Count/3+1];
