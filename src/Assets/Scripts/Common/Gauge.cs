@@ -100,6 +100,10 @@ public class Gauge : MonoBehaviour {
 			timer = time;
 		}
 		
+		if (time <= 0 || gauge_max <= 0) {
+			return;
+		}
+		
 		gauge_num = gauge_init + gauge_add * timer / time - max_offset;
 		
 		slider.value = (float)(gauge_num / gauge_max);
