@@ -121,7 +121,12 @@ public class DataStudent
 	private void SetRandomStudents(ref List<Student> students)
 	{
 		List<ApiDef.t_charData> charList = new List<ApiDef.t_charData>(DataUserInfo.Data.CharList);
-		charList.Sort((a, b) => UnityEngine.Random.Range(-1, 2));
+		for (int i = charList.Count - 1; i > 0; i--) {
+			int j = UnityEngine.Random.Range(0, i + 1);
+			ApiDef.t_charData tmp = charList[i];
+			charList[i] = charList[j];
+			charList[j] = tmp;
+		}
 
 		foreach (ApiDef.t_charData chara in charList) {
 			if (students.Count >= MaxStudents) {
