@@ -40,11 +40,12 @@ public class SnkpSndData : LanritecSingletonMonoBehaviour
 	{
 		if (SoundInfoData == null) {
 			LanritecDebug.LogError("SoundInfoDataが設定されていない", "?");			
-		}
-		AudioClipList = new AudioClip[SoundInfoData.param.Count];
+		} else {
+			AudioClipList = new AudioClip[SoundInfoData.param.Count];
 
-		// 常時ロードされるサウンドデータのみロード
-		Instance.LoadAll();
+			// 常時ロードされるサウンドデータのみロード
+			Instance.LoadAll();
+		}
 
 		FinishInitialize();
 	}
