@@ -28,6 +28,7 @@ public class SnkpPopTween : MonoBehaviour
 	/// <summary>
 	/// アニメーション
 	/// </summary>
+	[System.Serializable]
 	public	class	PopAnimation
 	{
 		public	float		Delay			 =	0.0f;			///< 遅延
