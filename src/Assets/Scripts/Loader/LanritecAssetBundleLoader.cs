@@ -245,7 +245,7 @@ public class LanritecAssetBundleLoader : MonoBehaviour
 			asset = tex;
 		}
 		else if (ext == ".wav" || ext == ".ogg" || ext == ".mp3") {
-			asset = AudioClip.Create(Path.GetFileNameWithoutExtension(fileName), 0, 1, 44100, false);
+			asset = AudioClip.Create(Path.GetFileNameWithoutExtension(fileName), 1, 1, 44100, false);
 		}
 		else if (ext == ".mat") {
 			asset = new Material(Shader.Find(Path.GetFileNameWithoutExtension(fileName)));
