@@ -461,11 +461,11 @@ public class Loading : MonoBehaviour {
 		_sldrProgress.gameObject.SetActive(false);
 
 		// 通信ローディングはそのまま表示する
-		if(isBattleLoad)
+		if(isBattleLoad && _objBBg != null)
 		{
 			_objBBg.SetActive(true);
 		}
-		else
+		else if(_objBBg != null)
 		{
 			_objBBg.SetActive(false);
 		}
@@ -478,7 +478,9 @@ public class Loading : MonoBehaviour {
 	}
 
 	public static void FinishConnecting() {
-		Instance.FinishConnectingInstance();
+		if (Instance != null) {
+			Instance.FinishConnectingInstance();
+		}
 	}
 	void FinishConnectingInstance() {
 
@@ -491,7 +493,7 @@ public class Loading : MonoBehaviour {
 
 		// 消しておく
 		gameObject.SetActive(false);
-		if (_objBBg.activeSelf)
+		if (_objBBg != null && _objBBg.activeSelf)
 		{
 			_objBBg.SetActive(false);
 		}
