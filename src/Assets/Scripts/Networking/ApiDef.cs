@@ -2382,7 +2382,7 @@ public class ApiDef
 		if (!LanritecUtilSmallThings.Str2int(src.start, out dst.start)) { throw new System.Exception(); }
 		if (!LanritecUtilSmallThings.Str2int(src.end, out dst.end)) { throw new System.Exception(); }
 		if (!LanritecUtilSmallThings.Str2int(src.roundable, out dst.roundable)) { throw new System.Exception(); }
-		if (!LanritecUtilSmallThings.Str2int(src.roundable, out dst.roundable)) { throw new System.Exception(); }
+		if (!LanritecUtilSmallThings.Str2int(src.pickup, out dst.pickup)) { throw new System.Exception(); }
 		if (!LanritecUtilSmallThings.Str2str(src.banner, out dst.banner)) { throw new System.Exception(); }
 
         dst.steps = new List<m_gacha_stepData>();
