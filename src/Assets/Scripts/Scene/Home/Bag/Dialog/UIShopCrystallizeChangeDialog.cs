@@ -90,12 +90,14 @@ public class UIShopCrystallizeChangeDialog : SnkpPopWindow {
 			this._exchangeSum
 		});
 		this.SetBtnEnable(false);
-		foreach (Transform transform in this._grid.transform)
+		for (int i = 0; i < this._grid.transform.childCount; i++)
 		{
+			Transform transform = this._grid.transform.GetChild(i);
 			if (!transform.GetComponent<UIShopCrystallizeChangeItem>().UpdateParam())
 			{
 				transform.parent = null;
 				UnityEngine.Object.Destroy(transform.gameObject);
+				i--;
 			}
 		}
 		this._grid.GetComponent<UIGrid>().Reposition();
