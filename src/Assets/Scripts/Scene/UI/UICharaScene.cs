@@ -499,6 +499,10 @@ public class UICharaManager : MonoBehaviour
     /// </summary>
     public void ToAwakeContent(int mCharID)
     {
+        if (mCharID == 0)
+        {
+            mCharID = 13; //マユリ
+        }
 
         // ゲーム内キャラクター管理データの選択ID設定
         CurrentMChar = DataMaster.GetCharaInfo(mCharID);
