@@ -368,7 +368,7 @@ public partial class UIGachaManager : MonoBehaviour
     IEnumerator CrChangeContent()
     {
         int index = 0;
-        if (_currentMGacha.type == ApiDef.eGachaType.Stepup)
+        if (_currentMGacha.type == ApiDef.eGachaType.Stepup && _currentMGacha.user_steps.next.step > 0)
         {
             index = _currentMGacha.user_steps.next.step - 1;
         }
@@ -611,7 +611,7 @@ public partial class UIGachaManager : MonoBehaviour
                 step = 0;
                 break;
             case ApiDef.eGachaType.Stepup:
-                step = _currentMGacha.user_steps.next.step - 1;
+                step = Mathf.Max(0, _currentMGacha.user_steps.next.step - 1);
                 break;
             default:
                 LanritecDebug.LogError("想定外の値",_tagLog);
@@ -895,18 +895,18 @@ public partial class UIGachaManager : MonoBehaviour
                     {
                         yield return null;
                     }
-                    _friendpointValue.text = DataUserInfo.Data.GetFriendPointNum().ToString("#,0");
-                    Loading.FinishConnecting();
-
-                    // バナーエフェクトキャンセル
-                    if (_crChangeCnt != null)
-                    {
-                        StopCoroutine(_crChangeCnt);
-                        if (_crDelayAct != null) StopCoroutine(_crDelayAct);
-                    }
-                    _crChangeCnt = null;
-                    _crDelayAct = null;
                 }
+                _friendpointValue.text = DataUserInfo.Data.GetFriendPointNum().ToString("#,0");
+                Loading.FinishConnecting();
+
+                // バナーエフェクトキャンセル
+                if (_crChangeCnt != null)
+                {
+                    StopCoroutine(_crChangeCnt);
+                    if (_crDelayAct != null) StopCoroutine(_crDelayAct);
+                }
+                _crChangeCnt = null;
+                _crDelayAct = null;
                 yield break;
             case 15002001:
                 textNum = eLocTextNum.GachaPlayErr1;
