@@ -1084,6 +1084,7 @@ public class UIProfileWindow : SnkpPopWindow
 				//不正なパラメータの場合は処理しない
 				if( mItem == null )
 				{
+					Loading.FinishConnecting();
 					_syvoraUIEventMgr.UIEventReject = false;
 					yield break;
 				}
