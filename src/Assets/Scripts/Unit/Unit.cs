@@ -252,11 +252,14 @@ public partial class Unit : MonoBehaviour {
 				    || condition.UnitBuffDebuff == Condition_Base.eConditionType.Freezing
 				    || condition.UnitBuffDebuff == Condition_Base.eConditionType.Stan
 				    || condition.UnitBuffDebuff == Condition_Base.eConditionType.AttrDown) {
+					bool isDuplicate = false;
 					foreach (var ncondition in _baseCondition.UnitConditionParams) {
 						if (ncondition.UnitBuffDebuff == condition.UnitBuffDebuff) {
-							continue;
+							isDuplicate = true;
+							break;
 						}
 					}
+					if (isDuplicate) continue;
 				//重複はOKだが、リフレッシュ扱いにする・・・速度ダウン、攻撃力ダウン、防御力ダウン。
 				//IDがあればリフレッシュする。
 				} else if (condition.UnitBuffDebuff == Condition_Base.eConditionType.SpeedDebuff
