@@ -465,6 +465,9 @@ public class UnitSkill : MonoBehaviour {
 				DataMaster.Ability dataMasterAbility = DataMaster.mAbility.Find (delegate(DataMaster.Ability a) {
 					return a.id == skill.SkillParamsNum [i];
 				});
+				if (dataMasterAbility == null) {
+					continue;
+				}
 				
 				Ability_Base.AbilityParam ap = new Ability_Base.AbilityParam ();
 				ap.AbilityCategory = (Ability_Base.eAbilityType)System.Enum.Parse (typeof(Ability_Base.eAbilityType), dataMasterAbility.ability_category);
