@@ -108,7 +108,8 @@ public class DataEvent
         privateData = new List<TData>();
         foreach (var item in master)
         {
-            privateData.Add(SetData(item, eventId));
+            var data = SetData(item, eventId);
+            if (data != null) privateData.Add(data);
         }
 
         // 時間作成
@@ -160,6 +161,7 @@ public class DataEvent
     public int GetCharaMagnificationSum()
     {
         int res = 0;
+        if (MasterData.CharData == null) return 1;
         foreach (var item in MasterData.CharData)
         {
             if (DataUserInfo.Data.HasChara(item.m_char_id))
