@@ -318,7 +318,7 @@ public partial class BattleManager : MonoBehaviour
 			}
 
 		}catch(Exception ex) {
-			if(ex is NullReferenceException || ex is ArgumentException) {
+			if(ex != null) {
 				LanritecDebug.LogError("プレイヤーデータ初期化失敗 InitPlayerData Error:" + ex.ToString(), "?");
 				_state = State.Error;
 				return;
@@ -368,7 +368,7 @@ public partial class BattleManager : MonoBehaviour
 			SetEnemyPositionData();
 
 		}catch(Exception ex) {
-			if(ex is NullReferenceException || ex is ArgumentException) {
+			if(ex != null) {
 				LanritecDebug.LogError("エネミーデータ初期化失敗 InitEnemyData Error:" + ex.ToString(), "?");
 				_state = State.Error;
 				return;
