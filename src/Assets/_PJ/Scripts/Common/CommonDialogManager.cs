@@ -323,7 +323,7 @@ public class CommonDialogManager : LanritecSingletonMonoBehaviour
                 if (shortageBtnEnable){
                     Instance.ShowShortageDialog(uiRootObj, useNum);      
                     if (closeAfterBtn && destroyRoot) {
-                        Destroy(uiRootObj);
+                        Destroy(dlg);
                     }
                 }else{
                     if (onPushBtn != null) onPushBtn(); 
