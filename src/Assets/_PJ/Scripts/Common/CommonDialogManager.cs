@@ -336,7 +336,7 @@ public class CommonDialogManager : LanritecSingletonMonoBehaviour
                 if (destroyRoot){ 
                     Destroy(uiRootObj); 
                 } 
-            }, addClosebtn, shortageBtnEnable, true);
+            }, addClosebtn, shortageBtnEnable, closeAfterBtn);
     }
 
 

@@ -52,6 +52,7 @@ public class CommonConfirmDialog : SnkpPopWindow
         _numValue.text = itemNum.ToString();
         _itemIcon.spriteName = _btnIcon.spriteName = iconName;
         _useNumValue.text = useNum.ToString();
+        _closeAfterBtn = closeAfterBtn;
 
         //クリックしたらダイヤ不足を出すのでボタンが押せないように
         if(onPushBtn != null){
