@@ -293,6 +293,16 @@ public partial class BattleManager : MonoBehaviour
 						break;
 					}
 				}
+				if (NearAttackUnit == null)
+				{
+					// 攻撃対象がいないときは攻撃終了として扱う
+					ChangeStatePhase(BattleManager.State.EnemyAttackEndPhase, false);
+					if (!isMultiPlay)
+					{
+						ResetUnitAttackPhase(Unit_Base.eAttackMoveCategory.NormalAttackMove, false);
+					}
+					break;
+				}
 				NearAttackUnit.GetComponent<Unit>().SubDecoy();
 				if (AttackUnit[0].isEnemy)
 				{
