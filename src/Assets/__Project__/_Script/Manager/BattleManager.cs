@@ -337,6 +337,13 @@ public partial class BattleManager : MonoBehaviour
 							}
 						}
 
+						if (tempObjs.Count == 0)
+						{
+							// 攻撃するキャラがいないとき
+							ChangeStatePhase(State.BattlePhase);
+							break;
+						}
+
 						// 最優先が味方or敵で呼び出すRPC変更
 						if ( tempObjs[0].GetComponent<Unit>().isEnemy == false )
 						{
@@ -1014,6 +1021,7 @@ public partial class BattleManager : MonoBehaviour
 				else
 				{
 					// 任意のエクストラクエスト以外でバトル終了したら、前の画面に戻る.
+					_state = State.Result;
 					StartCoroutine(LanritecUtil.Instance.DelayAction(2.0f, delegate()
 					{
 						GameManager.FinishGameState ( GameManager.eDicideNextGameState.StackPop );
