@@ -181,13 +181,25 @@ public partial class BattleManager : MonoBehaviour
             tmpUnit.SetPosIconObj(0.0f, true);
         }
 
+        //データをセットし直した上それを同時に送信する
+        for (int i = 0; i < this.UnitAttackDatas.Count; i++)
+        {
+            this.UnitAttackDatas[i].CountDownNum = UnitTimeLines[i];
+        }
+        //全ユニットのアイコン位置をリセットする
+        for (int i = 0; i < this.UnitAttackDatas.Count; i++)
+        {
+            //gest
+            this.UnitAttackDatas[i].Unit.SetPosIconObj(this.UnitAttackDatas[i].CountDownNum, false);
+        }
+
         if (AttackUnit.Count != 0)
         {
             if (!AttackUnit[0].isEnemy)
             {
                 if (AttackUnit[0].isAutoUnit)
                 {
-                    PlayerAttackStartDataSetHost(AddAttackUnitIndex, 0, true);
+                    PlayerAttackStartDataSetHost(GetPlayerIndex(AttackUnit[0].gameObject), 0, true);
                     return;
                 }
                 ChangeStatePhase(State.PlayerAttackSelectPhase);
@@ -207,18 +219,6 @@ public partial class BattleManager : MonoBehaviour
         else
         {
             this.ChangeStatePhase(State.BattlePhase);
-        }
-
-        //データをセットし直した上それを同時に送信する
-        for (int i = 0; i < this.UnitAttackDatas.Count; i++)
-        {
-            this.UnitAttackDatas[i].CountDownNum = UnitTimeLines[i];
-        }
-        //全ユニットのアイコン位置をリセットする
-        for (int i = 0; i < this.UnitAttackDatas.Count; i++)
-        {
-            //gest
-            this.UnitAttackDatas[i].Unit.SetPosIconObj(this.UnitAttackDatas[i].CountDownNum, false);
         }
     }
 
