@@ -355,6 +355,7 @@ public partial class BattleManager : MonoBehaviour
             float AnimationTime = 0.0f;
             float DesTime = 0.0f;
             GameObject BossCutInSpineObj = null;
+            List<GameObject> BossCutInSpineObjs = new List<GameObject>();
             bool BossCutInFlg = false;
 
             foreach (GameObject Enemy in EnemysList)
@@ -453,6 +454,7 @@ public partial class BattleManager : MonoBehaviour
 
                         //カットイン読み込み
                         BossCutInSpineObj = GameObject.Instantiate(ParticleController.LoadParticle(Define.BATTLE_PREFAB_UNIT_PATH + "BossCutInSpine")) as GameObject;
+                        BossCutInSpineObjs.Add(BossCutInSpineObj);
                         //スプライトとアニメーションの変更
                         ABLoaderSpineChar.ChangeSpineEffectData(BossCutInSpineObj, Enemy.GetComponent<Unit>().Param.UnitMID, ABLoaderSpineChar.eEffectState.effect3, Enemy);
                         //カメラのレイヤー変更　、と、UI上に移動させる
@@ -467,9 +469,12 @@ public partial class BattleManager : MonoBehaviour
             //トランスフォームが終わり次第、各エネミーユニットのステータスを戻す
             StartCoroutine(LanritecUtil.Instance.DelayAction(AnimationTime + DesTime, () =>
             {
-                if (BossCutInSpineObj != null)
+                foreach (GameObject cutInObj in BossCutInSpineObjs)
                 {
-                    Destroy(BossCutInSpineObj);
+                    if (cutInObj != null)
+                    {
+                        Destroy(cutInObj);
+                    }
                 }
 
                 Camera.main.GetComponent<CameraController>().BattleUnitUICamera.depth = 10.0f;

@@ -343,6 +343,7 @@ public partial class BattleManager : MonoBehaviour
                     float BossCutInTime = 0f;
                   
                     GameObject BossCutInSpineObj = null;
+                    List<GameObject> BossCutInSpineObjs = new List<GameObject>();
                     bool BossCutInFlg = false;
 
                     //USE ボス変身ここです プレファブチェックとか
@@ -429,6 +430,7 @@ public partial class BattleManager : MonoBehaviour
                                     LanritecSndChannel.Instance.PlaySE("bgm_035", LanritecSndGroup.eSubGroup.Non);
                                     EnemysObj.GetComponent<SpineManager>().SetUnitAnimation(SpineManager.eUnitMotion.rush, false);
                                     BossCutInSpineObj = Instantiate<GameObject>(ParticleController.LoadParticle(Define.BATTLE_PREFAB_UNIT_PATH + "BossCutInSpine"));
+                                    BossCutInSpineObjs.Add(BossCutInSpineObj);
                                     ABLoaderSpineChar.ChangeSpineEffectData(BossCutInSpineObj, EnemysObj.GetComponent<Unit>().Param.UnitMID, ABLoaderSpineChar.eEffectState.effect3, EnemysObj);
                                     Camera.main.GetComponent<CameraController>().BattleUnitUICamera.depth = 12;
                                     BossCutInSpineObj.transform.parent = Camera.main.GetComponent<CameraController>().BattleUnitUICamera.transform;
@@ -443,9 +445,12 @@ public partial class BattleManager : MonoBehaviour
                     StartCoroutine(LanritecUtil.Instance.DelayAction(SpecialAppearanceTime + BossCutInTime,
                         ()=>
                         {
-                            if (BossCutInSpineObj != null)
+                            foreach (GameObject cutInObj in BossCutInSpineObjs)
                             {
-                                Destroy(BossCutInSpineObj);
+                                if (cutInObj != null)
+                                {
+                                    Destroy(cutInObj);
+                                }
                             }
                             Camera.main.GetComponent<CameraController>().BattleUnitUICamera.depth = 10;
                             EnableEnemyAllUnit();
