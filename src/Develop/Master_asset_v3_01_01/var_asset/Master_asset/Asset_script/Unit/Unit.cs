@@ -228,7 +228,7 @@ public partial class Unit : MonoBehaviour
 			{
 				if (mem != null)
 				{
-					BuffPow += _baseSkill.GetWeakBoost(Skill_Base.eTargetType.Fr_Group);
+					BuffPow += mem.GetComponent<Unit>()._baseSkill.GetWeakBoost(Skill_Base.eTargetType.Fr_Group);
 				}
 			}
 		}
@@ -238,7 +238,7 @@ public partial class Unit : MonoBehaviour
 			{
 				if (mem != null)
 				{
-					BuffPow += _baseSkill.GetWeakBoost(Skill_Base.eTargetType.Fr_Group);
+					BuffPow += mem.GetComponent<Unit>()._baseSkill.GetWeakBoost(Skill_Base.eTargetType.Fr_Group);
 				}
 			}
 		}
@@ -247,37 +247,37 @@ public partial class Unit : MonoBehaviour
 	
 	public float GetDmgUpAttrBuff(Unit_Base.eAttribute attr)
 	{
-		System.Func<Skill_Base.eTargetType, int> Funcs;
+		System.Func<Unit, Skill_Base.eTargetType, int> Funcs;
 		switch (attr)
 		{
 			case Unit_Base.eAttribute.Fire:
-				Funcs = _baseSkill.GetDmgUpFire;
+				Funcs = (u, t) => u._baseSkill.GetDmgUpFire(t);
 				break;
 			case Unit_Base.eAttribute.Water:
-				Funcs = _baseSkill.GetDmgUpWater;
+				Funcs = (u, t) => u._baseSkill.GetDmgUpWater(t);
 				break;
 			case Unit_Base.eAttribute.Wood:
-				Funcs = _baseSkill.GetDmgUpWood;
+				Funcs = (u, t) => u._baseSkill.GetDmgUpWood(t);
 				break;
 			case Unit_Base.eAttribute.Light:
-				Funcs = _baseSkill.GetDmgUpLight;
+				Funcs = (u, t) => u._baseSkill.GetDmgUpLight(t);
 				break;
 			case Unit_Base.eAttribute.Darkness:
-				Funcs = _baseSkill.GetDmgUpDark;
+				Funcs = (u, t) => u._baseSkill.GetDmgUpDark(t);
 				break;
 			default:
 				return 0;
 
 		}
 		float BuffPow = 0;
-		BuffPow += Funcs(Skill_Base.eTargetType.Fr_Single);
+		BuffPow += Funcs(this, Skill_Base.eTargetType.Fr_Single);
 		if (isEnemy)
 		{
 			foreach (GameObject mem in b_Mgr.EnemysList)
 			{
 				if (mem != null)
 				{
-					BuffPow += Funcs(Skill_Base.eTargetType.Fr_Group);
+					BuffPow += Funcs(mem.GetComponent<Unit>(), Skill_Base.eTargetType.Fr_Group);
 				}
 			}
 		}
@@ -287,7 +287,7 @@ public partial class Unit : MonoBehaviour
 			{
 				if (mem != null)
 				{
-					BuffPow += Funcs(Skill_Base.eTargetType.Fr_Group);
+					BuffPow += Funcs(mem.GetComponent<Unit>(), Skill_Base.eTargetType.Fr_Group);
 				}
 			}
 		}
@@ -296,23 +296,23 @@ public partial class Unit : MonoBehaviour
 
 	public float GetRegistUpBuff(Unit_Base.eAttribute attr)
 	{
-		System.Func<Skill_Base.eTargetType, int> Funcs;
+		System.Func<Unit, Skill_Base.eTargetType, int> Funcs;
 		switch (attr)
 		{
 			case Unit_Base.eAttribute.Fire:
-				Funcs = _baseSkill.GetRgstUpFire;
+				Funcs = (u, t) => u._baseSkill.GetRgstUpFire(t);
 				break;
 			case Unit_Base.eAttribute.Water:
-				Funcs = _baseSkill.GetRgstUpWater;
+				Funcs = (u, t) => u._baseSkill.GetRgstUpWater(t);
 				break;
 			case Unit_Base.eAttribute.Wood:
-				Funcs = _baseSkill.GetRgstUpWood;
+				Funcs = (u, t) => u._baseSkill.GetRgstUpWood(t);
 				break;
 			case Unit_Base.eAttribute.Light:
-				Funcs = _baseSkill.GetRgstUpLight;
+				Funcs = (u, t) => u._baseSkill.GetRgstUpLight(t);
 				break;
 			case Unit_Base.eAttribute.Darkness:
-				Funcs = _baseSkill.GetRgstUpDark;
+				Funcs = (u, t) => u._baseSkill.GetRgstUpDark(t);
 				break;
 			default:
 				return 0;
@@ -320,14 +320,14 @@ public partial class Unit : MonoBehaviour
 		}
 
 		float BuffPow = 0;
-		BuffPow += Funcs(Skill_Base.eTargetType.Fr_Single);
+		BuffPow += Funcs(this, Skill_Base.eTargetType.Fr_Single);
 		if (isEnemy)
 		{
 			foreach (GameObject mem in b_Mgr.EnemysList)
 			{
 				if (mem != null)
 				{
-					BuffPow += Funcs(Skill_Base.eTargetType.Fr_Group);
+					BuffPow += Funcs(mem.GetComponent<Unit>(), Skill_Base.eTargetType.Fr_Group);
 				}
 			}
 		}
@@ -338,7 +338,7 @@ public partial class Unit : MonoBehaviour
 				if (mem != null)
 				{
 					
-					BuffPow += Funcs(Skill_Base.eTargetType.Fr_Group);
+					BuffPow += Funcs(mem.GetComponent<Unit>(), Skill_Base.eTargetType.Fr_Group);
 				}
 			}
 		}
