@@ -171,6 +171,7 @@ public static class ABLoaderSpineChar
             //エフェクト画像が存在しなかったら処理をしない
             if(!charId.ContainsKey(SkeletonEffectDataName0))
             {
+                playerUnit.GetComponent<SpineManager>().LoadUnitAnimationStateData();
                 return;
             }
 
