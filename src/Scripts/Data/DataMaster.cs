@@ -730,7 +730,7 @@ public static class DataMaster
 				break;
 			// Item
 			default:
-				ItemData = mItem.Find(d => d.id == item_id);
+				ItemData = mItem.Find(d => d.id == item_id && d.m_item_type_id == item_type_id);
 				if (ItemData != null)
 				{
 					Type = eType.Item;
