@@ -739,7 +739,8 @@ public partial class GameManager : LanritecSingletonMonoBehaviour
 	{
         if (!BattleInitEndFlg)
         {
-            PhotonManager photonMgr = GameObject.FindWithTag("PhotonManager").GetComponent<PhotonManager>();
+            GameObject photonObj = GameObject.FindWithTag("PhotonManager");
+            PhotonManager photonMgr = photonObj != null ? photonObj.GetComponent<PhotonManager>() : null;
             if (photonMgr != null)
             {
                 photonMgr.LeaveRoom();
