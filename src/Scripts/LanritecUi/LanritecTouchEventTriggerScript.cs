@@ -237,8 +237,9 @@ public class LanritecTouchEventTriggerScript : MonoBehaviour {
 			//マウスクリック開始で始まりが設定される
 			if (Input.GetMouseButtonDown(0))
 			{
+				var hits = GetTapPointRay();
 				//始まりが設定される
-				_isDoubleTapStart = true;
+				_isDoubleTapStart = hits != null && hits[0].collider.name == GetComponent<BoxCollider>().name;
 			}
 		}
 	}
