@@ -270,6 +270,10 @@ public class LanritecSndChannel : LanritecSingletonMonoBehaviour
                             }
 
                             _channelInfoList[i].Source.clip = null;
+                            if (i == _bgmCh)
+                            {
+                                _bgmCh = -1;
+                            }
                             _channelInfoList[i].Name = LanritecSndEnum.eName.Non;
                             _channelInfoList[i].fileName = string.Empty;
                             _channelInfoList[i].SoundCode = string.Empty;
