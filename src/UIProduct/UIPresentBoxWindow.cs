@@ -323,7 +323,7 @@ public class UIPresentBoxWindow : SnkpPopWindow
 		if( null == soloItem )
 		{
 			//リストごとクリアしてから今ある分で上書き
-			ReceiveItemList	= DataUserInfo.Data.Present;
+			ReceiveItemList.AddRange( DataUserInfo.Data.Present );
 		}
 		else
 		{
