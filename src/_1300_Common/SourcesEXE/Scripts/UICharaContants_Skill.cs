@@ -320,8 +320,6 @@ public class UICharaContants_Skill : UICharaContants {
 			CommonDialogManager.eTitleKind.Error,
 			LocalizeText.GetLocalizeTextFormat(textNum),
 			true));
-		if (act != null)
-			act ();
 	}
 
 	// 玉化演出開始
