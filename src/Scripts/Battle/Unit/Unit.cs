@@ -414,7 +414,7 @@ public partial class Unit : MonoBehaviour
         }
         catch (Exception e_DBGMSG)
         {
-            if (e_DBGMSG is NullReferenceException || e_DBGMSG is ArgumentException)
+            if (e_DBGMSG != null)
             {
                 LanritecDebug.LogError("ユニットデータ初期化失敗 UnitMID:" + Param.UnitMID + " Error:" + e_DBGMSG, "?");
                 if (b_Mgr != null)

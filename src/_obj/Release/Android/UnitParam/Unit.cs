@@ -849,7 +849,7 @@ public partial class Unit : MonoBehaviour {
 		
 		} catch (Exception e) {
 			//エラーだった場合 データが足りないなどなら、メインメニューに戻す。
-			if (e is NullReferenceException || e is ArgumentException) {
+			{
 				LanritecDebug.LogError ("ユニットデータ初期化失敗 UnitDataSet:" + Param.UnitMID+ " Error:"+e.ToString(), "?");
 				b_Mgr._state = BattleManager.State.Error;
 				return;
