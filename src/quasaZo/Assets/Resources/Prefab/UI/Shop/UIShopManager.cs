@@ -169,7 +169,7 @@ public class UIShopManager : MonoBehaviour {
 		// イベント用の表示
 		if(_currentShop.type == 4){
 			_eventLimitObj.SetActive(true);
-			_eventLimitLbl.text = LanritecUtilSmallThings.UnixTime2DateTime(_currentShop.end).ToString("MM/dd hh:mmまで");
+			_eventLimitLbl.text = LanritecUtilSmallThings.UnixTime2DateTime(_currentShop.end).ToString("MM/dd HH:mmまで");
 		}else _eventLimitObj.SetActive(false);
 
 		// 結晶化ボタン
@@ -359,6 +359,7 @@ public class UIShopManager : MonoBehaviour {
 		
 		// 残額不足時の挙動
 		if (_currentShop.reset_cost.num > crrNum){
+			Loading.FinishConnecting();
 			if (_currentShop.reset_cost.item_type_id == 50)
 				CommonDialogManager.Instance.ShowShortageDialog(_root, _currentShop.reset_cost.num);
 			else{
