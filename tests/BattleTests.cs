@@ -167,6 +167,9 @@ public class BattleTests
 		g.Do("press BattleManager.PauseGame", "wait 60");
 		Assert.Equal(BattleManager.State.Pause, bm.state);
 		g.Do("press UIBattlePauseWindow.OnPushWithdraw");
+		// the battle's end goes back once: it leaves ToResult at once, not a delayed return started each frame
+		Assert.True(g.Until(() => bm.state == BattleManager.State.ToResult, 300));
+		Assert.True(g.Until(() => bm.state != BattleManager.State.ToResult, 2));
 		Assert.True(g.Reach(GameManager.eGameState.Home));
 		Assert.Null(u.battle);												// battle/end closed it, with no stars
 		Assert.False(u.stars.ContainsKey(1001));

@@ -135,4 +135,17 @@ public class CharaTests
 		g.Do("tap tamakaPref(Clone)", "wait 30", "tap Sub1", "wait 60", "tap " + u.skills[7].id, "wait 60");
 		Assert.Equal(u.skills[7].id, u.Char(1).skill_3);
 	}
+
+	[Fact]
+	public void ASkillBallTheServerRefusesStartsNoBall()
+	{
+		using var g = OpenChara(u => { u.Char(1).level = 20; u.Char(1).exp = 18050; u.skills[0].level = 10; });
+		g.Do("press UICharaManager.ToPowupContent 1", "wait 30", "tap _tabObj_Skill", "wait 30");
+		var u = g.Server.State.FindByTid("seed-player");
+		u.Char(1).skill_1 = 0;	// slot 1 holds no skill on the server any more: skill/generate answers 6003005
+		g.Do("press UIChara_SkillItem.OnPushBtn", "wait 60", "tap ButtonOK", "wait 120", "tap ButtonOK", "wait 60");
+		Assert.Equal(7, u.skills.Count);
+		Assert.DoesNotContain("tamakaPref(Clone)", g.Look());
+		Assert.True(MetaSceneManager.SyvoraUIEvtMgr.IsUIEventAcceptable());
+	}
 }

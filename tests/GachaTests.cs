@@ -51,4 +51,11 @@ public class GachaTests
 		Assert.Equal("10", Label("@UIUserInfo/_diaLbl"));
 		Assert.Equal((10, 0), (u.Cur(2), u.Cur(1)));
 	}
+
+	[Fact]
+	public void ThePickupGachaIsMarkedAsPickup()
+	{
+		using var g = ToGacha(new GameRun());
+		Assert.Equal(1, DataGacha.Data.GachaList.Single(x => x.id == 2).pickup);	// the seed's rare gacha has pickup 1
+	}
 }

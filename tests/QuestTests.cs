@@ -91,4 +91,23 @@ public class QuestTests
 		g.Do(buy);
 		Assert.Equal(("105", "00:00:00", "00:00:00"), (GameRun.Label("_sutaminaWdwPrefab(Clone)/_staminaLbl"), GameRun.Label("_leftTime"), GameRun.Label("_leftAllTime")));
 	}
+
+	[Fact]
+	public void AStartAfterARefusedDeckChangeGoesWithTheKeptParty()
+	{
+		using var g = OpenStageOne();
+		g.Do("press UIQuestItem_Quest.OnReleaseQuest", "wait 30", "press UIQuest_Info.OnReleaseQuest", "wait 60", "press UIQuestItem_Helper.OnReleaseHelper", "wait 60");
+		// Member1 is taken off; the server no longer has character 3, so it refuses the new deck and the party is put back
+		g.Do("press UIQuestItem_Party#3.OnPushItem", "wait 60", "press CharaListWindow.OnPushRemark", "wait 90");
+		var u = g.Server.State.FindByTid("seed-player");
+		var c3 = u.chars.Find(c => c.id == 3);
+		u.chars.Remove(c3);
+		g.Do("press UIQuest_Party.OnReleaseStart", "wait 60");
+		Assert.Equal(GameManager.eGameState.Quest, g.State);
+		u.chars.Add(c3);
+		// the error closed, a new start goes with the party the server kept
+		g.Do("press CommonDialog.PushClose", "wait 150", "press UIQuest_Party.OnReleaseStart");
+		Assert.True(g.Reach(GameManager.eGameState.Battle));
+		Assert.Equal(new[] { 1, 2, 3, 0 }, u.deck.Find(d => d.no == 1).chars);
+	}
 }

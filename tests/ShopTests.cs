@@ -97,4 +97,19 @@ public class ShopTests
 		var u = g.Server.State.FindByTid("seed-player");
 		Assert.Equal((110, 220, 15000), (u.stamina, u.Cur(2), u.Cur(4)));
 	}
+
+	[Fact]
+	public void ResettingWithTooFewCoinsOpensTheShortageDialogAndFreesTheScreen()
+	{
+		using var g = new GameRun();
+		var u = g.Server.State.FindByTid("seed-player");
+		g.Server.State.Seed["shops"][0]["reset_cost"]["item_type_id"] = 52;	// the lineup's reset paid in coins (currency 4)
+		g.Server.State.Seed["shops"][0]["reset_cost"]["item_id"] = 4;
+		u.SetCur(4, 5);
+		ToShop(g.LogIn());
+		g.Do("press UIShopManager.OnPushUpdate", "wait 60", "press CommonConfirmDialog.PushOK", "wait 60");
+		Assert.NotEmpty(Object.FindObjectsOfType<UIShopShortageDialog>());
+		Assert.Equal(Loading.eMode.Off, Loading.GetLoadingMode);
+		Assert.Equal((5, false), (u.Cur(4), u.shop_lineup.ContainsKey(1)));
+	}
 }

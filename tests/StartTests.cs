@@ -32,4 +32,14 @@ public class StartTests
 		Assert.True(g.Reach(GameManager.eGameState.EntryName));
 		Assert.Equal("", LanritecApi.Tid);
 	}
+
+	[Fact]
+	public void AMistypedCommandIsAnsweredAndThePlayerGoesOn()
+	{
+		using var g = new GameRun("seed-player");
+		g.Do("wait x", "type", "press LanritecSceneManager.LoadSubScene Home yes no");
+		Assert.Equal(new[] { "wait N", "type NAME TEXT", "LanritecSceneManager.LoadSubScene cannot take Home yes no" },
+			g.Output.ToString().Split('\n', System.StringSplitOptions.RemoveEmptyEntries));
+		Assert.True(g.Reach(GameManager.eGameState.Title));
+	}
 }
