@@ -174,4 +174,26 @@ public class BattleTests
 		Assert.Null(u.battle);												// battle/end closed it, with no stars
 		Assert.False(u.stars.ContainsKey(1001));
 	}
+
+	[Fact]
+	public void AnActiveSkillWhoseAbilityIsMissingIsLeftOutAndTheBattleGoesOn()
+	{
+		using var g = new GameRun();
+		foreach (var m in g.Server.State.Master("mSkillActive")) m["method_param_2"] = 99;	// no ability 99 in the master
+		BattleManager bm = ResumeBattle(g);
+		Assert.True(g.Until(() => bm.state == BattleManager.State.BattlePhase || bm.state == BattleManager.State.Error, 600));
+		Assert.Equal(BattleManager.State.BattlePhase, bm.state);
+		Assert.All(bm.PlayersList, p => Assert.NotEmpty(U(p).activeSkillAbility[0].UnitAbilityParams));
+	}
+
+	[Fact]
+	public void AGroupDamageBuffCountsOnceForEachMemberWhoHoldsIt()
+	{
+		using var g = new GameRun();
+		BattleManager bm = ResumeBattle(g);
+		Assert.True(g.Until(() => bm.state == BattleManager.State.BattlePhase, 600));
+		// the first member's passive skill raises the whole party's fire damage by 10%
+		U(bm.PlayersList[0]).BaseSkill.PassiveSkillList.Add(new UnitSkill.PassiveSkillParam { SkillCategory = Skill_Base.eSkillCategory.DMG_UP_ATTR_FIRE, TargetType = Skill_Base.eTargetType.Fr_Group, SkillPow = 10, SkillParamsNum = new List<int>() });
+		Assert.All(bm.PlayersList, p => Assert.Equal(0.1f, U(p).GetDmgUpAttrBuff(Unit_Base.eAttribute.Fire), 3));
+	}
 }
