@@ -323,7 +323,7 @@ public class CommonDialogManager : LanritecSingletonMonoBehaviour
                 if (shortageBtnEnable){
                     Instance.ShowShortageDialog(uiRootObj, useNum);      
                     if (closeAfterBtn && destroyRoot) {
-                        Destroy(uiRootObj);
+                        Destroy(dlg);
                     }
                 }else{
                     if (onPushBtn != null) onPushBtn(); 
@@ -336,7 +336,7 @@ public class CommonDialogManager : LanritecSingletonMonoBehaviour
                 if (destroyRoot){ 
                     Destroy(uiRootObj); 
                 } 
-            }, addClosebtn, shortageBtnEnable, true);
+            }, addClosebtn, shortageBtnEnable, closeAfterBtn);
     }
 
 
