@@ -44,7 +44,7 @@ public partial class BattleManager : MonoBehaviour
     }
 
     //バトルに必要なアセットバンドルを読み込む
-    IEnumerator RoadingAssetBundle()
+    IEnumerator LoadingAssetBundle()
     {
         for (int i = 0; i < LoadAssetBundleBGMName.Count; i++)
         {

@@ -8,7 +8,7 @@ public class UIMessageLogWindow : SnkpPopWindow
 	[SerializeField] GameObject _messageInput;
 	[SerializeField] UILabel _dstIdLabel;
 	GameObject _sendBtn;
-	GameObject _ballonPos;
+	GameObject _balloonPos;
 	LanritecUIButton _newMessageBtn;
 	[SerializeField] UIToggle _worldTab;
 	[SerializeField] UIToggle _privateTab;
@@ -19,10 +19,10 @@ public class UIMessageLogWindow : SnkpPopWindow
 	UIProfileWindow _profileWindowInst;
 
 	int _dstUserId = 0;
-	bool _isWolrd = true;
+	bool _isWorld = true;
 	string _dstUserName = string.Empty;
 	bool _isFirst = true;
-	public bool IsWorld{ get { return _isWolrd; } }
+	public bool IsWorld{ get { return _isWorld; } }
 	public SyvoraUIEventMgr SyvoraUIEventMgr { get { return _syvoraUIEventMgr; } }
 
 	protected override void InitWindow ()
@@ -36,7 +36,7 @@ public class UIMessageLogWindow : SnkpPopWindow
 		_scrollviewObj = _transformPopwindow.Find ("Contents/Scroll View").gameObject;
 		_gridObj = _transformPopwindow.Find ("Contents/Scroll View/Grid").gameObject;
 		_sendBtn = _transformPopwindow.Find ("Contents/Input/Send Btn").gameObject;
-		_ballonPos = _transformPopwindow.Find ("Contents/Input/BallonPos").gameObject;
+		_balloonPos = _transformPopwindow.Find ("Contents/Input/BallonPos").gameObject;
 		_newMessageBtn = _transformPopwindow.Find ("Contents/NewMessage Btn").gameObject.GetComponent<LanritecUIButton>();
 		_newMessageBtn.isEnabled = false;
 
@@ -49,7 +49,7 @@ public class UIMessageLogWindow : SnkpPopWindow
 	public void Init(bool isWorld)
 	{
 		_dstUserId = 0;
-		_isWolrd = isWorld;
+		_isWorld = isWorld;
 		_dstUserName = string.Empty;
 		if (isWorld) {
 			_worldTab.value = true;
@@ -118,8 +118,8 @@ public class UIMessageLogWindow : SnkpPopWindow
 		}
 
 		//表示切り替え
-		_isWolrd = (tab.name == "World Tab")? true : false;
-		if (_isWolrd) {
+		_isWorld = (tab.name == "World Tab")? true : false;
+		if (_isWorld) {
 			_dstUserId = 0;
 			_dstUserName = string.Empty;
 			_dstIdLabel.gameObject.SetActive (false);
@@ -170,7 +170,7 @@ public class UIMessageLogWindow : SnkpPopWindow
 		}
 
 		string msgStr = input.value;
-		if (_isWolrd) {
+		if (_isWorld) {
 			StartCoroutine (ApiSendSoliloquy (msgStr));
 		} else {
 			if (_dstUserId != 0) {
@@ -273,7 +273,7 @@ public class UIMessageLogWindow : SnkpPopWindow
 			break;
 		}
 
-		CommonDialogManager.Instance.ShowBalloonPopup(_ballonPos, Vector3.zero, LocalizeText.GetLocalizeTextFormat(locNum), 1.5f);
+		CommonDialogManager.Instance.ShowBalloonPopup(_balloonPos, Vector3.zero, LocalizeText.GetLocalizeTextFormat(locNum), 1.5f);
 	}
 
 	IEnumerator ApiSendMessage(int userId, string msg)
@@ -299,19 +299,19 @@ public class UIMessageLogWindow : SnkpPopWindow
 
 			yield break;	//通信終了
 		case 19002001:
-			CommonDialogManager.Instance.ShowBalloonPopup(_ballonPos, Vector3.zero, LocalizeText.GetLocalizeTextFormat(eLocTextNum.SendSoliloquyErr1), 1.5f);
+			CommonDialogManager.Instance.ShowBalloonPopup(_balloonPos, Vector3.zero, LocalizeText.GetLocalizeTextFormat(eLocTextNum.SendSoliloquyErr1), 1.5f);
 			yield break;
 		case 19002002:
-			CommonDialogManager.Instance.ShowBalloonPopup(_ballonPos, Vector3.zero, LocalizeText.GetLocalizeTextFormat(eLocTextNum.SendSoliloquyErr2), 1.5f);
+			CommonDialogManager.Instance.ShowBalloonPopup(_balloonPos, Vector3.zero, LocalizeText.GetLocalizeTextFormat(eLocTextNum.SendSoliloquyErr2), 1.5f);
 			yield break;
 		case 19002003:
-			CommonDialogManager.Instance.ShowBalloonPopup(_ballonPos, Vector3.zero, LocalizeText.GetLocalizeTextFormat(eLocTextNum.SendSoliloquyErr3), 1.5f);
+			CommonDialogManager.Instance.ShowBalloonPopup(_balloonPos, Vector3.zero, LocalizeText.GetLocalizeTextFormat(eLocTextNum.SendSoliloquyErr3), 1.5f);
 			yield break;
 		case 19002004:
-			CommonDialogManager.Instance.ShowBalloonPopup(_ballonPos, Vector3.zero, LocalizeText.GetLocalizeTextFormat(eLocTextNum.SendSoliloquyErr4), 1.5f);
+			CommonDialogManager.Instance.ShowBalloonPopup(_balloonPos, Vector3.zero, LocalizeText.GetLocalizeTextFormat(eLocTextNum.SendSoliloquyErr4), 1.5f);
 			yield break;
 		case 19002009:
-			CommonDialogManager.Instance.ShowBalloonPopup(_ballonPos, Vector3.zero, LocalizeText.GetLocalizeTextFormat(eLocTextNum.SendSoliloquyErr9), 1.5f);
+			CommonDialogManager.Instance.ShowBalloonPopup(_balloonPos, Vector3.zero, LocalizeText.GetLocalizeTextFormat(eLocTextNum.SendSoliloquyErr9), 1.5f);
 			yield break;
 
 		case 19002005:
@@ -339,7 +339,7 @@ public class UIMessageLogWindow : SnkpPopWindow
 		Loading.StartConnecting();
 
 		IEnumerator cr = null;
-		if (_isWolrd) {
+		if (_isWorld) {
 			cr = Api_18001_SoliloquyGet.CrApiCommFullData ();
 			yield return GameManager.Instance.StartCoroutine (cr);
 		} else {

@@ -414,14 +414,14 @@ public partial class Unit : MonoBehaviour
 
 	IEnumerator StepZanzou()
 	{
-		bool isFilpXFlg = _spineManager.GetFlipX();
+		bool isFlipXFlg = _spineManager.GetFlipX();
 
 		float DelayTime = 0.05f;
 		Zanzouobj = GameObject.Instantiate<GameObject>(transform.FindChild("UnitSkeletonAnimation").gameObject);
 		Zanzouobj.transform.position = transform.position;
 		Zanzouobj.GetComponent<SkeletonAnimation>().skeleton.a = 0.2f;
 		Zanzouobj.GetComponent<SkeletonAnimation>().skeleton.r = 0f;
-		if (isFilpXFlg)
+		if (isFlipXFlg)
 		{
 			Zanzouobj.transform.localEulerAngles = new Vector3(0, 180, 0);
 		}
@@ -442,7 +442,7 @@ public partial class Unit : MonoBehaviour
 		Zanzouobj2.GetComponent<SkeletonAnimation>().skeleton.r = 0f;
 		Zanzouobj2.GetComponent<MeshRenderer>().sortingLayerName = "Character";
 		Zanzouobj2.GetComponent<MeshRenderer>().sortingOrder = -1;
-		if (isFilpXFlg)
+		if (isFlipXFlg)
 		{
 			Zanzouobj2.transform.localEulerAngles = new Vector3(0, 180, 0);
 		}
@@ -458,7 +458,7 @@ public partial class Unit : MonoBehaviour
 		Zanzouobj3.GetComponent<SkeletonAnimation>().skeleton.r = 0f;
 		Zanzouobj3.GetComponent<MeshRenderer>().sortingLayerName = "Character";
 		Zanzouobj3.GetComponent<MeshRenderer>().sortingOrder = -1;
-		if (isFilpXFlg)
+		if (isFlipXFlg)
 		{
 			Zanzouobj3.transform.localEulerAngles = new Vector3(0, 180, 0);
 		}
@@ -476,7 +476,7 @@ public partial class Unit : MonoBehaviour
 		Zanzouobj4.GetComponent<SkeletonAnimation>().skeleton.r = 0f;
 		Zanzouobj4.GetComponent<MeshRenderer>().sortingLayerName = "Character";
 		Zanzouobj4.GetComponent<MeshRenderer>().sortingOrder = -1;
-		if (isFilpXFlg)
+		if (isFlipXFlg)
 		{
 			Zanzouobj4.transform.localEulerAngles = new Vector3(0, 180, 0);
 		}
@@ -493,7 +493,7 @@ public partial class Unit : MonoBehaviour
 		Zanzouobj5.GetComponent<SkeletonAnimation>().skeleton.r = 0f;
 		Zanzouobj5.GetComponent<MeshRenderer>().sortingLayerName = "Character";
 		Zanzouobj5.GetComponent<MeshRenderer>().sortingOrder = -1;
-		if (isFilpXFlg)
+		if (isFlipXFlg)
 		{
 			Zanzouobj5.transform.localEulerAngles = new Vector3(0, 180, 0);
 		}
@@ -510,7 +510,7 @@ public partial class Unit : MonoBehaviour
 		Zanzouobj6.GetComponent<SkeletonAnimation>().skeleton.r = 0f;
 		Zanzouobj6.GetComponent<MeshRenderer>().sortingLayerName = "Character";
 		Zanzouobj6.GetComponent<MeshRenderer>().sortingOrder = -1;
-		if (isFilpXFlg)
+		if (isFlipXFlg)
 		{
 			Zanzouobj6.transform.localEulerAngles = new Vector3(0, 180, 0);
 		}
@@ -525,7 +525,7 @@ public partial class Unit : MonoBehaviour
 		Zanzouobj7.GetComponent<SkeletonAnimation>().skeleton.r = 0f;
 		Zanzouobj7.GetComponent<MeshRenderer>().sortingLayerName = "Character";
 		Zanzouobj7.GetComponent<MeshRenderer>().sortingOrder = -1;
-		if (isFilpXFlg)
+		if (isFlipXFlg)
 		{
 			Zanzouobj7.transform.localEulerAngles = new Vector3(0, 180, 0);
 		}

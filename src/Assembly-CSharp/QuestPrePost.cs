@@ -46,8 +46,8 @@ public class QuestPrePost : GameMgrPrePostMonoBehaviour
 			yield return GameManager.Instance.StartCoroutine(StoryBase.CrLoadStoryData(9923));
 			yield return GameManager.Instance.StartCoroutine(StoryBase.CrLoadStoryData(9924));
 		}
-		bool isEvolutionTutrial = DataUserInfo.Data.Tutorial.progress == Define.eTutorial.Evolution;
-		if (isEvolutionTutrial)
+		bool isEvolutionTutorial = DataUserInfo.Data.Tutorial.progress == Define.eTutorial.Evolution;
+		if (isEvolutionTutorial)
 		{
 			StoryBase.CreateStory(null, false);
 			yield return GameManager.Instance.StartCoroutine(StoryBase.CrLoadStoryData(9840));

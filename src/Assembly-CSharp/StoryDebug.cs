@@ -11,7 +11,7 @@ public class StoryDebug : MonoBehaviour
 	#endregion
 	//--------------------|
 
-	bool _startStroy = false;
+	bool _startStory = false;
 
 	// Use this for initialization
 	void Start()
@@ -25,7 +25,7 @@ public class StoryDebug : MonoBehaviour
 	/// </summary>
 	public void OnPushStart()
 	{
-		if (_startStroy)
+		if (_startStory)
 		{
 			return;
 		}
@@ -33,21 +33,21 @@ public class StoryDebug : MonoBehaviour
 		int storyNum;
 		if (int.TryParse(_storyNumber.text, out storyNum))
 		{
-			StartCoroutine(CrStroy(storyNum));
+			StartCoroutine(CrStory(storyNum));
 		}
 	}
 
 	#endregion
 
 	#region コルーチン
-	IEnumerator CrStroy(int number)
+	IEnumerator CrStory(int number)
 	{
 		// ストーリーのロード周りの設定
 		StoryBase.CreateStory(null);
 		StoryBase.SetUIObjectParent(_objUIRoot);
 
 		// ストーリー用ボタンが押せないように
-		_startStroy = true;
+		_startStory = true;
 		_btnStart.isEnabled = false;
 
 		// ロード
@@ -58,7 +58,7 @@ public class StoryDebug : MonoBehaviour
 		yield return GameManager.Instance.StartCoroutine(StoryBase.CrStartStory(number, null, null, null, null, false, paramStrs));
 
 		// ストーリーが終わったらボタンを押せる
-		_startStroy = false;
+		_startStory = false;
 		_btnStart.isEnabled = true;
 
 		StoryBase.DestroyStory();

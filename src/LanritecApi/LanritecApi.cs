@@ -410,12 +410,12 @@ public abstract class LanritecApi : LanritecWWWBase, LanritecWWWBase.LanritecWWW
 		// 戻り値のバグリポート量削減のため、バグ起票や報告で本文必須の場合はここを書き換える
 		if (_debugLog) {
 			string actualLog = string.Empty;
-			int logLegth = _apiRes.WwwText.Length;
-			if (logLegth > _recvBodyMaxLength) {
-				logLegth = _recvBodyMaxLength;
+			int logLength = _apiRes.WwwText.Length;
+			if (logLength > _recvBodyMaxLength) {
+				logLength = _recvBodyMaxLength;
 				actualLog = "...文字数が多いので省略しています。\n";
 			}
-			LanritecDebug.Log("受信JSON: " + _apiRes.Uri + "\n" + _apiRes.WwwText.Substring(0, logLegth) + "\n" + actualLog, _tagLog);
+			LanritecDebug.Log("受信JSON: " + _apiRes.Uri + "\n" + _apiRes.WwwText.Substring(0, logLength) + "\n" + actualLog, _tagLog);
 		}
 
 		if (_apiRes.ErrorCode == 0) {

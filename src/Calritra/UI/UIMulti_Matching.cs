@@ -17,20 +17,20 @@ public class UIMulti_Matching : UIMulti_ContentBase {
 	public eKinds Kinds;
 
 
-	Coroutine 	_crSeachWait;
+	Coroutine 	_crSearchWait;
 	
 	private void OnEnable() {
-		if( _crSeachWait != null) {
-			StopCoroutine(_crSeachWait);
+		if( _crSearchWait != null) {
+			StopCoroutine(_crSearchWait);
 		}
 		switch( Kinds) {
 		case eKinds.Search:
 			_descLbl.text = LocalizeText.GetLocalizeTextFormat( eLocTextNum.MultiText43);//ルームを検索中.
-			_crSeachWait = StartCoroutine( CrSearchWait());
+			_crSearchWait = StartCoroutine( CrSearchWait());
 			break;
 		case eKinds.Ready:
 			_descLbl.text = LocalizeText.GetLocalizeTextFormat( eLocTextNum.MultiText44);//ゲストを待機中.
-			_crSeachWait = StartCoroutine( CrBattleReady());
+			_crSearchWait = StartCoroutine( CrBattleReady());
 			_closeBtnObj.SetActive(false);
 			break;
 		case eKinds.GuestWait:

@@ -693,7 +693,7 @@ public partial class BattleManager : MonoBehaviour {
 		SyvoraUIEvtMgr.SetFunc_MessageEvent(BattleActiveSkillUIEvent.ACTIVESKILL_ATTACK, ActiveSkillPlayerAttack);
 
 		// 残りの読み込み(サウンド・ボイス・Spine)とユニット生成、PhaseStartへ
-		yield return StartCoroutine(RoadingAssetBundle());
+		yield return StartCoroutine(LoadingAssetBundle());
 	}
 
 	/// <summary>

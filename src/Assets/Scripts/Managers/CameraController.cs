@@ -755,10 +755,10 @@ public class CameraController : MonoBehaviour
         Vector3 posss = new Vector3();
 
         Vector3[] enemyPoss = b_Mgr.EnemyPositionData;
-        Vector3[] playerPpss = b_Mgr.PlayerFirstPosition;
-        for (int i = 0; i < playerPpss.Length; i++)
+        Vector3[] playerPoss = b_Mgr.PlayerFirstPosition;
+        for (int i = 0; i < playerPoss.Length; i++)
         {
-            temp = playerPpss[i].x;
+            temp = playerPoss[i].x;
             if (ppppp == 0 || ppppp > temp)
             {
                 ppppp = temp;

@@ -179,7 +179,7 @@ public partial class Unit : MonoBehaviour
 
     public bool isFirstRushOrSPHit = true;
 
-    float ShooterOffestPos = 2f;
+    float ShooterOffsetPos = 2f;
 
     GameObject Zanzouobj;
     GameObject Zanzouobj2;

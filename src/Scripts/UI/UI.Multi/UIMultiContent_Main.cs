@@ -170,8 +170,8 @@ public class UIMultiContent_Main : MonoBehaviour
 
 		if (tCharaID != 0)
 		{
-			DataUserInfo.CharDtatRef test = DataUserInfo.GetCharDtatRef(tCharaID);
-			dlgClass.Init(test.m_char.id, priSortList, CharaListWindow.eSelectState.Multi, setNo, setNo == 0 ? CharaListWindow.eRemarkReason.Searched : CharaListWindow.eRemarkReason.Unregist);
+			DataUserInfo.CharDtatRef charInfo = DataUserInfo.GetCharDtatRef(tCharaID);
+			dlgClass.Init(charInfo.m_char.id, priSortList, CharaListWindow.eSelectState.Multi, setNo, setNo == 0 ? CharaListWindow.eRemarkReason.Searched : CharaListWindow.eRemarkReason.Unregist);
 		}
 		else
 		{

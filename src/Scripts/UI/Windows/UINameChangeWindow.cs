@@ -12,7 +12,7 @@ public class UINameChangeWindow : SnkpPopWindow {
 	public static string InputValue = string.Empty;
 
 	private string _defaultValue = string.Empty;		//初期値
-	private string _discriptionText = string.Empty;		//説明文
+	private string _descriptionText = string.Empty;		//説明文
 	private int _inputLimit = 80;				//文字数制限
 
 	/// <summary>
@@ -28,9 +28,9 @@ public class UINameChangeWindow : SnkpPopWindow {
 	/// <summary>
 	/// 初期化関数
 	/// </summary>
-	public void Init(string inputDefault, string discription ,int inputLimit, UnityAction onPushOk = null, UnityAction onPushCancel = null) {
+	public void Init(string inputDefault, string description ,int inputLimit, UnityAction onPushOk = null, UnityAction onPushCancel = null) {
 		_defaultValue = inputDefault;
-		_discriptionText = discription;
+		_descriptionText = description;
 		_inputLimit = inputLimit;
 		OnPushOk = onPushOk;
 		OnPushCancel = onPushCancel;
@@ -48,7 +48,7 @@ public class UINameChangeWindow : SnkpPopWindow {
 		Input.characterLimit = _inputLimit;
 		InputValue = string.Empty;	//終了した入力値はクリアしておく
 
-		_transformPopwindow.Find("Contents/Description").GetComponent<UILabel>().text = _discriptionText;
+		_transformPopwindow.Find("Contents/Description").GetComponent<UILabel>().text = _descriptionText;
 		
 		_transformPopwindow.Find("Contents/ButtonOK/Label").GetComponent<UILabel>().text
 			= LocalizeText.GetLocalizeTextFormat(eLocTextNum.DiamondUseText3, 300);

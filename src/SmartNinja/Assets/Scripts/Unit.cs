@@ -243,7 +243,7 @@ public partial class Unit : MonoBehaviour
                 _using_vec = AttackObj.transform.position;
                 if (isEnemy == false) {
                     _using_vec.x -= AttackObj.GetComponent<BoxCollider>().size.x / 2 + this.GetComponent<BoxCollider>().size.x / 2; //目の前
-                    if (_UnitType == Unit_Base.eUnitType.Shooter) _using_vec.x -= ShooterOffestPos; //目の前
+                    if (_UnitType == Unit_Base.eUnitType.Shooter) _using_vec.x -= ShooterOffsetPos; //目の前
                     _short_attack_route[0] = this.transform.position;
                     var _mid_vec = new Vector3((this.transform.position.x + _using_vec.x) / 2, (this.transform.position.y + _using_vec.y) / 2, (this.transform.position.z + _using_vec.z) / 2);
                     _short_attack_route[1] = new Vector3(_mid_vec.x, _mid_vec.y + 0.5f, _mid_vec.z);
@@ -252,7 +252,7 @@ public partial class Unit : MonoBehaviour
                 else
                 {
                     _using_vec.x += AttackObj.GetComponent<BoxCollider>().size.x / 2 + this.GetComponent<BoxCollider>().size.x / 2; //目の前
-                    if (_UnitType == Unit_Base.eUnitType.Shooter) _using_vec.x += ShooterOffestPos;
+                    if (_UnitType == Unit_Base.eUnitType.Shooter) _using_vec.x += ShooterOffsetPos;
                 }
                 break;
             case UnitAbility.ePos.ALL:
@@ -563,7 +563,7 @@ public partial class Unit : MonoBehaviour
 
         Vector3 _using_vec = TargetObj.transform.position;
         _using_vec.x -= TargetObj.GetComponent<BoxCollider>().size.x / 2 + this.GetComponent<BoxCollider>().size.x / 2; //目の前
-        if (_UnitType == Unit_Base.eUnitType.Shooter) _using_vec.x -= ShooterOffestPos;
+        if (_UnitType == Unit_Base.eUnitType.Shooter) _using_vec.x -= ShooterOffsetPos;
 
         this.GetComponent<SpineManager>().FlipX(false);
         _spineManager.SetUnitAnimation(SpineManager.eUnitMotion.dash, true);
@@ -619,12 +619,12 @@ public partial class Unit : MonoBehaviour
                     if (isEnemy == false)
                     {
                         _using_vec.x -= TargetObj.GetComponent<BoxCollider>().size.x / 2 + this.GetComponent<BoxCollider>().size.x / 2; //目の前
-                        _using_vec.x -= ShooterOffestPos;
+                        _using_vec.x -= ShooterOffsetPos;
                     }
                     else
                     {
                         _using_vec.x += TargetObj.GetComponent<BoxCollider>().size.x / 2 + this.GetComponent<BoxCollider>().size.x / 2; //目の前
-                        _using_vec.x += ShooterOffestPos;
+                        _using_vec.x += ShooterOffsetPos;
                     }
                 }
 

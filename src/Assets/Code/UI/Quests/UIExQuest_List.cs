@@ -138,14 +138,14 @@ public class UIExQuest_List : MonoBehaviour {
         //CurrentQuestが変わる為先にSE
         LanritecSndChannel.Instance.PlaySE(LanritecSndEnum.eName.se_ui_home_002, LanritecSndGroup.eSubGroup.Non);
 
-        int t_groiup_id = 0;
-        if (!int.TryParse(obj.name, out t_groiup_id))
+        int t_group_id = 0;
+        if (!int.TryParse(obj.name, out t_group_id))
         {
             LanritecDebug.LogError("オブジェクト不正:" + obj.name, _tagLog);
             return;
         }
 
-        _qMgr.ChangeCurrent(t_groiup_id);
+        _qMgr.ChangeCurrent(t_group_id);
         UpdateRightUI();
     }
 

@@ -25,7 +25,7 @@ public class UICharaContants_Ougi : UICharaContants
     private Texture2D m_Texture;
 
     private Camera CombineCamera = null;
-    private Camera ConbineCamera2 = null;
+    private Camera CombineCamera2 = null;
     private  Material MainMaterial = null;
 
     //解放ボタンを押下したときのアニメーションコントローラー

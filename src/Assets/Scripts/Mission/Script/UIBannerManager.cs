@@ -235,8 +235,8 @@ public class UIBannerManager : MonoBehaviour
             {
                 if (!string.IsNullOrEmpty(DataUserInfo.Data.Banners[_bannerIndex].url))
                 {
-                    GameObject hoge = NGUITools.AddChild(transform.parent.gameObject, _newsWindowPrefab);
-                    hoge.GetComponent<UINewsWindow>().FirstOpenDetailURL = DataUserInfo.Data.Banners[_bannerIndex].url;
+                    GameObject newsWindow = NGUITools.AddChild(transform.parent.gameObject, _newsWindowPrefab);
+                    newsWindow.GetComponent<UINewsWindow>().FirstOpenDetailURL = DataUserInfo.Data.Banners[_bannerIndex].url;
                 }
                 else
                 {

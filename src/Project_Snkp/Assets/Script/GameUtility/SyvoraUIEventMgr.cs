@@ -144,16 +144,16 @@ public class SyvoraUIEventMgr : MonoBehaviour
 		//存在チェック
 		UnityEngine.Object[] allGameObjects = GameObject.FindObjectsOfType (typeof(GameObject));
 		List<GameObject> SnkpPopWindowGameObjects = new List<GameObject> ();
-		foreach (GameObject eachGameObhect in allGameObjects) {
-			AddChildObjects (eachGameObhect, ref SnkpPopWindowGameObjects);
+		foreach (GameObject eachGameObject in allGameObjects) {
+			AddChildObjects (eachGameObject, ref SnkpPopWindowGameObjects);
 		}
 		return SnkpPopWindowGameObjects;
 	}
 		
 	private static void AddChildObjects(GameObject parent,ref List<GameObject> objList){
 
-		SnkpPopWindow peopWindow = parent.GetComponent<SnkpPopWindow>();
-		if (peopWindow != null && !objList.Contains (parent)) {
+		SnkpPopWindow popWindow = parent.GetComponent<SnkpPopWindow>();
+		if (popWindow != null && !objList.Contains (parent)) {
 			objList.Add(parent);
 		}
 		//子アイテムの取得

@@ -300,9 +300,9 @@ public partial class Unit : MonoBehaviour {
         dmg.transform.parent.gameObject.SetLayer(LayerMask.NameToLayer("UnitUI"), true);
 
         if (reflect > 0) {
-            var test = Instantiate(ParticleController.LoadParticle(Define.BATTLE_PREFAB_UI_PATH + "Damage/Damage_M"));
-            test.GetComponent<Text>().text = reflect.ToString();
-            test.transform.SetParent(AttackUnitClass._CnvsDamageObj.transform, false);
+            var reflectDmg = Instantiate(ParticleController.LoadParticle(Define.BATTLE_PREFAB_UI_PATH + "Damage/Damage_M"));
+            reflectDmg.GetComponent<Text>().text = reflect.ToString();
+            reflectDmg.transform.SetParent(AttackUnitClass._CnvsDamageObj.transform, false);
         }
 
         if (!isEnemy) {
@@ -653,7 +653,7 @@ public partial class Unit : MonoBehaviour {
         return GetPlayerDeathSP() * 0.75f;
     }
 
-    void KonckBackEnemyUnit(float KnockBackParam) {
+    void KnockBackEnemyUnit(float KnockBackParam) {
         if (Shake != null && Shake.IsPlaying()) {
             Shake.Kill();
         }

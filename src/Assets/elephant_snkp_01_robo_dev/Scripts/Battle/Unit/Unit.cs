@@ -72,12 +72,12 @@ public partial class Unit : MonoBehaviour
                     if ( !isEnemy )
                     {
                         movePosition.x -= ( TargetObj.GetComponent<BoxCollider>().size.x / 2 + this.GetComponent<BoxCollider>().size.x / 2 );
-                        movePosition.x -= ShooterOffestPos;
+                        movePosition.x -= ShooterOffsetPos;
                     }
                     else
                     {
                         movePosition.x += ( TargetObj.GetComponent<BoxCollider>().size.x / 2 + this.GetComponent<BoxCollider>().size.x / 2 );
-                        movePosition.x += ShooterOffestPos;
+                        movePosition.x += ShooterOffsetPos;
                     }
                 }
                 if(TargetObj.gameObject.transform.position.x > this.gameObject.transform.position.x){
@@ -887,7 +887,7 @@ public partial class Unit : MonoBehaviour
                 if( AbilityParam.AbilityCategory == Ability_Base.eAbilityType.KnockBack )
                 {
                     b_Mgr.AddAtkCountDownValue( this , AbilityParam.w );
-                    KonckBackEnemyUnit( AbilityParam.w );
+                    KnockBackEnemyUnit( AbilityParam.w );
                     
                 }else if( AbilityParam.AbilityCategory == Ability_Base.eAbilityType.Damage ){
                     
@@ -930,7 +930,7 @@ public partial class Unit : MonoBehaviour
             {
                 if( !_baseCondition.IsNotFuttobi() && !( b_Mgr.state == BattleManager.State.CombineAttackPhase ) && !is_skill )
                 {
-                    KonckBackEnemyUnit( wait_time );
+                    KnockBackEnemyUnit( wait_time );
                 }
                 _unitState = Unit_Base.eUnitState.KnockBack                 ;
             }

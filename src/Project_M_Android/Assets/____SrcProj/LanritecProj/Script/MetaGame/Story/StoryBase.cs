@@ -52,7 +52,7 @@ public class StoryBase : MonoBehaviour
 	/// <summary>
 	/// アセットバンドル解放
 	/// </summary>
-	private static void UnloadAssetuBundle()
+	private static void UnloadAssetBundle()
 	{
 		// メインプレハブアセットバンドル
 		LanritecAssetBundleLoader.ReleaseAssetBundle( InterfaceABCache.eGroup.StoryBase );
@@ -211,7 +211,7 @@ public class StoryBase : MonoBehaviour
 		}
 
 		// アセットバンドル解放
-		UnloadAssetuBundle();
+		UnloadAssetBundle();
 	}
 	#endregion
 
@@ -422,7 +422,7 @@ public class StoryBase : MonoBehaviour
 	/// </summary>
 	static public void UnloadAllResources()
 	{
-		UnloadAssetuBundle();
+		UnloadAssetBundle();
 	}
 
 
@@ -1336,7 +1336,7 @@ public class StoryBase : MonoBehaviour
 		_waitTrigger = false;
 
 		string[] scripts = LanritecUtilSmallThings.StrSplitLine(GetStoryScript(storyId).text);
-		yield return StartCoroutine(CrAnalizeCommand(scripts, modeLoad, args));
+		yield return StartCoroutine(CrAnalyzeCommand(scripts, modeLoad, args));
 
 		if(!modeLoad) {
 			Instance.SetStoryUIEnable(false);
@@ -1350,7 +1350,7 @@ public class StoryBase : MonoBehaviour
 	/// <returns>The analize command.</returns>
 	/// <param name="scripts">Scripts.</param>
 	/// <param name="modeLoad">If set to <c>true</c> mode load.</param>
-	private IEnumerator CrAnalizeCommand(string[] scripts, bool modeLoad, params object[] args)
+	private IEnumerator CrAnalyzeCommand(string[] scripts, bool modeLoad, params object[] args)
 	{
 		// 特殊演出プレハブは開始時ロードなどできない仕組みにしているので配列の配置をしておく
 		Dictionary<int, GameObject> spPref = new Dictionary<int, GameObject>();

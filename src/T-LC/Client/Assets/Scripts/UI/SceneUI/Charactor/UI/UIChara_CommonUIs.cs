@@ -381,7 +381,7 @@ public class UIChara_CommonUIs : MonoBehaviour
     {
         SetStars(awakeID, _starsTf, null, starName, _tagLog);
     }
-    public static void SetStars(int awakeID, Transform starsTf, GameObject stras6, string starName, string tagLog)
+    public static void SetStars(int awakeID, Transform starsTf, GameObject stars6, string starName, string tagLog)
     {
         if (awakeID > 0)
         {
@@ -391,14 +391,14 @@ public class UIChara_CommonUIs : MonoBehaviour
                 LanritecDebug.LogError("覚醒段階オーバー\n" + awakeID, tagLog);
                 return;
             }
-            if (awakeID == 6 && stras6 != null)
+            if (awakeID == 6 && stars6 != null)
             {
-                stras6.SetActive(true);
+                stars6.SetActive(true);
                 starsTf.gameObject.SetActive(false);
             }
             else
             {
-                if (stras6 != null) { stras6.SetActive(false); }
+                if (stars6 != null) { stars6.SetActive(false); }
                 starsTf.gameObject.SetActive(true);
                 for (int i = 0; i < starsTf.childCount; ++i)
                 {
@@ -437,7 +437,7 @@ public class UIChara_CommonUIs : MonoBehaviour
         else
         {
             starsTf.gameObject.SetActive(false);
-            if (stras6 != null) { stras6.SetActive(false); }
+            if (stars6 != null) { stars6.SetActive(false); }
         }
     }
 
