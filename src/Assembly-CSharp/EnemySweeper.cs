@@ -21,7 +21,7 @@ public class EnemySweeper : MonoBehaviour
 			this._boxList.Add(obj.GetComponent<BoxOpen>());
 		}
 		this._grid.Reposition();
-		return 180f + (float)(90 * (DataBattle.BattleRaid.raid_reward[idx].reward_list.Count / this._grid.maxPerLine));
+		return 180f + 90 * (DataBattle.BattleRaid.raid_reward[idx].reward_list.Count / this._grid.maxPerLine);
 	}
 
 	public float SetUpBonus()
@@ -47,7 +47,7 @@ public class EnemySweeper : MonoBehaviour
 		{
 			this._titleBar.SetActive(false);
 		}
-		return 280f + (float)(90 * (DataBattle.BattleRaid.raid_bonus.Count / this._grid.maxPerLine));
+		return 280f + 90 * (DataBattle.BattleRaid.raid_bonus.Count / this._grid.maxPerLine);
 	}
 
 	public void BoxOpen()

@@ -166,8 +166,8 @@ public class UIResultManager : MonoBehaviour
 	/// </summary>
 	private void GoNextPos(eState next)
 	{
-		_slide.from = new Vector3((float)(-1400 * _slidePos), 0, 0);
-		_slide.to = new Vector3((float)(-1400 * (_slidePos + 1)), 0, 0);
+		_slide.from = new Vector3(-1400 * _slidePos, 0, 0);
+		_slide.to = new Vector3(-1400 * (_slidePos + 1), 0, 0);
 
 		_slidePos++;
 		TweenPosition.Begin(_slide.gameObject, 0.5f, _slide.to);

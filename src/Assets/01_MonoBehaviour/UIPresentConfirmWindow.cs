@@ -51,7 +51,7 @@ public class UIPresentConfirmWindow : SnkpPopWindow {
             GameObject tObj;
             foreach (ApiDef.t_presentData tmpItemDat in ItemNumDic.Values)
             {
-                tObj = (GameObject)NGUITools.AddChild(_gridObj, _itemPref);
+                tObj = NGUITools.AddChild(_gridObj, _itemPref);
                 tObj.GetComponent<UIPresentConfirmItem>().Init(tmpItemDat);
             }
 
@@ -84,7 +84,7 @@ public class UIPresentConfirmWindow : SnkpPopWindow {
             GameObject tObj;
             foreach (ApiDef.t_presentData tmpItemDat in ItemNumDic.Values)
             {
-                tObj = (GameObject)NGUITools.AddChild(_gridObj, _itemPref);
+                tObj = NGUITools.AddChild(_gridObj, _itemPref);
                 tObj.GetComponent<UIPresentConfirmItem>().Init(tmpItemDat);
             }
 

@@ -219,7 +219,7 @@ public class UIChara_DiaLvUpGuidePopup : SnkpPopWindow
 
 
 
-		int costDia					= Mathf.CeilToInt( (float)needExp / 100.0f );
+		int costDia					= Mathf.CeilToInt( needExp / 100.0f );
 
 
 

@@ -56,7 +56,7 @@ public class RepeatButton : MonoBehaviour
 	public int GetNextAddValue()
 	{
 		int val = (int)_add_value;
-		_add_value -= (float)val;
+		_add_value -= val;
 		
 		return val;
 	}

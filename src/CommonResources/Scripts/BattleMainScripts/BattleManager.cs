@@ -191,7 +191,7 @@ public partial class BattleManager : MonoBehaviour
             if (state != State.ProductionWaitPhaseStart && state != State.PhaseStart) {
                 for (int i = 0; i < PlayerSelectEnemyTID.Count; i++) {
                     //自分用
-                    stream.SendNext((int)PlayerSelectEnemyTID[i]);
+                    stream.SendNext(PlayerSelectEnemyTID[i]);
                 }
             }
 

@@ -19,7 +19,7 @@ public class UnitCondition : MonoBehaviour
 	void Start ()
 	{
 		b_Mgr = GameObject.FindWithTag("BattleManager").GetComponent<BattleManager>();
-		b_Unit = GetComponent<Unit>() as Unit;
+		b_Unit = GetComponent<Unit>();
 	}
 
 	/// <summary>

@@ -71,7 +71,7 @@ public class SnkpPopWindow : MonoBehaviour
 			playTw.resetOnPlay		=	true;
 			playTw.ifDisabledOnPlay	=	AnimationOrTween.EnableCondition.EnableThenPlay;
 
-			SnkpPopTween popTw = gameObject.GetComponent<SnkpPopTween>() as SnkpPopTween;
+			SnkpPopTween popTw = gameObject.GetComponent<SnkpPopTween>();
 			if (popTw == null) {
 				// Popup
 				TweenPosition twPos = _transformPopwindow.gameObject.AddComponent<TweenPosition>();

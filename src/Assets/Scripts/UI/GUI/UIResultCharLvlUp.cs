@@ -73,7 +73,7 @@ using System;
             {
                 GameObject star = NGUITools.AddChild(_starPos,_StarPrefab);
                 star.name = "Star_" + (i + 1).ToString();
-                star.transform.localPosition = new Vector3(-pos * i, star.transform.localPosition.y, (float)i);
+                star.transform.localPosition = new Vector3(-pos * i, star.transform.localPosition.y, i);
             }
 
 

@@ -2024,7 +2024,7 @@ public class PlayerController : MonoBehaviour
                 // 攻撃ボタンを押したメッセージをまず送信して
                 // プレイヤーターン実行側に敵の順番を格納させる
                 //攻撃側から直接送る
-                b_Mgr.GetComponent<PhotonView>().RPC("SetAttackDataToHost", PhotonTargets.All, (int)playerIndex, enemyIndex, false);
+                b_Mgr.GetComponent<PhotonView>().RPC("SetAttackDataToHost", PhotonTargets.All, playerIndex, enemyIndex, false);
 
                 //攻撃の入力を行う。
                 SetAttackButton(eAttackButtonState.NowPress, true);
@@ -2274,7 +2274,7 @@ public class PlayerController : MonoBehaviour
 
                     //攻撃側から直接送る
                     //送った瞬間にスキル使用判定にはいる可能性あり
-                    b_Mgr.GetComponent<PhotonView>().RPC("SetActiveSkillDataToHost", PhotonTargets.All, (int)playerIndex, enemyIndex, 0);
+                    b_Mgr.GetComponent<PhotonView>().RPC("SetActiveSkillDataToHost", PhotonTargets.All, playerIndex, enemyIndex, 0);
 
                 }
             }
@@ -2354,7 +2354,7 @@ public class PlayerController : MonoBehaviour
                     playerIndex = b_Mgr.GetPlayerIndex(GetActiveUnit());
 
                     //攻撃側から直接送る
-                    b_Mgr.GetComponent<PhotonView>().RPC("SetActiveSkillDataToHost", PhotonTargets.All, (int)playerIndex, enemyIndex, 1);
+                    b_Mgr.GetComponent<PhotonView>().RPC("SetActiveSkillDataToHost", PhotonTargets.All, playerIndex, enemyIndex, 1);
                 }
             }
         }

@@ -99,12 +99,12 @@ public partial class Unit : MonoBehaviour {
         if (UnityEngine.Random.Range(0, 2) == 0) {
             UnityEngine.Random.InitState(b_Mgr.RundumHealSeed);
             b_Mgr.AddRundumHealSeed();
-            heal += UnityEngine.Random.Range(Mathf.CeilToInt((float)heal * 0.01f), Mathf.CeilToInt((float)heal * 0.09f));
+            heal += UnityEngine.Random.Range(Mathf.CeilToInt(heal * 0.01f), Mathf.CeilToInt(heal * 0.09f));
         } else
         {
             UnityEngine.Random.InitState(b_Mgr.RundumHealSeed);
             b_Mgr.AddRundumHealSeed();
-            heal -= UnityEngine.Random.Range(Mathf.CeilToInt((float)heal * 0.01f), Mathf.CeilToInt((float)heal * 0.09f));
+            heal -= UnityEngine.Random.Range(Mathf.CeilToInt(heal * 0.01f), Mathf.CeilToInt(heal * 0.09f));
         }
 
         AddHP(heal, (int)AbilityParam.x);
@@ -208,11 +208,11 @@ public partial class Unit : MonoBehaviour {
             {
                 UnityEngine.Random.InitState(b_Mgr.RundumDamageSeed);
                 b_Mgr.AddRundmDamageSeed();
-                damage += UnityEngine.Random.Range(Mathf.CeilToInt((float)damage * 0.01f), Mathf.CeilToInt((float)damage * 0.09f));
+                damage += UnityEngine.Random.Range(Mathf.CeilToInt(damage * 0.01f), Mathf.CeilToInt(damage * 0.09f));
             } else {
                 UnityEngine.Random.InitState(b_Mgr.RundumDamageSeed);
                 b_Mgr.AddRundmDamageSeed();
-                damage -= UnityEngine.Random.Range(Mathf.CeilToInt((float)damage * 0.01f), Mathf.CeilToInt((float)damage * 0.09f));
+                damage -= UnityEngine.Random.Range(Mathf.CeilToInt(damage * 0.01f), Mathf.CeilToInt(damage * 0.09f));
             }
         }
 
