@@ -751,33 +751,33 @@ public class CameraController : MonoBehaviour
     public void ChangeCameraZoomLateUpdate()
     {
         float temp = 0;
-        float ppppp = 0;
-        Vector3 posss = new Vector3();
+        float edgeX = 0;
+        Vector3 farEnemyPos = new Vector3();
 
         Vector3[] enemyPoss = b_Mgr.EnemyPositionData;
         Vector3[] playerPoss = b_Mgr.PlayerFirstPosition;
         for (int i = 0; i < playerPoss.Length; i++)
         {
             temp = playerPoss[i].x;
-            if (ppppp == 0 || ppppp > temp)
+            if (edgeX == 0 || edgeX > temp)
             {
-                ppppp = temp;
+                edgeX = temp;
             }
         }
 
         temp = 0;
-        ppppp = 0;
+        edgeX = 0;
         for (int i = 0; i < enemyPoss.Length; i++)
         {
             temp = enemyPoss[i].x;
-            if (ppppp == 0 || ppppp < temp)
+            if (edgeX == 0 || edgeX < temp)
             {
-                ppppp = temp;
-                posss = enemyPoss[i];
+                edgeX = temp;
+                farEnemyPos = enemyPoss[i];
             }
         }
 
-        float result = Vector3.Distance(new Vector3(-4.5f, 0, 0), posss);
+        float result = Vector3.Distance(new Vector3(-4.5f, 0, 0), farEnemyPos);
         if (result / 2.35f <= DefaultOrthographicSize)
         {
             ChangeCameraOrthographicSize = DefaultOrthographicSize;
