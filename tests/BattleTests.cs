@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 10: a BattleManager runs two sides of Units through the engine stand-in. The battle is entered the game's own way:
+// Battle: a BattleManager runs two sides of Units through the engine stand-in. The battle is entered the game's own way:
 // a returning player with an open battle accepts to resume it, BattlePrePost asks the server stand-in for battle/start
 // (DataBattle.SetValue_BattleStart), and the Battle scene's BattleManager builds the sides (Init, InitPlayerData, InitEnemyData).
 public class BattleTests

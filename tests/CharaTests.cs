@@ -3,7 +3,7 @@ using System;
 using System.Linq;
 using Xunit;
 
-// Chara (issue 16): the scene opens from Home and lists the player's characters; level up with items (and its refusal),
+// Chara: the scene opens from Home and lists the player's characters; level up with items (and its refusal),
 // a skill equipped, the team saved on leaving, through the game's own code.
 public class CharaTests
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 17: a gacha pull and its direction; too few diamonds lead to the diamond purchase, which the billing stand-in refuses.</summary>
+/// <summary>Gacha: a pull and its direction; too few diamonds lead to the diamond purchase, which the billing stand-in refuses.</summary>
 public class GachaTests
 {
 	/// <summary>Logs in to Home, lets the login bonus calendar play out, then the menu bar's Gacha button.</summary>

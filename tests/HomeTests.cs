@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 14: a returning player's login and Home (login bonus, presents, profile, messages, the resume prompt).</summary>
+/// <summary>Home: a returning player's login and Home (login bonus, presents, profile, messages, the resume prompt).</summary>
 public class HomeTests
 {
 

@@ -1,7 +1,7 @@
 using static GameRun;
 using Xunit;
 
-/// <summary>Issue 15: the Menu from Home and the account transfer (Api_03001 issues a password, Api_03002 takes over).</summary>
+/// <summary>The Menu from Home and the account transfer (Api_03001 issues a password, Api_03002 takes over).</summary>
 public class MenuTests
 {
 

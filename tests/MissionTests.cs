@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 20: missions (claim one, claim all, the challenge jump) and campaigns (list, take a reward).</summary>
+/// <summary>Missions (claim one, claim all, the challenge jump) and campaigns (list, take a reward).</summary>
 public class MissionTests
 {
 	static GameRun ToMission(GameRun g)

@@ -4,7 +4,7 @@ using Xunit;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 /// <summary>
-/// Issue 23: multiplayer rooms over the Photon stand-in (the room lives in this process). MultiMain opens from Home's menu bar;
+/// Multiplayer rooms over the Photon stand-in (the room lives in this process). MultiMain opens from Home's menu bar;
 /// the host sets the multi team, makes a room for a chosen quest and starts it; a host dissolves a room; a room that the server
 /// does not know is refused.
 /// </summary>

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 19: the exchange shops (buy, refused buy, reset, crystallize) and the header's stamina purchase.</summary>
+/// <summary>The exchange shops (buy, refused buy, reset, crystallize) and the header's stamina purchase.</summary>
 public class ShopTests
 {
 
