@@ -76,7 +76,7 @@ public class QuestTests
 		// the stamina window counts down to the next point and to full (58 points of 300 s), from the server's stamina_recovery_time
 		g.Do("press UIQuestSweepPopup.OnPushClose", "wait 60", "press UIUserInfo.OnPurchaseStamina", "wait 60");
 		Assert.NotEqual("00:00:00", GameRun.Label("_leftTime"));
-		Assert.InRange(DataUserInfo.Data.User.StaminaFullRecovRemainTime, 58 * 300 - 60, 58 * 300);
+		Assert.InRange(DataUserInfo.Data.User.StaminaFullRecovRemainTime, 58 * GameServerStandIn.UserData.StaminaSeconds - 60, 58 * GameServerStandIn.UserData.StaminaSeconds);
 		// a pack bought with seven points come back (2 + 7 + 50 = 59) and the last one 3 s away: the open window shows it come back
 		u.stamina_time = GameServerStandIn.GameState.Now - 8 * GameServerStandIn.UserData.StaminaSeconds + 3;
 		string[] buy = { "press UIPurchaseItem_Stamina.OnClick", "wait 60", "press UIPurchaseConfirmWindow.PushOK", "wait 90", "press UIPurchaseConfirmWindow.PushClose", "wait 30" };
