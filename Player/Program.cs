@@ -145,7 +145,6 @@ public static class Program
 	public static string Look()
 	{
 		var sb = new StringBuilder();
-		var sm = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
 		sb.Append("state ").Append(GameManager.Instance != null ? GameManager.Instance.GetNowState().ToString() : "-").Append("  scenes");
 		for (int i = 0; i < UnityEngine.SceneManagement.SceneManager.sceneCount; i++) sb.Append(' ').Append(UnityEngine.SceneManagement.SceneManager.GetSceneAt(i).name);
 		sb.AppendLine();
