@@ -12,7 +12,7 @@ namespace Unity.IO.Compression
 		public GZipStream(Stream stream, CompressionMode mode) : this(stream, mode, false) { }
 		public GZipStream(Stream stream, CompressionMode mode, bool leaveOpen)
 		{
-			_inner = new System.IO.Compression.GZipStream(stream, (System.IO.Compression.CompressionMode)(int)mode, leaveOpen);
+			_inner = new System.IO.Compression.GZipStream(stream, (System.IO.Compression.CompressionMode)mode, leaveOpen);
 		}
 		public Stream BaseStream { get { return _inner.BaseStream; } }
 		public override bool CanRead { get { return _inner.CanRead; } }
