@@ -7,7 +7,7 @@ using System.Xml.Linq;
 
 public partial class BattleManager : MonoBehaviour
 {
-	// State, BattleEndType, eTutoState: the copies in Assets/Scripts/Battle/BattleManager.3.cs build; these are used nowhere
+	// State, BattleEndType, eTutoState: the copies in BattleManager.Enums.cs build; these are used nowhere
 #if BATTLE_UNUSED_COPY
     public enum State
     {
@@ -46,7 +46,7 @@ public partial class BattleManager : MonoBehaviour
 #endif
 
 	#region PlayerAttackDataSet
-	// UnitATKData: the copy in BattleManager.cs (root) builds; this one lacks UnitID and [Serializable]
+	// UnitATKData: the copy in BattleManager.Loading.cs builds; this one lacks UnitID and [Serializable]
 #if BATTLE_UNUSED_COPY
 	public class UnitATKData
 	{ 

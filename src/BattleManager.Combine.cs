@@ -3,7 +3,7 @@ using UnityEngine;
 
 public partial class BattleManager : MonoBehaviour
 {
-    // CombineAttackPlayersUnits: the identical field in Assets/Scripts/Battle/BattleManager.cs builds
+    // CombineAttackPlayersUnits: the identical field in BattleManager.cs builds
 #if BATTLE_UNUSED_COPY
     public Dictionary<Unit, CombineTargetClass> CombineAttackPlayersUnits = new Dictionary<Unit, CombineTargetClass>();
 #endif

@@ -132,7 +132,7 @@ public partial class Unit : MonoBehaviour
     public int OverKillDamage;     //オーバーキルした時に生じるダメージ値
     public IEnumerator AttributeDownCoroutine;
 
-    // eAttackSetType: the copy in Assets/GameResources/Project/BattleMid/Description/Unit.cs builds; these values are used nowhere
+    // eAttackSetType: the copy in Unit.Timeline.cs builds; these values are used nowhere
 #if BATTLE_UNUSED_COPY
     public enum eAttackSetType
     {

@@ -1,6 +1,6 @@
 // Stand-in for CodeStage Anti-Cheat Toolkit's obscured types: holds the plain value (no in-memory scrambling) and
 // converts to and from the plain type. The game only imports the namespace
-// (CommonResources/Scripts/BattleMainScripts/BattleManager.cs), so only ObscuredInt is here.
+// (BattleManager.Multi.cs), so only ObscuredInt is here.
 using System;
 
 namespace CodeStage.AntiCheat.ObscuredTypes

@@ -1,6 +1,6 @@
 // Stand-in for Boomlagoon JSON (Boomlagoon.JSON): JSONObject, JSONArray and JSONValue read from text (through
 // System.Text.Json; Parse answers null for text that is not a JSON object) and written back by ToString.
-// The game only imports the namespace (Battle/BattleManager.3.cs), so this is the small core of the library's calls.
+// The game only imports the namespace (BattleManager.Enums.cs), so this is the small core of the library's calls.
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,5 +1,5 @@
 // Stand-in for the Tapjoy ad SDK (namespace Tapjoy): calls are accepted and do nothing; the SDK never connects and
-// no placement ever has content. The game only imports the namespace (Loader/Loading.cs); TapjoyMgr is the game's own.
+// no placement ever has content. The game only imports the namespace (BackgroundLoading.cs); TapjoyMgr is the game's own.
 namespace Tapjoy
 {
 	public static class Tapjoy
