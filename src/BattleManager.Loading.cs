@@ -489,9 +489,9 @@ public partial class BattleManager : MonoBehaviour
                 }
 
 
-                BattleStartCuntIn = Instantiate(Resources.Load(Define.BATTLE_PREFAB_UI_PATH + "Eff_Battlestart"), Vector3.zero, Quaternion.identity) as GameObject;
-                BattleStartCuntIn.transform.position = new Vector3(0.25f, 1.5f, 0.0f);
-                BattleStartCuntIn.transform.localScale = new Vector3(1.25f, 1.25f, 1.0f);
+                BattleStartCutIn = Instantiate(Resources.Load(Define.BATTLE_PREFAB_UI_PATH + "Eff_Battlestart"), Vector3.zero, Quaternion.identity) as GameObject;
+                BattleStartCutIn.transform.position = new Vector3(0.25f, 1.5f, 0.0f);
+                BattleStartCutIn.transform.localScale = new Vector3(1.25f, 1.25f, 1.0f);
 
                 //0.2秒後に揺れ始めるSE
                 StartCoroutine(LanritecUtil.Instance.DelayAction(0.2f, () =>
@@ -502,9 +502,9 @@ public partial class BattleManager : MonoBehaviour
                 //2秒後にバトルスタート演出を消す
                 StartCoroutine(LanritecUtil.Instance.DelayAction(2.0f, () =>
                 {
-                    if (BattleStartCuntIn != null)
+                    if (BattleStartCutIn != null)
                     {
-                        Destroy(BattleStartCuntIn);
+                        Destroy(BattleStartCutIn);
                     }
                 }));
 
@@ -535,9 +535,9 @@ public partial class BattleManager : MonoBehaviour
         }
         else
         {
-            BattleStartCuntIn = Instantiate(Resources.Load(Define.BATTLE_PREFAB_UI_PATH + "Eff_Battlestart"), Vector3.zero, Quaternion.identity) as GameObject;
-            BattleStartCuntIn.transform.position = new Vector3(0.25f, 1.5f, 0.0f);
-            BattleStartCuntIn.transform.localScale = new Vector3(1.25f, 1.25f, 1.0f);
+            BattleStartCutIn = Instantiate(Resources.Load(Define.BATTLE_PREFAB_UI_PATH + "Eff_Battlestart"), Vector3.zero, Quaternion.identity) as GameObject;
+            BattleStartCutIn.transform.position = new Vector3(0.25f, 1.5f, 0.0f);
+            BattleStartCutIn.transform.localScale = new Vector3(1.25f, 1.25f, 1.0f);
             
             //0.2秒後に揺れ始めるSE
             StartCoroutine(LanritecUtil.Instance.DelayAction(0.2f, () =>
@@ -548,9 +548,9 @@ public partial class BattleManager : MonoBehaviour
             //2秒後にバトルスタート演出を消す
             StartCoroutine(LanritecUtil.Instance.DelayAction(2.0f, () =>
             {
-                if (BattleStartCuntIn != null)
+                if (BattleStartCutIn != null)
                 {
-                    Destroy(BattleStartCuntIn);
+                    Destroy(BattleStartCutIn);
                 }
             }));
 

@@ -185,9 +185,9 @@ public partial class BattleManager : MonoBehaviour
 				// 1本ゲージをタッチで演出スキップ.
 				if(Input.GetMouseButtonUp(0))
 				{
-					if (BattleStartCuntIn != null)
+					if (BattleStartCutIn != null)
 					{
-						Destroy(BattleStartCuntIn);
+						Destroy(BattleStartCutIn);
 					}
 				}
 

@@ -124,7 +124,7 @@ public partial class BattleManager : MonoBehaviour {
 	public int InputPlayerActiveSkillSelect;
 	public List<Sprite> material_drops;
 
-	private GameObject BattleStartCuntIn;
+	private GameObject BattleStartCutIn;
 	private GameObject BattleFailedCutIn;
 	private GameObject BattleFinishCutIn;
 

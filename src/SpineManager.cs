@@ -16,8 +16,8 @@ public class SpineManager : MonoBehaviour
 	SkeletonUtility UnitSkeletonUtility;
 	SkeletonAnimation EffectSkeletonAnimation;
 
-	MeshRenderer UnitMeshRendrer;
-	MeshRenderer EffectMeshRendrer;
+	MeshRenderer UnitMeshRenderer;
+	MeshRenderer EffectMeshRenderer;
 
 	Animation[] UnitAnimationNames;
 	Animation[] EffectAnimationNames;
@@ -166,13 +166,13 @@ public class SpineManager : MonoBehaviour
 		if (UnitSkeletonObj != null) {
 			UnitSkeletonAnimation = UnitSkeletonObj.GetComponent<SkeletonAnimation> ();
 			UnitSkeletonUtility = UnitSkeletonObj.GetComponent<SkeletonUtility> ();
-			UnitMeshRendrer = UnitSkeletonObj.GetComponent<MeshRenderer> ();
+			UnitMeshRenderer = UnitSkeletonObj.GetComponent<MeshRenderer> ();
 		}
 
 		EffectSkeletonObj = transform.FindChild ("EffectSkeletonAnimation").gameObject;
 		if (EffectSkeletonObj != null) {
 			EffectSkeletonAnimation = EffectSkeletonObj.GetComponent<SkeletonAnimation>();
-			EffectMeshRendrer = EffectSkeletonObj.GetComponent<MeshRenderer> ();
+			EffectMeshRenderer = EffectSkeletonObj.GetComponent<MeshRenderer> ();
 		}
 	}
 
@@ -578,35 +578,35 @@ public class SpineManager : MonoBehaviour
 	}
 
 	public void SetOrderInLayerUnit(int layerNum){
-		UnitMeshRendrer.sortingOrder = Mathf.FloorToInt (layerNum);
+		UnitMeshRenderer.sortingOrder = Mathf.FloorToInt (layerNum);
 	}
 
 	public int GetOrderInLayerUnit(){
-		return UnitMeshRendrer.sortingOrder;
+		return UnitMeshRenderer.sortingOrder;
 	}
 
 	public void SetSortingLayerNameUnit(string layerName){
-		UnitMeshRendrer.sortingLayerName = layerName;
+		UnitMeshRenderer.sortingLayerName = layerName;
 	}
 
 	public string GetSortingLayerNameUnit(){
-		return UnitMeshRendrer.sortingLayerName;
+		return UnitMeshRenderer.sortingLayerName;
 	}
 
 	public void SetOrderInLayerEffect(int layerNum){
-		EffectMeshRendrer.sortingOrder = Mathf.FloorToInt (layerNum);
+		EffectMeshRenderer.sortingOrder = Mathf.FloorToInt (layerNum);
 	}
 
 	public int GetOrderInLayerEffect(){
-		return EffectMeshRendrer.sortingOrder;
+		return EffectMeshRenderer.sortingOrder;
 	}
 
 	public void SetSortingLayerNameEffect(string layerName){
-		EffectMeshRendrer.sortingLayerName = layerName;
+		EffectMeshRenderer.sortingLayerName = layerName;
 	}
 
 	public string GetSortingLayerNameEffect(){
-		return EffectMeshRendrer.sortingLayerName;
+		return EffectMeshRenderer.sortingLayerName;
 	}
 
 	public void SetSpineColor(GameObject obj ,Color col){

@@ -566,14 +566,14 @@ public partial class UIGachaManager : MonoBehaviour
 
         _btnObj_10.SetActive(true);
 
-        ApiDef.m_gacha_stepData mGachaSteo = _currentMGacha.steps.Find(x => x.step == _currentMGacha.user_steps.next.step);
-        if (mGachaSteo == null)
+        ApiDef.m_gacha_stepData mGachaStep = _currentMGacha.steps.Find(x => x.step == _currentMGacha.user_steps.next.step);
+        if (mGachaStep == null)
         {
             LanritecDebug.LogError("ガチャステップ数不正:" + _currentMGacha.user_steps.next.step,_tagLog);
             return;
         }
 
-        _btnValue_10.text = mGachaSteo.details.num.ToString();
+        _btnValue_10.text = mGachaStep.details.num.ToString();
         _stepsLabel.text = LocalizeText.GetLocalizeTextFormat(eLocalizeText.LocGachaDetail, _currentMGacha.user_steps.next.step);
     }
 

@@ -361,11 +361,11 @@ public partial class Unit : MonoBehaviour
 
 	public void RivaivalUnitStart()
 	{
-		int _rivateRate = _baseSkill.GetRevive(Skill_Base.eTargetType.Fr_Single);
+		int _reviveRate = _baseSkill.GetRevive(Skill_Base.eTargetType.Fr_Single);
 		_baseSkill.SetReviveEnd(Skill_Base.eTargetType.Fr_Single);
 		
-		int _rivateValue = Param.MAXHP * _rivateRate / 100;
-		Param.HP = _rivateValue;
+		int _reviveValue = Param.MAXHP * _reviveRate / 100;
+		Param.HP = _reviveValue;
 
 		GameObject efObj = Instantiate(ParticleController.LoadParticle(Define.BATTLE_PREFAB_EFFECT_PATH + "Eff_fukkatsu"));
 		efObj.transform.position = transform.position;
@@ -374,7 +374,7 @@ public partial class Unit : MonoBehaviour
 				ParticleController.LoadParticle(Define.BATTLE_PREFAB_UI_PATH +
 		                               "Damage/Heal")
 		                                        );
-		clone_damage_ui.GetComponent<UnityEngine.UI.Text>().text = _rivateValue.ToString(string.Empty);
+		clone_damage_ui.GetComponent<UnityEngine.UI.Text>().text = _reviveValue.ToString(string.Empty);
 		// 自身の子オブジェクト化
 		clone_damage_ui.transform.SetParent(_CnvsDamageObj.transform, false);
 		clone_damage_ui.transform.localPosition = new Vector3(
