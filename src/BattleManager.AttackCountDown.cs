@@ -63,7 +63,7 @@ public partial class BattleManager : MonoBehaviour
 	{
 		foreach (UnitATKData unitData in UnitAttackDatas)
 		{
-			if ((UnityEngine.Object)unitData.Unit == (UnityEngine.Object)AttackUnit[0])
+			if (unitData.Unit == AttackUnit[0])
 			{
 				p_Con.SetCharaSpReady(AttackUnit[0].gameObject, false);
 				p_Con.SetActiveUnit(unitData.UnitObj);
@@ -97,7 +97,7 @@ public partial class BattleManager : MonoBehaviour
 	{
 		foreach (UnitATKData unitData in UnitAttackDatas)
 		{
-			if ((UnityEngine.Object)unitData.Unit == (UnityEngine.Object)AttackUnit[0])
+			if (unitData.Unit == AttackUnit[0])
 			{
 				if (InputPlayerActiveSkillSelect <= 0)
 					continue;
@@ -266,7 +266,7 @@ public partial class BattleManager : MonoBehaviour
 		AttackUnit[0].SetPosIconObj(0, true);
 		foreach (UnitATKData unitData in UnitAttackDatas)
 		{
-			if ((UnityEngine.Object)unitData.Unit == (UnityEngine.Object)AttackUnit[0])
+			if (unitData.Unit == AttackUnit[0])
 			{
 				GameObject NearAttackUnit = null;
 				NearAttackUnit = h_Con.GetTargetPlayerUnit(unitData.UnitObj);
@@ -332,7 +332,7 @@ public partial class BattleManager : MonoBehaviour
 		{
 			foreach (UnitATKData child in UnitAttackDatas)
 			{
-				if ((UnityEngine.Object)child.Unit == (UnityEngine.Object)null)
+				if (child.Unit == null)
 					continue;
 				if (child.Unit.isEnemy)
 				{
@@ -350,7 +350,7 @@ public partial class BattleManager : MonoBehaviour
 		{
 			foreach (UnitATKData child in UnitAttackDatas)
 			{
-				if ((UnityEngine.Object)child.Unit == (UnityEngine.Object)null)
+				if (child.Unit == null)
 					continue;
 				if (!child.Unit.isEnemy)
 				{
@@ -499,11 +499,11 @@ public partial class BattleManager : MonoBehaviour
 		}
 		foreach (UnitATKData child in UnitAttackDatas)
 		{
-			if ((UnityEngine.Object)child.Unit == (UnityEngine.Object)unit)
+			if (child.Unit == unit)
 			{
 				foreach (KeyValuePair<Unit, IEnumerator> child2 in UnitAttackCoroutines)
 				{
-					if ((UnityEngine.Object)child2.Key == (UnityEngine.Object)unit)
+					if (child2.Key == unit)
 					{
 						if (UnitAttackCoroutines[unit] != null)
 						{
@@ -533,11 +533,11 @@ public partial class BattleManager : MonoBehaviour
 	{
 		foreach (UnitATKData child in UnitAttackDatas)
 		{
-			if ((UnityEngine.Object)child.Unit == (UnityEngine.Object)unit)
+			if (child.Unit == unit)
 			{
 				foreach (KeyValuePair<Unit, IEnumerator> child2 in UnitAttackCoroutines)
 				{
-					if ((UnityEngine.Object)child2.Key == (UnityEngine.Object)unit)
+					if (child2.Key == unit)
 					{
 						if (UnitAttackCoroutines[unit] != null)
 						{
@@ -644,7 +644,7 @@ public partial class BattleManager : MonoBehaviour
 		UnitATKData unit_data = new UnitATKData();
 		foreach (UnitATKData child in UnitAttackDatas)
 		{
-			if ((UnityEngine.Object)child.Unit == (UnityEngine.Object)unit_base)
+			if (child.Unit == unit_base)
 			{
 				unit_data = child;
 			}
@@ -771,7 +771,7 @@ public partial class BattleManager : MonoBehaviour
 		{
 			foreach (UnitATKData child in UnitAttackDatas)
 			{
-				if ((UnityEngine.Object)child.Unit == (UnityEngine.Object)unit)
+				if (child.Unit == unit)
 				{
 					if (unit._spCont <= 1000)
 					{
@@ -794,7 +794,7 @@ public partial class BattleManager : MonoBehaviour
 		float ActionTimeDamage = 0;
 		foreach (UnitATKData child in UnitAttackDatas)
 		{
-			if ((UnityEngine.Object)child.Unit == (UnityEngine.Object)add_unit)
+			if (child.Unit == add_unit)
 			{
 				ActionTimeDamage = add_unit.Param.AntiNockBack + add_unit.Param.AntiNockBackAdd;
 				if (ActionTimeDamage >= 200)
@@ -850,7 +850,7 @@ public partial class BattleManager : MonoBehaviour
         float ActionTimeDamage = 0;
         foreach (UnitATKData child in UnitAttackDatas)
         {
-            if ((UnityEngine.Object)child.Unit == (UnityEngine.Object)add_unit)
+            if (child.Unit == add_unit)
             {
                 ActionTimeDamage = AddTime;
                 if (ActionTimeDamage >= 200)
@@ -888,7 +888,7 @@ public partial class BattleManager : MonoBehaviour
 	{
 		foreach (UnitATKData child in UnitAttackDatas)
 		{
-			if ((UnityEngine.Object)child.Unit == (UnityEngine.Object)unit)
+			if (child.Unit == unit)
 			{
 				if (child.CountDownNum <= 40)
 				{
@@ -907,7 +907,7 @@ public partial class BattleManager : MonoBehaviour
 	{
 		foreach (UnitATKData child in UnitAttackDatas)
 		{
-			if ((UnityEngine.Object)child.Unit == (UnityEngine.Object)unit)
+			if (child.Unit == unit)
 			{
 				if (child.CountDownNum <= 0)
 				{
