@@ -39,7 +39,7 @@ public class LoginPrePost : GameMgrPrePostMonoBehaviour
         {
             // クラスマネージャで使うからここで読む
             yield return StartCoroutine(CrApiLogin());
-            if (DataUserInfo.Data.Tutorial.progress != Define.eTutorial.Clear && (int)DataUserInfo.Data.Tutorial.progress <= 3)
+            if (DataUserInfo.Data.Tutorial.progress != Define.eTutorial.Clear && DataUserInfo.Data.Tutorial.progress <= Define.eTutorial.StoryOpening)
             {
                 reqTiming = Api_01001_GetDownloadContents.eReqTiming.Tutorial1;
             }

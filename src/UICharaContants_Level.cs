@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using static DataMaster.EnumExtend;
 
 /// <summary>
 /// パワーアップ画面 レベルアップ・レアリティアップ
@@ -31,13 +32,13 @@ public class UICharaContants_Level : UICharaContants
 	public override void SetParam()
 	{
 		{
-			_tItemList = DataUserInfo.Data.ItemList.FindAll((x) => x.ItemType == 1);
+			_tItemList = DataUserInfo.Data.ItemList.FindAll((x) => x.ItemType == eItemScope.LvupProduct);
 		}
 		{
 			DataMaster.Item item_;
 			for (int i = 0; i < _itemExpList.Length; ++i)
 			{
-				item_ = DataMaster.GetItemData(1,i+1);
+				item_ = DataMaster.GetItemData(eItemScope.LvupProduct,i+1);
 				_itemExpList[i].text = "EXP+" + item_.value.ToString();
 			}
 		}
