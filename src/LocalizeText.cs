@@ -327,25 +327,8 @@ public class LocalizeText : LanritecSingletonMonoBehaviour
         }
         else
         {
-            if (mSkillId > 0)
-            {
-                DataMaster.SkillPassive ds = DataMaster.GetPassiveSkillInfo(mSkillId);
-                switch (ds.param_type)
-                {
-                    case DataMaster.eSkillParamType.Time:
-                        // ターン系
-                        return GetLocalizeTextFormat(eLocalizeText.LocPassiveSkillDesc, mSkillId, (skillAtack / 100.0f).ToString("F2"), ds.method_param_1, ds.method_param_2, ds.method_param_3);
-
-                    case DataMaster.eSkillParamType.Standard:
-                    default:
-                        // 通常
-                        return GetLocalizeTextFormat(eLocalizeText.LocPassiveSkillDesc, mSkillId, skillAtack, ds.method_param_1, ds.method_param_2, ds.method_param_3);
-                }
-            }
-            else
-            {
-                return string.Empty;
-            }
+            // 今のスキル用説明分は無し
+            return string.Empty;
         }
     }
 
