@@ -77,8 +77,9 @@ public class UIShopBuyDialog : SnkpPopWindow {
 				x => x.ItemId == _item.item_id && x.ItemType == _item.item_type_id);
 
 			//--- フレームとキラスプライトを指定
-			_iconFrame.spriteName = DataCommon.Data.GetFrameName (_item.item_type_id, _item.item_id);
-			_iconKira.spriteName = DataCommon.Data.GetKiraName (_item.item_type_id, _item.item_id);
+			int rareId = DataMaster.GetItemData (_item.item_type_id, _item.item_id).m_rare_id;
+			_iconFrame.spriteName = DataCommon.Data.GetFrameName (_item.item_type_id, rareId);
+			_iconKira.spriteName = DataCommon.Data.GetKiraName (_item.item_type_id, rareId);
 			
 			if (userItem == null) {
 				_num.text = LocalizeText.GetLocalizeTextFormat (eLocTextNum.ShopText2, 0);

@@ -36,16 +36,20 @@ public class UIShopItem : MonoBehaviour
 			shopItem.item_type_id == 53 ||
 			shopItem.item_type_id == 51 ||
 			shopItem.item_type_id == 54 ||
+			shopItem.item_type_id == 101 ||
 			shopItem.item_type_id == 102 ||
-			shopItem.item_type_id == 103)
+			shopItem.item_type_id == 103 ||
+			shopItem.item_type_id == 200 ||
+			shopItem.item_type_id == 201)
 		{
 			this._iconFrame.gameObject.SetActive(false);
 			this._iconKira.gameObject.SetActive(false);
 		}
 		else
 		{
-			this._iconFrame.spriteName = DataCommon.Data.GetFrameName(shopItem.item_type_id, shopItem.item_id);
-			this._iconKira.spriteName = DataCommon.Data.GetKiraName(shopItem.item_type_id, shopItem.item_id);
+			int rareId = DataMaster.GetItemData(shopItem.item_type_id, shopItem.item_id).m_rare_id;
+			this._iconFrame.spriteName = DataCommon.Data.GetFrameName(shopItem.item_type_id, rareId);
+			this._iconKira.spriteName = DataCommon.Data.GetKiraName(shopItem.item_type_id, rareId);
 		}
 
 		this._name.text = LocalizeText.GetLocalizeTextItemName(shopItem.item_type_id, shopItem.item_id, new object[0]);

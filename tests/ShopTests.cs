@@ -36,7 +36,11 @@ public class ShopTests
 
 		// the second good, chosen by its place in look's order
 		Assert.Equal("1,000", Label("_useValue#2"));
-		g.Do("press UIShopItem#2.OnPushItem", "wait 60", "press UIShopBuyDialog.onPushBuy", "wait 90");
+		g.Do("press UIShopItem#2.OnPushItem", "wait 60");
+		// the good (2/201) wears its rarity's frame (mItem's m_rare_id 1), in the list and in the buy dialog
+		Assert.Equal("frame_1", Program.FindObject("_shopItemGrid").transform.GetChild(1).Find("_iconFrame").GetComponent<UISprite>().spriteName);
+		Assert.Equal("frame_1", Object.FindObjectOfType<UIShopBuyDialog>().transform.Find("_iconFrame").GetComponent<UISprite>().spriteName);
+		g.Do("press UIShopBuyDialog.onPushBuy", "wait 90");
 		Assert.Equal("3,500", Label("@UIUserInfo/_coinLbl"));
 		Assert.True(SoldOut(1));
 	}
