@@ -107,8 +107,6 @@ public partial class Unit : MonoBehaviour {
 								Param.AwakeId = UnitData.t_char.AwakeId;
 			
 		
-								transform.localScale = 
-								new Vector3( UnitData.m_char.scale,  UnitData.m_char.scale, 1.0f);
 
 								//アビリティパラメータセット
 								DataMaster.Ability mA = DataMaster.mAbility.Find(a => a.id == UnitData.m_ability_attack.id);

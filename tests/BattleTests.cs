@@ -28,8 +28,11 @@ public class BattleTests
 	public void ResumedBattleBuildsTheDeckAgainstTheFirstWave()
 	{
 		using var g = new GameRun();
+		g.Server.State.Seed["master"]["mChar"][0]["scale"] = 2.0;	// character 1 drawn twice its size
 		BattleManager bm = ResumeBattle(g);
 		Assert.Equal(new[] { 1, 2, 3 }, bm.PlayersList.Select(p => U(p).Param.UnitMID));
+		Assert.True(g.Until(() => bm.state == BattleManager.State.BattlePhase, 600));
+		Assert.Equal(2.0f, bm.PlayersList[0].GetComponent<SpineManager>().UnitSkeletonObj.transform.lossyScale.x);	// once, not twice
 		Assert.Equal(new[] { 901, 902 }, bm.EnemysList.Select(e => U(e).Param.UnitMID).OrderBy(id => id));
 		Assert.All(bm.EnemysList, e => Assert.True(U(e).isEnemy));
 	}
