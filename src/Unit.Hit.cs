@@ -797,6 +797,8 @@ public partial class Unit : MonoBehaviour {
 	}
 
 	public void StopEnemySPCharge() {
-		StopCoroutine(EnemySpCountDown());
+		if (EnemySpDownCoroutine != null) {
+			StopCoroutine(EnemySpDownCoroutine);
+		}
 	}
 }
