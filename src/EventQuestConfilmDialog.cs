@@ -38,7 +38,7 @@ public class EventQuestConfilmDialog : SnkpPopWindow
 		UISprite icon_iconFrame = EventItemIcon.transform.FindChild ( "EventItemIconFrame" ).GetComponent<UISprite> ();
 		icon_iconFrame.spriteName = DataCommon.Data.GetFrameName ( 500, eventItemID );
 		UISprite icon_icinKira = EventItemIcon.transform.FindChild ( "EventItemIconKira" ).GetComponent<UISprite> ();
-		icon_icinKira.spriteName = DataCommon.Data.GetFrameName ( 500, eventItemID );
+		icon_icinKira.spriteName = DataCommon.Data.GetKiraName ( 500, eventItemID );
 
 		icon.MakePixelPerfect ();
 		icon_iconFrame.MakePixelPerfect ();
